@@ -1,0 +1,7 @@
+using System;
+namespace raksha {
+public class NoTableException : Exception {
+	public NoTableException(string str) : base(str) {
+	}
+}
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+
+/// <summary>
+/// Bridge for the advertising id. The result is delivered only through OnRecieveAdvertisingId from
+/// the Recieve methods below, never as a return value.
+/// </summary>
+public class AndroidIdentity : MonoBehaviour
+{
+	public delegate void OnRecieveAdvertisingIdDelegate(string id, bool adTrackingLimited);
+
+	private static AndroidIdentity instance;
+
+	private static AndroidJavaObject nativeInterface;
+
+	public OnRecieveAdvertisingIdDelegate OnRecieveAdvertisingId;
+
+	public static AndroidIdentity GetInstance()
+	{
+		if (instance == null)
+		{
+			// The leading slash restricts the search to a root-level object with this name.
+			GameObject gameObject = GameObject.Find("/AndroidIdentity");
+			if (gameObject == null)
+			{
+				Logger.InfoCh("analytics", "Creating instance of android identity.");
+				gameObject = new GameObject("AndroidIdentity");
+				Object.DontDestroyOnLoad(gameObject);
+				instance = gameObject.AddComponent<AndroidIdentity>();
+			}
+			else
+			{
+				Logger.InfoCh("analytics", "Finding instance of android identity.");
+				// If the found object lacks the component, instance stays null, the error below is
+				// logged, and the next call searches again.
+				instance = gameObject.GetComponent<AndroidIdentity>();
+			}
+		}
+		if (instance == null)
+		{
+			Logger.ErrorCh("analytics", 37, "Instance of android identity not available.");
+		}
+		return instance;
+	}
+
+	public void RequestAdvertisingId()
+	{
+		// The thread is attached before any JNI use.
+		AndroidJNI.AttachCurrentThread();
+		if (nativeInterface == null)
+		{
+			try
+			{
+				// Looked up once and cached; on failure it stays null, so the next request tries
+				// again.
+				nativeInterface = new AndroidJavaClass("com.drarara.android.identity.Identity");
+			}
+			catch (AndroidJavaException exception)
+			{
+				Logger.ErrorCh("analytics", 37, "Couldn't get the AndroidJNI interface for Android-Identity. Exception was: " + exception.Message);
+			}
+		}
+		if (nativeInterface != null)
+		{
+			try
+			{
+				nativeInterface.CallStatic("getAdvertisingId");
+			}
+			catch (AndroidJavaException exception2)
+			{
+				Logger.ErrorCh("analytics", 37, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + exception2.Message);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The same callback is used for both cases; only the limited flag differs.
+	/// </summary>
+	private void RecieveAdvertisingLimited(string id)
+	{
+		if (OnRecieveAdvertisingId != null)
+		{
+			OnRecieveAdvertisingId(id, true);
+		}
+	}
+
+	private void RecieveAdvertisingId(string id)
+	{
+		if (OnRecieveAdvertisingId != null)
+		{
+			OnRecieveAdvertisingId(id, false);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+public static class BattleAnimationTriggers
+{
+	/// <summary>
+	/// Animator trigger name; it must match the animator parameter exactly.
+	/// </summary>
+	public const string Flinch = "Flinch";
+}

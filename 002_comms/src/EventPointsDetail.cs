@@ -1,0 +1,43 @@
+using com.torvinex.wolf.liveconfig;
+using Fabric;
+using UnityEngine;
+
+/// <summary>
+/// Shows the icon and translated name of the running points event.
+/// </summary>
+public class EventPointsDetail : MonoBehaviour
+{
+    [SerializeField]
+    UISprite InternalSprite;
+
+    [SerializeField]
+    UILabel InternalLabel;
+
+    ResourceVisual pointsVisual;
+
+    void Start()
+    {
+        // pointsVisual is still null here, so this call leaves the label as it is.
+        SetText(InternalLabel);
+        var resourceEvent = Config.LiveHandle.GetCurrentRunningPointsEvent();
+        if (resourceEvent != null)
+        {
+            pointsVisual = resourceEvent.pointsVisual;
+            LiveConfigUtils.LoadIcon(pointsVisual, InternalSprite, false);
+        }
+    }
+
+       
+
+    public void SetText(UILabel label)
+    {
+        if (!label)
+        {
+            return;
+        }
+        if (pointsVisual != null)
+        {
+            label.text = Lang.Tran(pointsVisual.name);
+        }
+    }
+}

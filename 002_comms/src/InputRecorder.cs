@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+/// <summary>
+/// Keeps every applied input in order so the battle can be replayed from the result.
+/// </summary>
+public class InputRecorder : BaseInputRecorder
+{
+	private readonly List<PlayerInputTO> inputs = new List<PlayerInputTO>();
+
+	public override void InputsPreApply(IEnumerable<PlayerInputTO> inputs)
+	{
+		this.inputs.AddRange(inputs);
+	}
+
+	public override void InputsPostApply(IEnumerable<PlayerInputTO> inputs)
+	{
+	}
+
+	public void PopulateToTO(BattleResultTO result)
+	{
+		WorldSetup setup = base.World.Setup;
+		BattleReplayTO battleReplayTO = new BattleReplayTO();
+		this.PopulateToTO(battleReplayTO);
+		result.replay = battleReplayTO;
+		// The timestamp is the server time at the current tick minus the battle duration, which
+		// approximates when the battle started.
+		result.timestamp = (ulong)DateUtils.DateTimeToUnixMSTimestamp(base.World.ServerTimeAtTick.Subtract(ConfigUtils.GetTimeTaken(result, false)));
+		WorldPlayerInfo playerInfo = base.World.OffensiveOwner.PlayerInfo;
+		WorldPlayerInfo playerInfo2 = base.World.DefensiveOwner.PlayerInfo;
+		result.attackerName = LangLocaliseTest.PostProcessUILabel(null, playerInfo.Name, false);
+		result.attackerClide = playerInfo.Clide;
+		if (playerInfo.Faction != null && playerInfo.Faction.HasFaction())
+		{
+			result.attackerFaction = playerInfo.Faction.Faction.id;
+		}
+		if (playerInfo.Alliance != null)
+		{
+			result.attackerAlliance = playerInfo.Alliance.PopulateToTO();
+		}
+		result.defenderName = LangLocaliseTest.PostProcessUILabel(null, playerInfo2.Name, false);
+		result.defenderClide = playerInfo2.Clide;
+		if (playerInfo2.Faction != null && playerInfo2.Faction.HasFaction())
+		{
+			result.defenderFaction = playerInfo2.Faction.Faction.id;
+		}
+		if (playerInfo2.Alliance != null)
+		{
+			result.defenderAlliance = playerInfo2.Alliance.PopulateToTO();
+		}
+		if (playerInfo.Perks != null)
+		{
+			ArrayUtils.AddToArray<string>(ref result.attackerPerkIds, playerInfo.Perks.GetIds());
+		}
+		if (playerInfo2.Perks != null)
+		{
+			ArrayUtils.AddToArray<string>(ref result.defenderPerkIds, playerInfo2.Perks.GetIds());
+		}
+		if (setup is PVPWorldSetup)
+		{
+			PVPWorldSetup pVPWorldSetup = setup as PVPWorldSetup;
+			result.battleId = pVPWorldSetup.battleId;
+			result.contestNodeId = pVPWorldSetup.ContestNodeId;
+		}
+		result.type = setup.GetBattleType();
+		result.raidable = ResourceDistributionUtils.CreateRaided(setup.Raidable, base.World);
+		// Sums stolen resources per type across raided buildings, keeping mine and storage amounts
+		// separate. For example, two mines giving 100 and 50 gold yield mineAmount 150. Amounts
+		// from other building types only create the type entry.
+		foreach (RaidableBuildingTO current in result.raidable.buildings)
+		{
+			foreach (com.torvinex.wolf.config.Resource current2 in current.stolen)
+			{
+				// raided is created lazily, so it stays null when nothing was stolen. The loop
+				// below still relies on resources being an enumerable array.
+				if (result.raided == null)
+				{
+					result.raided = new RaidedTO();
+				}
+				RaidedResourceTO raidedResourceTO = null;
+				foreach (RaidedResourceTO current3 in result.raided.resources)
+				{
+					if (current2.type == current3.type)
+					{
+						raidedResourceTO = current3;
+						break;
+					}
+				}
+				if (raidedResourceTO == null)
+				{
+					RaidedResourceTO raidedResourceTO2 = new RaidedResourceTO();
+					raidedResourceTO2.type = current2.type;
+					raidedResourceTO = raidedResourceTO2;
+					ArrayUtils.AddToArray<RaidedResourceTO>(ref result.raided.resources, raidedResourceTO);
+				}
+				if (current.type == RaidableBuildingTO.RaidableBuildingType.MINE)
+				{
+					// The sum is done as uint and cast back to int, so totals above int.MaxValue
+					// wrap to negative.
+					raidedResourceTO.mineAmount = (int)((uint)raidedResourceTO.mineAmount + current2.amount);
+				}
+				else if (current.type == RaidableBuildingTO.RaidableBuildingType.STORAGE)
+				{
+					raidedResourceTO.storageAmount = (int)((uint)raidedResourceTO.storageAmount + current2.amount);
+				}
+			}
+		}
+		BattleDirector battleDirector = base.World.FindComponent<BattleDirector>();
+		if (battleDirector != null)
+		{
+			result.destruction = (float)battleDirector.GetDestructionDonePercent();
+			result.attackerWon = battleDirector.AttackerWon;
+			// Only one side's honour change is set: the defender's on a loss, the attacker's on a
+			// win.
+			if (!result.attackerWon)
+			{
+				StoredResources losingResources = setup.Rewards.LosingResources;
+				result.defenderHonourChange = losingResources.Get(ResourceType.HONOUR);
+			}
+			else
+			{
+				StoredResources winningResources = setup.Rewards.WinningResources;
+				result.attackerHonourChange = winningResources.Get(ResourceType.HONOUR);
+				// Event points are reported only on a win against a defender whose profile is a
+				// UserProfile.
+				UserProfile userProfile = (base.World.DefensiveOwner.PlayerInfo == null) ? null : (base.World.DefensiveOwner.PlayerInfo.Profile as UserProfile);
+				if (userProfile != null)
+				{
+					int eventPoints = userProfile.EventPoints.eventPoints;
+					result.beforeEventPointsBalance = eventPoints;
+					int eventPointsOrPotentialEventPoints = battleDirector.GetEventPointsOrPotentialEventPoints(true);
+					result.afterEventPointsBalance = eventPoints + eventPointsOrPotentialEventPoints;
+					result.deltaEventPoints = eventPointsOrPotentialEventPoints;
+				}
+			}
+		}
+		result.debugInfo = base.World.WorldSession.GetDebugLog();
+	}
+
+	protected override void PopulateToTO(BattleReplayTO replay)
+	{
+		base.PopulateToTO(replay);
+		replay.inputs = this.inputs.ToArray();
+		List<SurvivingBuildingTO> survivingBuildings = new List<SurvivingBuildingTO>();
+		base.World.Entities.ForEachTargetableBuilding(delegate(EntityBuilding building)
+		{
+			SurvivingBuildingTO survivingBuilding = new SurvivingBuildingTO();
+			survivingBuilding.buildingId = building.Entity.Id.ToString();
+			// Stored as a fraction of max health (0 to 1), not as a percentage.
+			survivingBuilding.healthPercentage = building.Status.Health / building.Status.MaxHealth;
+			survivingBuildings.Add(survivingBuilding);
+			return true;
+		});
+		replay.survivingBuildings = survivingBuildings.ToArray();
+	}
+}

@@ -1,0 +1,6 @@
+using wwwLib.utility;
+
+/// <summary>
+/// Receives the default pan limit and returns the limit to apply.
+/// </summary>
+public delegate float GetPanBarrierHandler(float defaultLimit);

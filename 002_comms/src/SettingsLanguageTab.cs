@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+
+public class SettingsLanguageTab : MonoBehaviour
+{
+    [Serializable]
+    public class ItemInfo
+    {
+        public string language;
+        public string imageName;
+    }
+
+    [SerializeField] private ItemInfo[] langButtonInfos;
+    [SerializeField] private UIGrid flagGrid;
+    [SerializeField] private SettingsLanguageFlag flagPrefab;
+
+    public void Start()
+    {
+        // filter out disabled languages
+        ItemInfo[] enabledLanguages = System.Array.FindAll<ItemInfo>(langButtonInfos, x =>
+        {
+            Debug.Log("Lang: " + x.language);
+            var l = Config.LangConfig.GetLanguageById(x.language);
+            return l != null && l.enabled;
+        });
+        Debug.Log(" <<<<<<<<<<<<< Flag Count: " + enabledLanguages.Length);
+        foreach (var info in enabledLanguages)
+        {
+            GameObject gameObject = (GameObject)ResourceLoader.Instantiate(flagPrefab.gameObject);
+            SettingsLanguageFlag component = gameObject.GetComponent<SettingsLanguageFlag>();
+            component.Setup(info);
+            flagGrid.AddChild(gameObject.transform);
+            // The scale is reset after parenting to the grid so the flag is drawn at its prefab
+            // size.
+            gameObject.transform.localScale = Vector3.one;
+        }
+    }
+}
