@@ -81,12 +81,16 @@ namespace Raksha.Tests
 		}
 
 		[Fact]
-		public void DerivedTypeIsBuiltThroughReadAndCreate()
+		public void DerivedTypesAreBuiltThroughReadAndCreate()
 		{
-			var read = ProtoItem.FromBytes<Shape>(new Square { size = 4 }.ToBytes());
-			Assert.IsType<Square>(read);
-			Assert.True(read.createdThroughReadAndCreate);
+			var read = ProtoItem.FromBytes<Shape>(new Circle { size = 4, radius = 2.5f }.ToBytes());
+			Assert.Equal(2.5f, Assert.IsType<Circle>(read).radius);
 			Assert.Equal(4, read.size);
+
+			var drawing = ProtoItem.FromBytes<Drawing>(new Drawing { shapes = new Shape[] { new Square { size = 1 }, new Circle { size = 2, radius = 3 } } }.ToBytes());
+			Assert.IsType<Square>(drawing.shapes[0]);
+			Assert.Equal(3f, Assert.IsType<Circle>(drawing.shapes[1]).radius);
+			Assert.Equal(2, drawing.shapes[1].size);
 		}
 	}
 
@@ -133,7 +137,6 @@ namespace Raksha.Tests
 			string square = RakshaJson.Serialize(new Square { size = 2 });
 			Assert.Contains("\"_type\":\"Raksha.Tests.Square, Assembly-CSharp\"", square);
 			Assert.Contains("\"size\":2", square);
-			Assert.DoesNotContain("createdThroughReadAndCreate", square);
 
 			string sample = RakshaJson.Serialize(new Sample { name = "keep" });
 			Assert.Contains("\"name\":\"keep\"", sample);

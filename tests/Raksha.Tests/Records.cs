@@ -88,28 +88,54 @@ namespace Raksha.Tests
 
 		public static Shape ReadAndCreate(ProtoInput _input)
 		{
-			var shape = new Square();
-			shape.Read(_input);
-			shape.createdThroughReadAndCreate = true;
-			return shape;
+			return Create<Shape>(_input);
 		}
-
-		[JsonFx.Json.JsonIgnore]
-		public bool createdThroughReadAndCreate;
 
 		protected override void ReadKey(int _key, ProtoInput _input)
 		{
-			if (_key == 1) size = _input.ReadInt(); else _input.Skip();
+			if (_key == 2) size = _input.ReadInt(); else _input.Skip();
 		}
 
 		public override void Write(ProtoOutput _output)
 		{
-			_output.Write(1, size);
+			base.Write(_output);
+			_output.Write(2, size);
 		}
 	}
 
 	public class Square : Shape
 	{
+	}
+
+	public class Circle : Shape
+	{
+		public float radius;
+
+		protected override void ReadKey(int _key, ProtoInput _input)
+		{
+			if (_key == 3) radius = _input.ReadFloat(); else base.ReadKey(_key, _input);
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+			_output.Write(3, radius);
+		}
+	}
+
+	public class Drawing : RakshaItem
+	{
+		public Shape[] shapes;
+
+		protected override void ReadKey(int _key, ProtoInput _input)
+		{
+			if (_key == 1) shapes = (Shape[])_input.ReadObjects(typeof(Shape), Shape.ReadAndCreate); else _input.Skip();
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			_output.Write(1, shapes);
+		}
 	}
 
 	public class UnitsDb : RakshaDatabase
