@@ -73,10 +73,6 @@ namespace UnityEngine
 	public class AnimationEvent
 	{
 		public string stringParameter = "";
-		public float floatParameter;
-		public int intParameter;
-		public string functionName = "";
-		public float time;
 	}
 
 	public sealed class AnimationClip : Object
@@ -106,10 +102,9 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public string name;
 		public float speed = 1f;
-		public float weight = 1f;
 		public WrapMode wrapMode;
 
-		public bool enabled
+		internal bool enabled
 		{
 			get { return m_Playing; }
 			set
@@ -119,12 +114,12 @@ namespace UnityEngine
 			}
 		}
 
-		public float length
+		internal float length
 		{
 			get { return clip.length; }
 		}
 
-		public float time
+		internal float time
 		{
 			get { return m_Playing ? m_Time + (Time.time - m_SetAt) * speed : m_Time; }
 			set
@@ -172,12 +167,19 @@ namespace UnityEngine
 		}
 	}
 
+	public enum AnimationCullingType
+	{
+		AlwaysAnimate = 0,
+		BasedOnRenderers = 1
+	}
+
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		[SerializeField] AnimationClip m_Animation;
 		[SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
 		[SerializeField] bool m_PlayAutomatically = true;
 		[SerializeField] WrapMode m_WrapMode;
+		[SerializeField] AnimationCullingType m_CullingType;
 		Dictionary<string, AnimationState> m_States;
 
 		public AnimationClip clip
@@ -192,10 +194,15 @@ namespace UnityEngine
 			set { m_PlayAutomatically = value; }
 		}
 
-		public WrapMode wrapMode
+		internal WrapMode wrapMode
 		{
 			get { return m_WrapMode; }
-			set { m_WrapMode = value; }
+		}
+
+		public AnimationCullingType cullingType
+		{
+			get { return m_CullingType; }
+			set { m_CullingType = value; }
 		}
 
 		Dictionary<string, AnimationState> States
@@ -234,16 +241,6 @@ namespace UnityEngine
 		{
 			AnimationState state = this[name];
 			return state == null ? null : state.clip;
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			States[newName] = new AnimationState(this, clip, newName);
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
 		}
 
 		public bool isPlaying
@@ -297,11 +294,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
 		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
@@ -316,26 +308,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState state = this[name];
-			if (state != null)
-			{
-				state.enabled = false;
-				state.time = 0f;
-			}
-		}
-
 		public void Rewind()
 		{
 			foreach (AnimationState s in States.Values)
 			{
 				s.time = 0f;
 			}
-		}
-
-		public void Sample()
-		{
 		}
 
 		public IEnumerator GetEnumerator()
@@ -357,14 +335,6 @@ namespace UnityEngine
 	{
 		public string name = "";
 		public AnimatorControllerParameterType type;
-		public float defaultFloat;
-		public int defaultInt;
-		public bool defaultBool;
-
-		public int nameHash
-		{
-			get { return name.GetHashCode(); }
-		}
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -448,11 +418,6 @@ namespace UnityEngine
 			get { return (object)m_Controller != null ? (AnimatorControllerParameter[])m_Controller.Parameters.Clone() : new AnimatorControllerParameter[0]; }
 		}
 
-		public int parameterCount
-		{
-			get { return parameters.Length; }
-		}
-
 		AnimatorControllerParameter Find(string name, AnimatorControllerParameterType type)
 		{
 			if ((object)m_Controller != null)
@@ -480,49 +445,9 @@ namespace UnityEngine
 			}
 		}
 
-		object Get(string name, AnimatorControllerParameterType type)
-		{
-			AnimatorControllerParameter p = Find(name, type);
-			if (p == null)
-			{
-				return null;
-			}
-			object value;
-			if (m_Values.TryGetValue(name, out value))
-			{
-				return value;
-			}
-			switch (type)
-			{
-			case AnimatorControllerParameterType.Float:
-				return p.defaultFloat;
-			case AnimatorControllerParameterType.Int:
-				return p.defaultInt;
-			default:
-				return p.defaultBool;
-			}
-		}
-
 		public void SetFloat(string name, float value)
 		{
 			Set(name, AnimatorControllerParameterType.Float, value);
-		}
-
-		public float GetFloat(string name)
-		{
-			object v = Get(name, AnimatorControllerParameterType.Float);
-			return v == null ? 0f : (float)v;
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			Set(name, AnimatorControllerParameterType.Int, value);
-		}
-
-		public int GetInteger(string name)
-		{
-			object v = Get(name, AnimatorControllerParameterType.Int);
-			return v == null ? 0 : (int)v;
 		}
 
 		public void SetBool(string name, bool value)
@@ -532,8 +457,8 @@ namespace UnityEngine
 
 		public bool GetBool(string name)
 		{
-			object v = Get(name, AnimatorControllerParameterType.Bool);
-			return v != null && (bool)v;
+			object value;
+			return Find(name, AnimatorControllerParameterType.Bool) != null && m_Values.TryGetValue(name, out value) && (bool)value;
 		}
 
 		public void SetTrigger(string name)
@@ -541,20 +466,18 @@ namespace UnityEngine
 			Set(name, AnimatorControllerParameterType.Trigger, true);
 		}
 
-		public void ResetTrigger(string name)
-		{
-			Set(name, AnimatorControllerParameterType.Trigger, false);
-		}
-
 		/// <summary>Steps the state machine: with no states to move through, triggers set before are used up.</summary>
 		public void Update(float deltaTime)
 		{
-			foreach (string key in new List<string>(m_Values.Keys))
+			if ((object)m_Controller == null)
 			{
-				AnimatorControllerParameter p = Find(key, AnimatorControllerParameterType.Trigger);
-				if (p != null)
+				return;
+			}
+			foreach (AnimatorControllerParameter p in m_Controller.Parameters)
+			{
+				if (p.type == AnimatorControllerParameterType.Trigger)
 				{
-					m_Values[key] = false;
+					m_Values.Remove(p.name);
 				}
 			}
 		}
@@ -567,10 +490,6 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name)
-		{
-			return new Shader { name = name };
-		}
 	}
 
 	public class Texture : Object
@@ -578,41 +497,28 @@ namespace UnityEngine
 		[SerializeField] internal int m_Width;
 		[SerializeField] internal int m_Height;
 
-		public virtual int width
+		public int width
 		{
 			get { return m_Width; }
-			set { m_Width = value; }
 		}
 
-		public virtual int height
+		public int height
 		{
 			get { return m_Height; }
-			set { m_Height = value; }
 		}
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
 		ARGB32 = 5
 	}
 
 	public class Texture2D : Texture
 	{
-		public readonly TextureFormat format;
-
-		public Texture2D(int width, int height)
-			: this(width, height, TextureFormat.RGBA32, true, false)
-		{
-		}
-
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
 		{
 			m_Width = width;
 			m_Height = height;
-			format = textureFormat;
 		}
 
 		/// <summary>Copies pixels from the active render target; headless, there are none to copy.</summary>
@@ -629,13 +535,10 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 
-		public readonly int depth;
-
-		public RenderTexture(int width, int height, int depth)
+		internal RenderTexture(int width, int height)
 		{
 			m_Width = width;
 			m_Height = height;
-			this.depth = depth;
 		}
 
 		public static RenderTexture GetTemporary(int width, int height)
@@ -645,7 +548,7 @@ namespace UnityEngine
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
 		{
-			return new RenderTexture(width, height, depthBuffer);
+			return new RenderTexture(width, height);
 		}
 
 		public static void ReleaseTemporary(RenderTexture temp)
@@ -665,19 +568,12 @@ namespace UnityEngine
 	{
 		[SerializeField] Shader m_Shader;
 		[SerializeField] Texture m_MainTexture;
-		[SerializeField] Color m_Color = Color.white;
 		readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
 
-		public Material(Shader shader)
-		{
-			m_Shader = shader;
-		}
-
-		public Material(Material source)
+		internal Material(Material source)
 		{
 			m_Shader = source.m_Shader;
 			m_MainTexture = source.m_MainTexture;
-			m_Color = source.m_Color;
 			foreach (KeyValuePair<string, object> p in source.m_Properties)
 			{
 				m_Properties[p.Key] = p.Value;
@@ -697,12 +593,6 @@ namespace UnityEngine
 			set { m_MainTexture = value; }
 		}
 
-		public Color color
-		{
-			get { return m_Color; }
-			set { m_Color = value; }
-		}
-
 		public void SetTexture(string name, Texture value)
 		{
 			if (name == "_MainTex")
@@ -712,21 +602,9 @@ namespace UnityEngine
 			m_Properties[name] = value;
 		}
 
-		public Texture GetTexture(string name)
-		{
-			object v;
-			return name == "_MainTex" ? m_MainTexture : m_Properties.TryGetValue(name, out v) ? v as Texture : null;
-		}
-
 		public void SetVector(string name, Vector4 value)
 		{
 			m_Properties[name] = value;
-		}
-
-		public Vector4 GetVector(string name)
-		{
-			object v;
-			return m_Properties.TryGetValue(name, out v) && v is Vector4 ? (Vector4)v : Vector4.zero;
 		}
 	}
 
@@ -741,7 +619,6 @@ namespace UnityEngine
 		public Bounds bounds
 		{
 			get { return m_Bounds; }
-			set { m_Bounds = value; }
 		}
 	}
 
@@ -798,12 +675,6 @@ namespace UnityEngine
 				m_Materials[0] = value;
 			}
 		}
-
-		public Material sharedMaterial
-		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { material = value; }
-		}
 	}
 
 	public sealed class SpriteRenderer : Renderer
@@ -824,13 +695,11 @@ namespace UnityEngine
 		public Mesh sharedMesh
 		{
 			get { return m_Mesh; }
-			set { m_Mesh = value; }
 		}
 
 		public Mesh mesh
 		{
 			get { return m_Mesh; }
-			set { m_Mesh = value; }
 		}
 	}
 
@@ -845,7 +714,7 @@ namespace UnityEngine
 			set { m_FieldOfView = value; }
 		}
 
-		public float aspect
+		float aspect
 		{
 			get { return (float)Screen.width / Screen.height; }
 		}
@@ -855,7 +724,7 @@ namespace UnityEngine
 		{
 			Transform t = transform;
 			Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
-			float h = 2f * Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+			float h = 2f * (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
 			if (local.z == 0f)
 			{
 				return new Vector3(0.5f, 0.5f, 0f);
@@ -875,22 +744,12 @@ namespace UnityEngine
 			set { m_EnableEmission = value; }
 		}
 
-		public bool isPlaying
-		{
-			get { return m_Playing; }
-		}
-
 		public void Play()
 		{
 			m_Playing = true;
 		}
 
 		public void Pause()
-		{
-			m_Playing = false;
-		}
-
-		public void Stop()
 		{
 			m_Playing = false;
 		}
@@ -909,8 +768,6 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
 	}
 
 	public static class GL
@@ -986,13 +843,8 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption
 	{
-		internal readonly string m_Kind;
-		internal readonly float m_Value;
-
-		internal GUILayoutOption(string kind, float value)
+		internal GUILayoutOption()
 		{
-			m_Kind = kind;
-			m_Value = value;
 		}
 	}
 
@@ -1000,12 +852,12 @@ namespace UnityEngine
 	{
 		public static GUILayoutOption Width(float width)
 		{
-			return new GUILayoutOption("width", width);
+			return new GUILayoutOption();
 		}
 
 		public static GUILayoutOption Height(float height)
 		{
-			return new GUILayoutOption("height", height);
+			return new GUILayoutOption();
 		}
 
 		public static bool Button(string text, params GUILayoutOption[] options)
@@ -1029,14 +881,6 @@ namespace UnityEngine
 		{
 		}
 
-		public static void EndHorizontal()
-		{
-		}
-
-		public static void BeginVertical(params GUILayoutOption[] options)
-		{
-		}
-
 		public static void EndVertical()
 		{
 		}
@@ -1052,13 +896,11 @@ namespace UnityEngine
 	/// </summary>
 	public class WWW : IDisposable
 	{
-		readonly string m_Url;
 		byte[] m_Bytes;
 		string m_Error;
 
 		public WWW(string url)
 		{
-			m_Url = url;
 			if (url.StartsWith("file://"))
 			{
 				string path = Uri.UnescapeDataString(url.Substring("file://".Length));
@@ -1075,11 +917,6 @@ namespace UnityEngine
 			{
 				m_Error = "Cannot connect to destination host";
 			}
-		}
-
-		public string url
-		{
-			get { return m_Url; }
 		}
 
 		public bool isDone
@@ -1100,11 +937,6 @@ namespace UnityEngine
 		public byte[] bytes
 		{
 			get { return m_Bytes ?? new byte[0]; }
-		}
-
-		public string text
-		{
-			get { return m_Bytes == null ? "" : System.Text.Encoding.UTF8.GetString(m_Bytes); }
 		}
 
 		public void Dispose()

@@ -36,11 +36,6 @@ namespace UnityEngine
 			public float repeat;
 		}
 
-		public static bool QuitRequested
-		{
-			get { return s_QuitRequested; }
-		}
-
 		internal static void RequestQuit()
 		{
 			s_QuitRequested = true;
@@ -62,20 +57,6 @@ namespace UnityEngine
 			{
 				RunFrame();
 			}
-		}
-
-		/// <summary>Runs frames until the condition holds or Application.Quit is called, at most maxFrames; true if it held.</summary>
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames && !s_QuitRequested; i++)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				RunFrame();
-			}
-			return condition();
 		}
 
 		/// <summary>Runs one frame.</summary>
@@ -271,7 +252,7 @@ namespace UnityEngine
 			get { return s_Time; }
 		}
 
-		public static float unscaledTime
+		internal static float unscaledTime
 		{
 			get { return s_UnscaledTime; }
 		}
@@ -364,8 +345,6 @@ namespace UnityEngine
 		{
 			get { return m_IsDone ? 1f : m_Progress; }
 		}
-
-		public bool allowSceneActivation = true;
 
 		internal void Complete()
 		{
@@ -553,7 +532,7 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogException(Exception exception)
+		internal static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
 		}
