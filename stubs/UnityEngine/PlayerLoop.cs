@@ -10,9 +10,10 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The player's frame loop, run by the host and the tests. Each frame: Start for scripts not
-	/// started yet, Update, due Invokes, coroutines, LateUpdate, due Destroys, then coroutines
-	/// waiting for the end of the frame. Time advances by <see cref="FrameStep"/> each frame;
-	/// with <see cref="Realtime"/> the loop also waits so that frames keep pace with the clock.
+	/// started yet, FixedUpdate for each fixed step (0.02 s) the frame's time passed, Update, due
+	/// Invokes, coroutines, LateUpdate, due Destroys, then coroutines waiting for the end of the
+	/// frame. Time advances by <see cref="FrameStep"/> each frame; with <see cref="Realtime"/> set,
+	/// the loop also waits so that frames keep pace with the wall clock.
 	/// </summary>
 	public static class PlayerLoop
 	{
@@ -73,6 +74,16 @@ namespace UnityEngine
 			}
 			SceneLoads.Step();
 			StartPending();
+			while (Time.StepFixed())
+			{
+				foreach (MonoBehaviour b in s_Behaviours.ToArray())
+				{
+					if (b.m_Started && b.isActiveAndEnabled)
+					{
+						Messages.Call(b, "FixedUpdate");
+					}
+				}
+			}
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 			{
 				if (b.m_Started && b.isActiveAndEnabled)
@@ -93,13 +104,6 @@ namespace UnityEngine
 			Coroutines.ResumeFrame(true);
 			if (s_QuitRequested)
 			{
-				foreach (MonoBehaviour b in s_Behaviours.ToArray())
-				{
-					if (b.m_Awoken && !b.m_Destroyed)
-					{
-						Messages.Call(b, "OnApplicationQuit");
-					}
-				}
 				PlayerPrefs.Save();
 			}
 		}
@@ -244,6 +248,8 @@ namespace UnityEngine
 		static float s_UnscaledDeltaTime;
 		static float s_Realtime;
 		static int s_FrameCount;
+		static float s_FixedTime;
+		const float FixedStep = 0.02f;
 
 		public static float timeScale = 1f;
 
@@ -288,8 +294,20 @@ namespace UnityEngine
 			s_Realtime += step;
 		}
 
+		/// <summary>Moves fixed time on by one step if the frame's time has reached it.</summary>
+		internal static bool StepFixed()
+		{
+			if (s_FixedTime + FixedStep > s_Time)
+			{
+				return false;
+			}
+			s_FixedTime += FixedStep;
+			return true;
+		}
+
 		internal static void Reset()
 		{
+			s_FixedTime = 0f;
 			s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = s_Realtime = 0f;
 			s_FrameCount = 0;
 			timeScale = 1f;
@@ -539,7 +557,7 @@ namespace UnityEngine
 
 		static void Write(LogType type, object message)
 		{
-			Write(type, message == null ? "Null" : message.ToString(), Environment.StackTrace);
+			Write(type, message == null ? "Null" : message.ToString(), null);
 		}
 
 		static void Write(LogType type, string text, string stackTrace)
@@ -555,7 +573,7 @@ namespace UnityEngine
 					Console.Error.WriteLine(type + ": " + text);
 				}
 			}
-			Application.RaiseLog(text, stackTrace ?? "", type);
+			Application.RaiseLog(text, stackTrace, type);
 		}
 	}
 }
