@@ -13,16 +13,21 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public bool InRangeInclusive(int value)
+		{
+			return value >= min && value <= max;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: min
 				case 1: {
-					this.min = _input.ReadInt();
+					this.min = _input.ReadIntZ();
 					break;
 				}
 				// field: max
 				case 2: {
-					this.max = _input.ReadInt();
+					this.max = _input.ReadIntZ();
 					break;
 				}
 				default: {
@@ -36,10 +41,10 @@ namespace com.torvinex.wolf.config
 		public override void Write(ProtoOutput _output)
 		{
 			if (this.min != 0) {
-				_output.Write(1, this.min);
+				_output.WriteZ(1, this.min);
 			}
 			if (this.max != 0) {
-				_output.Write(2, this.max);
+				_output.WriteZ(2, this.max);
 			}
 		}
 	}

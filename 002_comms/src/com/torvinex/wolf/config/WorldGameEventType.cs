@@ -1,0 +1,7 @@
+namespace com.torvinex.wolf.config
+{
+	public enum WorldGameEventType
+	{
+		levelstart = 0
+	}
+}

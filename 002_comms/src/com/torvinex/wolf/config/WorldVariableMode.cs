@@ -1,0 +1,9 @@
+namespace com.torvinex.wolf.config
+{
+	public enum WorldVariableMode
+	{
+		set = 0,
+		add = 1,
+		max = 2
+	}
+}
