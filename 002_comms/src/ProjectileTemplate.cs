@@ -1,0 +1,264 @@
+using System;
+using raksha;
+using JsonFx.Json;
+using com.torvinex.wolf.config;
+
+public class ProjectileTemplate : EntityTemplate {
+
+	// Members
+	public ProjectileType projectileType;
+	public FlightPathRocket flightPath;
+	public EntityCombatAbilitiesTemplate combatAbilities;
+	public string spawnVfx_id = "";
+	public string hitVfx_id = "";
+	public string missVfx_id = "";
+	public string vfxPool_id = "";
+	public FactionPrefab[] spawnVFXFactionPrefab = new FactionPrefab[0];
+	public FactionPrefab[] hitVFXFactionPrefab = new FactionPrefab[0];
+	public DamageInfo payloadDamage;
+	public bool isLandmine;
+	public float landmineExplodeTime;
+	public float missChance;
+	public FloatRange missRadius;
+	public float targetOffset;
+	public float targetOffsetDegrees;
+	public float targetOffsetLinear;
+	public bool fixedDegree;
+	public bool fixedLinear;
+	public float focusHeight;
+	public float focusHeightDistance;
+
+	private UnityAsset _spawnVfx;
+
+	[JsonIgnore]
+	public UnityAsset spawnVfx
+	{
+		get {
+			if (_IsPropertyDirty(_spawnVfx, spawnVfx_id)) {
+				_spawnVfx = GetDb<GameConfig>().GetUnityAssetById(spawnVfx_id);
+			}
+			return _spawnVfx;
+		}
+	}
+
+	private UnityAsset _hitVfx;
+
+	[JsonIgnore]
+	public UnityAsset hitVfx
+	{
+		get {
+			if (_IsPropertyDirty(_hitVfx, hitVfx_id)) {
+				_hitVfx = GetDb<GameConfig>().GetUnityAssetById(hitVfx_id);
+			}
+			return _hitVfx;
+		}
+	}
+
+	private UnityAsset _missVfx;
+
+	[JsonIgnore]
+	public UnityAsset missVfx
+	{
+		get {
+			if (_IsPropertyDirty(_missVfx, missVfx_id)) {
+				_missVfx = GetDb<GameConfig>().GetUnityAssetById(missVfx_id);
+			}
+			return _missVfx;
+		}
+	}
+
+	private AssetPoolConfig _vfxPool;
+
+	[JsonIgnore]
+	public AssetPoolConfig vfxPool
+	{
+		get {
+			if (_IsPropertyDirty(_vfxPool, vfxPool_id)) {
+				_vfxPool = GetDb<GameConfig>().GetPoolById(vfxPool_id);
+			}
+			return _vfxPool;
+		}
+	}
+
+	public ProjectileTemplate()
+	{
+	}
+
+	protected override void ReadKey(int _key, ProtoInput _input) {
+		switch (_key) {
+			// field: projectileType
+			case 8: {
+				this.projectileType = (ProjectileType)_input.ReadInt();
+				break;
+			}
+			// field: flightPath
+			case 9: {
+				this.flightPath = (FlightPathRocket)_input.ReadObject(typeof(FlightPathRocket));
+				break;
+			}
+			// field: combatAbilities
+			case 10: {
+				this.combatAbilities = (EntityCombatAbilitiesTemplate)_input.ReadObject(typeof(EntityCombatAbilitiesTemplate));
+				break;
+			}
+			// field: spawnVfx_id
+			case 11: {
+				this.spawnVfx_id = _input.ReadString();
+				break;
+			}
+			// field: hitVfx_id
+			case 12: {
+				this.hitVfx_id = _input.ReadString();
+				break;
+			}
+			// field: missVfx_id
+			case 13: {
+				this.missVfx_id = _input.ReadString();
+				break;
+			}
+			// field: vfxPool_id
+			case 14: {
+				this.vfxPool_id = _input.ReadString();
+				break;
+			}
+			// field: spawnVFXFactionPrefab
+			case 15: {
+				this.spawnVFXFactionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab));
+				break;
+			}
+			// field: hitVFXFactionPrefab
+			case 16: {
+				this.hitVFXFactionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab));
+				break;
+			}
+			// field: payloadDamage
+			case 17: {
+				this.payloadDamage = (DamageInfo)_input.ReadObject(typeof(DamageInfo));
+				break;
+			}
+			// field: isLandmine
+			case 18: {
+				this.isLandmine = _input.ReadBool();
+				break;
+			}
+			// field: landmineExplodeTime
+			case 19: {
+				this.landmineExplodeTime = _input.ReadFloat();
+				break;
+			}
+			// field: missChance
+			case 20: {
+				this.missChance = _input.ReadFloat();
+				break;
+			}
+			// field: missRadius
+			case 21: {
+				this.missRadius = (FloatRange)_input.ReadObject(typeof(FloatRange));
+				break;
+			}
+			// field: targetOffset
+			case 22: {
+				this.targetOffset = _input.ReadFloat();
+				break;
+			}
+			// field: targetOffsetDegrees
+			case 23: {
+				this.targetOffsetDegrees = _input.ReadFloat();
+				break;
+			}
+			// field: targetOffsetLinear
+			case 24: {
+				this.targetOffsetLinear = _input.ReadFloat();
+				break;
+			}
+			// field: fixedDegree
+			case 25: {
+				this.fixedDegree = _input.ReadBool();
+				break;
+			}
+			// field: fixedLinear
+			case 26: {
+				this.fixedLinear = _input.ReadBool();
+				break;
+			}
+			// field: focusHeight
+			case 27: {
+				this.focusHeight = _input.ReadFloat();
+				break;
+			}
+			// field: focusHeightDistance
+			case 28: {
+				this.focusHeightDistance = _input.ReadFloat();
+				break;
+			}
+			default: {
+				base.ReadKey(_key, _input);
+				break;
+			}
+		} // switch
+	}
+
+	public override void Write(ProtoOutput _output)
+	{
+		base.Write(_output);
+		if (this.projectileType != default(ProjectileType)) {
+			_output.Write(8, (int)this.projectileType);
+		}
+		if (this.flightPath != null) {
+			_output.Write(9, this.flightPath);
+		}
+		if (this.combatAbilities != null) {
+			_output.Write(10, this.combatAbilities);
+		}
+		if (!string.IsNullOrEmpty(this.spawnVfx_id)) {
+			_output.Write(11, this.spawnVfx_id);
+		}
+		if (!string.IsNullOrEmpty(this.hitVfx_id)) {
+			_output.Write(12, this.hitVfx_id);
+		}
+		if (!string.IsNullOrEmpty(this.missVfx_id)) {
+			_output.Write(13, this.missVfx_id);
+		}
+		if (!string.IsNullOrEmpty(this.vfxPool_id)) {
+			_output.Write(14, this.vfxPool_id);
+		}
+		_output.Write(15, this.spawnVFXFactionPrefab);
+		_output.Write(16, this.hitVFXFactionPrefab);
+		if (this.payloadDamage != null) {
+			_output.Write(17, this.payloadDamage);
+		}
+		if (this.isLandmine) {
+			_output.Write(18, this.isLandmine);
+		}
+		if (this.landmineExplodeTime != 0) {
+			_output.Write(19, this.landmineExplodeTime);
+		}
+		if (this.missChance != 0) {
+			_output.Write(20, this.missChance);
+		}
+		if (this.missRadius != null) {
+			_output.Write(21, this.missRadius);
+		}
+		if (this.targetOffset != 0) {
+			_output.Write(22, this.targetOffset);
+		}
+		if (this.targetOffsetDegrees != 0) {
+			_output.Write(23, this.targetOffsetDegrees);
+		}
+		if (this.targetOffsetLinear != 0) {
+			_output.Write(24, this.targetOffsetLinear);
+		}
+		if (this.fixedDegree) {
+			_output.Write(25, this.fixedDegree);
+		}
+		if (this.fixedLinear) {
+			_output.Write(26, this.fixedLinear);
+		}
+		if (this.focusHeight != 0) {
+			_output.Write(27, this.focusHeight);
+		}
+		if (this.focusHeightDistance != 0) {
+			_output.Write(28, this.focusHeightDistance);
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using raksha;
+using JsonFx.Json;
+
+namespace com.torvinex.wolf.config
+{
+	public class CombinerLevelTemplate : EntityTemplate {
+
+		// Members
+		public string combiner_id = "";
+		public int stars;
+		public Resource[] costs = new Resource[0];
+		public int upgradeSecs;
+		public int offensivePower;
+		public float damageMultiplier;
+		public AttachmentSocketTemplate[] attachments = new AttachmentSocketTemplate[0];
+
+		private CombinerIdentity _combiner;
+
+		[JsonIgnore]
+		public CombinerIdentity combiner
+		{
+			get {
+				if (_IsPropertyDirty(_combiner, combiner_id)) {
+					_combiner = GetDb<GameConfig>().GetCombinerIdentityById(combiner_id);
+				}
+				return _combiner;
+			}
+		}
+
+		public CombinerLevelTemplate()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: combiner_id
+				case 8: {
+					this.combiner_id = _input.ReadString();
+					break;
+				}
+				// field: stars
+				case 9: {
+					this.stars = _input.ReadInt();
+					break;
+				}
+				// field: costs
+				case 10: {
+					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
+					break;
+				}
+				// field: upgradeSecs
+				case 11: {
+					this.upgradeSecs = _input.ReadInt();
+					break;
+				}
+				// field: offensivePower
+				case 12: {
+					this.offensivePower = _input.ReadInt();
+					break;
+				}
+				// field: damageMultiplier
+				case 13: {
+					this.damageMultiplier = _input.ReadFloat();
+					break;
+				}
+				// field: attachments
+				case 14: {
+					this.attachments = (AttachmentSocketTemplate[])_input.ReadObjects(typeof(AttachmentSocketTemplate));
+					break;
+				}
+				default: {
+					base.ReadKey(_key, _input);
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+			if (!string.IsNullOrEmpty(this.combiner_id)) {
+				_output.Write(8, this.combiner_id);
+			}
+			if (this.stars != 0) {
+				_output.Write(9, this.stars);
+			}
+			_output.Write(10, this.costs);
+			if (this.upgradeSecs != 0) {
+				_output.Write(11, this.upgradeSecs);
+			}
+			if (this.offensivePower != 0) {
+				_output.Write(12, this.offensivePower);
+			}
+			if (this.damageMultiplier != 0) {
+				_output.Write(13, this.damageMultiplier);
+			}
+			_output.Write(14, this.attachments);
+		}
+	}
+}

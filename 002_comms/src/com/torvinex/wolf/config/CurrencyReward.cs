@@ -1,0 +1,37 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.config
+{
+	public class CurrencyReward : BaseReward {
+
+		// Members
+		public Resource resource;
+
+		public CurrencyReward()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: resource
+				case 3: {
+					this.resource = (Resource)_input.ReadObject(typeof(Resource));
+					break;
+				}
+				default: {
+					base.ReadKey(_key, _input);
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+			if (this.resource != null) {
+				_output.Write(3, this.resource);
+			}
+		}
+	}
+}

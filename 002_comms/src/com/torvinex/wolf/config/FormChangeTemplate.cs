@@ -1,0 +1,28 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.config
+{
+	public class FormChangeTemplate : RakshaItem {
+
+		// Members
+
+		public FormChangeTemplate()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+		}
+	}
+}

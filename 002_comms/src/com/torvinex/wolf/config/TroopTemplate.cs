@@ -1,0 +1,136 @@
+using System;
+using raksha;
+using JsonFx.Json;
+using System.Collections.Generic;
+
+namespace com.torvinex.wolf.config
+{
+	public class TroopTemplate : EntityTemplate {
+
+		// Members
+		public string troopUpgradePath_id = "";
+		public int xpRequired;
+		public TroopStage troopStage;
+		public Resource[] costs = new Resource[0];
+		public BaseReward[] upgradeRewards = new BaseReward[0];
+		public int offensivePower;
+		public float damageMultiplier;
+		public string abilityAfterEntrance_id = "";
+
+		private TroopUpgradePath _troopUpgradePath;
+
+		[JsonIgnore]
+		public TroopUpgradePath troopUpgradePath
+		{
+			get {
+				if (_IsPropertyDirty(_troopUpgradePath, troopUpgradePath_id)) {
+					_troopUpgradePath = GetDb<GameConfig>().GetTroopUpgradePathById(troopUpgradePath_id);
+				}
+				return _troopUpgradePath;
+			}
+		}
+
+		private AbilityTemplate _abilityAfterEntrance;
+
+		[JsonIgnore]
+		public AbilityTemplate abilityAfterEntrance
+		{
+			get {
+				if (_IsPropertyDirty(_abilityAfterEntrance, abilityAfterEntrance_id)) {
+					_abilityAfterEntrance = GetDb<GameConfig>().GetAbilityById(abilityAfterEntrance_id);
+				}
+				return _abilityAfterEntrance;
+			}
+		}
+
+		public TroopTemplate()
+		{
+		}
+
+		public List<TroopTemplate> GetAllLevelsBelow()
+		{
+			var levels = new List<TroopTemplate>();
+			foreach (var troop in GetDb<GameConfig>().troops) {
+				if (troop != null && troop.troopUpgradePath_id == troopUpgradePath_id && troop.level <= level) {
+					levels.Add(troop);
+				}
+			}
+			levels.Sort((a, b) => b.level - a.level);
+			return levels;
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: troopUpgradePath_id
+				case 8: {
+					this.troopUpgradePath_id = _input.ReadString();
+					break;
+				}
+				// field: xpRequired
+				case 9: {
+					this.xpRequired = _input.ReadInt();
+					break;
+				}
+				// field: troopStage
+				case 10: {
+					this.troopStage = (TroopStage)_input.ReadObject(typeof(TroopStage));
+					break;
+				}
+				// field: costs
+				case 11: {
+					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
+					break;
+				}
+				// field: upgradeRewards
+				case 12: {
+					this.upgradeRewards = (BaseReward[])_input.ReadObjects(typeof(BaseReward), BaseReward.ReadAndCreate);
+					break;
+				}
+				// field: offensivePower
+				case 13: {
+					this.offensivePower = _input.ReadInt();
+					break;
+				}
+				// field: damageMultiplier
+				case 14: {
+					this.damageMultiplier = _input.ReadFloat();
+					break;
+				}
+				// field: abilityAfterEntrance_id
+				case 15: {
+					this.abilityAfterEntrance_id = _input.ReadString();
+					break;
+				}
+				default: {
+					base.ReadKey(_key, _input);
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+			if (!string.IsNullOrEmpty(this.troopUpgradePath_id)) {
+				_output.Write(8, this.troopUpgradePath_id);
+			}
+			if (this.xpRequired != 0) {
+				_output.Write(9, this.xpRequired);
+			}
+			if (this.troopStage != null) {
+				_output.Write(10, this.troopStage);
+			}
+			_output.Write(11, this.costs);
+			_output.Write(12, this.upgradeRewards);
+			if (this.offensivePower != 0) {
+				_output.Write(13, this.offensivePower);
+			}
+			if (this.damageMultiplier != 0) {
+				_output.Write(14, this.damageMultiplier);
+			}
+			if (!string.IsNullOrEmpty(this.abilityAfterEntrance_id)) {
+				_output.Write(15, this.abilityAfterEntrance_id);
+			}
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using raksha;
+using JsonFx.Json;
+
+namespace com.torvinex.wolf.config
+{
+	public class TroopUnlockReward : BaseReward {
+
+		// Members
+		public string troopUpgradePath_id = "";
+
+		private TroopUpgradePath _troopUpgradePath;
+
+		[JsonIgnore]
+		public TroopUpgradePath troopUpgradePath
+		{
+			get {
+				if (_IsPropertyDirty(_troopUpgradePath, troopUpgradePath_id)) {
+					_troopUpgradePath = GetDb<GameConfig>().GetTroopUpgradePathById(troopUpgradePath_id);
+				}
+				return _troopUpgradePath;
+			}
+		}
+
+		public TroopUnlockReward()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: troopUpgradePath_id
+				case 3: {
+					this.troopUpgradePath_id = _input.ReadString();
+					break;
+				}
+				default: {
+					base.ReadKey(_key, _input);
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+			if (!string.IsNullOrEmpty(this.troopUpgradePath_id)) {
+				_output.Write(3, this.troopUpgradePath_id);
+			}
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.config
+{
+	public class WorldEvent : DerivedRakshaItem {
+
+		// Members
+
+		public WorldEvent()
+		{
+		}
+
+		public static WorldEvent ReadAndCreate(ProtoInput _input) {
+			return Create<WorldEvent>(_input);
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			base.Write(_output);
+		}
+	}
+}
