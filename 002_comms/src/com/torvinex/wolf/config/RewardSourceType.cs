@@ -2,7 +2,6 @@ namespace com.torvinex.wolf.config
 {
 	public enum RewardSourceType
 	{
-		None = 0,
 		Building = 1,
 		BUILDING_UPGRADE = Building,
 		TROOP_UPGRADE = 2,

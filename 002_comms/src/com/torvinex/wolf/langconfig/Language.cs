@@ -1,0 +1,47 @@
+using System;
+using raksha;
+using com.torvinex.wolf.config;
+
+namespace com.torvinex.wolf.langconfig
+{
+	public class Language : RakshaItem {
+
+		// Members
+		public string id = "";
+		public bool enabled;
+
+		public Language()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: id
+				case 1: {
+					this.id = _input.ReadString();
+					break;
+				}
+				// field: enabled
+				case 2: {
+					this.enabled = _input.ReadBool();
+					break;
+				}
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(this.id)) {
+				_output.Write(1, this.id);
+			}
+			if (this.enabled) {
+				_output.Write(2, this.enabled);
+			}
+		}
+	}
+}
