@@ -273,7 +273,7 @@ namespace comms
 				{
 					// A failed batch that holds only a PreSync request is treated as "no user"
 					// rather than an error, so the network stays up.
-					bool isPreSync = batch.Count == 1 && batch.First().type == ReqRepType.PreSyncRq;
+					bool isPreSync = batch.Count == 1 && batch.First().type == com.torvinex.wolf.commands.ReqRepType.PreSyncRq;
 					if (isPreSync )
 					{
 						WolfServiceReq preSyncRequest = batch.First();

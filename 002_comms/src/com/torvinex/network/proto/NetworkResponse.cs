@@ -1,0 +1,7 @@
+namespace com.torvinex.network.proto
+{
+	public class NetworkResponse {
+		public ServerClientMessageHeader header;
+		public byte[] payload;
+	}
+}

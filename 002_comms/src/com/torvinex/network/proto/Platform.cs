@@ -1,0 +1,7 @@
+namespace com.torvinex.network.proto
+{
+	public enum Platform
+	{
+		ios = 0
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.torvinex.rpc.userservice
+{
+	public enum ReqRepStatus
+	{
+		SUCCESS = 0
+	}
+}

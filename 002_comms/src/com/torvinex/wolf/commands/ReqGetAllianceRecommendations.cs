@@ -1,0 +1,26 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.commands
+{
+	public class ReqGetAllianceRecommendations : RakshaItem {
+
+		public ReqGetAllianceRecommendations()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+		}
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.commands
+{
+	public class ReqReconcileEliteStage : RakshaItem {
+
+		// Members
+		public string contestId = "";
+		public string stageId = "";
+
+		public ReqReconcileEliteStage()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: contestId
+				case 1: {
+					this.contestId = _input.ReadString();
+					break;
+				}
+				// field: stageId
+				case 2: {
+					this.stageId = _input.ReadString();
+					break;
+				}
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(this.contestId)) {
+				_output.Write(1, this.contestId);
+			}
+			if (!string.IsNullOrEmpty(this.stageId)) {
+				_output.Write(2, this.stageId);
+			}
+		}
+	}
+}

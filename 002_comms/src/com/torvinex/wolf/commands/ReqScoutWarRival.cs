@@ -1,0 +1,46 @@
+using System;
+using raksha;
+
+namespace com.torvinex.wolf.commands
+{
+	public class ReqScoutWarRival : RakshaItem {
+
+		// Members
+		public string clide = "";
+		public string contestNodeId = "";
+
+		public ReqScoutWarRival()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: clide
+				case 1: {
+					this.clide = _input.ReadString();
+					break;
+				}
+				// field: contestNodeId
+				case 2: {
+					this.contestNodeId = _input.ReadString();
+					break;
+				}
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(this.clide)) {
+				_output.Write(1, this.clide);
+			}
+			if (!string.IsNullOrEmpty(this.contestNodeId)) {
+				_output.Write(2, this.contestNodeId);
+			}
+		}
+	}
+}

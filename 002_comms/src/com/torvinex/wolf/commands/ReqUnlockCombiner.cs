@@ -1,0 +1,56 @@
+using System;
+using com.torvinex.wolf.config;
+using raksha;
+
+namespace com.torvinex.wolf.commands
+{
+	public class ReqUnlockCombiner : RakshaItem {
+
+		// Members
+		public string combinerId = "";
+		public long startTime;
+		public Resource[] costs = new Resource[0];
+
+		public ReqUnlockCombiner()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: combinerId
+				case 1: {
+					this.combinerId = _input.ReadString();
+					break;
+				}
+				// field: startTime
+				case 2: {
+					this.startTime = _input.ReadLong();
+					break;
+				}
+				// field: costs
+				case 3: {
+					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
+					break;
+				}
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (!string.IsNullOrEmpty(this.combinerId)) {
+				_output.Write(1, this.combinerId);
+			}
+			if (this.startTime != 0) {
+				_output.Write(2, this.startTime);
+			}
+			if (this.costs != null && this.costs.Length > 0) {
+				_output.Write(3, this.costs);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace com.torvinex.wolf.commands
+{
+	public enum StartStatus
+	{
+		started = 0,
+		alreadyStarted = 1
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.torvinex.wolf.commands
+{
+	public enum StoreType
+	{
+		GOOGLE_PLAY = 0
+	}
+}

@@ -1,0 +1,7 @@
+namespace com.torvinex.wolf.liveconfig
+{
+	public enum PointsEventType
+	{
+		totaliserAlliance = 0
+	}
+}
