@@ -7,8 +7,8 @@ namespace com.torvinex.wolf.model
 
 		// Members
 		public string boostId = "";
-		public float x;
-		public float y;
+		public int x;
+		public int y;
 
 		public PlayerInputDeployBattleBoostTO()
 		{
@@ -23,12 +23,12 @@ namespace com.torvinex.wolf.model
 				}
 				// field: x
 				case 2: {
-					this.x = _input.ReadFloat();
+					this.x = _input.ReadInt();
 					break;
 				}
 				// field: y
 				case 3: {
-					this.y = _input.ReadFloat();
+					this.y = _input.ReadInt();
 					break;
 				}
 				default: {
@@ -44,10 +44,10 @@ namespace com.torvinex.wolf.model
 			if (!string.IsNullOrEmpty(this.boostId)) {
 				_output.Write(1, this.boostId);
 			}
-			if (this.x != 0f) {
+			if (this.x != 0) {
 				_output.Write(2, this.x);
 			}
-			if (this.y != 0f) {
+			if (this.y != 0) {
 				_output.Write(3, this.y);
 			}
 		}
