@@ -1,0 +1,110 @@
+using System;
+using com.torvinex.wolf.config;
+using raksha;
+
+namespace com.torvinex.wolf.model
+{
+	public class PlayerTO : RakshaItem {
+
+		// Members
+		public ProfileTO profile;
+		public ProfileExtraTO profileExtra;
+		public AllianceTO alliance;
+		public AllianceMembershipRequestTO membershipRequest;
+		public SnsPreferenceTO snsPreference;
+		public string[] claimedTutorialGiftIds = new string[0];
+		public StatTO[] stats = new StatTO[0];
+		public CombinerLevelsTO combinerLevels;
+		public VillageLayout villageLayout;
+
+		public PlayerTO()
+		{
+		}
+
+		protected override void ReadKey(int _key, ProtoInput _input) {
+			switch (_key) {
+				// field: profile
+				case 1: {
+					this.profile = (ProfileTO)_input.ReadObject(typeof(ProfileTO));
+					break;
+				}
+				// field: profileExtra
+				case 2: {
+					this.profileExtra = (ProfileExtraTO)_input.ReadObject(typeof(ProfileExtraTO));
+					break;
+				}
+				// field: alliance
+				case 3: {
+					this.alliance = (AllianceTO)_input.ReadObject(typeof(AllianceTO));
+					break;
+				}
+				// field: membershipRequest
+				case 4: {
+					this.membershipRequest = (AllianceMembershipRequestTO)_input.ReadObject(typeof(AllianceMembershipRequestTO));
+					break;
+				}
+				// field: snsPreference
+				case 5: {
+					this.snsPreference = (SnsPreferenceTO)_input.ReadObject(typeof(SnsPreferenceTO));
+					break;
+				}
+				// field: claimedTutorialGiftIds
+				case 6: {
+					this.claimedTutorialGiftIds = _input.ReadStrings();
+					break;
+				}
+				// field: stats
+				case 7: {
+					this.stats = (StatTO[])_input.ReadObjects(typeof(StatTO));
+					break;
+				}
+				// field: combinerLevels
+				case 8: {
+					this.combinerLevels = (CombinerLevelsTO)_input.ReadObject(typeof(CombinerLevelsTO));
+					break;
+				}
+				// field: villageLayout
+				case 9: {
+					this.villageLayout = (VillageLayout)_input.ReadObject(typeof(VillageLayout));
+					break;
+				}
+				default: {
+					// Read the value and do nothing with it.
+					_input.Skip();
+					break;
+				}
+			} // switch
+		}
+
+		public override void Write(ProtoOutput _output)
+		{
+			if (this.profile != null) {
+				_output.Write(1, this.profile);
+			}
+			if (this.profileExtra != null) {
+				_output.Write(2, this.profileExtra);
+			}
+			if (this.alliance != null) {
+				_output.Write(3, this.alliance);
+			}
+			if (this.membershipRequest != null) {
+				_output.Write(4, this.membershipRequest);
+			}
+			if (this.snsPreference != null) {
+				_output.Write(5, this.snsPreference);
+			}
+			if (this.claimedTutorialGiftIds != null && this.claimedTutorialGiftIds.Length > 0) {
+				_output.Write(6, this.claimedTutorialGiftIds);
+			}
+			if (this.stats != null && this.stats.Length > 0) {
+				_output.Write(7, this.stats);
+			}
+			if (this.combinerLevels != null) {
+				_output.Write(8, this.combinerLevels);
+			}
+			if (this.villageLayout != null) {
+				_output.Write(9, this.villageLayout);
+			}
+		}
+	}
+}
