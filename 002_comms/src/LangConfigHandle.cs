@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.langconfig;
-using com.torvinex.wolf.lang;
 using raksha;
 
 public class LangConfigHandle : ConfigHandle<LangConfig>, ITranslator

@@ -1,0 +1,7 @@
+/// <summary>
+/// Error codes named for the game's own checks, in the numbering of ErrorCodes.
+/// </summary>
+public static class ErrorCode
+{
+	public const int WolfConfigUnknown = ErrorCodes.ConfigParse;
+}
