@@ -16,7 +16,8 @@ namespace com.torvinex.wolf.liveconfig
 		private ArrayByIdCache timeLimitedBundlesById;
 		private ArrayByIdCache timeLimitedChestsById;
 
-		public TimeLimitedBundle GetTimeLimitedBundleById(string id) {
+		public TimeLimitedBundle GetTimeLimitedBundleById(string id)
+		{
 			if (timeLimitedBundlesById == null || !timeLimitedBundlesById.IsValidFor(timeLimitedBundles)) {
 				timeLimitedBundlesById = new ArrayByIdCache(timeLimitedBundles, timeLimitedBundles.Length);
 				foreach (TimeLimitedBundle item in timeLimitedBundles) {
@@ -32,7 +33,8 @@ namespace com.torvinex.wolf.liveconfig
 			return null;
 		}
 
-		public TimeLimitedChest GetTimeLimitedChestById(string id) {
+		public TimeLimitedChest GetTimeLimitedChestById(string id)
+		{
 			if (timeLimitedChestsById == null || !timeLimitedChestsById.IsValidFor(timeLimitedChests)) {
 				timeLimitedChestsById = new ArrayByIdCache(timeLimitedChests, timeLimitedChests.Length);
 				foreach (TimeLimitedChest item in timeLimitedChests) {
@@ -48,11 +50,13 @@ namespace com.torvinex.wolf.liveconfig
 			return null;
 		}
 
-		public override string GetVersion() {
+		public override string GetVersion()
+		{
 			return version;
 		}
 
-		public override void SetVersion(string ver) {
+		public override void SetVersion(string ver)
+		{
 			version = ver;
 		}
 

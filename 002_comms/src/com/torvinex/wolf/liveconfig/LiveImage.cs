@@ -56,7 +56,8 @@ namespace com.torvinex.wolf.liveconfig
 	public static class LiveImageExtensions {
 
 		// An image is usable when it names a url or a sprite; a missing image is not.
-		public static bool IsValid(this LiveImage image) {
+		public static bool IsValid(this LiveImage image)
+		{
 			return image != null && (!string.IsNullOrEmpty(image.url) || !string.IsNullOrEmpty(image.sprite));
 		}
 	}

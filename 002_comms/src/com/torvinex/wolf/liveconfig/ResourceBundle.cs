@@ -15,11 +15,13 @@ namespace com.torvinex.wolf.liveconfig
 		public Resource cost;
 		public ScalingSprite uiImage;
 
-		public Resource GetSpendResource() {
+		public Resource GetSpendResource()
+		{
 			return cost;
 		}
 
-		public Resource GetPurchaseResource() {
+		public Resource GetPurchaseResource()
+		{
 			return new Resource { type = type, amount = absoluteAmount };
 		}
 

@@ -20,7 +20,8 @@ namespace com.torvinex.wolf.liveconfig
 		private ShopChestItem _shopChest;
 
 		[JsonIgnore]
-		public ShopChestItem shopChest {
+		public ShopChestItem shopChest
+		{
 			get {
 				if (_IsPropertyDirty(_shopChest, shopChest_id)) {
 					_shopChest = GetDb<GameConfig>().GetShopChestById(shopChest_id);
