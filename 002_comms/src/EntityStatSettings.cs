@@ -1,11 +1,8 @@
-using RedBlueGames.Tools.TextTyper;
 using UnityEngine;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.session;
 using com.torvinex.wolf.waves;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using com.torvinex.wolf.playback;
 
 /// <summary>

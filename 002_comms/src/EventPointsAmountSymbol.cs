@@ -1,5 +1,4 @@
 using com.torvinex.wolf.liveconfig;
-using Fabric;
 using Holoville.HOTween;
 
 using UnityEngine;

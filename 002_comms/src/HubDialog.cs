@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 
-using Fabric;
 using UnityEngine;
 
 using TypeCode = System.TypeCode;

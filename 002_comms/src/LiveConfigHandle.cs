@@ -30,7 +30,7 @@ public void ReceiveUpdate(LiveConfig configTo)
 		return;
 	}
 
-	Valdedor.Utils.DebugColorG ("LiveConfig ---------- ReceiveUpdate");
+	Yodo1.Utils.DebugColorG ("LiveConfig ---------- ReceiveUpdate");
 
 		Logger.InfoCh("config", "Received Live Config TO: " + configTo.version);
 
@@ -144,7 +144,7 @@ public int GetNumTimeLimitedBundlePurchases(TimeLimitedBundle bundle, GameConfig
 	// Session.Instance.Profile must exist.
 	int statCount = (int) Session.Instance.Profile.Stats.GetStat(statName);
 
-	Valdedor.Utils.DebugColorG("LiveConfig --------- GetNumTimeLimitedBundlePurchases: statName=" + statName + ",statCount=" + statCount + ",bundle_id=" + bundle.id);
+	Yodo1.Utils.DebugColorG("LiveConfig --------- GetNumTimeLimitedBundlePurchases: statName=" + statName + ",statCount=" + statCount + ",bundle_id=" + bundle.id);
 
 	return statCount;
 }

@@ -1,6 +1,5 @@
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.newsconfig;
-using Fabric;
 using System.Linq;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.newsconfig;
-using Fabric;
 using UnityEngine;
 
 /// <summary>

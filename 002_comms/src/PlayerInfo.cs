@@ -134,7 +134,7 @@ public class PlayerInfo : PlayerComponent {
 	/// was never set. On a failed load the list stays null and callers treat the name as invalid.
 	/// </summary>
 	public static void initNameVaild() {
-		Valdedor.Utils.DebugColorG("InitNameVaild");
+		Yodo1.Utils.DebugColorG("InitNameVaild");
 		try {
 			if (txt == null) {
 				txt = UnityEngine.Resources.Load("nameVaild") as UnityEngine.TextAsset;
@@ -149,7 +149,7 @@ public class PlayerInfo : PlayerComponent {
 	}
 
 	public static bool IsYodo1NameValid(string name) {
-		Valdedor.Utils.DebugColorG("IsYodo1NameValid");
+		Yodo1.Utils.DebugColorG("IsYodo1NameValid");
 		if (name == null || name.Equals(string.Empty)) {
 			return false;
 		}
@@ -173,7 +173,7 @@ public class PlayerInfo : PlayerComponent {
 	}
 
 	public static string ReplaceName(string name) {
-		Valdedor.Utils.DebugColorG("ReplaceName");
+		Yodo1.Utils.DebugColorG("ReplaceName");
 		if (name == null || name.Equals(string.Empty)) {
 			return string.Empty;
 		}

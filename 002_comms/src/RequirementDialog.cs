@@ -1,4 +1,3 @@
-using Fabric.SA.Utility;
 using SA.Raksha;
 using System;
 using System.Dynamic;

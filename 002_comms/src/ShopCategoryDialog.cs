@@ -111,7 +111,7 @@ public class ShopCategoryDialog : BaseDialog {
             if (Config.Shared.GetYodo1ConfigById("shopLimit").AllEnable&& Config.Shared.GetYodo1ConfigById("shopLimit").isText1Show)
             {
                 string MyTran = Lang.Tran(Config.Shared.GetYodo1ConfigById("shopLimit").Text1);
-                shopLimitTitle.text = Valdedor.Utils.IsEmptyStringOrNull(MyTran) ? string.Empty : MyTran;
+                shopLimitTitle.text = Yodo1.Utils.IsEmptyStringOrNull(MyTran) ? string.Empty : MyTran;
             }
         }
 

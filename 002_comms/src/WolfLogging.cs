@@ -1,7 +1,6 @@
 using System;
 using comms;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class WolfLogging
 {

@@ -1,7 +1,6 @@
 using System;
 using comms;
 using System.Collections;
-using com.kochava.tracker;
 using System.Collections.Generic;
 using com.torvinex.wolf.commands;
 using JsonFx.Json;

@@ -1,0 +1,82 @@
+// Stand-in for the Yodo1 SDK launcher: sign-in answers a local guest account; pay answers unpaid.
+using System;
+using UnityEngine;
+
+public class Yodo1SDKLauncher
+{
+	const string GuestIdPref = "Yodo1GuestUserId";
+
+	static Yodo1SDKLauncher instance;
+	static string userId;
+	static string channelId;
+
+	/// <summary>
+	/// The guest account is remembered on this device, so sign-in starts by itself.
+	/// </summary>
+	public static bool isAutoLogin = true;
+
+	public Yodo1U3dUser yodo1User = new Yodo1U3dUser();
+
+	public static Yodo1SDKLauncher Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = new Yodo1SDKLauncher();
+			}
+			return instance;
+		}
+	}
+
+	public static void Login(int type, string channel)
+	{
+		string guestId = PlayerPrefs.GetString(GuestIdPref, string.Empty);
+		if (string.IsNullOrEmpty(guestId))
+		{
+			guestId = "guest-" + Guid.NewGuid().ToString("N");
+			PlayerPrefs.SetString(GuestIdPref, guestId);
+			PlayerPrefs.Save();
+		}
+		userId = guestId;
+		channelId = channel;
+	}
+
+	public static void Logout()
+	{
+		userId = null;
+		channelId = null;
+	}
+
+	public static bool isLogin()
+	{
+		return userId != null;
+	}
+
+	public static bool ifTencent()
+	{
+		return false;
+	}
+
+	public static string getChannelID()
+	{
+		return channelId;
+	}
+
+	/// <summary>
+	/// No store is behind this stand-in: the payment is never made and no purchase is delivered.
+	/// </summary>
+	public static void Pay(string productId, string extra)
+	{
+		Debug.Log("Yodo1 pay " + productId + ": unpaid");
+	}
+
+	public string getUserID()
+	{
+		return userId;
+	}
+
+	public void subitmit(Yodo1U3dUser.SubmitType type)
+	{
+	}
+}
