@@ -16,7 +16,7 @@ public static class NGUITools
 	/// <summary>
 	/// A copy of prefab under parent, at its origin and on its layer.
 	/// </summary>
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	public static GameObject AddChild(this GameObject parent, GameObject prefab)
 	{
 		GameObject go = Object.Instantiate(prefab) as GameObject;
 		Attach(go, parent);

@@ -32,10 +32,9 @@ public class UIPanel : UIRect
 	}
 
 	/// <summary>
-	/// Fits the sides of the clip region that have an anchor target to that target's sides,
-	/// moved by the anchor's absolute pixels.
+	/// Fits the clip region's sides to the anchor targets.
 	/// </summary>
-	public void UpdateAnchors()
+	public override void UpdateAnchors()
 	{
 		float left = baseClipRegion.x - baseClipRegion.z * 0.5f;
 		float right = baseClipRegion.x + baseClipRegion.z * 0.5f;

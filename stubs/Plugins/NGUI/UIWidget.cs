@@ -185,12 +185,46 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public void UpdateRect()
+	/// <summary>
+	/// Fits the widget's rectangle, in its parent's space, to the anchor targets.
+	/// </summary>
+	public override void UpdateAnchors()
 	{
+		Transform parent = transform.parent;
+		Vector2 pv = pivotOffset;
+		Vector3 pos = transform.localPosition;
+		float left = pos.x - pv.x * mWidth;
+		float bottom = pos.y - pv.y * mHeight;
+		float right = left + mWidth;
+		float top = bottom + mHeight;
+		if (leftAnchor.target != null)
+		{
+			left = NGUIMath.RectIn(leftAnchor.target, parent).x + leftAnchor.absolute;
+		}
+		if (bottomAnchor.target != null)
+		{
+			bottom = NGUIMath.RectIn(bottomAnchor.target, parent).y + bottomAnchor.absolute;
+		}
+		if (rightAnchor.target != null)
+		{
+			right = NGUIMath.RectIn(rightAnchor.target, parent).z + rightAnchor.absolute;
+		}
+		if (topAnchor.target != null)
+		{
+			top = NGUIMath.RectIn(topAnchor.target, parent).w + topAnchor.absolute;
+		}
+		mWidth = Mathf.RoundToInt(right - left);
+		mHeight = Mathf.RoundToInt(top - bottom);
+		transform.localPosition = new Vector3(left + pv.x * mWidth, bottom + pv.y * mHeight, pos.z);
 		if (autoResizeBoxCollider)
 		{
 			ResizeCollider();
 		}
+	}
+
+	public void UpdateRect()
+	{
+		UpdateAnchors();
 	}
 
 	protected void Start()
