@@ -10,9 +10,10 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The player's frame loop, run by the host and the tests. Each frame: Start for scripts not
-	/// started yet, Update, due Invokes, coroutines, LateUpdate, due Destroys, then coroutines
-	/// waiting for the end of the frame. Time advances by <see cref="FrameStep"/> each frame;
-	/// with <see cref="Realtime"/> the loop also waits so that frames keep pace with the clock.
+	/// started yet, FixedUpdate for each fixed step (0.02 s) the frame's time passed, Update, due
+	/// Invokes, coroutines, LateUpdate, due Destroys, then coroutines waiting for the end of the
+	/// frame. Time advances by <see cref="FrameStep"/> each frame; with <see cref="Realtime"/> set,
+	/// the loop also waits so that frames keep pace with the wall clock.
 	/// </summary>
 	public static class PlayerLoop
 	{
@@ -34,11 +35,6 @@ namespace UnityEngine
 			public string method;
 			public float time;
 			public float repeat;
-		}
-
-		public static bool QuitRequested
-		{
-			get { return s_QuitRequested; }
 		}
 
 		internal static void RequestQuit()
@@ -64,20 +60,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames until the condition holds or Application.Quit is called, at most maxFrames; true if it held.</summary>
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames && !s_QuitRequested; i++)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				RunFrame();
-			}
-			return condition();
-		}
-
 		/// <summary>Runs one frame.</summary>
 		public static void RunFrame()
 		{
@@ -92,6 +74,16 @@ namespace UnityEngine
 			}
 			SceneLoads.Step();
 			StartPending();
+			while (Time.StepFixed())
+			{
+				foreach (MonoBehaviour b in s_Behaviours.ToArray())
+				{
+					if (b.m_Started && b.isActiveAndEnabled)
+					{
+						Messages.Call(b, "FixedUpdate");
+					}
+				}
+			}
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
 			{
 				if (b.m_Started && b.isActiveAndEnabled)
@@ -112,13 +104,6 @@ namespace UnityEngine
 			Coroutines.ResumeFrame(true);
 			if (s_QuitRequested)
 			{
-				foreach (MonoBehaviour b in s_Behaviours.ToArray())
-				{
-					if (b.m_Awoken && !b.m_Destroyed)
-					{
-						Messages.Call(b, "OnApplicationQuit");
-					}
-				}
 				PlayerPrefs.Save();
 			}
 		}
@@ -263,6 +248,8 @@ namespace UnityEngine
 		static float s_UnscaledDeltaTime;
 		static float s_Realtime;
 		static int s_FrameCount;
+		static float s_FixedTime;
+		const float FixedStep = 0.02f;
 
 		public static float timeScale = 1f;
 
@@ -271,7 +258,7 @@ namespace UnityEngine
 			get { return s_Time; }
 		}
 
-		public static float unscaledTime
+		internal static float unscaledTime
 		{
 			get { return s_UnscaledTime; }
 		}
@@ -307,8 +294,20 @@ namespace UnityEngine
 			s_Realtime += step;
 		}
 
+		/// <summary>Moves fixed time on by one step if the frame's time has reached it.</summary>
+		internal static bool StepFixed()
+		{
+			if (s_FixedTime + FixedStep > s_Time)
+			{
+				return false;
+			}
+			s_FixedTime += FixedStep;
+			return true;
+		}
+
 		internal static void Reset()
 		{
+			s_FixedTime = 0f;
 			s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = s_Realtime = 0f;
 			s_FrameCount = 0;
 			timeScale = 1f;
@@ -364,8 +363,6 @@ namespace UnityEngine
 		{
 			get { return m_IsDone ? 1f : m_Progress; }
 		}
-
-		public bool allowSceneActivation = true;
 
 		internal void Complete()
 		{
@@ -553,14 +550,14 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogException(Exception exception)
+		internal static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
 		}
 
 		static void Write(LogType type, object message)
 		{
-			Write(type, message == null ? "Null" : message.ToString(), Environment.StackTrace);
+			Write(type, message == null ? "Null" : message.ToString(), null);
 		}
 
 		static void Write(LogType type, string text, string stackTrace)
@@ -576,7 +573,7 @@ namespace UnityEngine
 					Console.Error.WriteLine(type + ": " + text);
 				}
 			}
-			Application.RaiseLog(text, stackTrace ?? "", type);
+			Application.RaiseLog(text, stackTrace, type);
 		}
 	}
 }
