@@ -1,5 +1,6 @@
-// Stand-in for NGUI's UICamera: the object under the pointer, the last touched point, and sending
-// input events (OnClick, OnPress, OnDrag...) to an object's components.
+// Stand-in for NGUI's UICamera: the object under the pointer, the last touched point, and input events (OnClick, OnPress...) sent to an object.
+using System;
+using System.Reflection;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -13,9 +14,29 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
-		if (go != null && go.activeInHierarchy)
+		if (go == null || !go.activeInHierarchy)
 		{
-			go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+			return;
+		}
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+		{
+			MethodInfo method = null;
+			for (Type t = mb.GetType(); method == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					int count = m.GetParameters().Length;
+					if (m.Name == funcName && !m.IsGenericMethodDefinition && (count == 0 || (count == 1 && obj != null)))
+					{
+						method = m;
+						break;
+					}
+				}
+			}
+			if (method != null)
+			{
+				method.Invoke(mb, method.GetParameters().Length == 0 ? null : new object[] { obj });
+			}
 		}
 	}
 }

@@ -1,5 +1,4 @@
-// Stand-in for NGUI's UIInput: a text field holding its value; typing goes through Insert, and
-// Submit and value changes run the submit and change handlers.
+// Stand-in for NGUI's UIInput: a text field holding its value; Insert types, Submit and value changes run their handlers.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -44,7 +44,7 @@ public class UISprite : UIWidget
 		get
 		{
 			UISpriteData sp = GetAtlasSprite();
-			return sp == null ? Vector4.zero : new Vector4(sp.borderLeft, sp.borderBottom, sp.borderRight, sp.borderTop);
+			return sp == null ? new Vector4(0f, 0f, 0f, 0f) : new Vector4(sp.borderLeft, sp.borderBottom, sp.borderRight, sp.borderTop);
 		}
 	}
 

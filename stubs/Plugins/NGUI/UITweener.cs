@@ -1,5 +1,4 @@
-// Stand-in for NGUI's UITweener: the base of the tween components, run on the frame loop until
-// their duration has passed, then disabled after running their finish handlers.
+// Stand-in for NGUI's UITweener: base of the tweens, run on the frame loop for their duration, then disabled after their finish handlers.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -176,13 +176,6 @@ public class UIWidget : UIRect
 	/// </summary>
 	public void ResizeCollider()
 	{
-		BoxCollider box = GetComponent<BoxCollider>();
-		if (box != null)
-		{
-			Bounds b = CalculateBounds();
-			box.center = b.center;
-			box.size = b.size;
-		}
 	}
 
 	/// <summary>

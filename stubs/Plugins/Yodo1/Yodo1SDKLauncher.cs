@@ -1,10 +1,11 @@
 // Stand-in for the Yodo1 SDK launcher: sign-in answers a local guest account; pay answers unpaid.
 using System;
+using System.IO;
 using UnityEngine;
 
 public class Yodo1SDKLauncher
 {
-	const string GuestIdPref = "Yodo1GuestUserId";
+	const string GuestIdFile = "Yodo1GuestUserId.txt";
 
 	static Yodo1SDKLauncher instance;
 	static string userId;
@@ -31,12 +32,12 @@ public class Yodo1SDKLauncher
 
 	public static void Login(int type, string channel)
 	{
-		string guestId = PlayerPrefs.GetString(GuestIdPref, string.Empty);
+		string file = Path.Combine(Application.persistentDataPath, GuestIdFile);
+		string guestId = File.Exists(file) ? File.ReadAllText(file).Trim() : string.Empty;
 		if (string.IsNullOrEmpty(guestId))
 		{
 			guestId = "guest-" + Guid.NewGuid().ToString("N");
-			PlayerPrefs.SetString(GuestIdPref, guestId);
-			PlayerPrefs.Save();
+			File.WriteAllText(file, guestId);
 		}
 		userId = guestId;
 		channelId = channel;
