@@ -11,7 +11,6 @@ namespace Holoville.HOTween
 
 		public void Append(Tweener p_twMember)
 		{
-			p_twMember.sequence = this;
 			HOTween.Remove(p_twMember);
 			items.Add(p_twMember);
 		}

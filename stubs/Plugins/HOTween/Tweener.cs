@@ -27,7 +27,6 @@ namespace Holoville.HOTween
 		float elapsed;
 		bool started;
 		internal bool killed;
-		internal Sequence sequence;
 
 		internal Tweener(object p_target, float p_duration, TweenParms p_parms)
 		{
@@ -50,7 +49,8 @@ namespace Holoville.HOTween
 				}
 				if (tween.fieldInfo == null && tween.property == null)
 				{
-					throw new ArgumentException("HOTween: " + p_target.GetType().Name + " has no field or property " + prop.Key);
+					Debug.LogWarning("HOTween: " + p_target.GetType().Name + " has no field or property " + prop.Key);
+					continue;
 				}
 				tween.end = Convert(prop.Value, tween.MemberType);
 				props.Add(tween);

@@ -171,9 +171,6 @@ public class UIWidget : UIRect
 		return mPanel;
 	}
 
-	/// <summary>
-	/// Fits the object's box collider to the widget's rectangle.
-	/// </summary>
 	public void ResizeCollider()
 	{
 	}
