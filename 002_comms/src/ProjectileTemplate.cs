@@ -7,8 +7,7 @@ public class ProjectileTemplate : EntityTemplate {
 
 	// Members
 	public ProjectileType projectileType;
-	public FlightPathRocket flightPath;
-	public EntityCombatAbilitiesTemplate combatAbilities;
+	public FlightPath flightPath;
 	public string spawnVfx_id = "";
 	public string hitVfx_id = "";
 	public string missVfx_id = "";
@@ -87,107 +86,102 @@ public class ProjectileTemplate : EntityTemplate {
 	protected override void ReadKey(int _key, ProtoInput _input) {
 		switch (_key) {
 			// field: projectileType
-			case 8: {
+			case 16: {
 				this.projectileType = (ProjectileType)_input.ReadInt();
 				break;
 			}
 			// field: flightPath
-			case 9: {
-				this.flightPath = (FlightPathRocket)_input.ReadObject(typeof(FlightPathRocket));
-				break;
-			}
-			// field: combatAbilities
-			case 10: {
-				this.combatAbilities = (EntityCombatAbilitiesTemplate)_input.ReadObject(typeof(EntityCombatAbilitiesTemplate));
+			case 17: {
+				this.flightPath = FlightPath.ReadAndCreate(_input);
 				break;
 			}
 			// field: spawnVfx_id
-			case 11: {
+			case 18: {
 				this.spawnVfx_id = _input.ReadString();
 				break;
 			}
 			// field: hitVfx_id
-			case 12: {
+			case 19: {
 				this.hitVfx_id = _input.ReadString();
 				break;
 			}
 			// field: missVfx_id
-			case 13: {
+			case 20: {
 				this.missVfx_id = _input.ReadString();
 				break;
 			}
 			// field: vfxPool_id
-			case 14: {
+			case 21: {
 				this.vfxPool_id = _input.ReadString();
 				break;
 			}
 			// field: spawnVFXFactionPrefab
-			case 15: {
+			case 22: {
 				this.spawnVFXFactionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab));
 				break;
 			}
 			// field: hitVFXFactionPrefab
-			case 16: {
+			case 23: {
 				this.hitVFXFactionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab));
 				break;
 			}
 			// field: payloadDamage
-			case 17: {
+			case 24: {
 				this.payloadDamage = (DamageInfo)_input.ReadObject(typeof(DamageInfo));
 				break;
 			}
 			// field: isLandmine
-			case 18: {
+			case 25: {
 				this.isLandmine = _input.ReadBool();
 				break;
 			}
 			// field: landmineExplodeTime
-			case 19: {
+			case 26: {
 				this.landmineExplodeTime = _input.ReadFloat();
 				break;
 			}
 			// field: missChance
-			case 20: {
+			case 27: {
 				this.missChance = _input.ReadFloat();
 				break;
 			}
 			// field: missRadius
-			case 21: {
+			case 28: {
 				this.missRadius = (FloatRange)_input.ReadObject(typeof(FloatRange));
 				break;
 			}
 			// field: targetOffset
-			case 22: {
+			case 29: {
 				this.targetOffset = _input.ReadFloat();
 				break;
 			}
 			// field: targetOffsetDegrees
-			case 23: {
+			case 30: {
 				this.targetOffsetDegrees = _input.ReadFloat();
 				break;
 			}
 			// field: targetOffsetLinear
-			case 24: {
+			case 31: {
 				this.targetOffsetLinear = _input.ReadFloat();
 				break;
 			}
 			// field: fixedDegree
-			case 25: {
+			case 32: {
 				this.fixedDegree = _input.ReadBool();
 				break;
 			}
 			// field: fixedLinear
-			case 26: {
+			case 33: {
 				this.fixedLinear = _input.ReadBool();
 				break;
 			}
 			// field: focusHeight
-			case 27: {
+			case 34: {
 				this.focusHeight = _input.ReadFloat();
 				break;
 			}
 			// field: focusHeightDistance
-			case 28: {
+			case 35: {
 				this.focusHeightDistance = _input.ReadFloat();
 				break;
 			}
@@ -202,63 +196,60 @@ public class ProjectileTemplate : EntityTemplate {
 	{
 		base.Write(_output);
 		if (this.projectileType != default(ProjectileType)) {
-			_output.Write(8, (int)this.projectileType);
+			_output.Write(16, (int)this.projectileType);
 		}
 		if (this.flightPath != null) {
-			_output.Write(9, this.flightPath);
-		}
-		if (this.combatAbilities != null) {
-			_output.Write(10, this.combatAbilities);
+			_output.Write(17, this.flightPath);
 		}
 		if (!string.IsNullOrEmpty(this.spawnVfx_id)) {
-			_output.Write(11, this.spawnVfx_id);
+			_output.Write(18, this.spawnVfx_id);
 		}
 		if (!string.IsNullOrEmpty(this.hitVfx_id)) {
-			_output.Write(12, this.hitVfx_id);
+			_output.Write(19, this.hitVfx_id);
 		}
 		if (!string.IsNullOrEmpty(this.missVfx_id)) {
-			_output.Write(13, this.missVfx_id);
+			_output.Write(20, this.missVfx_id);
 		}
 		if (!string.IsNullOrEmpty(this.vfxPool_id)) {
-			_output.Write(14, this.vfxPool_id);
+			_output.Write(21, this.vfxPool_id);
 		}
-		_output.Write(15, this.spawnVFXFactionPrefab);
-		_output.Write(16, this.hitVFXFactionPrefab);
+		_output.Write(22, this.spawnVFXFactionPrefab);
+		_output.Write(23, this.hitVFXFactionPrefab);
 		if (this.payloadDamage != null) {
-			_output.Write(17, this.payloadDamage);
+			_output.Write(24, this.payloadDamage);
 		}
 		if (this.isLandmine) {
-			_output.Write(18, this.isLandmine);
+			_output.Write(25, this.isLandmine);
 		}
 		if (this.landmineExplodeTime != 0) {
-			_output.Write(19, this.landmineExplodeTime);
+			_output.Write(26, this.landmineExplodeTime);
 		}
 		if (this.missChance != 0) {
-			_output.Write(20, this.missChance);
+			_output.Write(27, this.missChance);
 		}
 		if (this.missRadius != null) {
-			_output.Write(21, this.missRadius);
+			_output.Write(28, this.missRadius);
 		}
 		if (this.targetOffset != 0) {
-			_output.Write(22, this.targetOffset);
+			_output.Write(29, this.targetOffset);
 		}
 		if (this.targetOffsetDegrees != 0) {
-			_output.Write(23, this.targetOffsetDegrees);
+			_output.Write(30, this.targetOffsetDegrees);
 		}
 		if (this.targetOffsetLinear != 0) {
-			_output.Write(24, this.targetOffsetLinear);
+			_output.Write(31, this.targetOffsetLinear);
 		}
 		if (this.fixedDegree) {
-			_output.Write(25, this.fixedDegree);
+			_output.Write(32, this.fixedDegree);
 		}
 		if (this.fixedLinear) {
-			_output.Write(26, this.fixedLinear);
+			_output.Write(33, this.fixedLinear);
 		}
 		if (this.focusHeight != 0) {
-			_output.Write(27, this.focusHeight);
+			_output.Write(34, this.focusHeight);
 		}
 		if (this.focusHeightDistance != 0) {
-			_output.Write(28, this.focusHeightDistance);
+			_output.Write(35, this.focusHeightDistance);
 		}
 	}
 }

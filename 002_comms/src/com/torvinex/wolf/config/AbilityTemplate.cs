@@ -4,7 +4,7 @@ using JsonFx.Json;
 
 namespace com.torvinex.wolf.config
 {
-	public class AbilityTemplate : RakshaItem {
+	public class AbilityTemplate : DerivedRakshaItem {
 
 		// Members
 		public string id = "";
@@ -191,229 +191,233 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public static AbilityTemplate ReadAndCreate(ProtoInput _input) {
+			return Create<AbilityTemplate>(_input);
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: id
-				case 1: {
+				case 2: {
 					this.id = _input.ReadString();
 					break;
 				}
 				// field: tags
-				case 2: {
+				case 3: {
 					var _items = new System.Collections.Generic.List<AbilityTag>(this.tags);
 					_items.Add((AbilityTag)_input.ReadInt());
 					this.tags = _items.ToArray();
 					break;
 				}
 				// field: range
-				case 3: {
+				case 4: {
 					this.range = (FloatRange)_input.ReadObject(typeof(FloatRange));
 					break;
 				}
 				// field: areaRange
-				case 4: {
+				case 5: {
 					this.areaRange = (FloatRange)_input.ReadObject(typeof(FloatRange));
 					break;
 				}
 				// field: outerMaxRange
-				case 5: {
+				case 6: {
 					this.outerMaxRange = _input.ReadFloat();
 					break;
 				}
 				// field: targets
-				case 6: {
+				case 7: {
 					var _items = new System.Collections.Generic.List<AbilityTargets>(this.targets);
 					_items.Add((AbilityTargets)_input.ReadInt());
 					this.targets = _items.ToArray();
 					break;
 				}
 				// field: targetableFlags
-				case 7: {
+				case 8: {
 					this.targetableFlags = _input.ReadStrings();
 					break;
 				}
 				// field: nonTargetableFlags
-				case 8: {
+				case 9: {
 					this.nonTargetableFlags = _input.ReadStrings();
 					break;
 				}
 				// field: preferences
-				case 9: {
+				case 10: {
 					this.preferences = _input.ReadStrings();
 					break;
 				}
 				// field: maxTargets
-				case 10: {
+				case 11: {
 					this.maxTargets = _input.ReadUint();
 					break;
 				}
 				// field: chance
-				case 11: {
+				case 12: {
 					this.chance = _input.ReadFloat();
 					break;
 				}
 				// field: chanceToChoose
-				case 12: {
+				case 13: {
 					this.chanceToChoose = _input.ReadFloat();
 					break;
 				}
 				// field: resistibleType
-				case 13: {
+				case 14: {
 					this.resistibleType = _input.ReadString();
 					break;
 				}
 				// field: cooldown
-				case 14: {
+				case 15: {
 					this.cooldown = _input.ReadFloat();
 					break;
 				}
 				// field: castTime
-				case 15: {
+				case 16: {
 					this.castTime = _input.ReadFloat();
 					break;
 				}
 				// field: castTimes
-				case 16: {
+				case 17: {
 					this.castTimes = _input.ReadFloats();
 					break;
 				}
 				// field: postCastTime
-				case 17: {
+				case 18: {
 					this.postCastTime = _input.ReadFloat();
 					break;
 				}
 				// field: postCastTimes
-				case 18: {
+				case 19: {
 					this.postCastTimes = _input.ReadFloats();
 					break;
 				}
 				// field: animatesOncePerSequence
-				case 19: {
+				case 20: {
 					this.animatesOncePerSequence = _input.ReadBool();
 					break;
 				}
 				// field: takeTurnsTimer
-				case 20: {
+				case 21: {
 					this.takeTurnsTimer = _input.ReadFloat();
 					break;
 				}
 				// field: reevaluateTarget
-				case 21: {
+				case 22: {
 					this.reevaluateTarget = _input.ReadBool();
 					break;
 				}
 				// field: postCastRetarget
-				case 22: {
+				case 23: {
 					this.postCastRetarget = (PostCastRetargetStrategy)_input.ReadInt();
 					break;
 				}
 				// field: requiresLineOfSight
-				case 23: {
+				case 24: {
 					this.requiresLineOfSight = _input.ReadBool();
 					break;
 				}
 				// field: damagedTargetBias
-				case 24: {
+				case 25: {
 					this.damagedTargetBias = _input.ReadFloat();
 					break;
 				}
 				// field: damage
-				case 25: {
+				case 26: {
 					this.damage = (DamageInfo)_input.ReadObject(typeof(DamageInfo));
 					break;
 				}
 				// field: shakeMultiplier
-				case 26: {
+				case 27: {
 					this.shakeMultiplier = _input.ReadFloat();
 					break;
 				}
 				// field: effects_ids
-				case 27: {
+				case 28: {
 					this.effects_ids = _input.ReadStrings();
 					break;
 				}
 				// field: childAbilities_ids
-				case 28: {
+				case 29: {
 					this.childAbilities_ids = _input.ReadStrings();
 					break;
 				}
 				// field: spawnTroops_ids
-				case 29: {
+				case 30: {
 					this.spawnTroops_ids = _input.ReadStrings();
 					break;
 				}
 				// field: spawnBuilding_id
-				case 30: {
+				case 31: {
 					this.spawnBuilding_id = _input.ReadString();
 					break;
 				}
 				// field: spawnCombiner_id
-				case 31: {
+				case 32: {
 					this.spawnCombiner_id = _input.ReadString();
 					break;
 				}
 				// field: spawnProjectiles_ids
-				case 32: {
+				case 33: {
 					this.spawnProjectiles_ids = _input.ReadStrings();
 					break;
 				}
 				// field: spawnedTroopEffects_ids
-				case 33: {
+				case 34: {
 					this.spawnedTroopEffects_ids = _input.ReadStrings();
 					break;
 				}
 				// field: spawnSpecial
-				case 34: {
+				case 35: {
 					this.spawnSpecial = _input.ReadBool();
 					break;
 				}
 				// field: spawnDistance
-				case 35: {
+				case 36: {
 					this.spawnDistance = _input.ReadFloat();
 					break;
 				}
 				// field: spawnLateralDistance
-				case 36: {
+				case 37: {
 					this.spawnLateralDistance = _input.ReadFloat();
 					break;
 				}
 				// field: projectileHeight
-				case 37: {
+				case 38: {
 					this.projectileHeight = _input.ReadFloat();
 					break;
 				}
 				// field: vfxNode
-				case 38: {
+				case 39: {
 					this.vfxNode = (VFXNodeType)_input.ReadInt();
 					break;
 				}
 				// field: targetDeathAnimationParameter
-				case 39: {
+				case 40: {
 					this.targetDeathAnimationParameter = _input.ReadString();
 					break;
 				}
 				// field: castOverlay_id
-				case 40: {
+				case 41: {
 					this.castOverlay_id = _input.ReadString();
 					break;
 				}
 				// field: castOverlayPool_id
-				case 41: {
+				case 42: {
 					this.castOverlayPool_id = _input.ReadString();
 					break;
 				}
 				// field: spawnTechniqueVFX_id
-				case 42: {
+				case 43: {
 					this.spawnTechniqueVFX_id = _input.ReadString();
 					break;
 				}
 				// field: beamTemplate
-				case 43: {
+				case 44: {
 					this.beamTemplate = (BeamTemplate)_input.ReadObject(typeof(BeamTemplate));
 					break;
 				}
 				// field: feedbackGroup
-				case 44: {
+				case 45: {
 					this.feedbackGroup = (FeedbackGroup)_input.ReadObject(typeof(FeedbackGroup));
 					break;
 				}
@@ -427,121 +431,122 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
+			base.Write(_output);
 			if (!string.IsNullOrEmpty(this.id)) {
-				_output.Write(1, this.id);
+				_output.Write(2, this.id);
 			}
 			if (this.tags != null) {
 				foreach (var _item in this.tags) {
-					_output.Write(2, (int)_item);
+					_output.Write(3, (int)_item);
 				}
 			}
 			if (this.range != null) {
-				_output.Write(3, this.range);
+				_output.Write(4, this.range);
 			}
 			if (this.areaRange != null) {
-				_output.Write(4, this.areaRange);
+				_output.Write(5, this.areaRange);
 			}
 			if (this.outerMaxRange != 0) {
-				_output.Write(5, this.outerMaxRange);
+				_output.Write(6, this.outerMaxRange);
 			}
 			if (this.targets != null) {
 				foreach (var _item in this.targets) {
-					_output.Write(6, (int)_item);
+					_output.Write(7, (int)_item);
 				}
 			}
-			_output.Write(7, this.targetableFlags);
-			_output.Write(8, this.nonTargetableFlags);
-			_output.Write(9, this.preferences);
+			_output.Write(8, this.targetableFlags);
+			_output.Write(9, this.nonTargetableFlags);
+			_output.Write(10, this.preferences);
 			if (this.maxTargets != 0) {
-				_output.Write(10, this.maxTargets);
+				_output.Write(11, this.maxTargets);
 			}
 			if (this.chance != 0) {
-				_output.Write(11, this.chance);
+				_output.Write(12, this.chance);
 			}
 			if (this.chanceToChoose != 0) {
-				_output.Write(12, this.chanceToChoose);
+				_output.Write(13, this.chanceToChoose);
 			}
 			if (!string.IsNullOrEmpty(this.resistibleType)) {
-				_output.Write(13, this.resistibleType);
+				_output.Write(14, this.resistibleType);
 			}
 			if (this.cooldown != 0) {
-				_output.Write(14, this.cooldown);
+				_output.Write(15, this.cooldown);
 			}
 			if (this.castTime != 0) {
-				_output.Write(15, this.castTime);
+				_output.Write(16, this.castTime);
 			}
-			_output.Write(16, this.castTimes);
+			_output.Write(17, this.castTimes);
 			if (this.postCastTime != 0) {
-				_output.Write(17, this.postCastTime);
+				_output.Write(18, this.postCastTime);
 			}
-			_output.Write(18, this.postCastTimes);
+			_output.Write(19, this.postCastTimes);
 			if (this.animatesOncePerSequence) {
-				_output.Write(19, this.animatesOncePerSequence);
+				_output.Write(20, this.animatesOncePerSequence);
 			}
 			if (this.takeTurnsTimer != 0) {
-				_output.Write(20, this.takeTurnsTimer);
+				_output.Write(21, this.takeTurnsTimer);
 			}
 			if (this.reevaluateTarget) {
-				_output.Write(21, this.reevaluateTarget);
+				_output.Write(22, this.reevaluateTarget);
 			}
 			if (this.postCastRetarget != default(PostCastRetargetStrategy)) {
-				_output.Write(22, (int)this.postCastRetarget);
+				_output.Write(23, (int)this.postCastRetarget);
 			}
 			if (this.requiresLineOfSight) {
-				_output.Write(23, this.requiresLineOfSight);
+				_output.Write(24, this.requiresLineOfSight);
 			}
 			if (this.damagedTargetBias != 0) {
-				_output.Write(24, this.damagedTargetBias);
+				_output.Write(25, this.damagedTargetBias);
 			}
 			if (this.damage != null) {
-				_output.Write(25, this.damage);
+				_output.Write(26, this.damage);
 			}
 			if (this.shakeMultiplier != 0) {
-				_output.Write(26, this.shakeMultiplier);
+				_output.Write(27, this.shakeMultiplier);
 			}
-			_output.Write(27, this.effects_ids);
-			_output.Write(28, this.childAbilities_ids);
-			_output.Write(29, this.spawnTroops_ids);
+			_output.Write(28, this.effects_ids);
+			_output.Write(29, this.childAbilities_ids);
+			_output.Write(30, this.spawnTroops_ids);
 			if (!string.IsNullOrEmpty(this.spawnBuilding_id)) {
-				_output.Write(30, this.spawnBuilding_id);
+				_output.Write(31, this.spawnBuilding_id);
 			}
 			if (!string.IsNullOrEmpty(this.spawnCombiner_id)) {
-				_output.Write(31, this.spawnCombiner_id);
+				_output.Write(32, this.spawnCombiner_id);
 			}
-			_output.Write(32, this.spawnProjectiles_ids);
-			_output.Write(33, this.spawnedTroopEffects_ids);
+			_output.Write(33, this.spawnProjectiles_ids);
+			_output.Write(34, this.spawnedTroopEffects_ids);
 			if (this.spawnSpecial) {
-				_output.Write(34, this.spawnSpecial);
+				_output.Write(35, this.spawnSpecial);
 			}
 			if (this.spawnDistance != 0) {
-				_output.Write(35, this.spawnDistance);
+				_output.Write(36, this.spawnDistance);
 			}
 			if (this.spawnLateralDistance != 0) {
-				_output.Write(36, this.spawnLateralDistance);
+				_output.Write(37, this.spawnLateralDistance);
 			}
 			if (this.projectileHeight != 0) {
-				_output.Write(37, this.projectileHeight);
+				_output.Write(38, this.projectileHeight);
 			}
 			if (this.vfxNode != default(VFXNodeType)) {
-				_output.Write(38, (int)this.vfxNode);
+				_output.Write(39, (int)this.vfxNode);
 			}
 			if (!string.IsNullOrEmpty(this.targetDeathAnimationParameter)) {
-				_output.Write(39, this.targetDeathAnimationParameter);
+				_output.Write(40, this.targetDeathAnimationParameter);
 			}
 			if (!string.IsNullOrEmpty(this.castOverlay_id)) {
-				_output.Write(40, this.castOverlay_id);
+				_output.Write(41, this.castOverlay_id);
 			}
 			if (!string.IsNullOrEmpty(this.castOverlayPool_id)) {
-				_output.Write(41, this.castOverlayPool_id);
+				_output.Write(42, this.castOverlayPool_id);
 			}
 			if (!string.IsNullOrEmpty(this.spawnTechniqueVFX_id)) {
-				_output.Write(42, this.spawnTechniqueVFX_id);
+				_output.Write(43, this.spawnTechniqueVFX_id);
 			}
 			if (this.beamTemplate != null) {
-				_output.Write(43, this.beamTemplate);
+				_output.Write(44, this.beamTemplate);
 			}
 			if (this.feedbackGroup != null) {
-				_output.Write(44, this.feedbackGroup);
+				_output.Write(45, this.feedbackGroup);
 			}
 		}
 	}

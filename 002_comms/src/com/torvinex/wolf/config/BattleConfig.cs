@@ -7,7 +7,7 @@ namespace com.torvinex.wolf.config
 	public class BattleConfig : RakshaItem {
 
 		// Members
-		public int battleConfigVersion;
+		public string battleConfigVersion = "";
 		public Resource battleCost;
 		public int startingMana;
 		public string deploySpellRadius_id = "";
@@ -184,7 +184,7 @@ namespace com.torvinex.wolf.config
 			switch (_key) {
 				// field: battleConfigVersion
 				case 1: {
-					this.battleConfigVersion = _input.ReadInt();
+					this.battleConfigVersion = _input.ReadString();
 					break;
 				}
 				// field: battleCost
@@ -297,7 +297,7 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (this.battleConfigVersion != 0) {
+			if (!string.IsNullOrEmpty(this.battleConfigVersion)) {
 				_output.Write(1, this.battleConfigVersion);
 			}
 			if (this.battleCost != null) {

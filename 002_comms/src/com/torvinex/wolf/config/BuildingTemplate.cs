@@ -29,7 +29,6 @@ namespace com.torvinex.wolf.config
 		public BuildingFxGroup fxGroup;
 		public EntityVariantTemplate[] variants = new EntityVariantTemplate[0];
 		public BuildingCharge[] charges = new BuildingCharge[0];
-		public EntityCombatAbilitiesTemplate combatAbilities;
 		public string uiImage_id = "";
 		public FactionPrefab[] factionPrefab = new FactionPrefab[0];
 		public bool walkableOnCanvas;
@@ -98,132 +97,127 @@ namespace com.torvinex.wolf.config
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: buildingUpgradePath_id
-				case 8: {
+				case 16: {
 					this.buildingUpgradePath_id = _input.ReadString();
 					break;
 				}
 				// field: type
-				case 9: {
+				case 17: {
 					this.type = (BuildingType)_input.ReadInt();
 					break;
 				}
 				// field: width
-				case 10: {
+				case 18: {
 					this.width = _input.ReadInt();
 					break;
 				}
 				// field: height
-				case 11: {
+				case 19: {
 					this.height = _input.ReadInt();
 					break;
 				}
 				// field: costs
-				case 12: {
+				case 20: {
 					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
 					break;
 				}
 				// field: requirement
-				case 13: {
+				case 21: {
 					this.requirement = RequirementTemplate.ReadAndCreate(_input);
 					break;
 				}
 				// field: requiresBuilder
-				case 14: {
+				case 22: {
 					this.requiresBuilder = _input.ReadUint();
 					break;
 				}
 				// field: providesBuilder
-				case 15: {
+				case 23: {
 					this.providesBuilder = _input.ReadUint();
 					break;
 				}
 				// field: upgradeRewards
-				case 16: {
+				case 24: {
 					this.upgradeRewards = (BaseReward[])_input.ReadObjects(typeof(BaseReward), BaseReward.ReadAndCreate);
 					break;
 				}
 				// field: resourceStorageType
-				case 17: {
+				case 25: {
 					this.resourceStorageType = (ResourceType)_input.ReadInt();
 					break;
 				}
 				// field: resourceStorageAmount
-				case 18: {
+				case 26: {
 					this.resourceStorageAmount = _input.ReadInt();
 					break;
 				}
 				// field: resourcePrefab_id
-				case 19: {
+				case 27: {
 					this.resourcePrefab_id = _input.ReadString();
 					break;
 				}
 				// field: productionResource
-				case 20: {
+				case 28: {
 					this.productionResource = (ResourceType)_input.ReadInt();
 					break;
 				}
 				// field: productionResourcePerSec
-				case 21: {
+				case 29: {
 					this.productionResourcePerSec = _input.ReadFloat();
 					break;
 				}
 				// field: mana
-				case 22: {
+				case 30: {
 					this.mana = _input.ReadInt();
 					break;
 				}
 				// field: bonusStartMana
-				case 23: {
+				case 31: {
 					this.bonusStartMana = _input.ReadInt();
 					break;
 				}
 				// field: defensiveValue
-				case 24: {
+				case 32: {
 					this.defensiveValue = _input.ReadInt();
 					break;
 				}
 				// field: extraStoneCap
-				case 25: {
+				case 33: {
 					this.extraStoneCap = _input.ReadInt();
 					break;
 				}
 				// field: providesShuttles_ids
-				case 26: {
+				case 34: {
 					this.providesShuttles_ids = _input.ReadStrings();
 					break;
 				}
 				// field: fxGroup
-				case 27: {
+				case 35: {
 					this.fxGroup = (BuildingFxGroup)_input.ReadObject(typeof(BuildingFxGroup));
 					break;
 				}
 				// field: variants
-				case 28: {
+				case 36: {
 					this.variants = (EntityVariantTemplate[])_input.ReadObjects(typeof(EntityVariantTemplate));
 					break;
 				}
 				// field: charges
-				case 29: {
+				case 37: {
 					this.charges = (BuildingCharge[])_input.ReadObjects(typeof(BuildingCharge));
 					break;
 				}
-				// field: combatAbilities
-				case 30: {
-					this.combatAbilities = (EntityCombatAbilitiesTemplate)_input.ReadObject(typeof(EntityCombatAbilitiesTemplate));
-					break;
-				}
 				// field: uiImage_id
-				case 31: {
+				case 38: {
 					this.uiImage_id = _input.ReadString();
 					break;
 				}
 				// field: factionPrefab
-				case 32: {
+				case 39: {
 					this.factionPrefab = (FactionPrefab[])_input.ReadObjects(typeof(FactionPrefab));
 					break;
 				}
 				// field: walkableOnCanvas
-				case 33: {
+				case 40: {
 					this.walkableOnCanvas = _input.ReadBool();
 					break;
 				}
@@ -238,70 +232,67 @@ namespace com.torvinex.wolf.config
 		{
 			base.Write(_output);
 			if (!string.IsNullOrEmpty(this.buildingUpgradePath_id)) {
-				_output.Write(8, this.buildingUpgradePath_id);
+				_output.Write(16, this.buildingUpgradePath_id);
 			}
 			if (this.type != default(BuildingType)) {
-				_output.Write(9, (int)this.type);
+				_output.Write(17, (int)this.type);
 			}
 			if (this.width != 0) {
-				_output.Write(10, this.width);
+				_output.Write(18, this.width);
 			}
 			if (this.height != 0) {
-				_output.Write(11, this.height);
+				_output.Write(19, this.height);
 			}
-			_output.Write(12, this.costs);
+			_output.Write(20, this.costs);
 			if (this.requirement != null) {
-				_output.Write(13, this.requirement);
+				_output.Write(21, this.requirement);
 			}
 			if (this.requiresBuilder != 0) {
-				_output.Write(14, this.requiresBuilder);
+				_output.Write(22, this.requiresBuilder);
 			}
 			if (this.providesBuilder != 0) {
-				_output.Write(15, this.providesBuilder);
+				_output.Write(23, this.providesBuilder);
 			}
-			_output.Write(16, this.upgradeRewards);
+			_output.Write(24, this.upgradeRewards);
 			if (this.resourceStorageType != default(ResourceType)) {
-				_output.Write(17, (int)this.resourceStorageType);
+				_output.Write(25, (int)this.resourceStorageType);
 			}
 			if (this.resourceStorageAmount != 0) {
-				_output.Write(18, this.resourceStorageAmount);
+				_output.Write(26, this.resourceStorageAmount);
 			}
 			if (!string.IsNullOrEmpty(this.resourcePrefab_id)) {
-				_output.Write(19, this.resourcePrefab_id);
+				_output.Write(27, this.resourcePrefab_id);
 			}
 			if (this.productionResource != default(ResourceType)) {
-				_output.Write(20, (int)this.productionResource);
+				_output.Write(28, (int)this.productionResource);
 			}
 			if (this.productionResourcePerSec != 0) {
-				_output.Write(21, this.productionResourcePerSec);
+				_output.Write(29, this.productionResourcePerSec);
 			}
 			if (this.mana != 0) {
-				_output.Write(22, this.mana);
+				_output.Write(30, this.mana);
 			}
 			if (this.bonusStartMana != 0) {
-				_output.Write(23, this.bonusStartMana);
+				_output.Write(31, this.bonusStartMana);
 			}
 			if (this.defensiveValue != 0) {
-				_output.Write(24, this.defensiveValue);
+				_output.Write(32, this.defensiveValue);
 			}
 			if (this.extraStoneCap != 0) {
-				_output.Write(25, this.extraStoneCap);
+				_output.Write(33, this.extraStoneCap);
 			}
-			_output.Write(26, this.providesShuttles_ids);
+			_output.Write(34, this.providesShuttles_ids);
 			if (this.fxGroup != null) {
-				_output.Write(27, this.fxGroup);
+				_output.Write(35, this.fxGroup);
 			}
-			_output.Write(28, this.variants);
-			_output.Write(29, this.charges);
-			if (this.combatAbilities != null) {
-				_output.Write(30, this.combatAbilities);
-			}
+			_output.Write(36, this.variants);
+			_output.Write(37, this.charges);
 			if (!string.IsNullOrEmpty(this.uiImage_id)) {
-				_output.Write(31, this.uiImage_id);
+				_output.Write(38, this.uiImage_id);
 			}
-			_output.Write(32, this.factionPrefab);
+			_output.Write(39, this.factionPrefab);
 			if (this.walkableOnCanvas) {
-				_output.Write(33, this.walkableOnCanvas);
+				_output.Write(40, this.walkableOnCanvas);
 			}
 		}
 	}

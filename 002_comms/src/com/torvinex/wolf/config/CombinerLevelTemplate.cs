@@ -35,37 +35,37 @@ namespace com.torvinex.wolf.config
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: combiner_id
-				case 8: {
+				case 16: {
 					this.combiner_id = _input.ReadString();
 					break;
 				}
 				// field: stars
-				case 9: {
+				case 17: {
 					this.stars = _input.ReadInt();
 					break;
 				}
 				// field: costs
-				case 10: {
+				case 18: {
 					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
 					break;
 				}
 				// field: upgradeSecs
-				case 11: {
+				case 19: {
 					this.upgradeSecs = _input.ReadInt();
 					break;
 				}
 				// field: offensivePower
-				case 12: {
+				case 20: {
 					this.offensivePower = _input.ReadInt();
 					break;
 				}
 				// field: damageMultiplier
-				case 13: {
+				case 21: {
 					this.damageMultiplier = _input.ReadFloat();
 					break;
 				}
 				// field: attachments
-				case 14: {
+				case 22: {
 					this.attachments = (AttachmentSocketTemplate[])_input.ReadObjects(typeof(AttachmentSocketTemplate));
 					break;
 				}
@@ -80,22 +80,22 @@ namespace com.torvinex.wolf.config
 		{
 			base.Write(_output);
 			if (!string.IsNullOrEmpty(this.combiner_id)) {
-				_output.Write(8, this.combiner_id);
+				_output.Write(16, this.combiner_id);
 			}
 			if (this.stars != 0) {
-				_output.Write(9, this.stars);
+				_output.Write(17, this.stars);
 			}
-			_output.Write(10, this.costs);
+			_output.Write(18, this.costs);
 			if (this.upgradeSecs != 0) {
-				_output.Write(11, this.upgradeSecs);
+				_output.Write(19, this.upgradeSecs);
 			}
 			if (this.offensivePower != 0) {
-				_output.Write(12, this.offensivePower);
+				_output.Write(20, this.offensivePower);
 			}
 			if (this.damageMultiplier != 0) {
-				_output.Write(13, this.damageMultiplier);
+				_output.Write(21, this.damageMultiplier);
 			}
-			_output.Write(14, this.attachments);
+			_output.Write(22, this.attachments);
 		}
 	}
 }

@@ -11,15 +11,15 @@ namespace com.torvinex.wolf.config
 		public string[] abilitiesOnDestroy_ids = new string[0];
 		public string[] abilitiesProjectileWithinProximity_ids = new string[0];
 
-		private AbilityTemplate[] _abilities;
+		private EntityOffensiveAbilityTemplate[] _abilities;
 
 		[JsonIgnore]
-		public AbilityTemplate[] abilities
+		public EntityOffensiveAbilityTemplate[] abilities
 		{
 			get {
 				if (_abilities == null || _abilities.Length != abilities_ids.Length) {
 					var _db = GetDb<GameConfig>();
-					_abilities = Array.ConvertAll(abilities_ids, _db.GetAbilityById);
+					_abilities = Array.ConvertAll(abilities_ids, _id => _db.GetAbilityById(_id) as EntityOffensiveAbilityTemplate);
 				}
 				return _abilities;
 			}

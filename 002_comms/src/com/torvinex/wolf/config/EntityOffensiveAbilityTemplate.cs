@@ -3,10 +3,9 @@ using raksha;
 
 namespace com.torvinex.wolf.config
 {
-	public class EntityOffensiveAbilityTemplate : RakshaItem {
+	public class EntityOffensiveAbilityTemplate : AbilityTemplate {
 
 		// Members
-		public DamageInfo damage;
 
 		public EntityOffensiveAbilityTemplate()
 		{
@@ -14,14 +13,8 @@ namespace com.torvinex.wolf.config
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
-				// field: damage
-				case 1: {
-					this.damage = (DamageInfo)_input.ReadObject(typeof(DamageInfo));
-					break;
-				}
 				default: {
-					// Read the value and do nothing with it.
-					_input.Skip();
+					base.ReadKey(_key, _input);
 					break;
 				}
 			} // switch
@@ -29,9 +22,7 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (this.damage != null) {
-				_output.Write(1, this.damage);
-			}
+			base.Write(_output);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using raksha;
+using JsonFx.Json;
 
 namespace com.torvinex.wolf.config
 {
@@ -12,6 +13,41 @@ namespace com.torvinex.wolf.config
 		public int level;
 		public int hp;
 		public string[] tags = new string[0];
+		public string prefab_id = "";
+		public float physicalRadius;
+		public EntityCombatAbilitiesTemplate combatAbilities;
+		public string[] passiveEffects_ids = new string[0];
+		public int dodgeChance;
+		public float projectileTargetHeight;
+		public string soundKey = "";
+		public FeedbackLayer feedbackLayer;
+
+		private UnityAsset _prefab;
+
+		[JsonIgnore]
+		public UnityAsset prefab
+		{
+			get {
+				if (_IsPropertyDirty(_prefab, prefab_id)) {
+					_prefab = GetDb<GameConfig>().GetUnityAssetById(prefab_id);
+				}
+				return _prefab;
+			}
+		}
+
+		private EffectTemplate[] _passiveEffects;
+
+		[JsonIgnore]
+		public EffectTemplate[] passiveEffects
+		{
+			get {
+				if (_passiveEffects == null || _passiveEffects.Length != passiveEffects_ids.Length) {
+					var _db = GetDb<GameConfig>();
+					_passiveEffects = Array.ConvertAll(passiveEffects_ids, _db.GetEffectTemplateById);
+				}
+				return _passiveEffects;
+			}
+		}
 
 		public EntityTemplate()
 		{
@@ -57,6 +93,46 @@ namespace com.torvinex.wolf.config
 					this.tags = _input.ReadStrings();
 					break;
 				}
+				// field: prefab_id
+				case 8: {
+					this.prefab_id = _input.ReadString();
+					break;
+				}
+				// field: physicalRadius
+				case 9: {
+					this.physicalRadius = _input.ReadFloat();
+					break;
+				}
+				// field: combatAbilities
+				case 10: {
+					this.combatAbilities = (EntityCombatAbilitiesTemplate)_input.ReadObject(typeof(EntityCombatAbilitiesTemplate));
+					break;
+				}
+				// field: passiveEffects_ids
+				case 11: {
+					this.passiveEffects_ids = _input.ReadStrings();
+					break;
+				}
+				// field: dodgeChance
+				case 12: {
+					this.dodgeChance = _input.ReadInt();
+					break;
+				}
+				// field: projectileTargetHeight
+				case 13: {
+					this.projectileTargetHeight = _input.ReadFloat();
+					break;
+				}
+				// field: soundKey
+				case 14: {
+					this.soundKey = _input.ReadString();
+					break;
+				}
+				// field: feedbackLayer
+				case 15: {
+					this.feedbackLayer = (FeedbackLayer)_input.ReadObject(typeof(FeedbackLayer));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -84,6 +160,28 @@ namespace com.torvinex.wolf.config
 				_output.Write(6, this.hp);
 			}
 			_output.Write(7, this.tags);
+			if (!string.IsNullOrEmpty(this.prefab_id)) {
+				_output.Write(8, this.prefab_id);
+			}
+			if (this.physicalRadius != 0) {
+				_output.Write(9, this.physicalRadius);
+			}
+			if (this.combatAbilities != null) {
+				_output.Write(10, this.combatAbilities);
+			}
+			_output.Write(11, this.passiveEffects_ids);
+			if (this.dodgeChance != 0) {
+				_output.Write(12, this.dodgeChance);
+			}
+			if (this.projectileTargetHeight != 0) {
+				_output.Write(13, this.projectileTargetHeight);
+			}
+			if (!string.IsNullOrEmpty(this.soundKey)) {
+				_output.Write(14, this.soundKey);
+			}
+			if (this.feedbackLayer != null) {
+				_output.Write(15, this.feedbackLayer);
+			}
 		}
 	}
 }

@@ -3,7 +3,7 @@ using raksha;
 
 namespace com.torvinex.wolf.config
 {
-	public class FlightPathRocket : RakshaItem {
+	public class FlightPathRocket : FlightPath {
 
 		// Members
 
@@ -14,8 +14,7 @@ namespace com.torvinex.wolf.config
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				default: {
-					// Read the value and do nothing with it.
-					_input.Skip();
+					base.ReadKey(_key, _input);
 					break;
 				}
 			} // switch
@@ -23,6 +22,7 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
+			base.Write(_output);
 		}
 	}
 }

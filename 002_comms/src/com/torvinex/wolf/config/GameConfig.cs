@@ -1044,7 +1044,7 @@ namespace com.torvinex.wolf.config
 				}
 				// field: abilities
 				case 27: {
-					this.abilities = (AbilityTemplate[])_input.ReadObjects(typeof(AbilityTemplate));
+					this.abilities = (AbilityTemplate[])_input.ReadObjects(typeof(AbilityTemplate), AbilityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: effects

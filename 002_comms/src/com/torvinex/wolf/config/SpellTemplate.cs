@@ -29,7 +29,7 @@ namespace com.torvinex.wolf.config
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: uiImage_id
-				case 8: {
+				case 16: {
 					this.uiImage_id = _input.ReadString();
 					break;
 				}
@@ -44,7 +44,7 @@ namespace com.torvinex.wolf.config
 		{
 			base.Write(_output);
 			if (!string.IsNullOrEmpty(this.uiImage_id)) {
-				_output.Write(8, this.uiImage_id);
+				_output.Write(16, this.uiImage_id);
 			}
 		}
 	}

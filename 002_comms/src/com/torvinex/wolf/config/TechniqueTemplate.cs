@@ -21,14 +21,14 @@ namespace com.torvinex.wolf.config
 		public int techniqueCost;
 		public int addedCost;
 
-		private UnityAsset _icon;
+		private ScalingSprite _icon;
 
 		[JsonIgnore]
-		public UnityAsset icon
+		public ScalingSprite icon
 		{
 			get {
 				if (_IsPropertyDirty(_icon, icon_id)) {
-					_icon = GetDb<GameConfig>().GetUnityAssetById(icon_id);
+					_icon = GetDb<GameConfig>().GetScalingSpriteById(icon_id);
 				}
 				return _icon;
 			}

@@ -62,42 +62,42 @@ namespace com.torvinex.wolf.config
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: troopUpgradePath_id
-				case 8: {
+				case 16: {
 					this.troopUpgradePath_id = _input.ReadString();
 					break;
 				}
 				// field: xpRequired
-				case 9: {
+				case 17: {
 					this.xpRequired = _input.ReadInt();
 					break;
 				}
 				// field: troopStage
-				case 10: {
+				case 18: {
 					this.troopStage = (TroopStage)_input.ReadObject(typeof(TroopStage));
 					break;
 				}
 				// field: costs
-				case 11: {
+				case 19: {
 					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
 					break;
 				}
 				// field: upgradeRewards
-				case 12: {
+				case 20: {
 					this.upgradeRewards = (BaseReward[])_input.ReadObjects(typeof(BaseReward), BaseReward.ReadAndCreate);
 					break;
 				}
 				// field: offensivePower
-				case 13: {
+				case 21: {
 					this.offensivePower = _input.ReadInt();
 					break;
 				}
 				// field: damageMultiplier
-				case 14: {
+				case 22: {
 					this.damageMultiplier = _input.ReadFloat();
 					break;
 				}
 				// field: abilityAfterEntrance_id
-				case 15: {
+				case 23: {
 					this.abilityAfterEntrance_id = _input.ReadString();
 					break;
 				}
@@ -112,24 +112,24 @@ namespace com.torvinex.wolf.config
 		{
 			base.Write(_output);
 			if (!string.IsNullOrEmpty(this.troopUpgradePath_id)) {
-				_output.Write(8, this.troopUpgradePath_id);
+				_output.Write(16, this.troopUpgradePath_id);
 			}
 			if (this.xpRequired != 0) {
-				_output.Write(9, this.xpRequired);
+				_output.Write(17, this.xpRequired);
 			}
 			if (this.troopStage != null) {
-				_output.Write(10, this.troopStage);
+				_output.Write(18, this.troopStage);
 			}
-			_output.Write(11, this.costs);
-			_output.Write(12, this.upgradeRewards);
+			_output.Write(19, this.costs);
+			_output.Write(20, this.upgradeRewards);
 			if (this.offensivePower != 0) {
-				_output.Write(13, this.offensivePower);
+				_output.Write(21, this.offensivePower);
 			}
 			if (this.damageMultiplier != 0) {
-				_output.Write(14, this.damageMultiplier);
+				_output.Write(22, this.damageMultiplier);
 			}
 			if (!string.IsNullOrEmpty(this.abilityAfterEntrance_id)) {
-				_output.Write(15, this.abilityAfterEntrance_id);
+				_output.Write(23, this.abilityAfterEntrance_id);
 			}
 		}
 	}
