@@ -1,0 +1,8 @@
+namespace com.torvinex.network
+{
+	public interface NetworkListener
+	{
+		void OnNetworkConnected();
+		void OnNetworkDisconnected();
+	}
+}
