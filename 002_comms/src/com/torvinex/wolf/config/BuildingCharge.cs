@@ -1,5 +1,6 @@
 using System;
 using raksha;
+using System.Collections.Generic;
 
 namespace com.torvinex.wolf.config
 {
@@ -7,7 +8,7 @@ namespace com.torvinex.wolf.config
 
 		// Members
 		public int durationSeconds;
-		public Resource[] costs = new Resource[0];
+		public List<Resource> costs = new List<Resource>();
 
 		public BuildingCharge()
 		{
@@ -22,7 +23,7 @@ namespace com.torvinex.wolf.config
 				}
 				// field: costs
 				case 2: {
-					this.costs = (Resource[])_input.ReadObjects(typeof(Resource));
+					this.costs.Add((Resource)_input.ReadObject(typeof(Resource)));
 					break;
 				}
 				default: {
@@ -38,7 +39,9 @@ namespace com.torvinex.wolf.config
 			if (this.durationSeconds != 0) {
 				_output.Write(1, this.durationSeconds);
 			}
-			_output.Write(2, this.costs);
+			foreach (var _item in this.costs) {
+				_output.Write(2, _item);
+			}
 		}
 	}
 }

@@ -3,15 +3,13 @@ using raksha;
 
 namespace com.torvinex.wolf.config
 {
-	public class GameConfig : RakshaDatabase {
+	public class GameConfig : WolfConfig {
 
 		// Members
-		public string version = "";
 		public Globals globals;
 		public UiConfig uiConfig;
 		public BattleConfig battleConfig;
 		public FeatureConfig feature;
-		public FeatureFlags featureFlags;
 		public LeaderboardConfig leaderboardConfig;
 		public SpaceBridgeConfig spaceBridge;
 		public VFXNodeConfig vfxNodeConfig;
@@ -900,46 +898,26 @@ namespace com.torvinex.wolf.config
 			return null;
 		}
 
-		public override string GetVersion()
-		{
-			return version;
-		}
-
-		public override void SetVersion(string ver)
-		{
-			version = ver;
-		}
-
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
-				// field: version
-				case 1: {
-					this.version = _input.ReadString();
-					break;
-				}
 				// field: globals
-				case 2: {
+				case 3: {
 					this.globals = (Globals)_input.ReadObject(typeof(Globals));
 					break;
 				}
 				// field: uiConfig
-				case 3: {
+				case 4: {
 					this.uiConfig = (UiConfig)_input.ReadObject(typeof(UiConfig));
 					break;
 				}
 				// field: battleConfig
-				case 4: {
+				case 5: {
 					this.battleConfig = (BattleConfig)_input.ReadObject(typeof(BattleConfig));
 					break;
 				}
 				// field: feature
-				case 5: {
-					this.feature = (FeatureConfig)_input.ReadObject(typeof(FeatureConfig));
-					break;
-				}
-				// field: featureFlags
 				case 6: {
-					this.featureFlags = (FeatureFlags)_input.ReadObject(typeof(FeatureFlags));
+					this.feature = (FeatureConfig)_input.ReadObject(typeof(FeatureConfig));
 					break;
 				}
 				// field: leaderboardConfig
@@ -1218,8 +1196,7 @@ namespace com.torvinex.wolf.config
 					break;
 				}
 				default: {
-					// Read the value and do nothing with it.
-					_input.Skip();
+					base.ReadKey(_key, _input);
 					break;
 				}
 			} // switch
@@ -1227,23 +1204,18 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
-			if (!string.IsNullOrEmpty(this.version)) {
-				_output.Write(1, this.version);
-			}
+			base.Write(_output);
 			if (this.globals != null) {
-				_output.Write(2, this.globals);
+				_output.Write(3, this.globals);
 			}
 			if (this.uiConfig != null) {
-				_output.Write(3, this.uiConfig);
+				_output.Write(4, this.uiConfig);
 			}
 			if (this.battleConfig != null) {
-				_output.Write(4, this.battleConfig);
+				_output.Write(5, this.battleConfig);
 			}
 			if (this.feature != null) {
-				_output.Write(5, this.feature);
-			}
-			if (this.featureFlags != null) {
-				_output.Write(6, this.featureFlags);
+				_output.Write(6, this.feature);
 			}
 			if (this.leaderboardConfig != null) {
 				_output.Write(7, this.leaderboardConfig);
