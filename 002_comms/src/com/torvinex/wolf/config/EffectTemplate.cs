@@ -31,7 +31,8 @@ namespace com.torvinex.wolf.config
 		public SleepingGuardEffect sleepingGuardEffect;
 		public SpeedEffect speedEffect;
 		public TimedAbilityEffect timedAbilityEffect;
-		public DamageModifierEffect damageModifierEffect;
+		public DamageModifierEffect productionModifier;
+		public DamageModifierEffect receivingModifier;
 
 		private UnityAsset _overlay;
 
@@ -185,9 +186,14 @@ namespace com.torvinex.wolf.config
 					this.timedAbilityEffect = (TimedAbilityEffect)_input.ReadObject(typeof(TimedAbilityEffect));
 					break;
 				}
-				// field: damageModifierEffect
+				// field: productionModifier
 				case 25: {
-					this.damageModifierEffect = (DamageModifierEffect)_input.ReadObject(typeof(DamageModifierEffect));
+					this.productionModifier = (DamageModifierEffect)_input.ReadObject(typeof(DamageModifierEffect));
+					break;
+				}
+				// field: receivingModifier
+				case 26: {
+					this.receivingModifier = (DamageModifierEffect)_input.ReadObject(typeof(DamageModifierEffect));
 					break;
 				}
 				default: {
@@ -272,8 +278,11 @@ namespace com.torvinex.wolf.config
 			if (this.timedAbilityEffect != null) {
 				_output.Write(24, this.timedAbilityEffect);
 			}
-			if (this.damageModifierEffect != null) {
-				_output.Write(25, this.damageModifierEffect);
+			if (this.productionModifier != null) {
+				_output.Write(25, this.productionModifier);
+			}
+			if (this.receivingModifier != null) {
+				_output.Write(26, this.receivingModifier);
 			}
 		}
 	}
