@@ -1,6 +1,7 @@
 using System;
 using raksha;
 using JsonFx.Json;
+using com.torvinex.wolf.liveconfig;
 
 namespace com.torvinex.wolf.config
 {
@@ -12,6 +13,7 @@ namespace com.torvinex.wolf.config
 		public string chest_id = "";
 		public string inAppPurchaseBundle_id = "";
 		public string inAppPurchaseTimeline_id = "";
+		public ResourceBundle resourceBundle;
 		public string timeLimitedBundleId = "";
 		public string timeLimitedChestId = "";
 		public uint scheduledCoolDownInHours;
@@ -101,28 +103,33 @@ namespace com.torvinex.wolf.config
 					this.inAppPurchaseTimeline_id = _input.ReadString();
 					break;
 				}
-				// field: timeLimitedBundleId
+				// field: resourceBundle
 				case 6: {
+					this.resourceBundle = (ResourceBundle)_input.ReadObject(typeof(ResourceBundle));
+					break;
+				}
+				// field: timeLimitedBundleId
+				case 7: {
 					this.timeLimitedBundleId = _input.ReadString();
 					break;
 				}
 				// field: timeLimitedChestId
-				case 7: {
+				case 8: {
 					this.timeLimitedChestId = _input.ReadString();
 					break;
 				}
 				// field: scheduledCoolDownInHours
-				case 8: {
+				case 9: {
 					this.scheduledCoolDownInHours = _input.ReadUint();
 					break;
 				}
 				// field: scaleToFit
-				case 9: {
+				case 10: {
 					this.scaleToFit = _input.ReadBool();
 					break;
 				}
 				// field: debug
-				case 10: {
+				case 11: {
 					this.debug = _input.ReadBool();
 					break;
 				}
@@ -151,20 +158,23 @@ namespace com.torvinex.wolf.config
 			if (!string.IsNullOrEmpty(this.inAppPurchaseTimeline_id)) {
 				_output.Write(5, this.inAppPurchaseTimeline_id);
 			}
+			if (this.resourceBundle != null) {
+				_output.Write(6, this.resourceBundle);
+			}
 			if (!string.IsNullOrEmpty(this.timeLimitedBundleId)) {
-				_output.Write(6, this.timeLimitedBundleId);
+				_output.Write(7, this.timeLimitedBundleId);
 			}
 			if (!string.IsNullOrEmpty(this.timeLimitedChestId)) {
-				_output.Write(7, this.timeLimitedChestId);
+				_output.Write(8, this.timeLimitedChestId);
 			}
 			if (this.scheduledCoolDownInHours != 0) {
-				_output.Write(8, this.scheduledCoolDownInHours);
+				_output.Write(9, this.scheduledCoolDownInHours);
 			}
 			if (this.scaleToFit) {
-				_output.Write(9, this.scaleToFit);
+				_output.Write(10, this.scaleToFit);
 			}
 			if (this.debug) {
-				_output.Write(10, this.debug);
+				_output.Write(11, this.debug);
 			}
 		}
 	}
