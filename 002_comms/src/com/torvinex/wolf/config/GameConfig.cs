@@ -13,6 +13,8 @@ namespace com.torvinex.wolf.config
 		public LeaderboardConfig leaderboardConfig;
 		public SpaceBridgeConfig spaceBridge;
 		public VFXNodeConfig vfxNodeConfig;
+		public TimeCost[] timeCosts = new TimeCost[0];
+		public TimeCost[] returnTimeCosts = new TimeCost[0];
 		public UnityAsset[] unityAssets = new UnityAsset[0];
 		public UnityAssetBundle[] unityAssetBundles = new UnityAssetBundle[0];
 		public ScalingSprite[] scalingSprites = new ScalingSprite[0];
@@ -935,263 +937,273 @@ namespace com.torvinex.wolf.config
 					this.vfxNodeConfig = (VFXNodeConfig)_input.ReadObject(typeof(VFXNodeConfig));
 					break;
 				}
-				// field: unityAssets
+				// field: timeCosts
 				case 10: {
+					this.timeCosts = (TimeCost[])_input.ReadObjects(typeof(TimeCost));
+					break;
+				}
+				// field: returnTimeCosts
+				case 11: {
+					this.returnTimeCosts = (TimeCost[])_input.ReadObjects(typeof(TimeCost));
+					break;
+				}
+				// field: unityAssets
+				case 12: {
 					this.unityAssets = (UnityAsset[])_input.ReadObjects(typeof(UnityAsset));
 					break;
 				}
 				// field: unityAssetBundles
-				case 11: {
+				case 13: {
 					this.unityAssetBundles = (UnityAssetBundle[])_input.ReadObjects(typeof(UnityAssetBundle));
 					break;
 				}
 				// field: scalingSprites
-				case 12: {
+				case 14: {
 					this.scalingSprites = (ScalingSprite[])_input.ReadObjects(typeof(ScalingSprite));
 					break;
 				}
 				// field: pools
-				case 13: {
+				case 15: {
 					this.pools = (AssetPoolConfig[])_input.ReadObjects(typeof(AssetPoolConfig));
 					break;
 				}
 				// field: requirements
-				case 14: {
+				case 16: {
 					this.requirements = (RequirementTemplate[])_input.ReadObjects(typeof(RequirementTemplate), RequirementTemplate.ReadAndCreate);
 					break;
 				}
 				// field: troops
-				case 15: {
+				case 17: {
 					this.troops = (TroopTemplate[])_input.ReadObjects(typeof(TroopTemplate), EntityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: troopUpgradePaths
-				case 16: {
+				case 18: {
 					this.troopUpgradePaths = (TroopUpgradePath[])_input.ReadObjects(typeof(TroopUpgradePath));
 					break;
 				}
 				// field: troopIdentities
-				case 17: {
+				case 19: {
 					this.troopIdentities = (TroopIdentityTemplate[])_input.ReadObjects(typeof(TroopIdentityTemplate));
 					break;
 				}
 				// field: troopClasses
-				case 18: {
+				case 20: {
 					this.troopClasses = (TroopClass[])_input.ReadObjects(typeof(TroopClass));
 					break;
 				}
 				// field: troopUpgradeLimits
-				case 19: {
+				case 21: {
 					this.troopUpgradeLimits = (TroopUpgradeLimit[])_input.ReadObjects(typeof(TroopUpgradeLimit));
 					break;
 				}
 				// field: spaceshipRooms
-				case 20: {
+				case 22: {
 					this.spaceshipRooms = (SpaceshipRoom[])_input.ReadObjects(typeof(SpaceshipRoom));
 					break;
 				}
 				// field: buildings
-				case 21: {
+				case 23: {
 					this.buildings = (BuildingTemplate[])_input.ReadObjects(typeof(BuildingTemplate), EntityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: buildingUpgradePaths
-				case 22: {
+				case 24: {
 					this.buildingUpgradePaths = (BuildingUpgradePath[])_input.ReadObjects(typeof(BuildingUpgradePath));
 					break;
 				}
 				// field: buildingInfoTemplates
-				case 23: {
+				case 25: {
 					this.buildingInfoTemplates = (BuildingInfoTemplate[])_input.ReadObjects(typeof(BuildingInfoTemplate));
 					break;
 				}
 				// field: shuttleTemplates
-				case 24: {
+				case 26: {
 					this.shuttleTemplates = (ShuttleTemplate[])_input.ReadObjects(typeof(ShuttleTemplate));
 					break;
 				}
 				// field: combinerIdentities
-				case 25: {
+				case 27: {
 					this.combinerIdentities = (CombinerIdentity[])_input.ReadObjects(typeof(CombinerIdentity));
 					break;
 				}
 				// field: combinerLevelTemplates
-				case 26: {
+				case 28: {
 					this.combinerLevelTemplates = (CombinerLevelTemplate[])_input.ReadObjects(typeof(CombinerLevelTemplate), EntityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: abilities
-				case 27: {
+				case 29: {
 					this.abilities = (AbilityTemplate[])_input.ReadObjects(typeof(AbilityTemplate), AbilityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: effects
-				case 28: {
+				case 30: {
 					this.effects = (EffectTemplate[])_input.ReadObjects(typeof(EffectTemplate));
 					break;
 				}
 				// field: techniques
-				case 29: {
+				case 31: {
 					this.techniques = (TechniqueTemplate[])_input.ReadObjects(typeof(TechniqueTemplate), TechniqueTemplate.ReadAndCreate);
 					break;
 				}
 				// field: projectiles
-				case 30: {
+				case 32: {
 					this.projectiles = (ProjectileTemplate[])_input.ReadObjects(typeof(ProjectileTemplate), EntityTemplate.ReadAndCreate);
 					break;
 				}
 				// field: attachments
-				case 31: {
+				case 33: {
 					this.attachments = (AttachmentTemplate[])_input.ReadObjects(typeof(AttachmentTemplate));
 					break;
 				}
 				// field: characterTemplates
-				case 32: {
+				case 34: {
 					this.characterTemplates = (CharacterTemplate[])_input.ReadObjects(typeof(CharacterTemplate));
 					break;
 				}
 				// field: boosts
-				case 33: {
+				case 35: {
 					this.boosts = (BattleBoost[])_input.ReadObjects(typeof(BattleBoost));
 					break;
 				}
 				// field: resourceTemplates
-				case 34: {
+				case 36: {
 					this.resourceTemplates = (ResourceTemplate[])_input.ReadObjects(typeof(ResourceTemplate));
 					break;
 				}
 				// field: statTemplates
-				case 35: {
+				case 37: {
 					this.statTemplates = (StatTemplate[])_input.ReadObjects(typeof(StatTemplate));
 					break;
 				}
 				// field: factionConfigs
-				case 36: {
+				case 38: {
 					this.factionConfigs = (FactionConfig[])_input.ReadObjects(typeof(FactionConfig));
 					break;
 				}
 				// field: avatars
-				case 37: {
+				case 39: {
 					this.avatars = (AvatarTemplate[])_input.ReadObjects(typeof(AvatarTemplate));
 					break;
 				}
 				// field: flagColours
-				case 38: {
+				case 40: {
 					this.flagColours = (FlagColour[])_input.ReadObjects(typeof(FlagColour));
 					break;
 				}
 				// field: playerLevels
-				case 39: {
+				case 41: {
 					this.playerLevels = (PlayerLevel[])_input.ReadObjects(typeof(PlayerLevel));
 					break;
 				}
 				// field: playerSwitches
-				case 40: {
+				case 42: {
 					this.playerSwitches = (PlayerSwitch[])_input.ReadObjects(typeof(PlayerSwitch));
 					break;
 				}
 				// field: quests
-				case 41: {
+				case 43: {
 					this.quests = (QuestTemplate[])_input.ReadObjects(typeof(QuestTemplate), QuestTemplate.ReadAndCreate);
 					break;
 				}
 				// field: canvases
-				case 42: {
+				case 44: {
 					this.canvases = (CanvasConfig[])_input.ReadObjects(typeof(CanvasConfig));
 					break;
 				}
 				// field: canvasLayouts
-				case 43: {
+				case 45: {
 					this.canvasLayouts = (CanvasLayoutConfig[])_input.ReadObjects(typeof(CanvasLayoutConfig));
 					break;
 				}
 				// field: campaignGroups
-				case 44: {
+				case 46: {
 					this.campaignGroups = (CampaignGroup[])_input.ReadObjects(typeof(CampaignGroup));
 					break;
 				}
 				// field: campaignNodes
-				case 45: {
+				case 47: {
 					this.campaignNodes = (CampaignNode[])_input.ReadObjects(typeof(CampaignNode));
 					break;
 				}
 				// field: campaignLevels
-				case 46: {
+				case 48: {
 					this.campaignLevels = (CampaignLevel[])_input.ReadObjects(typeof(CampaignLevel));
 					break;
 				}
 				// field: battleZoneConfigs
-				case 47: {
+				case 49: {
 					this.battleZoneConfigs = (BattleZoneTemplate[])_input.ReadObjects(typeof(BattleZoneTemplate));
 					break;
 				}
 				// field: eventBattleZoneConfigs
-				case 48: {
+				case 50: {
 					this.eventBattleZoneConfigs = (EventBattleZoneTemplate[])_input.ReadObjects(typeof(EventBattleZoneTemplate));
 					break;
 				}
 				// field: shopCategories
-				case 49: {
+				case 51: {
 					this.shopCategories = (ShopCategory[])_input.ReadObjects(typeof(ShopCategory));
 					break;
 				}
 				// field: shopChests
-				case 50: {
+				case 52: {
 					this.shopChests = (ShopChestItem[])_input.ReadObjects(typeof(ShopChestItem));
 					break;
 				}
 				// field: clientChests
-				case 51: {
+				case 53: {
 					this.clientChests = (ClientChestTemplate[])_input.ReadObjects(typeof(ClientChestTemplate));
 					break;
 				}
 				// field: inAppPurchaseSkus
-				case 52: {
+				case 54: {
 					this.inAppPurchaseSkus = (InAppPurchaseSku[])_input.ReadObjects(typeof(InAppPurchaseSku));
 					break;
 				}
 				// field: inAppPurchaseBundles
-				case 53: {
+				case 55: {
 					this.inAppPurchaseBundles = (InAppPurchaseBundle[])_input.ReadObjects(typeof(InAppPurchaseBundle));
 					break;
 				}
 				// field: inAppPurchaseBundleTimelines
-				case 54: {
+				case 56: {
 					this.inAppPurchaseBundleTimelines = (InAppPurchaseTimeline[])_input.ReadObjects(typeof(InAppPurchaseTimeline));
 					break;
 				}
 				// field: inAppPurchaseBundleTimelineSteps
-				case 55: {
+				case 57: {
 					this.inAppPurchaseBundleTimelineSteps = (InAppPurchaseTimelineStep[])_input.ReadObjects(typeof(InAppPurchaseTimelineStep), InAppPurchaseTimelineStep.ReadAndCreate);
 					break;
 				}
 				// field: allianceRoleConfigs
-				case 56: {
+				case 58: {
 					this.allianceRoleConfigs = (AllianceRole[])_input.ReadObjects(typeof(AllianceRole));
 					break;
 				}
 				// field: allianceProjects
-				case 57: {
+				case 59: {
 					this.allianceProjects = (AllianceProjectTemplate[])_input.ReadObjects(typeof(AllianceProjectTemplate));
 					break;
 				}
 				// field: leagueLevelConfigs
-				case 58: {
+				case 60: {
 					this.leagueLevelConfigs = (LeagueLevelConfig[])_input.ReadObjects(typeof(LeagueLevelConfig));
 					break;
 				}
 				// field: faqCategories
-				case 59: {
+				case 61: {
 					this.faqCategories = (FaqCategory[])_input.ReadObjects(typeof(FaqCategory));
 					break;
 				}
 				// field: clientFeatures
-				case 60: {
+				case 62: {
 					this.clientFeatures = (ClientFeature[])_input.ReadObjects(typeof(ClientFeature));
 					break;
 				}
 				// field: yodo1Configs
-				case 61: {
+				case 63: {
 					this.yodo1Configs = (Yodo1Config[])_input.ReadObjects(typeof(Yodo1Config));
 					break;
 				}
@@ -1226,58 +1238,60 @@ namespace com.torvinex.wolf.config
 			if (this.vfxNodeConfig != null) {
 				_output.Write(9, this.vfxNodeConfig);
 			}
-			_output.Write(10, this.unityAssets);
-			_output.Write(11, this.unityAssetBundles);
-			_output.Write(12, this.scalingSprites);
-			_output.Write(13, this.pools);
-			_output.Write(14, this.requirements);
-			_output.Write(15, this.troops);
-			_output.Write(16, this.troopUpgradePaths);
-			_output.Write(17, this.troopIdentities);
-			_output.Write(18, this.troopClasses);
-			_output.Write(19, this.troopUpgradeLimits);
-			_output.Write(20, this.spaceshipRooms);
-			_output.Write(21, this.buildings);
-			_output.Write(22, this.buildingUpgradePaths);
-			_output.Write(23, this.buildingInfoTemplates);
-			_output.Write(24, this.shuttleTemplates);
-			_output.Write(25, this.combinerIdentities);
-			_output.Write(26, this.combinerLevelTemplates);
-			_output.Write(27, this.abilities);
-			_output.Write(28, this.effects);
-			_output.Write(29, this.techniques);
-			_output.Write(30, this.projectiles);
-			_output.Write(31, this.attachments);
-			_output.Write(32, this.characterTemplates);
-			_output.Write(33, this.boosts);
-			_output.Write(34, this.resourceTemplates);
-			_output.Write(35, this.statTemplates);
-			_output.Write(36, this.factionConfigs);
-			_output.Write(37, this.avatars);
-			_output.Write(38, this.flagColours);
-			_output.Write(39, this.playerLevels);
-			_output.Write(40, this.playerSwitches);
-			_output.Write(41, this.quests);
-			_output.Write(42, this.canvases);
-			_output.Write(43, this.canvasLayouts);
-			_output.Write(44, this.campaignGroups);
-			_output.Write(45, this.campaignNodes);
-			_output.Write(46, this.campaignLevels);
-			_output.Write(47, this.battleZoneConfigs);
-			_output.Write(48, this.eventBattleZoneConfigs);
-			_output.Write(49, this.shopCategories);
-			_output.Write(50, this.shopChests);
-			_output.Write(51, this.clientChests);
-			_output.Write(52, this.inAppPurchaseSkus);
-			_output.Write(53, this.inAppPurchaseBundles);
-			_output.Write(54, this.inAppPurchaseBundleTimelines);
-			_output.Write(55, this.inAppPurchaseBundleTimelineSteps);
-			_output.Write(56, this.allianceRoleConfigs);
-			_output.Write(57, this.allianceProjects);
-			_output.Write(58, this.leagueLevelConfigs);
-			_output.Write(59, this.faqCategories);
-			_output.Write(60, this.clientFeatures);
-			_output.Write(61, this.yodo1Configs);
+			_output.Write(10, this.timeCosts);
+			_output.Write(11, this.returnTimeCosts);
+			_output.Write(12, this.unityAssets);
+			_output.Write(13, this.unityAssetBundles);
+			_output.Write(14, this.scalingSprites);
+			_output.Write(15, this.pools);
+			_output.Write(16, this.requirements);
+			_output.Write(17, this.troops);
+			_output.Write(18, this.troopUpgradePaths);
+			_output.Write(19, this.troopIdentities);
+			_output.Write(20, this.troopClasses);
+			_output.Write(21, this.troopUpgradeLimits);
+			_output.Write(22, this.spaceshipRooms);
+			_output.Write(23, this.buildings);
+			_output.Write(24, this.buildingUpgradePaths);
+			_output.Write(25, this.buildingInfoTemplates);
+			_output.Write(26, this.shuttleTemplates);
+			_output.Write(27, this.combinerIdentities);
+			_output.Write(28, this.combinerLevelTemplates);
+			_output.Write(29, this.abilities);
+			_output.Write(30, this.effects);
+			_output.Write(31, this.techniques);
+			_output.Write(32, this.projectiles);
+			_output.Write(33, this.attachments);
+			_output.Write(34, this.characterTemplates);
+			_output.Write(35, this.boosts);
+			_output.Write(36, this.resourceTemplates);
+			_output.Write(37, this.statTemplates);
+			_output.Write(38, this.factionConfigs);
+			_output.Write(39, this.avatars);
+			_output.Write(40, this.flagColours);
+			_output.Write(41, this.playerLevels);
+			_output.Write(42, this.playerSwitches);
+			_output.Write(43, this.quests);
+			_output.Write(44, this.canvases);
+			_output.Write(45, this.canvasLayouts);
+			_output.Write(46, this.campaignGroups);
+			_output.Write(47, this.campaignNodes);
+			_output.Write(48, this.campaignLevels);
+			_output.Write(49, this.battleZoneConfigs);
+			_output.Write(50, this.eventBattleZoneConfigs);
+			_output.Write(51, this.shopCategories);
+			_output.Write(52, this.shopChests);
+			_output.Write(53, this.clientChests);
+			_output.Write(54, this.inAppPurchaseSkus);
+			_output.Write(55, this.inAppPurchaseBundles);
+			_output.Write(56, this.inAppPurchaseBundleTimelines);
+			_output.Write(57, this.inAppPurchaseBundleTimelineSteps);
+			_output.Write(58, this.allianceRoleConfigs);
+			_output.Write(59, this.allianceProjects);
+			_output.Write(60, this.leagueLevelConfigs);
+			_output.Write(61, this.faqCategories);
+			_output.Write(62, this.clientFeatures);
+			_output.Write(63, this.yodo1Configs);
 		}
 	}
 }

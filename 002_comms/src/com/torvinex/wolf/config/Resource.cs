@@ -13,6 +13,11 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public bool HasCost()
+		{
+			return amount > 0;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: type
