@@ -1,8 +1,11 @@
+using System;
+using com.torvinex.network;
 using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
-/// The environment the app talks to, from the resource "AppConfig" (JSON with these fields).
+/// The environment the app talks to, from the resource "AppConfig" (JSON with these fields). The
+/// environment variable GAME_SERVER_PORT, when set, gives the server's port instead.
 /// </summary>
 public class AppConfig
 {
@@ -10,6 +13,8 @@ public class AppConfig
 	/// The device kind sent when registering for push notifications.
 	/// </summary>
 	public const string DEVICE_TYPE = "ios";
+
+	private const string PortVariable = "GAME_SERVER_PORT";
 
 	private static AppConfig selected;
 
@@ -28,12 +33,22 @@ public class AppConfig
 	/// </summary>
 	public string logEnv = "";
 
+	/// <summary>
+	/// The game server's gateway.
+	/// </summary>
+	public NetworkConfig networkConfig = new NetworkConfig();
+
 	public static AppConfig Selected()
 	{
 		if (selected == null)
 		{
 			TextAsset asset = Resources.Load<TextAsset>("AppConfig");
 			selected = asset != null ? JsonReader.Deserialize<AppConfig>(asset.text) : new AppConfig();
+			int port;
+			if (int.TryParse(Environment.GetEnvironmentVariable(PortVariable), out port))
+			{
+				selected.networkConfig.port = port;
+			}
 		}
 		return selected;
 	}
