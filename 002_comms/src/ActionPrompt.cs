@@ -1,7 +1,6 @@
 using com.torvinex.wolf.config;
 using com.torvinex.wolf;
 using UnityEngine;
-using com.torvinex.wolf.config.triggerActions;
 
 /// <summary>
 /// High-level action hint. Determines what types the ActionConfig in the sequence will have.

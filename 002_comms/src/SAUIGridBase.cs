@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.torvinex.wolf.config;
 
 
 /// <summary>
