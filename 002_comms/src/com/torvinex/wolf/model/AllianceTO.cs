@@ -15,11 +15,19 @@ namespace com.torvinex.wolf.model
 		public int level;
 		public int warsWon;
 		public ulong modifyTime;
+		public AllianceType type;
+		public string motd = "";
+		public string motto = "";
+		public int memberCount;
+		public int leagueProgress;
+		public int warStreak;
+		public int warBestStreak;
 
 		public enum AllianceType
 		{
 			OPEN = 0,
-			Open = OPEN
+			Open = OPEN,
+			CLOSED = 1
 		}
 
 		public AllianceTO()
@@ -68,6 +76,41 @@ namespace com.torvinex.wolf.model
 					this.modifyTime = _input.ReadUlong();
 					break;
 				}
+				// field: type
+				case 9: {
+					this.type = (AllianceType)_input.ReadInt();
+					break;
+				}
+				// field: motd
+				case 10: {
+					this.motd = _input.ReadString();
+					break;
+				}
+				// field: motto
+				case 11: {
+					this.motto = _input.ReadString();
+					break;
+				}
+				// field: memberCount
+				case 12: {
+					this.memberCount = _input.ReadInt();
+					break;
+				}
+				// field: leagueProgress
+				case 13: {
+					this.leagueProgress = _input.ReadInt();
+					break;
+				}
+				// field: warStreak
+				case 14: {
+					this.warStreak = _input.ReadInt();
+					break;
+				}
+				// field: warBestStreak
+				case 15: {
+					this.warBestStreak = _input.ReadInt();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -101,6 +144,27 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.modifyTime != 0) {
 				_output.Write(8, this.modifyTime);
+			}
+			if (this.type != 0) {
+				_output.Write(9, (int)this.type);
+			}
+			if (!string.IsNullOrEmpty(this.motd)) {
+				_output.Write(10, this.motd);
+			}
+			if (!string.IsNullOrEmpty(this.motto)) {
+				_output.Write(11, this.motto);
+			}
+			if (this.memberCount != 0) {
+				_output.Write(12, this.memberCount);
+			}
+			if (this.leagueProgress != 0) {
+				_output.Write(13, this.leagueProgress);
+			}
+			if (this.warStreak != 0) {
+				_output.Write(14, this.warStreak);
+			}
+			if (this.warBestStreak != 0) {
+				_output.Write(15, this.warBestStreak);
 			}
 		}
 	}
