@@ -2,7 +2,6 @@ using System;
 using comms;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.commands;
-using Config;
 using UnityEngine;
 
 namespace comms

@@ -7,7 +7,6 @@ using com.torvinex.network;
 using com.torvinex.network.proto;
 using com.torvinex.rpc.userservice;
 using com.torvinex.wolf.commands;
-using com.torvinex.wolf.messages;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
