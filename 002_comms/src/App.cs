@@ -101,7 +101,7 @@ public class App : MonoBehaviour
 	{
 		Config.GameHandle = new ConfigHandle<com.torvinex.wolf.config.GameConfig>(Config.Root);
 		Config.LangHandle = new LangConfigHandle(Config.Root);
-		Config.NewsHandle = new ConfigHandle<com.torvinex.wolf.newsconfig.NewsConfig>(Config.Root);
+		Config.NewsHandle = new NewsConfigHandle(Config.Root);
 		Config.LiveHandle = new ConfigHandle<com.torvinex.wolf.liveconfig.LiveConfig>(Config.Root);
 		Logger.InfoCh(LogChannels.Config, "Configs: game " + Config.GameHandle.VersionForServer + ", lang " + Config.LangHandle.VersionForServer + ", news " + Config.NewsHandle.VersionForServer + ", live " + Config.LiveHandle.VersionForServer);
 	}

@@ -19,7 +19,7 @@ public static class Config
 
 	public static LangConfigHandle LangHandle;
 
-	public static ConfigHandle<NewsConfig> NewsHandle;
+	public static NewsConfigHandle NewsHandle;
 
 	public static ConfigHandle<LiveConfig> LiveHandle;
 

@@ -5,7 +5,6 @@ using com.torvinex.wolf.liveconfig;
 using raksha;
 using UnityEngine;
 
-using SystemX;
 
 public class LiveConfigHandle : ConfigHandle<LiveConfig>
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.newsconfig;
 using raksha;
-using Undercroft;
 
 
 
@@ -18,7 +17,7 @@ public class NewsConfigHandle: ConfigHandle<NewsConfig>
     /// A story whose startTime or endTime is 0 is open-ended on that side. Both ready and live
     /// stories are included, and a story without a resolvable item is dropped.
     /// </summary>
-    public List<NewsFeedStory> GetStories()
+    public List<com.torvinex.wolf.newsconfig.NewsFeedStory> GetStories()
     {
         long now = ServerTime.Instance.GetCurrentTimeLong();
         var list = Data.stories.Where(story => story.status == NewsFeedStoryStatus.ready || story.status == NewsFeedStoryStatus.live)
@@ -32,7 +31,7 @@ public class NewsConfigHandle: ConfigHandle<NewsConfig>
     /// A pinned story is preferred. Otherwise the first story that has a thumbnail URL is chosen,
     /// and the result is null if there is neither.
     /// </summary>
-    public NewsFeedStory GetFirstStory(List<NewsFeedStory> stories = null)
+    public com.torvinex.wolf.newsconfig.NewsFeedStory GetFirstStory(List<com.torvinex.wolf.newsconfig.NewsFeedStory> stories = null)
     {
         if(stories == null)
         {
@@ -48,7 +47,7 @@ public class NewsConfigHandle: ConfigHandle<NewsConfig>
         return story;
     }
 
-    public List<NewsFeedStory> GetPinnedStories(List<NewsFeedStory> stories = null)
+    public List<com.torvinex.wolf.newsconfig.NewsFeedStory> GetPinnedStories(List<com.torvinex.wolf.newsconfig.NewsFeedStory> stories = null)
     {
         if(stories == null)
         {

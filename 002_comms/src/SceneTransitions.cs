@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using com.torvinex.utils;
 using UnityEngine;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;

@@ -5,7 +5,6 @@ using System.Linq;
 using comms;
 using com.torvinex.wolf.commands;
 using UnityEngine;
-using intest;
 using JsonFx.Json;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SA.Raksha;
 using UnityEngine;
 /// <summary>
 /// Singleton loading overlay. It stays up while any Lock is held and starts fading out in the first

@@ -3,7 +3,6 @@ using com.torvinex.wolf.commands;
 using System.Collections.Generic;
 using System.Linq;
 using com.torvinex.wolf.model;
-using com.torvinex.wolf.services.rest.data.raksha.response;
 
 /// <summary>
 /// Player profile stored on the device as one protobuf file, built from per-area components

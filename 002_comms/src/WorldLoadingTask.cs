@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using comms;
 using UnityEngine;
-using intest;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
