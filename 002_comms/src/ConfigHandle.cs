@@ -76,7 +76,7 @@ public class ConfigHandle<T> where T : RakshaDatabase, new()
 
 	public virtual string GetBakedResourcePath()
 	{
-		return "Configs/" + Name;
+		return "configs/" + Name;
 	}
 
 	/// <summary>
