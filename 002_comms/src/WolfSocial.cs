@@ -192,7 +192,7 @@ public class WolfSocial {
 	}
 	
 	
-	static void AwardSocialAchievement(ISocialPlatform api, string apiAchievementId, string templateId) {
+	static void AwardSocialAchievement(UnityEngine.SocialPlatforms.ISocialPlatform api, string apiAchievementId, string templateId) {
 		Logger.InfoCh("social", string.Concat("Achievement ", apiAchievementId, " ", templateId,
 		                                      " preparing to award, authenticated: ", api.localUser.authenticated,
 		                                      " API: ", api));
@@ -218,7 +218,7 @@ public class WolfSocial {
 	/// <summary>
 	/// Reports the achievement without first checking that the platform lists it.
 	/// </summary>
-	static void AwardSocialAchievementBlindly(ISocialPlatform api, string apiAchievementId, string templateId) {
+	static void AwardSocialAchievementBlindly(UnityEngine.SocialPlatforms.ISocialPlatform api, string apiAchievementId, string templateId) {
 		if(api.localUser.authenticated && !string.IsNullOrEmpty(apiAchievementId)) {
 			Logger.InfoCh("social", "Achievement " + apiAchievementId + " " + templateId + " awarding");
 			api.ReportProgress(apiAchievementId, 100.0, inc => Logger.InfoCh("social", string.Concat("Achievement ", apiAchievementId, " ", templateId, " incremented: ", inc)));
