@@ -314,16 +314,24 @@ namespace com.torvinex.network
 				connection = null;
 				requests.Clear();
 				unsent.Clear();
-				Post(() =>
-				{
-					if (NetworkListener != null)
-					{
-						NetworkListener.OnNetworkDisconnected();
-					}
-				});
+				PostDisconnected();
 				Monitor.PulseAll(sync);
 			}
 			Close(c);
+		}
+
+		/// <summary>
+		/// Called under the lock.
+		/// </summary>
+		private void PostDisconnected()
+		{
+			Post(() =>
+			{
+				if (NetworkListener != null)
+				{
+					NetworkListener.OnNetworkDisconnected();
+				}
+			});
 		}
 
 		private static void Close(Connection c)
@@ -399,9 +407,22 @@ namespace com.torvinex.network
 				}
 			}
 
-			if (expired)
+			if (!expired)
 			{
-				Lost(connection);
+				return;
+			}
+			Connection c = connection;
+			if (c != null)
+			{
+				Lost(c);
+			}
+			else
+			{
+				// Sent while there was no connection: the listener hears that there is none.
+				lock (sync)
+				{
+					PostDisconnected();
+				}
 			}
 		}
 
