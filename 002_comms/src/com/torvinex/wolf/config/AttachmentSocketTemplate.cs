@@ -7,6 +7,7 @@ namespace com.torvinex.wolf.config
 	public class AttachmentSocketTemplate : RakshaItem {
 
 		// Members
+		public string socketName = "";
 		public string attachment_id = "";
 
 		private AttachmentTemplate _attachment;
@@ -28,8 +29,13 @@ namespace com.torvinex.wolf.config
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
-				// field: attachment_id
+				// field: socketName
 				case 1: {
+					this.socketName = _input.ReadString();
+					break;
+				}
+				// field: attachment_id
+				case 2: {
 					this.attachment_id = _input.ReadString();
 					break;
 				}
@@ -43,8 +49,11 @@ namespace com.torvinex.wolf.config
 
 		public override void Write(ProtoOutput _output)
 		{
+			if (!string.IsNullOrEmpty(this.socketName)) {
+				_output.Write(1, this.socketName);
+			}
 			if (!string.IsNullOrEmpty(this.attachment_id)) {
-				_output.Write(1, this.attachment_id);
+				_output.Write(2, this.attachment_id);
 			}
 		}
 	}

@@ -94,6 +94,35 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		/// <summary>
+		/// The explicit type, or for Unspecified one inferred from the castle tag, charges,
+		/// production and storage, else Defence.
+		/// </summary>
+		public BuildingType GetBuildingType()
+		{
+			if (type != BuildingType.Unspecified)
+			{
+				return type;
+			}
+			if (Array.IndexOf(GetTags(), "castle") >= 0)
+			{
+				return BuildingType.Castle;
+			}
+			if (charges.Length > 0)
+			{
+				return BuildingType.TechBlock;
+			}
+			if (productionResource != ResourceType.None && productionResourcePerSec > 0f)
+			{
+				return BuildingType.Producer;
+			}
+			if (resourceStorageAmount > 0)
+			{
+				return BuildingType.Storage;
+			}
+			return BuildingType.Defence;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: buildingUpgradePath_id

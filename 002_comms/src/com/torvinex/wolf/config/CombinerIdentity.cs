@@ -121,6 +121,52 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public CombinerLevelTemplate GetLevelTemplate(int stars, int level)
+		{
+			foreach (var template in GetDb<GameConfig>().combinerLevelTemplates) {
+				if (template != null && template.combiner_id == id && template.stars == stars && template.level == level) {
+					return template;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The level template with the fewest stars, and of those the lowest level.
+		/// </summary>
+		public CombinerLevelTemplate GetLowestLevelTemplate()
+		{
+			CombinerLevelTemplate lowest = null;
+			foreach (var template in GetDb<GameConfig>().combinerLevelTemplates) {
+				if (template != null && template.combiner_id == id &&
+					(lowest == null || template.stars < lowest.stars || (template.stars == lowest.stars && template.level < lowest.level))) {
+					lowest = template;
+				}
+			}
+			return lowest;
+		}
+
+		public CombinerStarLevelTemplate GetStarLevelTemplate(int stars)
+		{
+			foreach (var starLevel in starLevels) {
+				if (starLevel != null && starLevel.stars == stars) {
+					return starLevel;
+				}
+			}
+			return null;
+		}
+
+		public CombinerStarLevelTemplate GetMaxStarLevelTemplate()
+		{
+			CombinerStarLevelTemplate max = null;
+			foreach (var starLevel in starLevels) {
+				if (starLevel != null && (max == null || starLevel.stars > max.stars)) {
+					max = starLevel;
+				}
+			}
+			return max;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: id

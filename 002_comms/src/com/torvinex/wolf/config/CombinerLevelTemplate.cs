@@ -32,6 +32,11 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public CombinerStarLevelTemplate GetStarLevelTemplate()
+		{
+			return combiner != null ? combiner.GetStarLevelTemplate(stars) : null;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: combiner_id

@@ -61,6 +61,36 @@ namespace com.torvinex.wolf.config
 			return Create<EntityTemplate>(_input);
 		}
 
+		public virtual string GetName()
+		{
+			return name;
+		}
+
+		public virtual string GetDescription()
+		{
+			return description;
+		}
+
+		public virtual string[] GetTags()
+		{
+			return tags;
+		}
+
+		public virtual UnityAsset GetPrefab()
+		{
+			return prefab;
+		}
+
+		public float GetPhysicalRadius()
+		{
+			return physicalRadius;
+		}
+
+		public virtual float GetSpeed()
+		{
+			return 0f;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: id

@@ -76,6 +76,11 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public bool IsScheduled()
+		{
+			return scheduledCoolDownInHours > 0;
+		}
+
 		protected override void ReadKey(int _key, ProtoInput _input) {
 			switch (_key) {
 				// field: itemId

@@ -47,6 +47,21 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		public override string GetName()
+		{
+			return troopUpgradePath != null && troopUpgradePath.troopIdentity != null ? troopUpgradePath.troopIdentity.name : name;
+		}
+
+		public override string GetDescription()
+		{
+			return troopUpgradePath != null && troopUpgradePath.troopIdentity != null ? troopUpgradePath.troopIdentity.description : description;
+		}
+
+		public override float GetSpeed()
+		{
+			return troopUpgradePath != null ? troopUpgradePath.speed : 0f;
+		}
+
 		public List<TroopTemplate> GetAllLevelsBelow()
 		{
 			var levels = new List<TroopTemplate>();

@@ -15,7 +15,7 @@ namespace com.torvinex.wolf.newsconfig
 		{
 		}
 
-		public NewsFeedStory GetNewsFeedStoryById(string id)
+		public NewsFeedStory GetStoryById(string id)
 		{
 			if (storiesById == null || !storiesById.IsValidFor(stories)) {
 				storiesById = new ArrayByIdCache(stories, stories.Length);
