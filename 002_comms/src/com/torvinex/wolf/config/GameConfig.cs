@@ -64,6 +64,8 @@ namespace com.torvinex.wolf.config
 		public AllianceRole[] allianceRoleConfigs = new AllianceRole[0];
 		public AllianceProjectTemplate[] allianceProjects = new AllianceProjectTemplate[0];
 		public LeagueLevelConfig[] leagueLevelConfigs = new LeagueLevelConfig[0];
+		public ContestTemplate[] contests = new ContestTemplate[0];
+		public PerkTemplate[] perks = new PerkTemplate[0];
 		public FaqCategory[] faqCategories = new FaqCategory[0];
 		public ClientFeature[] clientFeatures = new ClientFeature[0];
 		public Yodo1Config[] yodo1Configs = new Yodo1Config[0];
@@ -111,6 +113,7 @@ namespace com.torvinex.wolf.config
 		private ArrayByIdCache allianceRoleConfigsById;
 		private ArrayByIdCache allianceProjectsById;
 		private ArrayByIdCache leagueLevelConfigsById;
+		private ArrayByIdCache contestsById;
 		private ArrayByIdCache clientFeaturesById;
 		private ArrayByIdCache yodo1ConfigsById;
 
@@ -866,6 +869,23 @@ namespace com.torvinex.wolf.config
 			return null;
 		}
 
+		public ContestTemplate GetContestTemplateById(string id)
+		{
+			if (contestsById == null || !contestsById.IsValidFor(contests)) {
+				contestsById = new ArrayByIdCache(contests, contests.Length);
+				foreach (var item in contests) {
+					if (item != null && item.id != null) {
+						contestsById[item.id] = item;
+					}
+				}
+			}
+			object result;
+			if (id != null && contestsById.TryGetValue(id, out result)) {
+				return (ContestTemplate)result;
+			}
+			return null;
+		}
+
 		public ClientFeature GetClientFeatureById(string id)
 		{
 			if (clientFeaturesById == null || !clientFeaturesById.IsValidFor(clientFeatures)) {
@@ -1192,18 +1212,28 @@ namespace com.torvinex.wolf.config
 					this.leagueLevelConfigs = (LeagueLevelConfig[])_input.ReadObjects(typeof(LeagueLevelConfig));
 					break;
 				}
-				// field: faqCategories
+				// field: contests
 				case 61: {
+					this.contests = (ContestTemplate[])_input.ReadObjects(typeof(ContestTemplate));
+					break;
+				}
+				// field: perks
+				case 62: {
+					this.perks = (PerkTemplate[])_input.ReadObjects(typeof(PerkTemplate));
+					break;
+				}
+				// field: faqCategories
+				case 63: {
 					this.faqCategories = (FaqCategory[])_input.ReadObjects(typeof(FaqCategory));
 					break;
 				}
 				// field: clientFeatures
-				case 62: {
+				case 64: {
 					this.clientFeatures = (ClientFeature[])_input.ReadObjects(typeof(ClientFeature));
 					break;
 				}
 				// field: yodo1Configs
-				case 63: {
+				case 65: {
 					this.yodo1Configs = (Yodo1Config[])_input.ReadObjects(typeof(Yodo1Config));
 					break;
 				}
@@ -1289,9 +1319,11 @@ namespace com.torvinex.wolf.config
 			_output.Write(58, this.allianceRoleConfigs);
 			_output.Write(59, this.allianceProjects);
 			_output.Write(60, this.leagueLevelConfigs);
-			_output.Write(61, this.faqCategories);
-			_output.Write(62, this.clientFeatures);
-			_output.Write(63, this.yodo1Configs);
+			_output.Write(61, this.contests);
+			_output.Write(62, this.perks);
+			_output.Write(63, this.faqCategories);
+			_output.Write(64, this.clientFeatures);
+			_output.Write(65, this.yodo1Configs);
 		}
 	}
 }
