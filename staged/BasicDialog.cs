@@ -52,10 +52,10 @@ public class BasicDialog : BaseDialog
 
 	public static BasicDialog Show(DialogData data)
 	{
-		GameObject prefab = Resources.Load<GameObject>(PrefabFolder + data.Layout);
+		GameObject prefab = ResourceLoader.Instance.Load<GameObject>(PrefabFolder + data.Layout);
 		if (!prefab)
 		{
-			prefab = Resources.Load<GameObject>(PrefabFolder + DefaultLayout);
+			prefab = ResourceLoader.Instance.Load<GameObject>(PrefabFolder + DefaultLayout);
 		}
 		BasicDialog dialog = RootUI.AddDialogPrefab<BasicDialog>(prefab);
 		if (dialog)
