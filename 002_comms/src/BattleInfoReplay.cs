@@ -1,5 +1,5 @@
 using com.torvinex.wolf;
-using com.torvinex.wolf.comms;
+using comms;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using System.Collections;

@@ -1,4 +1,4 @@
-using com.torvinex.wolf.comms;
+using comms;
 using com.torvinex.wolf.model;
 using UnityEngine;
 

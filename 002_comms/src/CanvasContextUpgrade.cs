@@ -3,7 +3,6 @@ using comms;
 using JsonFx.Json;
 using UnityEngine;
 using com.torvinex.wolf.config;
-using Util;
 
 /// <summary>
 /// Context panel for a building's upgrade view: shows current and next level, stats, upgrade time

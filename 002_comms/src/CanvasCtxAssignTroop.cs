@@ -1,6 +1,5 @@
 using UnityEngine;
 using comms;
-using Util;
 using com.torvinex.wolf.config;
 
 

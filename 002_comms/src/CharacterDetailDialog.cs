@@ -6,7 +6,6 @@ using System.Linq;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using com.torvinex.wolf.service.multiplayer;
 using ButtonState = ButtonSymbol.ButtonState;
 
 public class CharacterDetailDialog : BaseDialog {

@@ -1,4 +1,3 @@
-using SpaceAce.Main;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.request;
-using sa.presentation;
 
 /// <summary>
 /// Lab screen for the current combiner. It holds the rank and level panels, arrow navigation and an

@@ -1,6 +1,4 @@
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.request;
-using sa.presentation;
 using UnityEngine;
 
 /// <summary>

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.utils;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using raksha.api;
-using raksha.clientservices;
 using UnityEngine;
 
 /// <summary>

@@ -2,8 +2,6 @@ using com.torvinex.wolf.config;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using raksha.api;
-using raksha.clientservices;
 using UnityEngine;
 
 /// <summary>

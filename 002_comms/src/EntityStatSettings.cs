@@ -1,9 +1,6 @@
 using UnityEngine;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.session;
-using com.torvinex.wolf.waves;
-using com.torvinex.wolf.playback;
 
 /// <summary>
 /// Holds how a unit's stats are shown; the effect values adjust the displayed numbers.

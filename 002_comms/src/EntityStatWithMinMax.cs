@@ -1,7 +1,4 @@
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.session;
-using com.torvinex.wolf.services;
-using com.torvinex.wolf.waves;
 using UnityEngine;
 
 

@@ -1,6 +1,6 @@
 using System;
 
-using com.torvinex.wolf.comms;
+using comms;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Reflection;
 
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
 using UnityEngine;
 using JsonFx.Json;

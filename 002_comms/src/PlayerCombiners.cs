@@ -6,7 +6,6 @@ using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
-using DateUtils = com.torvinex.utils.DateUtils;
 
 public class PlayerCombiners : PlayerComponent, IPlayerCombiners
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
-using com.torvinex.utils;
 
 public class PlayerFaction : PlayerComponent
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
-using com.torvinex.net;
-using com.torvinex.util;
 using UnityEngine;
 
 [RequireComponent( typeof( LabelSymbol ) )]

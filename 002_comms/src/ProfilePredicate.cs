@@ -1,6 +1,5 @@
 using System;
 
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
 using UnityEngine;
 using JsonFx.Json;

@@ -1,7 +1,6 @@
 using com.torvinex.wolf.config;
 using UnityEngine;
 
-using com.torvinex.wolf.comms;
 using JsonFx.Json;
 
 public class RequirementContext

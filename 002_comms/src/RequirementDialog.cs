@@ -1,4 +1,3 @@
-using SA.Raksha;
 using System;
 using System.Dynamic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using com.torvinex.wolf.comms;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using UnityEngine;

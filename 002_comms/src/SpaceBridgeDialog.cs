@@ -4,7 +4,6 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using System.Collections.Generic;
 using System.Linq;
-using com.torrevex.platform.debug;
 using System.Collections;
 using com.torvinex.wolf.commands;
 
