@@ -20,6 +20,11 @@ public class AllianceInfo
 	public int WarStreak;
 	public int WarBestStreak;
 
+	public void SetFlag(AllianceFlag flag)
+	{
+		Flag = flag;
+	}
+
 	public void PopulateFromTO(AllianceTO to)
 	{
 		Flag = to.flag;

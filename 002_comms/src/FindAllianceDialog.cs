@@ -64,7 +64,7 @@ public class FindAllianceDialog : BaseDialog
         {
             var alliances = response.getAllianceRecommendations.alliances.ToList();
             PopulateWithRecommendedAlliances(alliances);
-        });
+        }, null);
     }
 
     void PopulateWithRecommendedAlliances(List<com.torvinex.wolf.model.AllianceTO> alliances)

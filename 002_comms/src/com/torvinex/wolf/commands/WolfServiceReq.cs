@@ -96,6 +96,9 @@ namespace com.torvinex.wolf.commands
 		public ReqUpgradeTroop upgradeTroop;
 		public ReqUpgradeTroopStage upgradeTroopStage;
 		public ReqVisitPlayer visitPlayer;
+		public ReqFindAlliance findAlliance;
+		public ReqSetAllianceFlag setAllianceFlag;
+		public ReqSetPersonalFlag setPersonalFlag;
 
 		public WolfServiceReq()
 		{
@@ -548,6 +551,21 @@ namespace com.torvinex.wolf.commands
 					this.visitPlayer = (ReqVisitPlayer)_input.ReadObject(typeof(ReqVisitPlayer));
 					break;
 				}
+				// field: findAlliance
+				case 90: {
+					this.findAlliance = (ReqFindAlliance)_input.ReadObject(typeof(ReqFindAlliance));
+					break;
+				}
+				// field: setAllianceFlag
+				case 91: {
+					this.setAllianceFlag = (ReqSetAllianceFlag)_input.ReadObject(typeof(ReqSetAllianceFlag));
+					break;
+				}
+				// field: setPersonalFlag
+				case 92: {
+					this.setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -824,6 +842,15 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.visitPlayer != null) {
 				_output.Write(89, this.visitPlayer);
+			}
+			if (this.findAlliance != null) {
+				_output.Write(90, this.findAlliance);
+			}
+			if (this.setAllianceFlag != null) {
+				_output.Write(91, this.setAllianceFlag);
+			}
+			if (this.setPersonalFlag != null) {
+				_output.Write(92, this.setPersonalFlag);
 			}
 		}
 	}
