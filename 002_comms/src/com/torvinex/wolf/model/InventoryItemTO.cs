@@ -1,4 +1,5 @@
 using System;
+using com.torvinex.wolf.config;
 using raksha;
 
 namespace com.torvinex.wolf.model
@@ -7,6 +8,7 @@ namespace com.torvinex.wolf.model
 
 		// Members
 		public int count;
+		public BaseReward reward;
 
 		public InventoryItemTO()
 		{
@@ -17,6 +19,11 @@ namespace com.torvinex.wolf.model
 				// field: count
 				case 1: {
 					this.count = _input.ReadInt();
+					break;
+				}
+				// field: reward
+				case 2: {
+					this.reward = BaseReward.ReadAndCreate(_input);
 					break;
 				}
 				default: {
@@ -31,6 +38,9 @@ namespace com.torvinex.wolf.model
 		{
 			if (this.count != 0) {
 				_output.Write(1, this.count);
+			}
+			if (this.reward != null) {
+				_output.Write(2, this.reward);
 			}
 		}
 	}

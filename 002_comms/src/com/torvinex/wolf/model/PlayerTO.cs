@@ -16,6 +16,7 @@ namespace com.torvinex.wolf.model
 		public StatTO[] stats = new StatTO[0];
 		public CombinerLevelsTO combinerLevels;
 		public VillageLayout villageLayout;
+		public InventoryItemTO[] inventory = new InventoryItemTO[0];
 
 		public PlayerTO()
 		{
@@ -68,6 +69,11 @@ namespace com.torvinex.wolf.model
 					this.villageLayout = (VillageLayout)_input.ReadObject(typeof(VillageLayout));
 					break;
 				}
+				// field: inventory
+				case 10: {
+					this.inventory = (InventoryItemTO[])_input.ReadObjects(typeof(InventoryItemTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -104,6 +110,9 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.villageLayout != null) {
 				_output.Write(9, this.villageLayout);
+			}
+			if (this.inventory != null && this.inventory.Length > 0) {
+				_output.Write(10, this.inventory);
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using raksha;
 
@@ -22,6 +23,7 @@ namespace com.torvinex.wolf.model
 		public TimelineStatusTO[] timelineStatuses = new TimelineStatusTO[0];
 		public ScheduledChestRewardClaimTO[] claimedItems = new ScheduledChestRewardClaimTO[0];
 		public RoosterDataTO[] roosterData = new RoosterDataTO[0];
+		public CompletedQuestTO[] completedQuests = new CompletedQuestTO[0];
 
 		public ProfileExtraTO()
 		{
@@ -104,6 +106,11 @@ namespace com.torvinex.wolf.model
 					this.roosterData = (RoosterDataTO[])_input.ReadObjects(typeof(RoosterDataTO));
 					break;
 				}
+				// field: completedQuests
+				case 16: {
+					this.completedQuests = (CompletedQuestTO[])_input.ReadObjects(typeof(CompletedQuestTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -158,6 +165,9 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.roosterData != null && this.roosterData.Length > 0) {
 				_output.Write(15, this.roosterData);
+			}
+			if (this.completedQuests != null && this.completedQuests.Length > 0) {
+				_output.Write(16, this.completedQuests);
 			}
 		}
 	}
