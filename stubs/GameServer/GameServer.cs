@@ -27,14 +27,15 @@ namespace gameserver
 		private Thread acceptThread;
 
 		/// <summary>
-		/// dataFile: the starting player (JSON) every new account begins with.
+		/// dataFile: the starting player (JSON) every new account begins with; ServerData.json
+		/// beside it, when there, sets up the rest.
 		/// </summary>
 		public GameServer(int port, string dataFile)
 		{
 			this.port = port;
 			players = new Players(dataFile);
 			userService = new UserService(players);
-			gameService = new GameService(players);
+			gameService = new GameService(players, ServerData.Load(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "ServerData.json")));
 		}
 
 		/// <summary>
@@ -43,6 +44,22 @@ namespace gameserver
 		public Players Players
 		{
 			get { return players; }
+		}
+
+		/// <summary>
+		/// The alliances the players made. Lock on Players while reading them.
+		/// </summary>
+		public Alliances Alliances
+		{
+			get { return gameService.Alliances; }
+		}
+
+		/// <summary>
+		/// The battles the players saved. Lock on Players while reading them.
+		/// </summary>
+		public Battles Battles
+		{
+			get { return gameService.Battles; }
 		}
 
 		/// <summary>

@@ -1,25 +1,45 @@
 // Stands in for the game's server: the game service (batches of commands).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using com.torvinex.network.proto;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using raksha;
 
 namespace gameserver
 {
 	/// <summary>
 	/// Answers every request of a batch with status 200 and a response of its type. It applies no
-	/// game rule: the player it keeps changes only by the resources each request says the client
-	/// ended with.
+	/// game rule: the player it keeps changes by what each request says the client did (the
+	/// resources it ended with, its name, flag and level), and what it answers (alliances and their
+	/// members, leaderboards, opponents, players to visit, replays) comes from what the clients sent
+	/// before and from its data files.
 	/// </summary>
 	internal class GameService
 	{
 		private readonly Players players;
+		private readonly ServerData data;
+		private readonly Alliances alliances = new Alliances();
+		private readonly Battles battles = new Battles();
+		private readonly Dictionary<string, HashSet<string>> redeemedCodes = new Dictionary<string, HashSet<string>>();
 
-		public GameService(Players players)
+		public GameService(Players players, ServerData data)
 		{
 			this.players = players;
+			this.data = data;
+		}
+
+		public Alliances Alliances
+		{
+			get { return alliances; }
+		}
+
+		public Battles Battles
+		{
+			get { return battles; }
 		}
 
 		public byte[] Answer(ClientServerMessageHeader header, byte[] payload)
@@ -39,6 +59,7 @@ namespace gameserver
 				}
 
 				response.status = ResponseStatus.OK;
+				player.LastSeen = Players.Now();
 				bool polled = false;
 				WolfServiceResp[] responses = new WolfServiceResp[batch.requests.Length];
 				for (int i = 0; i < batch.requests.Length; i++)
@@ -70,21 +91,184 @@ namespace gameserver
 			response.type = request.type;
 			response.status = ResponseStatus.OK;
 
+			player.Received.Add(request);
 			if (request.postResources.Length > 0)
 			{
 				player.State.profile.resources = (Resource[])request.postResources.Clone();
 			}
 
-			switch (request.type)
+			EmptyResponseOfItsType(request, response);
+			if (request.type == ReqRepType.syncReq)
 			{
-				case ReqRepType.syncReq:
-					response.respSync = Sync(player);
-					break;
-				default:
-					EmptyResponseOfItsType(request, response);
-					break;
+				response.respSync = Sync(player);
 			}
+			Record(player, request);
+			Answer(player, request, response);
 			return response;
+		}
+
+		/// <summary>
+		/// Keeps what the client says the player now is.
+		/// </summary>
+		private void Record(Player player, WolfServiceReq request)
+		{
+			ProfileTO profile = player.State.profile;
+			if (request.reqNameVillage != null)
+			{
+				profile.name = request.reqNameVillage.villageName;
+			}
+			if (request.setPersonalFlag != null)
+			{
+				profile.flag = request.setPersonalFlag.flag;
+			}
+			if (request.playerLevelUp != null)
+			{
+				profile.level = request.playerLevelUp.levelAfter;
+			}
+			if (request.reqSaveBattle != null && request.reqSaveBattle.battleResult != null)
+			{
+				SaveBattle(player, request.reqSaveBattle.battleResult);
+			}
+		}
+
+		private void Answer(Player player, WolfServiceReq request, WolfServiceResp response)
+		{
+			Alliance mine = alliances.Find(player.State.alliance == null ? null : player.State.alliance.id);
+			if (request.createAlliance != null)
+			{
+				response.createAlliance.alliance = CreateAlliance(player, request.createAlliance.name);
+				response.createAlliance.allianceId = response.createAlliance.alliance.id;
+			}
+			if (request.updateAllianceSettings != null && mine != null)
+			{
+				mine.Info.type = request.updateAllianceSettings.type;
+				mine.Info.motd = request.updateAllianceSettings.motd;
+				mine.Info.motto = request.updateAllianceSettings.moto;
+				InfoUpdated(mine, player);
+			}
+			if (request.setAllianceFlag != null && mine != null)
+			{
+				mine.Info.flag = request.setAllianceFlag.flag;
+				InfoUpdated(mine, player);
+			}
+			if (request.requestMembership != null)
+			{
+				response.requestMembership = RequestMembership(player, alliances.Find(request.requestMembership.allianceId), request.requestMembership.comment);
+			}
+			if (request.cancelMembership != null)
+			{
+				CancelMembership(player, alliances.Find(request.cancelMembership.allianceId));
+			}
+			if (request.approveMembership != null && mine != null)
+			{
+				ApproveMembership(player, mine, request.approveMembership);
+			}
+			if (request.claimMembership != null)
+			{
+				response.claimMembership.alliance = ClaimMembership(player, alliances.Find(request.claimMembership.allianceId));
+			}
+			if (request.leaveAlliance != null && mine != null)
+			{
+				Leave(player, mine, request.leaveAlliance.newKing, AllianceMembershipRequestTO.AllianceMembershipStatus.LEAVE, null);
+			}
+			if (request.kickMember != null && mine != null && mine.Members.Contains(request.kickMember.clide))
+			{
+				Leave(players.FindByClide(request.kickMember.clide), mine, null, AllianceMembershipRequestTO.AllianceMembershipStatus.KICKED, player);
+			}
+			if (request.changeRole != null && mine != null)
+			{
+				response.changeRole.status = SetRole(mine, request.changeRole.clide, request.changeRole.newRole, player)
+					? RespChangeRole.ChangeRoleStatus.SUCCESS : RespChangeRole.ChangeRoleStatus.NOT_ALLOWED;
+			}
+			if (request.abdicate != null && mine != null && mine.Members.Contains(request.abdicate.newKingClide))
+			{
+				string crown = mine.Roles[player.Clide];
+				SetRole(mine, player.Clide, mine.Roles[request.abdicate.newKingClide], player);
+				SetRole(mine, request.abdicate.newKingClide, crown, player);
+			}
+			if (request.getAllianceMembers != null)
+			{
+				response.getAllianceMembers.members = Members(alliances.Find(request.getAllianceMembers.allianceId));
+			}
+			if (request.onlineStatus != null && mine != null)
+			{
+				response.onlineStatus.onlineStatus = mine.Members.Select(clide => new PlayerOnlineTO { clide = clide, timestamp = players.FindByClide(clide).LastSeen }).ToArray();
+			}
+			if (request.getAllianceRecommendations != null)
+			{
+				response.getAllianceRecommendations.alliances = alliances.All()
+					.Where(alliance => alliance != mine && (string.IsNullOrEmpty(player.State.profile.faction) || alliance.Info.faction == player.State.profile.faction))
+					.OrderBy(alliance => alliance.Info.type).ThenByDescending(alliance => alliance.Members.Count)
+					.Select(Info).ToArray();
+			}
+			if (request.findAlliance != null)
+			{
+				response.findAlliance.allianceSearch = alliances.All()
+					.Where(alliance => alliance.Info.name.IndexOf(request.findAlliance.name, StringComparison.OrdinalIgnoreCase) >= 0
+						&& (string.IsNullOrEmpty(request.findAlliance.faction) || alliance.Info.faction == request.findAlliance.faction))
+					.Select(alliance => new AllianceSearchTO { alliance = Info(alliance) }).ToArray();
+			}
+			if (request.contributeToAllianceProject != null && mine != null)
+			{
+				Project(mine, request.contributeToAllianceProject.projectTemplateId).totalDonated += request.contributeToAllianceProject.amount;
+			}
+			if (request.getAllianceProjects != null)
+			{
+				Alliance alliance = alliances.Find(request.getAllianceProjects.allianceId);
+				response.getAllianceProjects.projects = alliance == null ? new AllianceProjectStatusTO[0] : alliance.Projects.Values.ToArray();
+			}
+			if (request.leaderboard != null)
+			{
+				response.leaderboard.leaderboard = Leaderboards.Get(player, request.leaderboard.type, request.leaderboard.offset, request.leaderboard.count, players, alliances, mine);
+			}
+			if (request.leaderboardDashboard != null)
+			{
+				response.leaderboardDashboard.leaderboards = Leaderboards.Dashboard
+					.Select(type => Leaderboards.Get(player, type, 0, Leaderboards.DashboardCount, players, alliances, mine)).ToArray();
+			}
+			if (request.contributionLeaderboard != null)
+			{
+				response.contributionLeaderboard.leaderboard = Leaderboards.Contributions(player, alliances.Find(request.contributionLeaderboard.allianceId), players, battles);
+			}
+			if (request.alliancePointsEventLeaderboard != null)
+			{
+				Leaderboards.Tiers(response.alliancePointsEventLeaderboard, request.alliancePointsEventLeaderboard, mine, alliances, battles);
+			}
+			if (request.findPlayerToAttack != null)
+			{
+				response.findPlayerToAttack.playerToAttack = Opponent(player, mine, request.findPlayerToAttack.battleType, request.findPlayerToAttack.battleZoneId, request.findPlayerToAttack.battleSetup);
+			}
+			if (request.attackContestNode != null)
+			{
+				response.attackContestNode.playerToAttack = Opponent(player, mine, BattleType.WAR_NODE, string.Empty, null);
+			}
+			if (request.visitPlayer != null)
+			{
+				response.visitPlayer.player = State(players.FindByClide(request.visitPlayer.clide));
+			}
+			if (request.scoutWarRival != null)
+			{
+				response.scoutWarRival.player = State(players.FindByClide(request.scoutWarRival.clide));
+			}
+			if (request.replay != null)
+			{
+				SavedBattle battle = battles.Find(request.replay.replayId);
+				if (battle != null)
+				{
+					response.replay.battleResult = battle.Result;
+					response.replay.villageLayout = battle.DefenderVillage;
+					response.replay.troopLevels = new TroopLevelsTO();
+				}
+			}
+			if (request.redeemPromoCode != null)
+			{
+				response.redeemPromoCode.result = Redeem(player, request.redeemPromoCode.code);
+			}
+			if (request.consumePurchase != null)
+			{
+				// No store receipt is ever valid here: every purchase stays unpaid.
+				response.consumePurchase.result = PurchaseResult.VALIDATION_FAILED;
+			}
 		}
 
 		private RespSync Sync(Player player)
@@ -93,6 +277,274 @@ namespace gameserver
 			sync.player = player.State;
 			sync.serverTime = Players.Now();
 			return sync;
+		}
+
+		private AllianceTO CreateAlliance(Player player, string name)
+		{
+			Alliance old = alliances.Find(player.State.alliance == null ? null : player.State.alliance.id);
+			if (old != null)
+			{
+				Leave(player, old, null, AllianceMembershipRequestTO.AllianceMembershipStatus.LEAVE, null);
+			}
+			Alliance alliance = alliances.Create(name, player.State.profile.faction);
+			Join(player, alliance, data.allianceCreatorRole);
+			return Info(alliance);
+		}
+
+		/// <summary>
+		/// An open alliance lets the player in at once; a closed one holds the request for its
+		/// members to answer. Without such an alliance there is no answer.
+		/// </summary>
+		private RespRequestMembership RequestMembership(Player player, Alliance alliance, string comment)
+		{
+			if (alliance == null)
+			{
+				return null;
+			}
+			AllianceMembershipRequestTO request = Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.PENDING_APPROVAL, alliance, player, null, comment);
+			player.State.membershipRequest = request;
+			if (alliance.Info.type == AllianceTO.AllianceType.OPEN)
+			{
+				alliance.Approved.Add(player.Clide);
+				Notify(player, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.APPROVED, alliance, player, null, comment));
+			}
+			else
+			{
+				alliance.Requests[player.Clide] = request;
+				NotifyMembers(alliance, null, request);
+			}
+			return new RespRequestMembership { status = RespRequestMembership.RequestMembershipStatus.Success };
+		}
+
+		private void CancelMembership(Player player, Alliance alliance)
+		{
+			player.State.membershipRequest = null;
+			if (alliance != null && alliance.Requests.Remove(player.Clide))
+			{
+				NotifyMembers(alliance, null, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.CANCELLED, alliance, player, null, null));
+			}
+		}
+
+		private void ApproveMembership(Player player, Alliance alliance, ReqApproveMembership answer)
+		{
+			Player applicant = players.FindByClide(answer.clide);
+			if (applicant == null || !alliance.Requests.Remove(answer.clide))
+			{
+				return;
+			}
+			if (answer.approved)
+			{
+				alliance.Approved.Add(answer.clide);
+			}
+			applicant.State.membershipRequest = Membership(answer.approved ? AllianceMembershipRequestTO.AllianceMembershipStatus.APPROVED : AllianceMembershipRequestTO.AllianceMembershipStatus.REJECTED,
+				alliance, applicant, player, answer.comment);
+			Notify(applicant, applicant.State.membershipRequest);
+		}
+
+		/// <summary>
+		/// An approved player joins (leaving their alliance before, if any); others get nothing.
+		/// </summary>
+		private AllianceTO ClaimMembership(Player player, Alliance alliance)
+		{
+			if (alliance == null || !alliance.Approved.Remove(player.Clide))
+			{
+				return null;
+			}
+			Alliance old = alliances.Find(player.State.alliance == null ? null : player.State.alliance.id);
+			if (old != null)
+			{
+				Leave(player, old, null, AllianceMembershipRequestTO.AllianceMembershipStatus.LEAVE, null);
+			}
+			player.State.membershipRequest = null;
+			Join(player, alliance, data.allianceDefaultRole);
+			NotifyMembers(alliance, player, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.JOINED, alliance, player, null, null));
+			return Info(alliance);
+		}
+
+		private void Join(Player player, Alliance alliance, string role)
+		{
+			alliance.Members.Add(player.Clide);
+			alliance.Roles[player.Clide] = role;
+			player.State.alliance = alliance.Info;
+			player.State.profile.allianceRole = role;
+		}
+
+		/// <summary>
+		/// The player leaves (or is kicked by another member); a named successor takes the
+		/// leaver's role. The last one out closes the alliance.
+		/// </summary>
+		private void Leave(Player player, Alliance alliance, string successor, AllianceMembershipRequestTO.AllianceMembershipStatus status, Player by)
+		{
+			AllianceMembershipRequestTO departure = Membership(status, alliance, player, by, null);
+			string role = alliance.Roles[player.Clide];
+			alliance.Members.Remove(player.Clide);
+			alliance.Roles.Remove(player.Clide);
+			player.State.alliance = null;
+			player.State.profile.allianceRole = string.Empty;
+			if (!string.IsNullOrEmpty(successor) && alliance.Members.Contains(successor))
+			{
+				SetRole(alliance, successor, role, player);
+			}
+			if (alliance.Members.Count == 0)
+			{
+				alliances.Remove(alliance);
+				return;
+			}
+			if (by != null)
+			{
+				Notify(player, departure);
+			}
+			NotifyMembers(alliance, null, departure);
+		}
+
+		private bool SetRole(Alliance alliance, string clide, string role, Player by)
+		{
+			Player member = players.FindByClide(clide);
+			if (member == null || !alliance.Members.Contains(clide) || string.IsNullOrEmpty(role))
+			{
+				return false;
+			}
+			alliance.Roles[clide] = role;
+			member.State.profile.allianceRole = role;
+			NotifyMembers(alliance, null, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.ROLE_CHANGE, alliance, member, by, null));
+			return true;
+		}
+
+		private AllianceMembershipRequestTO Membership(AllianceMembershipRequestTO.AllianceMembershipStatus status, Alliance alliance, Player player, Player by, string comment)
+		{
+			string role;
+			return new AllianceMembershipRequestTO
+			{
+				status = status,
+				allianceId = alliance.Info.id,
+				allianceName = alliance.Info.name,
+				allianceFlag = alliance.Info.flag,
+				clide = player.Clide,
+				playerName = player.State.profile.name,
+				role = alliance.Roles.TryGetValue(player.Clide, out role) ? role : string.Empty,
+				comment = comment ?? string.Empty,
+				alliancePlayerName = by == null ? string.Empty : by.State.profile.name,
+				alliancePlayerRole = by == null ? string.Empty : by.State.profile.allianceRole,
+				timestamp = Players.Now()
+			};
+		}
+
+		private void InfoUpdated(Alliance alliance, Player by)
+		{
+			alliance.Info.modifyTime = (ulong)Players.Now();
+			foreach (string clide in alliance.Members.Where(clide => clide != by.Clide))
+			{
+				players.Notify(players.FindByClide(clide), new NotificationTO { type = NotificationType.ALLIANCE_INFO_UPDATED, allianceInfoUpdated = Info(alliance) });
+			}
+		}
+
+		private void Notify(Player player, AllianceMembershipRequestTO membership)
+		{
+			players.Notify(player, new NotificationTO { type = NotificationType.MEMBERSHIP, membership = membership });
+		}
+
+		private void NotifyMembers(Alliance alliance, Player except, AllianceMembershipRequestTO membership)
+		{
+			foreach (string clide in alliance.Members.Where(clide => except == null || clide != except.Clide))
+			{
+				Notify(players.FindByClide(clide), membership);
+			}
+		}
+
+		private AllianceTO Info(Alliance alliance)
+		{
+			return Leaderboards.Info(alliance, players);
+		}
+
+		private AllianceMemberTO[] Members(Alliance alliance)
+		{
+			if (alliance == null)
+			{
+				return new AllianceMemberTO[0];
+			}
+			return alliance.Members.Select(clide =>
+			{
+				Player member = players.FindByClide(clide);
+				return new AllianceMemberTO
+				{
+					clide = clide,
+					name = member.State.profile.name,
+					role = alliance.Roles[clide],
+					flag = member.State.profile.flag,
+					honor = Leaderboards.Honour(member)
+				};
+			}).ToArray();
+		}
+
+		private static AllianceProjectStatusTO Project(Alliance alliance, string templateId)
+		{
+			AllianceProjectStatusTO project;
+			if (!alliance.Projects.TryGetValue(templateId, out project))
+			{
+				project = new AllianceProjectStatusTO { projectTemplateId = templateId };
+				alliance.Projects[templateId] = project;
+			}
+			return project;
+		}
+
+		/// <summary>
+		/// The player someone else last saw the least, out of every other account outside the
+		/// attacker's alliance; null when there is none.
+		/// </summary>
+		private PlayerToAttackTO Opponent(Player attacker, Alliance mine, BattleType type, string battleZoneId, BattleSetupTO setup)
+		{
+			Player defender = players.All()
+				.Where(player => player != attacker && (mine == null || !mine.Members.Contains(player.Clide)))
+				.OrderBy(player => battles.All().Count(battle => battle.Result.defenderClide == player.Clide))
+				.ThenBy(player => player.Clide, StringComparer.Ordinal)
+				.FirstOrDefault();
+			if (defender == null)
+			{
+				return null;
+			}
+			return new PlayerToAttackTO
+			{
+				battleId = Players.NewId(),
+				battleType = type,
+				battleZoneId = battleZoneId ?? string.Empty,
+				player = State(defender),
+				villageSnapshotTimestamp = Players.Now(),
+				initialBattleSetup = setup
+			};
+		}
+
+		/// <summary>
+		/// Keeps the battle with the defender's village as it is now, and tells the defender.
+		/// </summary>
+		private void SaveBattle(Player attacker, BattleResultTO result)
+		{
+			Player defender = players.FindByClide(result.defenderClide);
+			battles.Save(result, defender == null ? attacker.State.villageLayout : defender.State.villageLayout);
+			if (defender != null && defender != attacker)
+			{
+				players.Notify(defender, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = result });
+			}
+		}
+
+		private RespRedeemPromoCode.RedeemPromoCodeResult Redeem(Player player, string code)
+		{
+			HashSet<string> redeemed;
+			if (!redeemedCodes.TryGetValue(player.Clide, out redeemed))
+			{
+				redeemed = new HashSet<string>();
+				redeemedCodes[player.Clide] = redeemed;
+			}
+			if (Array.IndexOf(data.promoCodes, code) < 0 || !redeemed.Add(code))
+			{
+				// The records name only success; any other value is a refusal to the client.
+				return default(RespRedeemPromoCode.RedeemPromoCodeResult);
+			}
+			return RespRedeemPromoCode.RedeemPromoCodeResult.RESULT_SUCCESS;
+		}
+
+		private static PlayerTO State(Player player)
+		{
+			return player == null ? null : player.State;
 		}
 
 		/// <summary>

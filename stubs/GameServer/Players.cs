@@ -10,7 +10,8 @@ namespace gameserver
 {
 	/// <summary>
 	/// One account: its login, its current ticket, the player as last synced or changed by what
-	/// the client sent, and the notifications waiting for its next poll.
+	/// the client sent, the notifications waiting for its next poll, every request it sent (oldest
+	/// first) and when it last sent a batch.
 	/// </summary>
 	public class Player
 	{
@@ -19,6 +20,8 @@ namespace gameserver
 		public string Ticket;
 		public PlayerTO State;
 		public readonly List<NotificationTO> Notifications = new List<NotificationTO>();
+		public readonly List<WolfServiceReq> Received = new List<WolfServiceReq>();
+		public long LastSeen;
 	}
 
 	/// <summary>
@@ -29,6 +32,7 @@ namespace gameserver
 		private readonly string startingPlayer;
 		private readonly Dictionary<string, Player> byCinta = new Dictionary<string, Player>();
 		private readonly Dictionary<string, Player> byTicket = new Dictionary<string, Player>();
+		private readonly Dictionary<string, Player> byClide = new Dictionary<string, Player>();
 
 		internal Players(string dataFile)
 		{
@@ -41,6 +45,26 @@ namespace gameserver
 			{
 				Player player;
 				return !string.IsNullOrEmpty(cinta) && byCinta.TryGetValue(cinta, out player) ? player : null;
+			}
+		}
+
+		public Player FindByClide(string clide)
+		{
+			lock (this)
+			{
+				Player player;
+				return !string.IsNullOrEmpty(clide) && byClide.TryGetValue(clide, out player) ? player : null;
+			}
+		}
+
+		/// <summary>
+		/// Every account, in no particular order.
+		/// </summary>
+		public List<Player> All()
+		{
+			lock (this)
+			{
+				return new List<Player>(byClide.Values);
 			}
 		}
 
@@ -74,6 +98,7 @@ namespace gameserver
 				player.State.profile.clide = player.Clide;
 				player.State.profile.registrationTimestamp = Now();
 				byCinta[player.Cinta] = player;
+				byClide[player.Clide] = player;
 				return player;
 			}
 		}
@@ -119,7 +144,7 @@ namespace gameserver
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		}
 
-		private static string NewId()
+		internal static string NewId()
 		{
 			return Guid.NewGuid().ToString("N");
 		}

@@ -1,0 +1,22 @@
+// Stands in for the game's server: what it is set up with beside the starting player (ServerData.json).
+using System.IO;
+using JsonFx.Json;
+
+namespace gameserver
+{
+	/// <summary>
+	/// The role ids the server gives an alliance's founder and the players who join it, and the
+	/// promo codes it takes (each once per player).
+	/// </summary>
+	public class ServerData
+	{
+		public string allianceCreatorRole = "";
+		public string allianceDefaultRole = "";
+		public string[] promoCodes = new string[0];
+
+		public static ServerData Load(string file)
+		{
+			return File.Exists(file) ? JsonReader.Deserialize<ServerData>(File.ReadAllText(file)) : new ServerData();
+		}
+	}
+}
