@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+
+/// <summary>
+/// The battle boosts the player owns: one entry per boost, added by rewards and spent when a
+/// battle that used it is saved.
+/// </summary>
+public class UserBoosts : PlayerComponent
+{
+	private readonly List<OwnedBoost> owned = new List<OwnedBoost>();
+
+	public void AddBoost(string boostId)
+	{
+		owned.Add(new OwnedBoost { boost_id = boostId });
+		Logger.InfoCh(LogChannels.Reward, "Boost added: " + boostId);
+	}
+
+	/// <summary>
+	/// Uses up one of the player's boosts of this kind; no boost (null) spends nothing.
+	/// </summary>
+	public void SpendBoost(BattleBoost boost)
+	{
+		if (boost == null)
+		{
+			return;
+		}
+		int index = owned.FindIndex(b => b.boost_id == boost.id);
+		if (index >= 0)
+		{
+			owned.RemoveAt(index);
+		}
+		else
+		{
+			Logger.WarnCh(LogChannels.Reward, "Spent a boost the player does not own: " + boost.id);
+		}
+	}
+
+	public List<OwnedBoost> GetOwnedBoosts()
+	{
+		return new List<OwnedBoost>(owned);
+	}
+}
