@@ -60,6 +60,7 @@ namespace com.torvinex.wolf.config
 		public float logstashSendErrorWaitTime;
 		public uint abTestTrackerTutorialGroup;
 		public string abTestTrackerGroup4 = "";
+		public int troopReturnTimeSeconds;
 
 		private AllianceRole _allianceDefaultRole;
 
@@ -410,6 +411,11 @@ namespace com.torvinex.wolf.config
 					this.abTestTrackerGroup4 = _input.ReadString();
 					break;
 				}
+				// field: troopReturnTimeSeconds
+				case 54: {
+					this.troopReturnTimeSeconds = _input.ReadInt();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -560,6 +566,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (!string.IsNullOrEmpty(this.abTestTrackerGroup4)) {
 				_output.Write(53, this.abTestTrackerGroup4);
+			}
+			if (this.troopReturnTimeSeconds != 0) {
+				_output.Write(54, this.troopReturnTimeSeconds);
 			}
 		}
 	}

@@ -17,6 +17,9 @@ namespace com.torvinex.wolf.model
 		public CombinerLevelsTO combinerLevels;
 		public VillageLayout villageLayout;
 		public InventoryItemTO[] inventory = new InventoryItemTO[0];
+		public TroopLevelsTO troops;
+		public WorkshopSlotTO[] workshopSlots = new WorkshopSlotTO[0];
+		public TroopUseTimeTO[] troopUseTimes = new TroopUseTimeTO[0];
 
 		public PlayerTO()
 		{
@@ -74,6 +77,21 @@ namespace com.torvinex.wolf.model
 					this.inventory = (InventoryItemTO[])_input.ReadObjects(typeof(InventoryItemTO));
 					break;
 				}
+				// field: troops
+				case 11: {
+					this.troops = (TroopLevelsTO)_input.ReadObject(typeof(TroopLevelsTO));
+					break;
+				}
+				// field: workshopSlots
+				case 12: {
+					this.workshopSlots = (WorkshopSlotTO[])_input.ReadObjects(typeof(WorkshopSlotTO));
+					break;
+				}
+				// field: troopUseTimes
+				case 13: {
+					this.troopUseTimes = (TroopUseTimeTO[])_input.ReadObjects(typeof(TroopUseTimeTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -113,6 +131,15 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.inventory != null && this.inventory.Length > 0) {
 				_output.Write(10, this.inventory);
+			}
+			if (this.troops != null) {
+				_output.Write(11, this.troops);
+			}
+			if (this.workshopSlots != null && this.workshopSlots.Length > 0) {
+				_output.Write(12, this.workshopSlots);
+			}
+			if (this.troopUseTimes != null && this.troopUseTimes.Length > 0) {
+				_output.Write(13, this.troopUseTimes);
 			}
 		}
 	}

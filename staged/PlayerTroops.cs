@@ -1,0 +1,362 @@
+using System;
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+
+/// <summary>
+/// The player's troops: the level reached on each upgrade path (a troop level names the template
+/// of that level), their experience and technique level, the outpost they guard, the workshop
+/// slots upgrading them and when each was last sent to battle.
+/// </summary>
+public class PlayerTroops : PlayerComponent
+{
+	private readonly List<TroopLevelTO> levels = new List<TroopLevelTO>();
+	private readonly List<WorkshopSlotTO> slots = new List<WorkshopSlotTO>();
+	private readonly List<TroopUseTimeTO> useTimes = new List<TroopUseTimeTO>();
+
+	public event Action<TroopLevelTO> OnTroopUnlocked;
+
+	public override void PopulateFromTO(PlayerTO to)
+	{
+		PopulateFromTroopsTO(to.troops);
+		slots.Clear();
+		if (to.workshopSlots != null)
+		{
+			slots.AddRange(to.workshopSlots);
+		}
+		useTimes.Clear();
+		if (to.troopUseTimes != null)
+		{
+			useTimes.AddRange(to.troopUseTimes);
+		}
+	}
+
+	public override void PopulateToTO(PlayerTO to)
+	{
+		to.troops = PopulateToTroopTO();
+		to.workshopSlots = slots.ToArray();
+		to.troopUseTimes = useTimes.ToArray();
+	}
+
+	public void PopulateFromTroopsTO(TroopLevelsTO troops)
+	{
+		levels.Clear();
+		if (troops != null && troops.troopLevels != null)
+		{
+			levels.AddRange(troops.troopLevels);
+		}
+	}
+
+	public TroopLevelsTO PopulateToTroopTO()
+	{
+		return new TroopLevelsTO { troopLevels = levels.ToArray() };
+	}
+
+	/// <summary>
+	/// A prototype player owns the prototype's troops at the levels it names.
+	/// </summary>
+	public void PopulateFromPrototype(PrototypeConfig proto)
+	{
+		levels.Clear();
+		foreach (string troopId in proto.troops_ids)
+		{
+			TroopTemplate troop = Config.Shared.GetTroopById(troopId);
+			if (troop != null && GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id) == null)
+			{
+				levels.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1 });
+			}
+		}
+	}
+
+	/// <summary>
+	/// A player with no troop gets the seeded troops of their faction.
+	/// </summary>
+	public void EnsureDefaultTroops()
+	{
+		if (GetTroopsUnlocked().Count > 0)
+		{
+			return;
+		}
+		FactionConfig faction = Profile.Faction.Faction;
+		if (faction == null)
+		{
+			return;
+		}
+		foreach (TroopTemplate troop in faction.seededTroops)
+		{
+			if (troop != null && GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id) == null)
+			{
+				levels.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1 });
+			}
+		}
+	}
+
+	/// <summary>
+	/// Drops levels whose troop the config no longer has, or of another faction than the player's.
+	/// </summary>
+	public void PruneInvalidTroops()
+	{
+		FactionConfig faction = Profile.Faction.Faction;
+		levels.RemoveAll(l =>
+		{
+			TroopTemplate troop = l.GetTemplate();
+			if (troop == null)
+			{
+				return true;
+			}
+			FactionConfig troopFaction = troop.GetTroopFaction();
+			return faction != null && troopFaction != null && troopFaction != faction;
+		});
+	}
+
+	public TroopLevelTO GetTroopLevelByUpgradePathId(string upgradePathId)
+	{
+		return levels.Find(l =>
+		{
+			TroopTemplate troop = l.GetTemplate();
+			return troop != null && troop.troopUpgradePath_id == upgradePathId;
+		});
+	}
+
+	/// <summary>
+	/// The level of the troop itself, or (byUpgradePath) of whatever level of its upgrade path the
+	/// player has; a locked one (level 0) only when includeLocked.
+	/// </summary>
+	public TroopLevelTO GetTroopLevelByTroopId(string troopId, bool byUpgradePath = false, bool includeLocked = false)
+	{
+		TroopLevelTO level = levels.Find(l => l.troopId == troopId);
+		if (level == null && byUpgradePath)
+		{
+			TroopTemplate troop = Config.Shared.GetTroopById(troopId);
+			level = troop == null ? null : GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+		}
+		return level != null && (includeLocked || !level.IsLocked()) ? level : null;
+	}
+
+	public TroopTemplate GetTemplateByUpgradePath(TroopUpgradePath upgradePath)
+	{
+		TroopLevelTO level = upgradePath == null ? null : GetTroopLevelByUpgradePathId(upgradePath.id);
+		return level == null ? null : level.GetTemplate();
+	}
+
+	public TroopTemplate GetOwnedTroopTemplate(TroopUpgradePath upgradePath)
+	{
+		TroopLevelTO level = upgradePath == null ? null : GetTroopLevelByUpgradePathId(upgradePath.id);
+		return level == null || level.IsLocked() ? null : level.GetTemplate();
+	}
+
+	public int GetTechniqueLevelForTemplate(TroopTemplate troop)
+	{
+		TroopLevelTO level = troop == null ? null : GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+		return level == null ? 1 : Math.Max(1, level.techniqueLevel);
+	}
+
+	public List<TroopTemplate> GetTroopsUnlocked()
+	{
+		List<TroopTemplate> troops = new List<TroopTemplate>();
+		foreach (TroopLevelTO level in levels)
+		{
+			if (!level.IsLocked())
+			{
+				troops.Add(level.GetTemplate());
+			}
+		}
+		return troops;
+	}
+
+	/// <summary>
+	/// Unlocked troops not guarding an outpost and not in the workshop.
+	/// </summary>
+	public List<TroopTemplate> GetTroopsAvailable()
+	{
+		return GetTroopsUnlocked().FindAll(t => IsAvailableForBattle(t, false, true));
+	}
+
+	public List<TroopTemplate> GetTroopsAvailableForBattle()
+	{
+		return GetTroopsUnlocked().FindAll(t => IsAvailableForBattle(t));
+	}
+
+	public bool IsAvailableForBattle(TroopTemplate troop, bool checkReturnTime = true, bool checkAssigned = true)
+	{
+		TroopLevelTO level = troop == null ? null : GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+		if (level == null || level.IsLocked() || level.IsUpgrading())
+		{
+			return false;
+		}
+		if (checkAssigned && level.IsAssignedToBuilding())
+		{
+			return false;
+		}
+		return !checkReturnTime || TroopReturnTimeUtil.CanTroopBeUsed(troop.troopUpgradePath);
+	}
+
+	public long GetCombinedPower()
+	{
+		long power = 0;
+		foreach (TroopTemplate troop in GetTroopsUnlocked())
+		{
+			power += troop.GetTroopPower(GetTechniqueLevelForTemplate(troop));
+		}
+		return power;
+	}
+
+	public void AddExperience(BattleResultTO battle)
+	{
+		foreach (TroopExperienceEarnedTO earned in battle.troopsExperienceEarned)
+		{
+			TroopLevelTO level = GetTroopLevelByTroopId(earned.troopId, true, true);
+			if (level != null)
+			{
+				level.xp += earned.xpEarned;
+			}
+		}
+	}
+
+	public void AddReturnTimes(BattleResultTO battle)
+	{
+		foreach (TroopUseTimeTO used in battle.troopLastUsedTimes)
+		{
+			SetUseTime(used.troopId, used.lastUsedTime);
+		}
+	}
+
+	public void AddXpTroopXpReward(AdminTroopXpReward reward)
+	{
+		TroopLevelTO level = GetTroopLevelByUpgradePathId(reward.troopUpgradePath_id);
+		if (level != null)
+		{
+			level.xp += reward.xp;
+		}
+	}
+
+	/// <summary>
+	/// Gives the player the first level of the reward's upgrade path, unless they have a level of
+	/// it already.
+	/// </summary>
+	public void UnlockTroop(TroopUnlockReward reward)
+	{
+		TroopUpgradePath path = Config.Shared.GetTroopUpgradePathById(reward.troopUpgradePath_id);
+		TroopTemplate first = path == null ? null : path.GetTroopLevel(1);
+		if (first == null)
+		{
+			return;
+		}
+		TroopLevelTO level = GetTroopLevelByUpgradePathId(path.id);
+		if (level == null)
+		{
+			level = new TroopLevelTO { troopId = first.id, techniqueLevel = 1 };
+			levels.Add(level);
+		}
+		else if (level.IsLocked())
+		{
+			level.troopId = first.id;
+		}
+		else
+		{
+			return;
+		}
+		if (OnTroopUnlocked != null)
+		{
+			OnTroopUnlocked(level);
+		}
+	}
+
+	public void AssignTroopToBuilding(TroopTemplate troop, TroopAssignableBuilding building)
+	{
+		int buildingId = building.Entity.Id;
+		foreach (TroopLevelTO level in levels)
+		{
+			if (level.assignedBuildingId == buildingId)
+			{
+				level.assignedBuildingId = 0;
+			}
+		}
+		TroopLevelTO assigned = troop == null ? null : GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+		if (assigned != null)
+		{
+			assigned.assignedBuildingId = buildingId;
+		}
+	}
+
+	public void ClearTroopReturnTime(string troopId)
+	{
+		useTimes.RemoveAll(u => u.troopId == troopId);
+	}
+
+	/// <summary>
+	/// When the troop (any level of its upgrade path) was last sent to battle, in server ms; 0 if
+	/// never.
+	/// </summary>
+	public long GetLastUsedTime(TroopUpgradePath upgradePath)
+	{
+		long last = 0;
+		foreach (TroopUseTimeTO used in useTimes)
+		{
+			TroopTemplate troop = Config.Shared.GetTroopById(used.troopId);
+			if (troop != null && troop.troopUpgradePath_id == upgradePath.id)
+			{
+				last = Math.Max(last, used.lastUsedTime);
+			}
+		}
+		return last;
+	}
+
+	public WorkshopSlotTO[] GetUpgradeSlots()
+	{
+		return slots.ToArray();
+	}
+
+	public void ApplyUnlockSlot(int slotIndex)
+	{
+		while (slots.Count <= slotIndex)
+		{
+			slots.Add(new WorkshopSlotTO());
+		}
+	}
+
+	public void ApplyStartUpgradeTroopStage(int slotIndex, TroopTemplate source, TroopTemplate target, DateTime startTime)
+	{
+		ApplyUnlockSlot(slotIndex);
+		slots[slotIndex].troopId = source.id;
+		TroopLevelTO level = GetTroopLevelByUpgradePathId(source.troopUpgradePath_id);
+		if (level != null)
+		{
+			level.upgradeStageStartTime = DateUtils.DateTimeToUnixMSTimestamp(startTime);
+		}
+	}
+
+	/// <summary>
+	/// The troop reaches the next level of its path and leaves its workshop slot.
+	/// </summary>
+	public void ApplyFinishUpgradeTroopStage(TroopLevelTO troopLevel)
+	{
+		TroopLevelTO level = GetTroopLevelByTroopId(troopLevel.troopId, true, true) ?? troopLevel;
+		TroopTemplate next = level.GetTemplate().GetNextLevel();
+		foreach (WorkshopSlotTO slot in slots)
+		{
+			if (slot.troopId == level.troopId)
+			{
+				slot.troopId = string.Empty;
+			}
+		}
+		if (next != null)
+		{
+			level.troopId = next.id;
+		}
+		level.upgradeStageStartTime = 0;
+	}
+
+	private void SetUseTime(string troopId, long time)
+	{
+		TroopUseTimeTO used = useTimes.Find(u => u.troopId == troopId);
+		if (used == null)
+		{
+			useTimes.Add(new TroopUseTimeTO { troopId = troopId, lastUsedTime = time });
+		}
+		else
+		{
+			used.lastUsedTime = Math.Max(used.lastUsedTime, time);
+		}
+	}
+}
