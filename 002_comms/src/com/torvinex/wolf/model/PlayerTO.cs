@@ -16,6 +16,10 @@ namespace com.torvinex.wolf.model
 		public StatTO[] stats = new StatTO[0];
 		public CombinerLevelsTO combinerLevels;
 		public VillageLayout villageLayout;
+		public InventoryItemTO[] inventory = new InventoryItemTO[0];
+		public TroopLevelsTO troops;
+		public WorkshopSlotTO[] workshopSlots = new WorkshopSlotTO[0];
+		public TroopUseTimeTO[] troopUseTimes = new TroopUseTimeTO[0];
 
 		public PlayerTO()
 		{
@@ -68,6 +72,26 @@ namespace com.torvinex.wolf.model
 					this.villageLayout = (VillageLayout)_input.ReadObject(typeof(VillageLayout));
 					break;
 				}
+				// field: inventory
+				case 10: {
+					this.inventory = (InventoryItemTO[])_input.ReadObjects(typeof(InventoryItemTO));
+					break;
+				}
+				// field: troops
+				case 11: {
+					this.troops = (TroopLevelsTO)_input.ReadObject(typeof(TroopLevelsTO));
+					break;
+				}
+				// field: workshopSlots
+				case 12: {
+					this.workshopSlots = (WorkshopSlotTO[])_input.ReadObjects(typeof(WorkshopSlotTO));
+					break;
+				}
+				// field: troopUseTimes
+				case 13: {
+					this.troopUseTimes = (TroopUseTimeTO[])_input.ReadObjects(typeof(TroopUseTimeTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -104,6 +128,18 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.villageLayout != null) {
 				_output.Write(9, this.villageLayout);
+			}
+			if (this.inventory != null && this.inventory.Length > 0) {
+				_output.Write(10, this.inventory);
+			}
+			if (this.troops != null) {
+				_output.Write(11, this.troops);
+			}
+			if (this.workshopSlots != null && this.workshopSlots.Length > 0) {
+				_output.Write(12, this.workshopSlots);
+			}
+			if (this.troopUseTimes != null && this.troopUseTimes.Length > 0) {
+				_output.Write(13, this.troopUseTimes);
 			}
 		}
 	}
