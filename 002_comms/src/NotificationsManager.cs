@@ -155,7 +155,7 @@ public class NotificationsManager
         supersedables.Add(notification);
     }
 
-    public void SupersedPastNotificationsOf(NotificationBase parent, Predicate<NotificationBase> matcher)
+    public void SupersedPastNotificationsOf(NotificationBase parent, System.Predicate<NotificationBase> matcher)
     {
         // The count is captured once, so anything registered during this loop is not tested.
         for (int i = 0, isize = supersedables.Count; i < isize; i++)
