@@ -99,6 +99,10 @@ namespace com.torvinex.wolf.commands
 		public ReqFindAlliance findAlliance;
 		public ReqSetAllianceFlag setAllianceFlag;
 		public ReqSetPersonalFlag setPersonalFlag;
+		public ReqClaimReward claimReward;
+		public ReqStashReward stashReward;
+		public ReqConsumeChest consumeChest;
+		public ReqBuyChest buyChest;
 
 		public WolfServiceReq()
 		{
@@ -566,6 +570,26 @@ namespace com.torvinex.wolf.commands
 					this.setPersonalFlag = (ReqSetPersonalFlag)_input.ReadObject(typeof(ReqSetPersonalFlag));
 					break;
 				}
+				// field: claimReward
+				case 93: {
+					this.claimReward = (ReqClaimReward)_input.ReadObject(typeof(ReqClaimReward));
+					break;
+				}
+				// field: stashReward
+				case 94: {
+					this.stashReward = (ReqStashReward)_input.ReadObject(typeof(ReqStashReward));
+					break;
+				}
+				// field: consumeChest
+				case 95: {
+					this.consumeChest = (ReqConsumeChest)_input.ReadObject(typeof(ReqConsumeChest));
+					break;
+				}
+				// field: buyChest
+				case 96: {
+					this.buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -851,6 +875,18 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.setPersonalFlag != null) {
 				_output.Write(92, this.setPersonalFlag);
+			}
+			if (this.claimReward != null) {
+				_output.Write(93, this.claimReward);
+			}
+			if (this.stashReward != null) {
+				_output.Write(94, this.stashReward);
+			}
+			if (this.consumeChest != null) {
+				_output.Write(95, this.consumeChest);
+			}
+			if (this.buyChest != null) {
+				_output.Write(96, this.buyChest);
 			}
 		}
 	}

@@ -32,6 +32,7 @@ namespace com.torvinex.wolf.commands
 		public RespRequestMembership requestMembership;
 		public RespScoutWarRival scoutWarRival;
 		public RespVisitPlayer visitPlayer;
+		public RespConsumeChest consumeChest;
 
 		public static class Status {
 			public const ResponseStatus Ok = ResponseStatus.OK;
@@ -173,6 +174,11 @@ namespace com.torvinex.wolf.commands
 					this.visitPlayer = (RespVisitPlayer)_input.ReadObject(typeof(RespVisitPlayer));
 					break;
 				}
+				// field: consumeChest
+				case 27: {
+					this.consumeChest = (RespConsumeChest)_input.ReadObject(typeof(RespConsumeChest));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -260,6 +266,9 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.visitPlayer != null) {
 				_output.Write(26, this.visitPlayer);
+			}
+			if (this.consumeChest != null) {
+				_output.Write(27, this.consumeChest);
 			}
 		}
 	}
