@@ -1,5 +1,6 @@
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 
 namespace comms
 {
@@ -52,6 +53,7 @@ namespace comms
 			{
 				foreach (BaseReward reward in resp.consumeChest.rewards)
 				{
+					profile.Records.RecentRewards.Add(new RewardTO { id = resp.id, rewardTemplate = reward, claimed = true });
 					profile.Records.ApplyReward(reward, profile.Inventory);
 				}
 			}
