@@ -1,0 +1,56 @@
+using UnityEngine;
+using com.torvinex.wolf.config;
+
+/// <summary>
+/// The battle menu: a tab of multiplayer battle zones, each with its cost and an attack button that
+/// looks for an opponent there, and a campaign tab.
+/// </summary>
+public class BattleSelectDialog : BaseDialog
+{
+	private const string PrefabId = "UI/BattleSelectDialog";
+	private const int MultiplayerTab = 0;
+	private const int CampaignTab = 1;
+
+	public SATabbedUI Tabs;
+	public SAPooledUITable ZoneGrid;
+	public BattleZoneItem ZonePrefab;
+
+	private int startTab = MultiplayerTab;
+
+	public static BattleSelectDialog Show()
+	{
+		return Show(true, false);
+	}
+
+	/// <summary>
+	/// Opens on the campaign tab when campaign is set and multiplayer is not.
+	/// </summary>
+	public static BattleSelectDialog Show(bool multiplayer, bool campaign)
+	{
+		BattleSelectDialog dialog = RootUI.AddDialogPrefab<BattleSelectDialog>(ResourceLoader.Instance.Load<GameObject>(PrefabId));
+		if (dialog)
+		{
+			dialog.startTab = campaign && !multiplayer ? CampaignTab : MultiplayerTab;
+		}
+		return dialog;
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		if (ZoneGrid && ZonePrefab)
+		{
+			ZoneGrid.Populate(ZonePrefab, Config.Shared.battleZoneConfigs, (cell, zone) => cell.Setup(zone, AttackClicked));
+		}
+		if (Tabs)
+		{
+			Tabs.SetActiveTab(startTab);
+		}
+	}
+
+	private void AttackClicked(BattleZoneTemplate zone)
+	{
+		Close();
+		comms.FindPlayerToAttackPvPCommand.StartCoroutine(zone);
+	}
+}
