@@ -264,6 +264,12 @@ namespace gameserver
 			{
 				response.redeemPromoCode.result = Redeem(player, request.redeemPromoCode.code);
 			}
+			if (request.consumeChest != null)
+			{
+				Resource[] contents;
+				data.chestRewards.TryGetValue(request.consumeChest.chestId, out contents);
+				response.consumeChest.rewards = (contents ?? new Resource[0]).Select(resource => (BaseReward)new CurrencyReward { resource = resource }).ToArray();
+			}
 			if (request.consumePurchase != null)
 			{
 				// No store receipt is ever valid here: every purchase stays unpaid.
@@ -271,11 +277,18 @@ namespace gameserver
 			}
 		}
 
+		/// <summary>
+		/// The player as kept, the battles it saved as attacker, and the notifications it has not
+		/// polled yet, handed over as missed.
+		/// </summary>
 		private RespSync Sync(Player player)
 		{
 			RespSync sync = new RespSync();
 			sync.player = player.State;
 			sync.serverTime = Players.Now();
+			sync.attackLog = battles.All().Where(battle => battle.Result.attackerClide == player.Clide).Select(battle => battle.Result).ToArray();
+			sync.missedNotifications = player.Notifications.ToArray();
+			player.Notifications.Clear();
 			return sync;
 		}
 

@@ -1,18 +1,21 @@
 // Stands in for the game's server: what it is set up with beside the starting player (ServerData.json).
+using System.Collections.Generic;
 using System.IO;
+using com.torvinex.wolf.config;
 using JsonFx.Json;
 
 namespace gameserver
 {
 	/// <summary>
-	/// The role ids the server gives an alliance's founder and the players who join it, and the
-	/// promo codes it takes (each once per player).
+	/// The role ids the server gives an alliance's founder and the players who join it, the
+	/// promo codes it takes (each once per player), and what each chest holds, by chest id.
 	/// </summary>
 	public class ServerData
 	{
 		public string allianceCreatorRole = "";
 		public string allianceDefaultRole = "";
 		public string[] promoCodes = new string[0];
+		public Dictionary<string, Resource[]> chestRewards = new Dictionary<string, Resource[]>();
 
 		public static ServerData Load(string file)
 		{
