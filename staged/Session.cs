@@ -64,6 +64,11 @@ public class Session : MonoBehaviour
 	public List<string> ProfileConflicts { get; set; }
 
 	/// <summary>
+	/// Set once play has started, online or not.
+	/// </summary>
+	public bool Started { get; private set; }
+
+	/// <summary>
 	/// Set once sync and its setup have finished.
 	/// </summary>
 	public bool CommsLoginFinished { get; set; }
@@ -174,6 +179,7 @@ public class Session : MonoBehaviour
 	public void StartPlaying()
 	{
 		Logger.InfoCh(LogChannels.Loading, "Session starting");
+		Started = true;
 		BundleLoadingTask bundles = gameObject.AddComponent<BundleLoadingTask>();
 		bundles.SetBundleNames(Config.Shared != null ? Config.Shared.unityAssetBundles.Select(b => b.id) : Enumerable.Empty<string>());
 		bundles.ComputeTaskWeight();
@@ -218,6 +224,7 @@ public class Session : MonoBehaviour
 	public void StartPlayingMocked()
 	{
 		Logger.InfoCh(LogChannels.Loading, "Session starting without a server");
+		Started = true;
 		InitUserProfile();
 		CommsLoginFinished = true;
 		Scenes.GoToHomeWorld();
