@@ -44,7 +44,7 @@ public class App : MonoBehaviour
 			Logger.WarnCh(LogChannels.Error, message);
 			if (buttonText == null)
 			{
-				BasicDialog.Show(message, new Dictionary<string, Action> { { Lang.Tran("button-ok", "OK"), null } });
+				BasicDialog.Show(message);
 			}
 			else
 			{
