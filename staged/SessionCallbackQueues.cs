@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Things to do later, when the player can take them in: the canvas queue runs its actions on
+/// the home world's HUD while it is shown; the non-battle queue runs its actions one at a time
+/// (a dialog that does not block pops the next one); player XP actions (level-up dialogs) go
+/// first. Higher priority runs first; equal priorities run in the order queued.
+/// </summary>
+public class SessionCallbackQueues : ISessionManaged
+{
+	public enum CanvasPriority
+	{
+		Standard = 0
+	}
+
+	public enum NonBattlePriority
+	{
+		Standard = 0,
+		HeavyDialog = 1
+	}
+
+	private class Entry
+	{
+		public Action action;
+		public string name;
+		public int priority;
+	}
+
+	private readonly List<Entry> nonBattle = new List<Entry>();
+
+	private readonly List<Entry> canvas = new List<Entry>();
+
+	private readonly Dictionary<Entry, Action<CanvasHud>> canvasActions = new Dictionary<Entry, Action<CanvasHud>>();
+
+	private readonly Queue<Action> playerXP = new Queue<Action>();
+
+	public void QueueCanvas(Action<CanvasHud> action, string name = null, CanvasPriority priority = CanvasPriority.Standard)
+	{
+		Entry entry = new Entry { name = name, priority = (int)priority };
+		canvasActions[entry] = action;
+		Insert(canvas, entry);
+	}
+
+	public void QueueNonBattle(Action action, string name = null, NonBattlePriority priority = NonBattlePriority.Standard)
+	{
+		Insert(nonBattle, new Entry { action = action, name = name, priority = (int)priority });
+	}
+
+	private static void Insert(List<Entry> queue, Entry entry)
+	{
+		int index = queue.FindIndex(e => e.priority < entry.priority);
+		if (index < 0)
+		{
+			queue.Add(entry);
+		}
+		else
+		{
+			queue.Insert(index, entry);
+		}
+	}
+
+	/// <summary>
+	/// Runs the next canvas action while the home world's HUD is shown.
+	/// </summary>
+	private void PopCanvasQueue()
+	{
+		CanvasHud hud = CanvasHud.Instance;
+		if (canvas.Count == 0 || !hud || !hud.gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		Entry entry = canvas[0];
+		canvas.RemoveAt(0);
+		Action<CanvasHud> action = canvasActions[entry];
+		canvasActions.Remove(entry);
+		if (entry.name != null)
+		{
+			Logger.DebugCh(LogChannels.UI, "Running queued " + entry.name);
+		}
+		if (action != null)
+		{
+			action(hud);
+		}
+	}
+
+	public void QueuePlayerXP(Action action)
+	{
+		playerXP.Enqueue(action);
+	}
+
+	/// <summary>
+	/// Runs the next queued action (player XP first), if there is one.
+	/// </summary>
+	public void PopNonBattleQueue()
+	{
+		Action action = null;
+		if (playerXP.Count > 0)
+		{
+			action = playerXP.Dequeue();
+		}
+		else if (nonBattle.Count > 0)
+		{
+			Entry entry = nonBattle[0];
+			nonBattle.RemoveAt(0);
+			action = entry.action;
+			if (entry.name != null)
+			{
+				Logger.DebugCh(LogChannels.UI, "Running queued " + entry.name);
+			}
+		}
+		if (action != null)
+		{
+			action();
+		}
+	}
+
+	public void Update()
+	{
+		PopCanvasQueue();
+		PopNonBattleQueue();
+	}
+
+	public void Dispose()
+	{
+		nonBattle.Clear();
+		playerXP.Clear();
+		canvas.Clear();
+		canvasActions.Clear();
+	}
+}
