@@ -23,6 +23,7 @@ public class SessionCallbackQueues : ISessionManaged
 	private class Entry
 	{
 		public Action action;
+		public Action<CanvasHud> canvasAction;
 		public string name;
 		public int priority;
 	}
@@ -31,15 +32,11 @@ public class SessionCallbackQueues : ISessionManaged
 
 	private readonly List<Entry> canvas = new List<Entry>();
 
-	private readonly Dictionary<Entry, Action<CanvasHud>> canvasActions = new Dictionary<Entry, Action<CanvasHud>>();
-
 	private readonly Queue<Action> playerXP = new Queue<Action>();
 
 	public void QueueCanvas(Action<CanvasHud> action, string name = null, CanvasPriority priority = CanvasPriority.Standard)
 	{
-		Entry entry = new Entry { name = name, priority = (int)priority };
-		canvasActions[entry] = action;
-		Insert(canvas, entry);
+		Insert(canvas, new Entry { canvasAction = action, name = name, priority = (int)priority });
 	}
 
 	public void QueueNonBattle(Action action, string name = null, NonBattlePriority priority = NonBattlePriority.Standard)
@@ -72,15 +69,13 @@ public class SessionCallbackQueues : ISessionManaged
 		}
 		Entry entry = canvas[0];
 		canvas.RemoveAt(0);
-		Action<CanvasHud> action = canvasActions[entry];
-		canvasActions.Remove(entry);
 		if (entry.name != null)
 		{
 			Logger.DebugCh(LogChannels.UI, "Running queued " + entry.name);
 		}
-		if (action != null)
+		if (entry.canvasAction != null)
 		{
-			action(hud);
+			entry.canvasAction(hud);
 		}
 	}
 
@@ -126,6 +121,5 @@ public class SessionCallbackQueues : ISessionManaged
 		nonBattle.Clear();
 		playerXP.Clear();
 		canvas.Clear();
-		canvasActions.Clear();
 	}
 }
