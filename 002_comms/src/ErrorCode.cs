@@ -4,4 +4,9 @@
 public static class ErrorCode
 {
 	public const int WolfConfigUnknown = ErrorCodes.ConfigParse;
+
+	/// <summary>
+	/// The game's own state contradicts itself (a bug, not bad data).
+	/// </summary>
+	public const int LogicFlawed = ErrorCodes.SessionError;
 }

@@ -559,7 +559,7 @@ public class LogstashLogger : Loggable
             return;
         }
 
-        var message = String.Join(" ", Array.ConvertAll<Object, String>(objects, o => String.Empty + o));
+        var message = String.Join(" ", Array.ConvertAll<object, String>(objects, o => String.Empty + o));
         if (WolfLogging.IsIgnoredError(message))
         {
             return;
@@ -585,7 +585,7 @@ public class LogstashLogger : Loggable
 
     public void OtherCh(string channel, params object[] objects)
     {
-        var message = String.Join(" ", Array.ConvertAll<Object, String>(objects, o => String.Empty + o));
+        var message = String.Join(" ", Array.ConvertAll<object, String>(objects, o => String.Empty + o));
         var extras = CreateFields(channel, objects);
         SendMessageWithJBLog(message + "\n\n", extras);
     }

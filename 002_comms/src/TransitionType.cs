@@ -7,5 +7,6 @@ public enum TransitionType
 	Wolf,
 	QuickLoad,
 	Battle,
-	UiScene
+	UiScene,
+	WorldSceneOutside
 }
