@@ -19,7 +19,7 @@ public class OfflineLogin : MonoBehaviour {
 		{
 			var profile = Session.Instance.InitUserProfile();
 
-			var battleWorldSetup = comms.AttackPlayerCommand.CreateDebugBattleSetup(profile);
+			var battleWorldSetup = comms.AttackPlayerCommand.CreateDebugBattleSetup(profile, true);
 			battleWorldSetup.PopulateRewardsForBattleZone();
 			// The battle intro is turned off so the debug battle starts straight away.
 			battleWorldSetup.BattleIntro = false;
