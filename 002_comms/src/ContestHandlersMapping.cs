@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using GameLib.Alg;
 using UnityEngine;
 using com.torvinex.wolf.config;
 

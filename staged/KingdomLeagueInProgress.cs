@@ -1,0 +1,6 @@
+/// <summary>
+/// The kingdom league's running stage.
+/// </summary>
+public class KingdomLeagueInProgress : KingdomLeagueStage
+{
+}

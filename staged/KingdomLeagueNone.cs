@@ -1,0 +1,6 @@
+/// <summary>
+/// The kingdom league when none is running.
+/// </summary>
+public class KingdomLeagueNone : KingdomLeagueStage
+{
+}

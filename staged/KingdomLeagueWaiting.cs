@@ -1,0 +1,6 @@
+/// <summary>
+/// The kingdom league's waiting stage.
+/// </summary>
+public class KingdomLeagueWaiting : KingdomLeagueStage
+{
+}

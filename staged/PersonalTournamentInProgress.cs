@@ -1,0 +1,6 @@
+/// <summary>
+/// The personal tournament's running stage.
+/// </summary>
+public class PersonalTournamentInProgress : PersonalTournamentStage
+{
+}

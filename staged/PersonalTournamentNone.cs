@@ -1,0 +1,6 @@
+/// <summary>
+/// The personal tournament when none is running.
+/// </summary>
+public class PersonalTournamentNone : PersonalTournamentStage
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The war's finished stage.
+/// </summary>
+public class WarStageFinished : WarStage
+{
+}
