@@ -26,6 +26,7 @@ namespace com.torvinex.wolf.commands
 		public ShieldChangeTO shieldChanged;
 		public StatChangeTO statChange;
 		public TimelineBundlesChangeTO timelineBundlesChange;
+		public ChatTO chat;
 
 		public NotificationTO()
 		{
@@ -128,6 +129,11 @@ namespace com.torvinex.wolf.commands
 					this.timelineBundlesChange = (TimelineBundlesChangeTO)_input.ReadObject(typeof(TimelineBundlesChangeTO));
 					break;
 				}
+				// field: chat
+				case 20: {
+					this.chat = (ChatTO)_input.ReadObject(typeof(ChatTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -194,6 +200,9 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.timelineBundlesChange != null) {
 				_output.Write(19, this.timelineBundlesChange);
+			}
+			if (this.chat != null) {
+				_output.Write(20, this.chat);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using raksha;
 
 namespace com.torvinex.wolf.commands
@@ -9,6 +10,8 @@ namespace com.torvinex.wolf.commands
 		// Members
 		public string message = "";
 		public BaseAction[] actions = new BaseAction[0];
+		public ChatTO.Scope scope;
+		public string recipientClide = "";
 
 		public ReqSendChat()
 		{
@@ -26,6 +29,16 @@ namespace com.torvinex.wolf.commands
 					this.actions = (BaseAction[])_input.ReadObjects(typeof(BaseAction), BaseAction.ReadAndCreate);
 					break;
 				}
+				// field: scope
+				case 3: {
+					this.scope = (ChatTO.Scope)_input.ReadInt();
+					break;
+				}
+				// field: recipientClide
+				case 4: {
+					this.recipientClide = _input.ReadString();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -41,6 +54,12 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.actions != null && this.actions.Length > 0) {
 				_output.Write(2, this.actions);
+			}
+			if (this.scope != 0) {
+				_output.Write(3, (int)this.scope);
+			}
+			if (!string.IsNullOrEmpty(this.recipientClide)) {
+				_output.Write(4, this.recipientClide);
 			}
 		}
 	}
