@@ -27,14 +27,16 @@ namespace gameserver
 		private Thread acceptThread;
 
 		/// <summary>
-		/// dataFile: the starting player (JSON) every new account begins with.
+		/// dataFile: the starting player (JSON) every new account begins with. configFolder: the
+		/// current configs (the game's baked ones, Resources/configs), sent to a client whose
+		/// version differs; none are sent without it.
 		/// </summary>
-		public GameServer(int port, string dataFile)
+		public GameServer(int port, string dataFile, string configFolder = null)
 		{
 			this.port = port;
 			players = new Players(dataFile);
 			userService = new UserService(players);
-			gameService = new GameService(players);
+			gameService = new GameService(players, new Configs(configFolder));
 		}
 
 		/// <summary>

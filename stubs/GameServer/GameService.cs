@@ -16,10 +16,12 @@ namespace gameserver
 	internal class GameService
 	{
 		private readonly Players players;
+		private readonly Configs configs;
 
-		public GameService(Players players)
+		public GameService(Players players, Configs configs)
 		{
 			this.players = players;
+			this.configs = configs;
 		}
 
 		public byte[] Answer(ClientServerMessageHeader header, byte[] payload)
@@ -44,10 +46,11 @@ namespace gameserver
 				for (int i = 0; i < batch.requests.Length; i++)
 				{
 					WolfServiceReq request = batch.requests[i];
-					responses[i] = Answer(player, request);
+					responses[i] = Answer(player, batch, request);
 					polled |= request.type == ReqRepType.pollReq;
 				}
 				response.responses = responses;
+				response.liveConfig = Configs.IfNewer(configs.Live, batch.cmsLiveConfigVersion);
 
 				if (polled && player.Notifications.Count > 0)
 				{
@@ -63,7 +66,7 @@ namespace gameserver
 			}
 		}
 
-		private WolfServiceResp Answer(Player player, WolfServiceReq request)
+		private WolfServiceResp Answer(Player player, BatchReq batch, WolfServiceReq request)
 		{
 			WolfServiceResp response = new WolfServiceResp();
 			response.id = request.id;
@@ -78,7 +81,7 @@ namespace gameserver
 			switch (request.type)
 			{
 				case ReqRepType.syncReq:
-					response.respSync = Sync(player);
+					response.respSync = Sync(player, batch);
 					break;
 				default:
 					EmptyResponseOfItsType(request, response);
@@ -87,11 +90,18 @@ namespace gameserver
 			return response;
 		}
 
-		private RespSync Sync(Player player)
+		/// <summary>
+		/// The player as kept, the server time, and each config whose version the client does not
+		/// hold.
+		/// </summary>
+		private RespSync Sync(Player player, BatchReq batch)
 		{
 			RespSync sync = new RespSync();
 			sync.player = player.State;
 			sync.serverTime = Players.Now();
+			sync.gameConfig = Configs.IfNewer(configs.Game, batch.cmsVersion);
+			sync.langConfig = Configs.IfNewer(configs.Lang, batch.cmsLangVersion);
+			sync.newsConfig = Configs.IfNewer(configs.News, batch.cmsNewsVersion);
 			return sync;
 		}
 
