@@ -28,14 +28,16 @@ namespace gameserver
 
 		/// <summary>
 		/// dataFile: the starting player (JSON) every new account begins with; ServerData.json
-		/// beside it, when there, sets up the rest.
+		/// beside it, when there, sets up the rest. configFolder: the current configs (the game's
+		/// baked ones, Resources/configs), sent to a client whose version differs; none are sent
+		/// without it.
 		/// </summary>
-		public GameServer(int port, string dataFile)
+		public GameServer(int port, string dataFile, string configFolder = null)
 		{
 			this.port = port;
 			players = new Players(dataFile);
 			userService = new UserService(players);
-			gameService = new GameService(players, ServerData.Load(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "ServerData.json")));
+			gameService = new GameService(players, ServerData.Load(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "ServerData.json")), new Configs(configFolder));
 		}
 
 		/// <summary>

@@ -22,14 +22,16 @@ namespace gameserver
 	{
 		private readonly Players players;
 		private readonly ServerData data;
+		private readonly Configs configs;
 		private readonly Alliances alliances = new Alliances();
 		private readonly Battles battles = new Battles();
 		private readonly Dictionary<string, HashSet<string>> redeemedCodes = new Dictionary<string, HashSet<string>>();
 
-		public GameService(Players players, ServerData data)
+		public GameService(Players players, ServerData data, Configs configs)
 		{
 			this.players = players;
 			this.data = data;
+			this.configs = configs;
 		}
 
 		public Alliances Alliances
@@ -65,10 +67,11 @@ namespace gameserver
 				for (int i = 0; i < batch.requests.Length; i++)
 				{
 					WolfServiceReq request = batch.requests[i];
-					responses[i] = Answer(player, request);
+					responses[i] = Answer(player, batch, request);
 					polled |= request.type == ReqRepType.pollReq;
 				}
 				response.responses = responses;
+				response.liveConfig = Configs.IfNewer(configs.Live, batch.cmsLiveConfigVersion);
 
 				if (polled && player.Notifications.Count > 0)
 				{
@@ -84,7 +87,7 @@ namespace gameserver
 			}
 		}
 
-		private WolfServiceResp Answer(Player player, WolfServiceReq request)
+		private WolfServiceResp Answer(Player player, BatchReq batch, WolfServiceReq request)
 		{
 			WolfServiceResp response = new WolfServiceResp();
 			response.id = request.id;
@@ -100,7 +103,7 @@ namespace gameserver
 			EmptyResponseOfItsType(request, response);
 			if (request.type == ReqRepType.syncReq)
 			{
-				response.respSync = Sync(player);
+				response.respSync = Sync(player, batch);
 			}
 			Record(player, request);
 			Answer(player, request, response);
@@ -278,14 +281,18 @@ namespace gameserver
 		}
 
 		/// <summary>
-		/// The player as kept, the battles it saved as attacker, and the notifications it has not
-		/// polled yet, handed over as missed.
+		/// The player as kept, the server time, each config whose version the client does not
+		/// hold, the battles it saved as attacker, and the notifications it has not polled yet,
+		/// handed over as missed.
 		/// </summary>
-		private RespSync Sync(Player player)
+		private RespSync Sync(Player player, BatchReq batch)
 		{
 			RespSync sync = new RespSync();
 			sync.player = player.State;
 			sync.serverTime = Players.Now();
+			sync.gameConfig = Configs.IfNewer(configs.Game, batch.cmsVersion);
+			sync.langConfig = Configs.IfNewer(configs.Lang, batch.cmsLangVersion);
+			sync.newsConfig = Configs.IfNewer(configs.News, batch.cmsNewsVersion);
 			sync.attackLog = battles.All().Where(battle => battle.Result.attackerClide == player.Clide).Select(battle => battle.Result).ToArray();
 			sync.missedNotifications = player.Notifications.ToArray();
 			player.Notifications.Clear();
