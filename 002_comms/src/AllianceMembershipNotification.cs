@@ -3,7 +3,7 @@ using com.torvinex.wolf;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using Config;
+using static Config;
 
 /// <summary>
 /// Represents one clan membership notice. It drives the player's own membership state, the

@@ -244,6 +244,26 @@ public static class ConfigUtils
 		return Seed(clide) % 2 == 1;
 	}
 
+	/// <summary>
+	/// How long a battle ran: from its first input to its last, in world steps. For display it is
+	/// given in whole seconds.
+	/// </summary>
+	public static TimeSpan GetTimeTaken(BattleResultTO result, bool forDisplay)
+	{
+		if (result == null || result.replay == null || result.replay.inputs.Length == 0)
+		{
+			return TimeSpan.Zero;
+		}
+		uint first = result.replay.inputs.Min(i => i.tickNumber);
+		uint last = result.replay.inputs.Max(i => i.tickNumber);
+		double seconds = (last - first) * (double)Constants.WORLD_DELTA_TIME;
+		if (forDisplay)
+		{
+			seconds = Math.Round(seconds);
+		}
+		return TimeSpan.FromSeconds(seconds);
+	}
+
 	private static PersonalFlag PickFlag(AvatarTemplate[] avatars, int seed)
 	{
 		return new PersonalFlag { avatar_id = avatars.Length == 0 ? string.Empty : avatars[(seed & int.MaxValue) % avatars.Length].id };

@@ -22,7 +22,7 @@ public class EntityFlyerNavigation : EntityNavigation
 		airNavigation = new VehicleSubNavigationAir();
 		airNavigation.Init(base.Entity);
 		airNavigation.SetData(TroopUtils.GetSpeed(base.Entity.TemplateAsTroop), TroopUtils.GetFlightHeight(base.Entity.TemplateAsTroop));
-		FindAndSetTargetNav();
+		FindAndSetTargetNav(null);
 		base.Entity.Position.FaceToTarget();
 	}
 
@@ -44,7 +44,7 @@ public class EntityFlyerNavigation : EntityNavigation
 		// the new one is valid.
 		if (base.TargetEntity == null || base.TargetEntity.IsRemoved || !base.TargetEntity.Targetable)
 		{
-			FindAndSetTargetNav();
+			FindAndSetTargetNav(null);
 			if (base.TargetEntity != null && !base.TargetEntity.IsRemoved && base.TargetEntity.Targetable)
 			{
 				CalcStrafeRun();

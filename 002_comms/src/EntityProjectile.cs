@@ -243,7 +243,7 @@ public class EntityProjectile : EntityNavigation
                 {
                     data.Modifier = Entity.CastingModifier;
                 }
-                Caster.DoDamage(data, projectile.payloadDamage);
+                Caster.DoDamage(data, projectile.payloadDamage, 0);
             }
         }
 

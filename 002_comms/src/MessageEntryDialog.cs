@@ -8,7 +8,7 @@ public class MessageEntryDialog : BaseDialog
     /// Only used when SubmitPredicate is null; a custom predicate replaces the length check.
     /// </summary>
     public int MinLength = 1;
-    public Predicate<string> SubmitPredicate;
+    public System.Predicate<string> SubmitPredicate;
 
     [SerializeField]
     protected UILabel descLabel;

@@ -46,10 +46,10 @@ public class PVPWorldSetup : BattleWorldSetup
 		// The info named attackerInfo holds the opponent's profile with id 0 and the defender
 		// perks, while defenderInfo holds the user with id 1; the names are the reverse of their
 		// contents.
-		WorldPlayerInfo attackerInfo = new WorldPlayerInfo(id: 0, profile: defenderProfile);
+		WorldPlayerInfo attackerInfo = new WorldPlayerInfo(index: 0, profile: defenderProfile);
 		attackerInfo.Perks = new PerksCollection(battle.defenderPerkIds);
 
-		WorldPlayerInfo defenderInfo = new WorldPlayerInfo(id: 1, profile: attacker);
+		WorldPlayerInfo defenderInfo = new WorldPlayerInfo(index: 1, profile: attacker);
 		if (String.IsNullOrEmpty(defenderInfo.Name)) {
 			defenderInfo.Name = Lang.Tran("myname-placeholder", "You");
 		}

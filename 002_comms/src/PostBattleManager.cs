@@ -3,8 +3,6 @@ using com.torvinex.wolf.config;
 using com.torvinex.wolf.liveconfig;
 using comms;
 using com.torvinex.wolf.model;
-using torvinex.raksha;
-using torvinex.raksha.comms;
 using UnityEngine;
 
 /// <summary>

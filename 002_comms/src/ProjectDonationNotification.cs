@@ -1,4 +1,4 @@
-using Config;
+using static Config;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using System.Collections.Generic;

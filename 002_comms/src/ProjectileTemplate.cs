@@ -26,6 +26,7 @@ public class ProjectileTemplate : EntityTemplate {
 	public bool fixedLinear;
 	public float focusHeight;
 	public float focusHeightDistance;
+	public float speed;
 
 	private UnityAsset _spawnVfx;
 
@@ -81,6 +82,11 @@ public class ProjectileTemplate : EntityTemplate {
 
 	public ProjectileTemplate()
 	{
+	}
+
+	public override float GetSpeed()
+	{
+		return speed;
 	}
 
 	protected override void ReadKey(int _key, ProtoInput _input) {
@@ -185,6 +191,11 @@ public class ProjectileTemplate : EntityTemplate {
 				this.focusHeightDistance = _input.ReadFloat();
 				break;
 			}
+			// field: speed
+			case 36: {
+				this.speed = _input.ReadFloat();
+				break;
+			}
 			default: {
 				base.ReadKey(_key, _input);
 				break;
@@ -250,6 +261,9 @@ public class ProjectileTemplate : EntityTemplate {
 		}
 		if (this.focusHeightDistance != 0) {
 			_output.Write(35, this.focusHeightDistance);
+		}
+		if (this.speed != 0) {
+			_output.Write(36, this.speed);
 		}
 	}
 }

@@ -47,7 +47,7 @@ public class RoleMemberSelectDialog : BaseDialog
         loader.Loaded += OnLoaded;
     }
 
-    public void SetMembersLeaderboard(Config.AllianceRole role, List<AllianceMember> members = null, System.Action<LeaderboardItem> itemCallback = null)
+    public void SetMembersLeaderboard(Config::AllianceRole role, List<AllianceMember> members = null, System.Action<LeaderboardItem> itemCallback = null)
     {
         // Members must be set before SetAllianceRole, which may start loading with them.
         loader.Members = members;

@@ -1,5 +1,4 @@
 using comms;
-using Components;
 using System.Collections.Generic;
 using System.Linq;
 using System;

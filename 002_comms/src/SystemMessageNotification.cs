@@ -1,6 +1,5 @@
 using System;
 using com.torvinex.wolf.commands;
-using com.torvinex.wolf.services.profile;
 
 public class SystemMessageNotification : NotificationBase
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.torvinex.templateconfig;
 using com.torvinex.wolf.config;
 using UnityEngine;
 using System;

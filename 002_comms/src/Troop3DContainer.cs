@@ -407,7 +407,7 @@ public class Troop3DContainer : MonoBehaviour, PrefabSymbolic
         }
     }
 
-    void SetChildRenderersToLockedMaterial(Component go)
+    void SetChildRenderersToLockedMaterial(UnityEngine.Component go)
     {
         // Reads troopViewComponent when the action runs, not when it is created, and always
         // targets MainSubView whatever component is passed.

@@ -549,7 +549,7 @@ public abstract class WorldSetup
                                 }
                                 if (detectedSomeTroopIdsDoNotCorrectlyDeriveFromWorldSetup)
                                 {
-                                    Logger.ErrorCh("troops", Logger.Error.LogicFlawed,
+                                    Logger.ErrorCh("troops", LogCategory.LogicFlawed,
                                         "Deployed troop that was not present in the world setup"
                                         + " - Setup: " + string.Join(",", troopsInSetup.Select(t => t.id).ToArray())
                                         + " Deployed: " + string.Join(",", destroyingTroopIds));

@@ -4,7 +4,6 @@ using System.Linq;
 using com.torvinex.wolf;
 using com.torvinex.wolf.config;
 using SimpleJson = MiniJSON.SimpleJson;
-using Substrata.Framework.StreamlinedDialogs;
 
 public class ResourcePredicate : Predicate<ResourceRequirement> {
 	private readonly List<ResourceRequirement> secondaryResourcesRequired = new List<ResourceRequirement>();

@@ -219,7 +219,7 @@ namespace comms
 
 			BattleWorldSetup setup;
 			if (pvp)
-				setup = new PVPWorldSetup(string.Empty, defenderLayout, 0, players);
+				setup = new PVPWorldSetup(string.Empty, defenderLayout, 0, players, null);
 			else
 				setup = new BattleWorldSetup(defenderLayout, players);
 

@@ -2,7 +2,6 @@ using UnityEngine;
 
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.protos;
 using com.torvinex.wolf.model;
 
 namespace comms {

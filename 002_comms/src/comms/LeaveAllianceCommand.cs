@@ -1,6 +1,5 @@
 using System.Collections;
 using com.torvinex.wolf.commands;
-using com.torvinex.wolf.commons.statemachines;
 using com.torvinex.wolf.config;
 
 namespace comms {

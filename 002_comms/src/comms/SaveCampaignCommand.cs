@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.model;
 using com.torvinex.wolf.commands;
-using com.torvinex.wolf.facades;
 using com.torvinex.wolf.config;
 
 namespace comms

@@ -5,7 +5,6 @@ using comms;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using Config;
 
 namespace comms
 {

@@ -1,7 +1,6 @@
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.model;
-using Config;
 using UnityEngine;
 
 namespace comms

@@ -32,6 +32,7 @@ namespace com.torvinex.wolf.config
 		public string uiImage_id = "";
 		public FactionPrefab[] factionPrefab = new FactionPrefab[0];
 		public bool walkableOnCanvas;
+		public int upgradeSecs;
 
 		private BuildingUpgradePath _buildingUpgradePath;
 
@@ -250,6 +251,11 @@ namespace com.torvinex.wolf.config
 					this.walkableOnCanvas = _input.ReadBool();
 					break;
 				}
+				// field: upgradeSecs
+				case 41: {
+					this.upgradeSecs = _input.ReadInt();
+					break;
+				}
 				default: {
 					base.ReadKey(_key, _input);
 					break;
@@ -322,6 +328,9 @@ namespace com.torvinex.wolf.config
 			_output.Write(39, this.factionPrefab);
 			if (this.walkableOnCanvas) {
 				_output.Write(40, this.walkableOnCanvas);
+			}
+			if (this.upgradeSecs != 0) {
+				_output.Write(41, this.upgradeSecs);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using raksha;
+using JsonFx.Json;
 
 namespace com.torvinex.wolf.config
 {
@@ -23,6 +24,34 @@ namespace com.torvinex.wolf.config
 		public bool walkableLeft;
 		public BuildingPosition[] setBuildingPositions = new BuildingPosition[0];
 		public LandingPadTemplate[] landingZones = new LandingPadTemplate[0];
+		public string shuttleLandingVfx_id = "";
+		public string shuttleLaunchVfx_id = "";
+
+		private UnityAsset _shuttleLaunchVfx;
+
+		[JsonIgnore]
+		public UnityAsset shuttleLaunchVfx
+		{
+			get {
+				if (_IsPropertyDirty(_shuttleLaunchVfx, shuttleLaunchVfx_id)) {
+					_shuttleLaunchVfx = GetDb<GameConfig>().GetUnityAssetById(shuttleLaunchVfx_id);
+				}
+				return _shuttleLaunchVfx;
+			}
+		}
+
+		private UnityAsset _shuttleLandingVfx;
+
+		[JsonIgnore]
+		public UnityAsset shuttleLandingVfx
+		{
+			get {
+				if (_IsPropertyDirty(_shuttleLandingVfx, shuttleLandingVfx_id)) {
+					_shuttleLandingVfx = GetDb<GameConfig>().GetUnityAssetById(shuttleLandingVfx_id);
+				}
+				return _shuttleLandingVfx;
+			}
+		}
 
 		public CanvasLayoutConfig()
 		{
@@ -115,6 +144,16 @@ namespace com.torvinex.wolf.config
 					this.landingZones = (LandingPadTemplate[])_input.ReadObjects(typeof(LandingPadTemplate));
 					break;
 				}
+				// field: shuttleLandingVfx_id
+				case 18: {
+					this.shuttleLandingVfx_id = _input.ReadString();
+					break;
+				}
+				// field: shuttleLaunchVfx_id
+				case 19: {
+					this.shuttleLaunchVfx_id = _input.ReadString();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -172,6 +211,12 @@ namespace com.torvinex.wolf.config
 			}
 			_output.Write(16, this.setBuildingPositions);
 			_output.Write(17, this.landingZones);
+			if (!string.IsNullOrEmpty(this.shuttleLandingVfx_id)) {
+				_output.Write(18, this.shuttleLandingVfx_id);
+			}
+			if (!string.IsNullOrEmpty(this.shuttleLaunchVfx_id)) {
+				_output.Write(19, this.shuttleLaunchVfx_id);
+			}
 		}
 	}
 }

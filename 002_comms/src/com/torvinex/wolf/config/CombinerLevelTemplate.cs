@@ -12,8 +12,8 @@ namespace com.torvinex.wolf.config
 		public Resource[] costs = new Resource[0];
 		public int upgradeSecs;
 		public int offensivePower;
-		public float damageMultiplier;
 		public AttachmentSocketTemplate[] attachments = new AttachmentSocketTemplate[0];
+		public float speed;
 
 		private CombinerIdentity _combiner;
 
@@ -35,6 +35,11 @@ namespace com.torvinex.wolf.config
 		public CombinerStarLevelTemplate GetStarLevelTemplate()
 		{
 			return combiner != null ? combiner.GetStarLevelTemplate(stars) : null;
+		}
+
+		public override float GetSpeed()
+		{
+			return speed;
 		}
 
 		protected override void ReadKey(int _key, ProtoInput _input) {
@@ -64,14 +69,14 @@ namespace com.torvinex.wolf.config
 					this.offensivePower = _input.ReadInt();
 					break;
 				}
-				// field: damageMultiplier
-				case 21: {
-					this.damageMultiplier = _input.ReadFloat();
-					break;
-				}
 				// field: attachments
 				case 22: {
 					this.attachments = (AttachmentSocketTemplate[])_input.ReadObjects(typeof(AttachmentSocketTemplate));
+					break;
+				}
+				// field: speed
+				case 23: {
+					this.speed = _input.ReadFloat();
 					break;
 				}
 				default: {
@@ -97,10 +102,10 @@ namespace com.torvinex.wolf.config
 			if (this.offensivePower != 0) {
 				_output.Write(20, this.offensivePower);
 			}
-			if (this.damageMultiplier != 0) {
-				_output.Write(21, this.damageMultiplier);
-			}
 			_output.Write(22, this.attachments);
+			if (this.speed != 0) {
+				_output.Write(23, this.speed);
+			}
 		}
 	}
 }

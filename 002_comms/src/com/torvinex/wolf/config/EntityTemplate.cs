@@ -21,6 +21,7 @@ namespace com.torvinex.wolf.config
 		public float projectileTargetHeight;
 		public string soundKey = "";
 		public FeedbackLayer feedbackLayer;
+		public float damageMultiplier;
 
 		private UnityAsset _prefab;
 
@@ -163,6 +164,11 @@ namespace com.torvinex.wolf.config
 					this.feedbackLayer = (FeedbackLayer)_input.ReadObject(typeof(FeedbackLayer));
 					break;
 				}
+				// field: damageMultiplier
+				case 100: {
+					this.damageMultiplier = _input.ReadFloat();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -211,6 +217,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.feedbackLayer != null) {
 				_output.Write(15, this.feedbackLayer);
+			}
+			if (this.damageMultiplier != 0) {
+				_output.Write(100, this.damageMultiplier);
 			}
 		}
 	}

@@ -15,6 +15,20 @@ namespace com.torvinex.wolf.config
 		public string rivalFaction_id = "";
 		public string[] seededTroops_ids = new string[0];
 		public FactionSFXConfig sfxConfig;
+		public string defensiveTroopMarker_id = "";
+
+		private UnityAsset _defensiveTroopMarker;
+
+		[JsonIgnore]
+		public UnityAsset defensiveTroopMarker
+		{
+			get {
+				if (_IsPropertyDirty(_defensiveTroopMarker, defensiveTroopMarker_id)) {
+					_defensiveTroopMarker = GetDb<GameConfig>().GetUnityAssetById(defensiveTroopMarker_id);
+				}
+				return _defensiveTroopMarker;
+			}
+		}
 
 		private UnityAsset _icon;
 
@@ -102,6 +116,11 @@ namespace com.torvinex.wolf.config
 					this.sfxConfig = (FactionSFXConfig)_input.ReadObject(typeof(FactionSFXConfig));
 					break;
 				}
+				// field: defensiveTroopMarker_id
+				case 9: {
+					this.defensiveTroopMarker_id = _input.ReadString();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -133,6 +152,9 @@ namespace com.torvinex.wolf.config
 			_output.Write(7, this.seededTroops_ids);
 			if (this.sfxConfig != null) {
 				_output.Write(8, this.sfxConfig);
+			}
+			if (!string.IsNullOrEmpty(this.defensiveTroopMarker_id)) {
+				_output.Write(9, this.defensiveTroopMarker_id);
 			}
 		}
 	}

@@ -28,6 +28,22 @@ namespace com.torvinex.wolf.config
 		public float transformToAltHeroAnimationLength;
 		public float transformToMainAnimationLength;
 		public float transformToMainHeroAnimationLength;
+		public bool noBanking;
+		public string defensiveRangedAbility_id = "";
+		public TroopPersonalityTemplate personality;
+
+		private AbilityTemplate _defensiveRangedAbility;
+
+		[JsonIgnore]
+		public AbilityTemplate defensiveRangedAbility
+		{
+			get {
+				if (_IsPropertyDirty(_defensiveRangedAbility, defensiveRangedAbility_id)) {
+					_defensiveRangedAbility = GetDb<GameConfig>().GetAbilityById(defensiveRangedAbility_id);
+				}
+				return _defensiveRangedAbility;
+			}
+		}
 
 		private FactionConfig _faction;
 
@@ -192,6 +208,21 @@ namespace com.torvinex.wolf.config
 					this.transformToMainHeroAnimationLength = _input.ReadFloat();
 					break;
 				}
+				// field: noBanking
+				case 22: {
+					this.noBanking = _input.ReadBool();
+					break;
+				}
+				// field: defensiveRangedAbility_id
+				case 23: {
+					this.defensiveRangedAbility_id = _input.ReadString();
+					break;
+				}
+				// field: personality
+				case 24: {
+					this.personality = (TroopPersonalityTemplate)_input.ReadObject(typeof(TroopPersonalityTemplate));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -262,6 +293,15 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.transformToMainHeroAnimationLength != 0) {
 				_output.Write(21, this.transformToMainHeroAnimationLength);
+			}
+			if (this.noBanking) {
+				_output.Write(22, this.noBanking);
+			}
+			if (!string.IsNullOrEmpty(this.defensiveRangedAbility_id)) {
+				_output.Write(23, this.defensiveRangedAbility_id);
+			}
+			if (this.personality != null) {
+				_output.Write(24, this.personality);
 			}
 		}
 	}

@@ -14,7 +14,6 @@ namespace com.torvinex.wolf.config
 		public Resource[] costs = new Resource[0];
 		public BaseReward[] upgradeRewards = new BaseReward[0];
 		public int offensivePower;
-		public float damageMultiplier;
 		public string abilityAfterEntrance_id = "";
 
 		private TroopUpgradePath _troopUpgradePath;
@@ -106,11 +105,6 @@ namespace com.torvinex.wolf.config
 					this.offensivePower = _input.ReadInt();
 					break;
 				}
-				// field: damageMultiplier
-				case 22: {
-					this.damageMultiplier = _input.ReadFloat();
-					break;
-				}
 				// field: abilityAfterEntrance_id
 				case 23: {
 					this.abilityAfterEntrance_id = _input.ReadString();
@@ -139,9 +133,6 @@ namespace com.torvinex.wolf.config
 			_output.Write(20, this.upgradeRewards);
 			if (this.offensivePower != 0) {
 				_output.Write(21, this.offensivePower);
-			}
-			if (this.damageMultiplier != 0) {
-				_output.Write(22, this.damageMultiplier);
 			}
 			if (!string.IsNullOrEmpty(this.abilityAfterEntrance_id)) {
 				_output.Write(23, this.abilityAfterEntrance_id);

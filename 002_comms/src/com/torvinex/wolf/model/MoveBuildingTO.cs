@@ -9,8 +9,8 @@ namespace com.torvinex.wolf.model
 		public uint id;
 		public int previousX;
 		public int previousY;
-		public int newX;
-		public int newY;
+		public float newX;
+		public float newY;
 
 		public MoveBuildingTO()
 		{
@@ -35,12 +35,12 @@ namespace com.torvinex.wolf.model
 				}
 				// field: newX
 				case 4: {
-					this.newX = _input.ReadInt();
+					this.newX = _input.ReadFloat();
 					break;
 				}
 				// field: newY
 				case 5: {
-					this.newY = _input.ReadInt();
+					this.newY = _input.ReadFloat();
 					break;
 				}
 				default: {

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A troop at home: it strolls between free spots of the village, resting a while at each.
+/// </summary>
+public class CanvasTroopNav : EntityNavigation
+{
+	private readonly List<Vector2> path = new List<Vector2>();
+	private int pathIndex;
+	private float restLeft;
+
+	public override void Tick(float deltaTime)
+	{
+		if (Busy)
+		{
+			return;
+		}
+		if (Travelling && !ReachedTargetPosition())
+		{
+			ApplyNavigation(deltaTime);
+			return;
+		}
+		if (pathIndex < path.Count)
+		{
+			Vector2 next = path[pathIndex++];
+			SetTravelTarget(new Vector3(next.x, next.y, 0f));
+			ApplyNavigation(deltaTime);
+			return;
+		}
+		StopTravelling();
+		restLeft -= deltaTime;
+		if (restLeft <= 0f)
+		{
+			restLeft = World.Random.Range(3f, 8f);
+			PlanStroll();
+		}
+	}
+
+	private void PlanStroll()
+	{
+		path.Clear();
+		pathIndex = 0;
+		int x = (int)CenterPosition.x + World.Random.Range(-6, 7);
+		int y = (int)CenterPosition.y + World.Random.Range(-6, 7);
+		TileContainer goal = Tiles.Get(x, y);
+		if (goal == null || !Tiles.IsTileWalkable(x, y) || goal.GetBuildingIfBlocking() != null)
+		{
+			return;
+		}
+		TileContainer start = Tiles.Get(CenterPosition.x, CenterPosition.y);
+		path.AddRange(PathFinder.FindPath(Tiles, start, goal, new CanvasTroopPathFinderControls(Entity)));
+	}
+}

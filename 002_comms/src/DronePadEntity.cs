@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a building that provides builder drones.
+/// </summary>
+public class DronePadEntity : EntityComponent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the village's combiner lab.
+/// </summary>
+public class EntityCombinerLab : EntityComponent
+{
+}

@@ -1,0 +1,4 @@
+public static class LogChannel
+{
+	public const string TILE_WORLD = LogChannels.TileWorld;
+}

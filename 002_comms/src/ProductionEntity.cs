@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a building that produces a resource (a mine).
+/// </summary>
+public class ProductionEntity : EntityComponent
+{
+}

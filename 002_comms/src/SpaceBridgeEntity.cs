@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the village's space bridge, where stored chests are opened.
+/// </summary>
+public class SpaceBridgeEntity : EntityComponent
+{
+}

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using com.torvinex.wolf.config;
+using UnityEngine;
+
+public static class TileWorldUtils
+{
+	/// <summary>
+	/// Standing buildings of the defending owner (the village's own) on that upgrade path.
+	/// </summary>
+	public static int CountBuildingsByUpgradePath(TileWorld world, string upgradePathId)
+	{
+		int count = 0;
+		if (world == null)
+		{
+			return count;
+		}
+		world.Entities.ForEachBuilding(building =>
+		{
+			if (building.TemplateAsBuilding.buildingUpgradePath_id == upgradePathId && building.Entity.Owner == world.DefensiveOwner)
+			{
+				count++;
+			}
+			return true;
+		});
+		return count;
+	}
+
+	/// <summary>
+	/// The lowest castle level whose maximum for the building's upgrade path is above what stands
+	/// already; int.MaxValue when no level allows one more.
+	/// </summary>
+	public static int CanBuildAnotherAtCastleLevel(TileWorld world, BuildingTemplate building)
+	{
+		BuildingUpgradePath path = building.buildingUpgradePath;
+		if (path == null)
+		{
+			return 0;
+		}
+		int count = CountBuildingsByUpgradePath(world, path.id);
+		int[] maximum = path.maximumPerCastleLevel;
+		for (int level = 0; level < maximum.Length; level++)
+		{
+			if (maximum[level] > count)
+			{
+				return level;
+			}
+		}
+		return int.MaxValue;
+	}
+
+	public static TilePosition FindFreeSpaceToFit(TileWorld world, Vector3 near, BuildingTemplate building)
+	{
+		return FindFreeSpaceToFit(world, new TilePosition((int)near.x, (int)near.y), new Vector2(building.width, building.height));
+	}
+
+	/// <summary>
+	/// The top-left tile nearest to the start (in rings around it) where an area of the size is
+	/// walkable and free of buildings; (-1, -1) when the world has no such place.
+	/// </summary>
+	public static TilePosition FindFreeSpaceToFit(TileWorld world, TilePosition start, Vector2 size)
+	{
+		int width = Mathf.Max(1, (int)size.x);
+		int height = Mathf.Max(1, (int)size.y);
+		TileMap tiles = world.Tiles;
+		int maxRing = Mathf.Max(tiles.Width, tiles.Height);
+		for (int ring = 0; ring <= maxRing; ring++)
+		{
+			for (int dx = -ring; dx <= ring; dx++)
+			{
+				for (int dy = -ring; dy <= ring; dy++)
+				{
+					if (Mathf.Abs(dx) != ring && Mathf.Abs(dy) != ring)
+					{
+						continue;
+					}
+					int x = start.x + dx;
+					int y = start.y + dy;
+					if (IsAreaFree(tiles, x, y, width, height))
+					{
+						return new TilePosition(x, y);
+					}
+				}
+			}
+		}
+		return new TilePosition(-1, -1);
+	}
+
+	private static bool IsAreaFree(TileMap tiles, int x0, int y0, int width, int height)
+	{
+		for (int x = x0; x < x0 + width; x++)
+		{
+			for (int y = y0; y < y0 + height; y++)
+			{
+				TileContainer tile = tiles.Get(x, y);
+				if (tile == null || !tiles.IsTileWalkable(x, y) || tile.GetContainedBuilding() != null)
+				{
+					return false;
+				}
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Troops come down at the landing zone nearest to where they were sent, and walk from there.
+	/// Without landing zones they come down where they were sent.
+	/// </summary>
+	public static Vector3 CalculateLandingPositionForShuttle(float x, float y, TileWorld world, out LandingPadTemplate landingPad)
+	{
+		landingPad = null;
+		LandingPadTemplate[] zones = world.Setup.CanvasLayout == null ? null : world.Setup.LandingZones;
+		if (zones == null || zones.Length == 0)
+		{
+			return new Vector3(x, y, 0f);
+		}
+		Vector3 best = new Vector3(x, y, 0f);
+		float bestDistance = float.MaxValue;
+		foreach (LandingPadTemplate zone in zones)
+		{
+			if (zone == null || zone.bounds == null || zone.bounds.min == null)
+			{
+				continue;
+			}
+			float sizeX = zone.bounds.size == null ? 0f : zone.bounds.size.x;
+			float sizeY = zone.bounds.size == null ? 0f : zone.bounds.size.y;
+			Vector3 center = new Vector3(zone.bounds.min.x + sizeX * 0.5f, zone.bounds.min.y + sizeY * 0.5f, 0f);
+			float distance = (center - new Vector3(x, y, 0f)).sqrMagnitude;
+			if (distance < bestDistance)
+			{
+				bestDistance = distance;
+				best = center;
+				landingPad = zone;
+			}
+		}
+		return best;
+	}
+}
