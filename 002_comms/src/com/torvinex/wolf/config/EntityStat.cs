@@ -8,6 +8,8 @@ namespace com.torvinex.wolf.config
 		// Members
 		public string name = "";
 		public float value;
+		public string textValue = "";
+		public EntityStat[] subStats = new EntityStat[0];
 
 		public EntityStat()
 		{
@@ -25,6 +27,16 @@ namespace com.torvinex.wolf.config
 					this.value = _input.ReadFloat();
 					break;
 				}
+				// field: textValue
+				case 3: {
+					this.textValue = _input.ReadString();
+					break;
+				}
+				// field: subStats
+				case 4: {
+					this.subStats = (EntityStat[])_input.ReadObjects(typeof(EntityStat));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -40,6 +52,12 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.value != 0) {
 				_output.Write(2, this.value);
+			}
+			if (!string.IsNullOrEmpty(this.textValue)) {
+				_output.Write(3, this.textValue);
+			}
+			if (this.subStats != null && this.subStats.Length > 0) {
+				_output.Write(4, this.subStats);
 			}
 		}
 	}
