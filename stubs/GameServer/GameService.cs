@@ -267,6 +267,10 @@ namespace gameserver
 			{
 				response.redeemPromoCode.result = Redeem(player, request.redeemPromoCode.code);
 			}
+			if (request.sendChat != null)
+			{
+				Chat(player, mine, request.sendChat);
+			}
 			if (request.consumeChest != null)
 			{
 				Resource[] contents;
@@ -543,6 +547,44 @@ namespace gameserver
 			if (defender != null && defender != attacker)
 			{
 				players.Notify(defender, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = result });
+			}
+		}
+
+		/// <summary>
+		/// Hands the message to everyone who reads its channel, the sender too: the alliance's
+		/// members for alliance chat, the recipient and the sender for a whisper, every player
+		/// for the open channels.
+		/// </summary>
+		private void Chat(Player sender, Alliance mine, ReqSendChat message)
+		{
+			IEnumerable<Player> readers;
+			switch (message.scope)
+			{
+				case ChatTO.Scope.ALLIANCE:
+				case ChatTO.Scope.ALLIANCE_APPLICATION:
+					readers = mine == null ? new Player[0] : mine.Members.Select(players.FindByClide);
+					break;
+				case ChatTO.Scope.WHISPER:
+					readers = new[] { sender, players.FindByClide(message.recipientClide) }.Where(player => player != null);
+					break;
+				default:
+					readers = players.All();
+					break;
+			}
+			ChatTO chat = new ChatTO
+			{
+				id = Players.NewId(),
+				scope = message.scope,
+				senderClide = sender.Clide,
+				senderName = sender.State.profile.name,
+				senderFlag = sender.State.profile.flag,
+				recipientClide = message.recipientClide,
+				message = message.message,
+				actions = message.actions
+			};
+			foreach (Player reader in readers)
+			{
+				players.Notify(reader, new NotificationTO { type = NotificationType.CHAT, chat = chat });
 			}
 		}
 
