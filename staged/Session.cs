@@ -58,6 +58,16 @@ public class Session : MonoBehaviour
 
 	public Alliances Alliances { get; private set; }
 
+	public ChatsManager Chat { get; private set; }
+
+	/// <summary>
+	/// The player's contests (war, tournaments, elite mode).
+	/// </summary>
+	public UserContests Contests
+	{
+		get { return Profile != null ? Profile.Contests : null; }
+	}
+
 	/// <summary>
 	/// Player ids of other profiles the login found for this device, until the player chooses.
 	/// </summary>
@@ -113,6 +123,7 @@ public class Session : MonoBehaviour
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
+		Chat = new ChatsManager();
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged
