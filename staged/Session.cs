@@ -60,6 +60,8 @@ public class Session : MonoBehaviour
 
 	public ChatsManager Chat { get; private set; }
 
+	public Reminders Reminders { get; private set; }
+
 	/// <summary>
 	/// The player's contests (war, tournaments, elite mode).
 	/// </summary>
@@ -120,6 +122,7 @@ public class Session : MonoBehaviour
 		instance = this;
 		Network = Manage(new WolfNetwork());
 		Queues = Manage(new SessionCallbackQueues());
+		Reminders = Manage(new Reminders());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
