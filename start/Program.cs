@@ -8,9 +8,9 @@ namespace start
 	/// <summary>
 	/// Does what the Unity player does for the start scene, and no more: starts the game server
 	/// stand-in on 127.0.0.1 at the port AppConfig names (Resources/AppConfig.json, or the
-	/// environment variable GAME_SERVER_PORT), points the resources and persistent data folders at
-	/// the game's, creates the start object (App) and runs the frame loop in real time until
-	/// stopped (Ctrl+C).
+	/// environment variable GAME_SERVER_PORT), with the game's configs to hand out; points the
+	/// resources and persistent data folders at the game's, creates the start object (App) and runs
+	/// the frame loop in real time until stopped (Ctrl+C).
 	/// </summary>
 	public static class Program
 	{
@@ -26,7 +26,7 @@ namespace start
 			Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "persistent");
 
 			int port = AppConfig.Selected().networkConfig.port;
-			GameServer server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"));
+			GameServer server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
 			server.Start();
 			Console.WriteLine("Game server stand-in on 127.0.0.1:" + server.Port);
 
