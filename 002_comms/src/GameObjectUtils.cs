@@ -110,4 +110,20 @@ public static class GameObjectUtils
 			animator.SetTrigger(name);
 		}
 	}
+
+	public static void SetIntIfExists(this Animator animator, string name, int value)
+	{
+		if (HasParam(animator, name, AnimatorControllerParameterType.Int))
+		{
+			animator.SetInteger(name, value);
+		}
+	}
+
+	/// <summary>
+	/// Whether the animator's base layer is playing the state of that name.
+	/// </summary>
+	public static bool IsAnimationPlaying(this Animator animator, string stateName)
+	{
+		return animator && animator.isInitialized && animator.GetCurrentAnimatorStateInfo(0).IsName(stateName);
+	}
 }

@@ -384,6 +384,17 @@ namespace UnityEngine
 	}
 
 	/// <summary>Keeps the parameters its controller defines; plays nothing.</summary>
+	/// <summary>An animator state; the default one (no state) has no name.</summary>
+	public struct AnimatorStateInfo
+	{
+		string m_Name;
+
+		public bool IsName(string name)
+		{
+			return m_Name != null && m_Name == name;
+		}
+	}
+
 	public class Animator : Behaviour
 	{
 		[SerializeField] RuntimeAnimatorController m_Controller;
@@ -464,6 +475,17 @@ namespace UnityEngine
 		public void SetTrigger(string name)
 		{
 			Set(name, AnimatorControllerParameterType.Trigger, true);
+		}
+
+		public void SetInteger(string name, int value)
+		{
+			Set(name, AnimatorControllerParameterType.Int, value);
+		}
+
+		/// <summary>The state playing on the layer: none, as no clips play here.</summary>
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			return new AnimatorStateInfo();
 		}
 
 		/// <summary>Steps the state machine: with no states to move through, triggers set before are used up.</summary>
