@@ -62,6 +62,8 @@ public class Session : MonoBehaviour
 
 	public Reminders Reminders { get; private set; }
 
+	public ClientContexts Context { get; private set; }
+
 	/// <summary>
 	/// The player's contests (war, tournaments, elite mode).
 	/// </summary>
@@ -123,6 +125,7 @@ public class Session : MonoBehaviour
 		Network = Manage(new WolfNetwork());
 		Queues = Manage(new SessionCallbackQueues());
 		Reminders = Manage(new Reminders());
+		Context = Manage(new ClientContexts());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
