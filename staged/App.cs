@@ -57,6 +57,8 @@ public class App : MonoBehaviour
 
 	private const string AppVersionKey = "app-version";
 
+	private const string LocalEnvironment = "local";
+
 	public static App Instance { get; private set; }
 
 	public ErrorHandler Errors { get; private set; }
@@ -77,6 +79,8 @@ public class App : MonoBehaviour
 	/// </summary>
 	private void Init()
 	{
+		// A local environment has no remote log service: its error reports stay on the device.
+		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
 		WolfLogging.Init();
 		Logger.InfoCh(LogChannels.Loading, "App starting, version " + AppVersion);
 		InitConfigs();
