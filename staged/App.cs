@@ -75,15 +75,16 @@ public class App : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Logging, the configs and in-app purchases once for the run, then the session.
+	/// The configs (the remote log output reads them), logging, and in-app purchases once for the
+	/// run, then the session.
 	/// </summary>
 	private void Init()
 	{
+		Logger.InfoCh(LogChannels.Loading, "App starting, version " + AppVersion);
+		InitConfigs();
 		// A local environment has no remote log service: its error reports stay on the device.
 		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
 		WolfLogging.Init();
-		Logger.InfoCh(LogChannels.Loading, "App starting, version " + AppVersion);
-		InitConfigs();
 		WolfIAP.Initialise();
 		Session.Create();
 	}
