@@ -58,10 +58,27 @@ public class Session : MonoBehaviour
 
 	public Alliances Alliances { get; private set; }
 
+	public ChatsManager Chat { get; private set; }
+
+	public Reminders Reminders { get; private set; }
+
+	/// <summary>
+	/// The player's contests (war, tournaments, elite mode).
+	/// </summary>
+	public UserContests Contests
+	{
+		get { return Profile != null ? Profile.Contests : null; }
+	}
+
 	/// <summary>
 	/// Player ids of other profiles the login found for this device, until the player chooses.
 	/// </summary>
 	public List<string> ProfileConflicts { get; set; }
+
+	/// <summary>
+	/// Set once play has started, online or not.
+	/// </summary>
+	public bool Started { get; private set; }
 
 	/// <summary>
 	/// Set once sync and its setup have finished.
@@ -105,9 +122,11 @@ public class Session : MonoBehaviour
 		instance = this;
 		Network = Manage(new WolfNetwork());
 		Queues = Manage(new SessionCallbackQueues());
+		Reminders = Manage(new Reminders());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
+		Chat = new ChatsManager();
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged
@@ -174,6 +193,7 @@ public class Session : MonoBehaviour
 	public void StartPlaying()
 	{
 		Logger.InfoCh(LogChannels.Loading, "Session starting");
+		Started = true;
 		BundleLoadingTask bundles = gameObject.AddComponent<BundleLoadingTask>();
 		bundles.SetBundleNames(Config.Shared != null ? Config.Shared.unityAssetBundles.Select(b => b.id) : Enumerable.Empty<string>());
 		bundles.ComputeTaskWeight();
@@ -218,6 +238,7 @@ public class Session : MonoBehaviour
 	public void StartPlayingMocked()
 	{
 		Logger.InfoCh(LogChannels.Loading, "Session starting without a server");
+		Started = true;
 		InitUserProfile();
 		CommsLoginFinished = true;
 		Scenes.GoToHomeWorld();
