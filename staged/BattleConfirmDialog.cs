@@ -1,0 +1,6 @@
+/// <summary>
+/// The dialog that asks before a battle is started.
+/// </summary>
+public class BattleConfirmDialog : BaseDialog
+{
+}
