@@ -58,6 +58,20 @@ public class Session : MonoBehaviour
 
 	public Alliances Alliances { get; private set; }
 
+	public ChatsManager Chat { get; private set; }
+
+	public Reminders Reminders { get; private set; }
+
+	public ClientContexts Context { get; private set; }
+
+	/// <summary>
+	/// The player's contests (war, tournaments, elite mode).
+	/// </summary>
+	public UserContests Contests
+	{
+		get { return Profile != null ? Profile.Contests : null; }
+	}
+
 	/// <summary>
 	/// Player ids of other profiles the login found for this device, until the player chooses.
 	/// </summary>
@@ -110,9 +124,12 @@ public class Session : MonoBehaviour
 		instance = this;
 		Network = Manage(new WolfNetwork());
 		Queues = Manage(new SessionCallbackQueues());
+		Reminders = Manage(new Reminders());
+		Context = Manage(new ClientContexts());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
+		Chat = new ChatsManager();
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged
