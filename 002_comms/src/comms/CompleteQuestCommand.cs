@@ -49,7 +49,7 @@ namespace comms
             var claimable = new List<BaseReward>();
             foreach (var reward in template.rewards)
             {
-                RewardResults results = Session.Instance.Profile.Records.ApplyReward(
+                UserRecords.RewardResults results = Session.Instance.Profile.Records.ApplyReward(
                     reward, Session.Instance.Profile.Inventory);
                 if (results.applied)
                 {

@@ -69,7 +69,7 @@ namespace comms
             var cta = Lang.Tran("replay-share-cta", "Share");
             MessageEntryDialog.ShareReplay(title: title,
                 cta: cta,
-                onEnded: dialog => HandleMessageEntry(dialog, battleResult, onEnded)
+                finished: dialog => HandleMessageEntry(dialog, battleResult, onEnded)
             );
         }
 
