@@ -1,16 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// The start object: lives for the whole run. EnsureInit sets up logging and the configs; the
-/// errors raised anywhere in the game go through Errors.
+/// The start object: lives for the whole run. EnsureInit sets up the configs, logging, in-app
+/// purchases and the session (App.Session.cs); when the start scene starts it, the session loads
+/// into the game. Errors raised anywhere in the game go through Errors; Restart begins a new
+/// session.
 /// </summary>
-public class App : MonoBehaviour
+public partial class App : MonoBehaviour
 {
 	/// <summary>
 	/// Errors raised by the game: critical ones (Throw) stop play until the player restarts;
 	/// non-critical ones (ThrowNonCritical) tell the player and let play go on.
 	/// </summary>
-	public class ErrorHandler
+	public partial class ErrorHandler
 	{
 		private ErrorIncident shown;
 
@@ -38,7 +40,10 @@ public class App : MonoBehaviour
 		public void ThrowNonCritical(string message, string buttonText)
 		{
 			Logger.WarnCh(LogChannels.Error, message);
+			ShowNonCritical(message, buttonText);
 		}
+
+		partial void ShowNonCritical(string message, string buttonText);
 	}
 
 	private const string AppVersion = "1.0.0.20";
@@ -72,7 +77,14 @@ public class App : MonoBehaviour
 		Errors = new ErrorHandler();
 		Logger.InfoCh(LogChannels.Loading, "App starting, version " + AppVersion);
 		InitConfigs();
+		InitSession();
 	}
+
+	/// <summary>
+	/// Logging, in-app purchases and the session, once the configs are there (the remote log
+	/// output reads them).
+	/// </summary>
+	partial void InitSession();
 
 	private void OnDestroy()
 	{

@@ -2,7 +2,7 @@
 /// Something that went wrong, raised through App.Instance.Errors: a code (ErrorCodes,
 /// ErrorCategory), the text shown to the player (FriendlyMessage) and the text logged (Message).
 /// </summary>
-public class ErrorIncident
+public partial class ErrorIncident
 {
 	public readonly int Code;
 
@@ -53,12 +53,15 @@ public class ErrorIncident
 	}
 
 	/// <summary>
-	/// Tells the player.
+	/// Tells the player, who can only restart the game from here.
 	/// </summary>
 	public virtual void Show()
 	{
 		Logger.WarnCh(LogChannels.Error, "Error shown to player: " + FriendlyMessage);
+		ShowDialog();
 	}
+
+	partial void ShowDialog();
 
 	public override string ToString()
 	{

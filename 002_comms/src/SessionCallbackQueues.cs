@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Things to do later, when the player can take them in: the non-battle queue runs its actions
-/// outside battle, one at a time while no dialog holds the screen (a dialog that does not block
-/// pops the next one); player XP actions (level-up dialogs) go first. Higher priority runs first;
-/// equal priorities run in the order queued.
+/// Things to do later, when the player can take them in: the canvas queue runs its actions on
+/// the home world's HUD while it is shown (SessionCallbackQueues.Canvas.cs); the non-battle queue
+/// runs its actions one at a time (a dialog that does not block pops the next one); player XP
+/// actions (level-up dialogs) go first. Higher priority runs first; equal priorities run in the
+/// order queued.
 /// </summary>
-public class SessionCallbackQueues : ISessionManaged
+public partial class SessionCallbackQueues : ISessionManaged
 {
 	public enum CanvasPriority
 	{
@@ -76,8 +77,13 @@ public class SessionCallbackQueues : ISessionManaged
 		}
 	}
 
+	partial void PopCanvasQueue();
+
+	partial void ClearCanvasQueue();
+
 	public void Update()
 	{
+		PopCanvasQueue();
 		PopNonBattleQueue();
 	}
 
@@ -85,5 +91,6 @@ public class SessionCallbackQueues : ISessionManaged
 	{
 		nonBattle.Clear();
 		playerXP.Clear();
+		ClearCanvasQueue();
 	}
 }

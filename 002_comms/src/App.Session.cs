@@ -1,0 +1,79 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class App
+{
+	public partial class ErrorHandler
+	{
+		/// <summary>
+		/// With a button, the player reloads the game; without, the dialog's own OK closes it.
+		/// </summary>
+		partial void ShowNonCritical(string message, string buttonText)
+		{
+			if (buttonText == null)
+			{
+				BasicDialog.Show(message);
+			}
+			else
+			{
+				BasicDialog.Show(message, new Dictionary<string, Action> { { buttonText, () => Instance.RestartWithTransition() } });
+			}
+		}
+	}
+
+	private const string LocalEnvironment = "local";
+
+	partial void InitSession()
+	{
+		// A local environment has no remote log service: its error reports stay on the device.
+		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
+		WolfLogging.Init();
+		WolfIAP.Initialise();
+		Session.Create();
+	}
+
+	/// <summary>
+	/// The start scene's start: a session nothing has started yet loads into the game.
+	/// </summary>
+	private void Start()
+	{
+		if (Session.Exists && !Session.Instance.Started)
+		{
+			Session.Instance.StartPlaying();
+		}
+	}
+
+	/// <summary>
+	/// Ends the session and begins a new one that loads into the game again; the transition, if
+	/// given, stays up until the new session's loading takes over.
+	/// </summary>
+	public void Restart(Transition.Lock transition = null)
+	{
+		Logger.InfoCh(LogChannels.Loading, "Restarting");
+		Errors = new ErrorHandler();
+		StartCoroutine(RestartTask(transition));
+	}
+
+	public void RestartWithTransition()
+	{
+		Restart(Transition.Show(TransitionType.Default));
+	}
+
+	private IEnumerator RestartTask(Transition.Lock transition)
+	{
+		if (Session.Exists)
+		{
+			Session.Instance.Destroy();
+		}
+		yield return null;
+		Config.LiveHandle.Reset();
+		Session.Create().StartPlaying();
+		yield return null;
+		if (transition != null)
+		{
+			transition.Release();
+		}
+	}
+}
