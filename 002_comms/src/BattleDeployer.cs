@@ -959,7 +959,7 @@ public class BattleDeployer : WorldDependent
 		abilitiesReady = 0;
 		foreach(var btn in DeployTechniqueButtons)
 		{
-			if(btn.CanDoAbility())
+			if(btn.CanDoAbility(null))
 			{
 				abilitiesReady++;
 				// We need to figure out which of our 'currently available' abilities is the cheapest
@@ -1033,7 +1033,7 @@ public class BattleDeployer : WorldDependent
 			
 			foreach(var btn in DeployTechniqueButtons)
 			{
-				if(btn.CanDoAbility())
+				if(btn.CanDoAbility(null))
 				{
 					TileEntity troopEntity = btn.TroopEntity;
 

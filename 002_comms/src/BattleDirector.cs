@@ -228,6 +228,8 @@ public class BattleDirector : TileWorldComponent
 	{
 		started = true;
 		countdownLeft = countdownSeconds;
+		// The defence wakes up (the castle's view plays its activation) as the first unit lands.
+		SetStage(BattleDirectorStage.Ready);
 		SetStage(countdownSeconds > 0f ? BattleDirectorStage.Countdown : BattleDirectorStage.Running);
 	}
 

@@ -9,13 +9,14 @@ public class BuildingViewComponent : ViewComponent
 	public BuildingSubViewComponent ActiveSubView { get; private set; }
 
 	/// <summary>
-	/// Shakes the camera looking at the buildings, as a heavy hit does.
+	/// Shakes the camera looking at the buildings, as a heavy hit does: each step of the scale
+	/// shakes twice as far.
 	/// </summary>
-	public static void DoShake(float scale)
+	public static void DoShake(ScreenShakeScale scale)
 	{
 		if (WorldView.Current != null && WorldView.Current.Camera != null)
 		{
-			WorldView.Current.Camera.Shake(0.3f, scale);
+			WorldView.Current.Camera.Shake(0.3f, 0.1f * (1 << (int)scale));
 		}
 	}
 

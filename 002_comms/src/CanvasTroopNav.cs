@@ -1,3 +1,4 @@
+using com.torvinex.wolf.config;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +10,36 @@ public class CanvasTroopNav : EntityNavigation
 	private readonly List<Vector2> path = new List<Vector2>();
 	private int pathIndex;
 	private float restLeft;
+
+	/// <summary>
+	/// The troop went to the player's last battle: it was sent out, and none of the player's troops
+	/// was sent out after it.
+	/// </summary>
+	public bool IsBackFromBattle
+	{
+		get
+		{
+			TroopTemplate troop = Entity.TemplateAsTroop;
+			if (troop == null || troop.troopUpgradePath == null || !Session.HasProfile)
+			{
+				return false;
+			}
+			PlayerTroops troops = Session.Instance.Profile.Troops;
+			long used = troops.GetLastUsedTime(troop.troopUpgradePath);
+			if (used <= 0)
+			{
+				return false;
+			}
+			foreach (TroopTemplate other in troops.GetTroopsUnlocked())
+			{
+				if (other != null && other.troopUpgradePath != null && troops.GetLastUsedTime(other.troopUpgradePath) > used)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+	}
 
 	public override void Tick(float deltaTime)
 	{

@@ -18,7 +18,7 @@ public class CastleViewComponent : ViewComponent {
 		if(battleDirectorStage == BattleDirectorStage.Ready) {
 			BuildingViewComponent bvc = GetComponent<BuildingViewComponent>();
 			if(bvc != null && bvc.ActiveSubView != null) {
-				bvc.ActiveSubView.PlayAnimation("activate", WrapMode.ClampForever);
+				bvc.ActiveSubView.PlayAnimation("activate", WrapMode.ClampForever, false, null);
 			}
 		}
 	}

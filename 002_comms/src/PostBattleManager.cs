@@ -58,8 +58,8 @@ public static class PostBattleManager
     [System.Diagnostics.Conditional ("UNITY_EDITOR")]
     public static void ReportResult(TileWorld World)
     {
-        var BattleDirector = World.FindComponent<BattleDirector>();
-        if (World.Setup != null && !World.Setup.HasTutorialScript() && !BattleDirector.UserRetreated)
+        var battleDirector = World.FindComponent<BattleDirector>();
+        if (World.Setup != null && !World.Setup.HasTutorialScript() && !battleDirector.UserRetreated)
         {
             var result = new BattleResultTO();
             World.FindComponent<InputRecorder>().PopulateToTO(result);

@@ -44,10 +44,16 @@ public class TechniqueTapController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when the technique's ability reaches an entity at the world point.
+	/// True when the technique's ability reaches an entity (or, for techniques aimed at a place,
+	/// the ground) under the pointer.
 	/// </summary>
-	public bool IsValidTargetAtMousePoint(Vector3 worldPoint)
+	public bool IsValidTargetAtMousePoint(TileWorld world)
 	{
+		if (WorldView.Current == null)
+		{
+			return false;
+		}
+		Vector3 worldPoint = world.Inputs.GetDeployPositionFromView(WorldView.Current, Input.mousePosition);
 		TileEntity unit = GetSelectedUnit();
 		if (unit == null || selectedTechnique == null || selectedTechnique.abilityToCast == null)
 		{
@@ -55,7 +61,7 @@ public class TechniqueTapController : MonoBehaviour
 		}
 		if (selectedTechnique.targetsLocation)
 		{
-			return unit.World.Inputs.CanDeployTechniqueAt(worldPoint.x, worldPoint.y);
+			return world.Inputs.CanDeployTechniqueAt(worldPoint.x, worldPoint.y);
 		}
 		TileEntity target = unit.Navigation == null ? null : unit.Navigation.FindTargetForAbility(selectedTechnique.abilityToCast, 0f, false, worldPoint);
 		return target != null && (target.CenterPosition - worldPoint).magnitude <= GameFeatures.Instance.TechniqueTap_SelectRadius + target.Position.PhysicalRadius;

@@ -180,7 +180,25 @@ public class TileWorld
 	/// <summary>
 	/// A paused world does not step; time passed while paused is not made up later.
 	/// </summary>
-	public bool Paused { get; set; }
+	public bool Paused
+	{
+		get { return paused; }
+		set
+		{
+			if (paused != value)
+			{
+				paused = value;
+				if (PauseChanged != null)
+				{
+					PauseChanged(value);
+				}
+			}
+		}
+	}
+
+	private bool paused;
+
+	public event Action<bool> PauseChanged;
 
 	/// <summary>
 	/// True while a step (or the building of the layout) runs.

@@ -48,6 +48,75 @@ public static class TileWorldUtils
 		return int.MaxValue;
 	}
 
+	/// <summary>
+	/// What going from one castle level to another unlocks: per building upgrade path, how many
+	/// more may be built and the highest level of it the new castle level allows, for each path
+	/// where either grew.
+	/// </summary>
+	public static List<BuildingCastleUnlock> FindBuildingsUnlocked(int fromCastleLevel, int toCastleLevel)
+	{
+		List<BuildingCastleUnlock> unlocks = new List<BuildingCastleUnlock>();
+		GameConfig config = Config.Shared;
+		foreach (BuildingUpgradePath path in config.buildingUpgradePaths)
+		{
+			int before = MaximumAtCastleLevel(path, fromCastleLevel);
+			int after = MaximumAtCastleLevel(path, toCastleLevel);
+			BuildingTemplate bestBefore = HighestLevelAllowed(config, path, fromCastleLevel);
+			BuildingTemplate bestAfter = HighestLevelAllowed(config, path, toCastleLevel);
+			if (bestAfter == null || after <= 0)
+			{
+				continue;
+			}
+			bool changedLevel = bestBefore != null && bestAfter.level > bestBefore.level;
+			if (after > before || changedLevel)
+			{
+				unlocks.Add(new BuildingCastleUnlock
+				{
+					template = bestAfter,
+					AddCount = after - before,
+					IsNew = before <= 0,
+					ChangedLevel = changedLevel
+				});
+			}
+		}
+		return unlocks;
+	}
+
+	private static int MaximumAtCastleLevel(BuildingUpgradePath path, int castleLevel)
+	{
+		int[] maximum = path.maximumPerCastleLevel;
+		if (maximum.Length == 0 || castleLevel < 0)
+		{
+			return 0;
+		}
+		return maximum[Mathf.Min(castleLevel, maximum.Length - 1)];
+	}
+
+	/// <summary>
+	/// The highest level of the path whose castle level requirement the castle level meets.
+	/// </summary>
+	private static BuildingTemplate HighestLevelAllowed(GameConfig config, BuildingUpgradePath path, int castleLevel)
+	{
+		BuildingTemplate best = null;
+		foreach (BuildingTemplate building in config.buildings)
+		{
+			if (building.buildingUpgradePath_id != path.id)
+			{
+				continue;
+			}
+			CastleLevelRequirement requirement = building.requirement as CastleLevelRequirement;
+			if (requirement != null && requirement.minCastleLevel > castleLevel)
+			{
+				continue;
+			}
+			if (best == null || building.level > best.level)
+			{
+				best = building;
+			}
+		}
+		return best;
+	}
+
 	public static TilePosition FindFreeSpaceToFit(TileWorld world, Vector3 near, BuildingTemplate building)
 	{
 		return FindFreeSpaceToFit(world, new TilePosition((int)near.x, (int)near.y), new Vector2(building.width, building.height));

@@ -19,14 +19,14 @@ public class WorldInputs
 		this.world = world;
 	}
 
-	public Vector2? GetDeployablePositionNear(int x, int y, EntityTemplate troop)
+	public Vector2? GetDeployablePositionNear(float x, float y, EntityTemplate troop)
 	{
-		return FindDeployable(x, y);
+		return FindDeployable(Mathf.FloorToInt(x), Mathf.FloorToInt(y));
 	}
 
-	public Vector2? GetDeployablePositionNear(int x, int y, CombinerLevelTemplate combiner)
+	public Vector2? GetDeployablePositionNear(float x, float y, CombinerLevelTemplate combiner)
 	{
-		return FindDeployable(x, y);
+		return FindDeployable(Mathf.FloorToInt(x), Mathf.FloorToInt(y));
 	}
 
 	/// <summary>

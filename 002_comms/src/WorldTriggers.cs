@@ -70,7 +70,7 @@ public class WorldTriggers : TileWorldComponent
 		// Waits until the screen transition is idle so levelstart never fires while the level is
 		// still appearing. If the campaign node has a start dialog, levelstart fires only after
 		// that dialog closes.
-		if (!initTriggered && Transition.State == TransitionState.idle)
+		if (!initTriggered && Transition.State == TranstionState.FadedOut)
 		{
 			bool done = false;
 			var worldSetup = this.World.Setup;

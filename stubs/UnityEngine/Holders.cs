@@ -119,7 +119,7 @@ namespace UnityEngine
 			get { return clip.length; }
 		}
 
-		internal float time
+		public float time
 		{
 			get { return m_Playing ? m_Time + (Time.time - m_SetAt) * speed : m_Time; }
 			set
@@ -731,6 +731,13 @@ namespace UnityEngine
 			}
 			return new Vector3(0.5f + local.x / (local.z * h * aspect), 0.5f + local.y / (local.z * h), local.z);
 		}
+
+		/// <summary>In pixels of the screen, z the distance in front of the camera.</summary>
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 viewport = WorldToViewportPoint(position);
+			return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
+		}
 	}
 
 	public sealed class ParticleSystem : Component
@@ -750,6 +757,11 @@ namespace UnityEngine
 		}
 
 		public void Pause()
+		{
+			m_Playing = false;
+		}
+
+		public void Stop()
 		{
 			m_Playing = false;
 		}

@@ -257,7 +257,7 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		internal Component GetComponent(Type type)
+		public Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components)
 			{
@@ -456,6 +456,11 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return m_GameObject.GetComponent<T>();
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return m_GameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()

@@ -17,7 +17,7 @@ namespace com.torvinex.wolf.config
 		{
 			get {
 				if (_IsPropertyDirty(_attachment, attachment_id)) {
-					_attachment = GetDb<GameConfig>().GetAttachmentTemplateById(attachment_id);
+					_attachment = GetDb<GameConfig>().GetAttachmentById(attachment_id);
 				}
 				return _attachment;
 			}

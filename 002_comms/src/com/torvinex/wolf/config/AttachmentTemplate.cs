@@ -8,7 +8,7 @@ namespace com.torvinex.wolf.config
 		// Members
 		public string id = "";
 		public FactionPrefab[] factionPrefab = new FactionPrefab[0];
-		public StringKeyStringValuePair[] animationAliases = new StringKeyStringValuePair[0];
+		public KeyValuePair[] animationAliases = new KeyValuePair[0];
 
 		public AttachmentTemplate()
 		{
@@ -28,7 +28,7 @@ namespace com.torvinex.wolf.config
 				}
 				// field: animationAliases
 				case 3: {
-					this.animationAliases = (StringKeyStringValuePair[])_input.ReadObjects(typeof(StringKeyStringValuePair));
+					this.animationAliases = (KeyValuePair[])_input.ReadObjects(typeof(KeyValuePair));
 					break;
 				}
 				default: {

@@ -10,6 +10,7 @@ namespace com.torvinex.wolf.config
 		public Resource battleCost;
 		public BaseReward[] rewards = new BaseReward[0];
 		public float xpMultiplier;
+		public float power;
 
 		public BattleZoneTemplate()
 		{
@@ -37,6 +38,11 @@ namespace com.torvinex.wolf.config
 					this.xpMultiplier = _input.ReadFloat();
 					break;
 				}
+				// field: power
+				case 5: {
+					this.power = _input.ReadFloat();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -56,6 +62,9 @@ namespace com.torvinex.wolf.config
 			_output.Write(3, this.rewards);
 			if (this.xpMultiplier != 0) {
 				_output.Write(4, this.xpMultiplier);
+			}
+			if (this.power != 0) {
+				_output.Write(5, this.power);
 			}
 		}
 	}

@@ -444,7 +444,7 @@ namespace com.torvinex.wolf.config
 			return null;
 		}
 
-		public AttachmentTemplate GetAttachmentTemplateById(string id)
+		public AttachmentTemplate GetAttachmentById(string id)
 		{
 			if (attachmentsById == null || !attachmentsById.IsValidFor(attachments)) {
 				attachmentsById = new ArrayByIdCache(attachments, attachments.Length);

@@ -7,6 +7,7 @@ namespace com.torvinex.wolf.config
 
 		// Members
 		public SpeechBubbleTrigger trigger;
+		public string[] lines = new string[0];
 
 		public SpeechBubbleGroupTemplate()
 		{
@@ -17,6 +18,11 @@ namespace com.torvinex.wolf.config
 				// field: trigger
 				case 1: {
 					this.trigger = (SpeechBubbleTrigger)_input.ReadObject(typeof(SpeechBubbleTrigger));
+					break;
+				}
+				// field: lines
+				case 2: {
+					this.lines = _input.ReadStrings();
 					break;
 				}
 				default: {
@@ -31,6 +37,9 @@ namespace com.torvinex.wolf.config
 		{
 			if (this.trigger != null) {
 				_output.Write(1, this.trigger);
+			}
+			if (this.lines != null && this.lines.Length > 0) {
+				_output.Write(2, this.lines);
 			}
 		}
 	}

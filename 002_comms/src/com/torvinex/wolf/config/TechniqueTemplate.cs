@@ -20,6 +20,7 @@ namespace com.torvinex.wolf.config
 		public float techniqueRange;
 		public int techniqueCost;
 		public int addedCost;
+		public bool turnToFaceTarget;
 
 		private ScalingSprite _icon;
 
@@ -148,6 +149,11 @@ namespace com.torvinex.wolf.config
 					this.addedCost = _input.ReadInt();
 					break;
 				}
+				// field: turnToFaceTarget
+				case 15: {
+					this.turnToFaceTarget = _input.ReadBool();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -195,6 +201,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.addedCost != 0) {
 				_output.Write(14, this.addedCost);
+			}
+			if (this.turnToFaceTarget) {
+				_output.Write(15, this.turnToFaceTarget);
 			}
 		}
 	}

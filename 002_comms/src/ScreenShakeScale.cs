@@ -1,0 +1,9 @@
+/// <summary>
+/// How hard the camera shakes.
+/// </summary>
+public enum ScreenShakeScale
+{
+	Small,
+	Medium,
+	Large
+}
