@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using comms;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using gameserver;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// Each command's job as its callers run it, in a game started against the game server
+	/// stand-in: the local change, the request the server received, and what its answer did.
+	/// </summary>
+	[Collection("game")]
+	public class CommandTests : IDisposable
+	{
+		private readonly GameServer server;
+		private readonly List<string> log = new List<string>();
+
+		public CommandTests()
+		{
+			PlayerLoop.Reset();
+			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
+			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+			}
+			Application.logMessageReceived += OnLog;
+			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
+			server.Start();
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			if (Session.Exists)
+			{
+				Session.Instance.Destroy();
+			}
+			PlayerLoop.Reset();
+			server.Stop();
+		}
+
+		private static UserProfile Profile
+		{
+			get { return Session.Instance.Profile; }
+		}
+
+		private Player Me
+		{
+			get { return server.Players.FindByClide(Profile.Clide); }
+		}
+
+		[Fact]
+		public void HarvestAddsTheMinesGoldAndTellsTheServerWhichBuilding()
+		{
+			ResourceHarvestEntity mine = Profile.World.Entities.Entities.Select(e => e.FindComponent<ResourceHarvestEntity>()).First(h => h != null);
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			HarvestResourceCommand.CreateAndEnqueue(mine);
+			ReqHarvestResource sent = Sent(r => r.harvestResource);
+
+			Assert.Equal((int)mine.Entity.Id, sent.buildingId);
+			Assert.Equal(gold + sent.harvested.amount, Profile.Resources.Get(ResourceType.GOLD));
+		}
+
+		[Fact]
+		public void AnUpgradeStartsAndFinishesOnTheCastle()
+		{
+			EntityBuilding castle = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "castle-1");
+
+			StartUpgradeBuildingCommand.CreateAndEnqueue(castle);
+			Assert.True(castle.BeingUpgraded);
+			Assert.Equal("castle-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
+
+			castle.SetBuildingReadyForCompletion(castle.UpgradeTarget);
+			FinishBuildingWorkCommand.StartPostFinishUpgradeSequence(castle);
+			Assert.Equal("castle-2", Sent(r => r.finishBuilding).upgradeTargetTemplateId);
+		}
+
+		[Fact]
+		public void BuyingGoldSpendsDiamonds()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
+
+			BuyResourceCommand.CreateAndEnqueue(new Resource { type = ResourceType.GOLD, amount = 100 }, new Resource { type = ResourceType.DIAMONDS, amount = 10 });
+			Sent(r => r.buyResource);
+
+			Assert.Equal(gold + 100, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(diamonds - 10, Profile.Resources.Get(ResourceType.DIAMONDS));
+			Assert.Contains(Me.State.profile.resources, r => r.type == ResourceType.GOLD && r.amount == gold + 100);
+		}
+
+		[Fact]
+		public void NamingTheVillageRenamesThePlayerOnBothSides()
+		{
+			NamePlayerCommand.CreateAndEnqueue("Wolfden");
+			Sent(r => r.reqNameVillage);
+
+			Assert.Equal("Wolfden", Profile.Name);
+			Assert.Equal("Wolfden", Me.State.profile.name);
+		}
+
+		[Fact]
+		public void LevellingUpSpendsTheXpAndRecordsTheLevel()
+		{
+			PlayerLevel[] levels = Config.Shared.playerLevels;
+			Profile.Resources.Add(ResourceType.XP, levels[1].xpRequired);
+
+			UpdatePlayerLevelCommand.CreateAndEnqueue(levels[0], levels[1]);
+			Sent(r => r.playerLevelUp);
+
+			Assert.Equal(0, Profile.Resources.Get(ResourceType.XP));
+			Assert.Equal(levels[1].level, Me.State.profile.level);
+		}
+
+		[Fact]
+		public void CreatingAnAllianceMakesThePlayerItsFounder()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "Welcome", "Howl", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+
+			Assert.Equal("Wolves", Session.Instance.MyAlliance.Name);
+			Assert.Contains(server.Alliances.All(), a => a.Info.name == "Wolves" && a.Members.Contains(Profile.Clide));
+		}
+
+		[Fact]
+		public void JoiningAnOpenAllianceIsApprovedAndClaimed()
+		{
+			Alliance open = Others("Pack");
+
+			RequestJoinAllianceCommand.StartCoroutine(Session.Instance.Alliances.PopulateFromTO(open.Info));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+
+			Assert.Equal(open.Info.id, Session.Instance.MyAlliance.Id);
+			Assert.Contains(Profile.Clide, open.Members);
+		}
+
+		[Fact]
+		public void LeavingTheOnlyMembershipClosesTheAlliance()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+
+			LeaveAllianceCommand.StartDepartureSequence();
+			Sent(r => r.leaveAlliance);
+
+			Assert.Null(Session.Instance.MyAlliance);
+			Assert.Empty(server.Alliances.All());
+		}
+
+		[Fact]
+		public void TheFounderKicksAMember()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+			Player other = server.Players.Create(null);
+			Alliance mine = server.Alliances.Find(Session.Instance.MyAlliance.Id);
+			lock (server.Players)
+			{
+				mine.Members.Add(other.Clide);
+				mine.Roles[other.Clide] = "member";
+			}
+			bool loaded = false;
+			GetAllianceMembersCommand.Request(Session.Instance.MyAlliance, resp => loaded = true, null);
+			RunUntil(() => loaded);
+
+			KickAllianceMemberCommand.CreateAndEnqueue(Session.Instance.MyAlliance.Members.AllMembers.First(m => m.Clide == other.Clide), "bye");
+			Sent(r => r.kickMember);
+
+			Assert.DoesNotContain(other.Clide, mine.Members);
+			Assert.Contains(other.Notifications, n => n.membership != null && n.membership.status == AllianceMembershipRequestTO.AllianceMembershipStatus.KICKED);
+		}
+
+		[Fact]
+		public void AChatMessageReachesTheOtherPlayers()
+		{
+			Player other = server.Players.Create(null);
+
+			SendChatCommand.CreateAndEnqueue("hello", Session.Instance.Chat.FindScopeChannel(ChatTO.Scope.GLOBAL, true));
+			Sent(r => r.sendChat);
+
+			Assert.Contains(other.Notifications, n => n.chat != null && n.chat.message == "hello" && n.chat.senderClide == Profile.Clide);
+		}
+
+		[Fact]
+		public void AReportNamesThePlayerAndTheReason()
+		{
+			ReportOffenceCommand.ReportPlayer("rude", ReportReason.PLAYER_NAME, null);
+			ReqReportOffence sent = Sent(r => r.reportOffence);
+
+			Assert.Equal("rude", sent.clide);
+			Assert.Equal(ReportReason.PLAYER_NAME, sent.reason);
+		}
+
+		[Fact]
+		public void TheHonourLeaderboardRanksThePlayers()
+		{
+			Player other = server.Players.Create(null);
+			other.State.profile.resources = new[] { new Resource { type = ResourceType.HONOUR, amount = 1000 } };
+			WolfServiceResult result = new WolfServiceResult();
+
+			Session.Instance.StartCoroutine(new GetLeaderboardCommand { Type = LeaderboardType.PLAYER_HONOR }.Execute(result));
+			RunUntil(() => result.Finished);
+
+			LeaderboardDataTO board = result.Response.leaderboard.leaderboard;
+			Assert.Equal(other.Clide, board.items[0].player.profile.clide);
+			Assert.Equal(2, board.myPosition);
+		}
+
+		[Fact]
+		public void ANudgeNamesTheContestAndItsStage()
+		{
+			NudgeContestCommand.CreateAndEnqueue("contest-1", new ContestTemplate { id = "kingdom-league" }, new ContestStage { id = "in-progress" });
+			ReqNudgeContest sent = Sent(r => r.nudgeContest);
+
+			Assert.Equal("contest-1", sent.contestId);
+			Assert.Equal("kingdom-league", sent.contestTemplateId);
+			Assert.Equal("in-progress", sent.stageId);
+		}
+
+		[Fact]
+		public void APvPSearchFindsAnotherPlayerAndGoesToBattle()
+		{
+			Player other = server.Players.Create(null);
+
+			FindPlayerToAttackPvPCommand.StartCoroutine();
+			RunUntil(() => Session.Instance.Scenes.AtBattle());
+
+			Assert.Equal(BattleType.PVP, Sent(r => r.findPlayerToAttack).battleType);
+			Assert.Equal(other.Clide, TileWorld.Primary.Setup.Owner.Clide);
+		}
+
+		[Fact]
+		public void ARedeemedPromoCodeWorksOnce()
+		{
+			RespRedeemPromoCode.RedeemPromoCodeResult? first = null, second = null;
+
+			RedeemPromoCode.Send("WELCOME", r => first = r);
+			RunUntil(() => first != null);
+			RedeemPromoCode.Send("WELCOME", r => second = r);
+			RunUntil(() => second != null);
+
+			Assert.Equal(RespRedeemPromoCode.RedeemPromoCodeResult.RESULT_SUCCESS, first);
+			Assert.NotEqual(RespRedeemPromoCode.RedeemPromoCodeResult.RESULT_SUCCESS, second);
+		}
+
+		[Fact]
+		public void AnRpcWhileOfflineCallsItsOfflineHandler()
+		{
+			server.Stop();
+			bool offline = false;
+			RespRedeemPromoCode.RedeemPromoCodeResult? result = RespRedeemPromoCode.RedeemPromoCodeResult.RESULT_SUCCESS;
+
+			RedeemPromoCode.Send("WELCOME", r => { result = r; offline = true; });
+			RunUntil(() => offline);
+
+			Assert.Null(result);
+		}
+
+		[Fact]
+		public void ABatchRefusedWith503RaisesItsIncidentAndClearsTheQueue()
+		{
+			server.Players.IssueTicket(Me);
+
+			NamePlayerCommand.CreateAndEnqueue("Wolfden");
+			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Shutdown);
+
+			Assert.Contains(log, l => l.Contains("logged in on another device"));
+			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
+		}
+
+		[Fact]
+		public void AFailedPreSyncIsTakenAsNoUser()
+		{
+			server.Players.IssueTicket(Me);
+			bool answered = false;
+			WolfServiceResp response = new WolfServiceResp();
+
+			new PreSyncCommand().Execute(resp => { answered = true; response = resp; }, null);
+			RunUntil(() => answered);
+
+			Assert.Null(response);
+			Assert.Contains(log, l => l.Contains("PreSync request failed - assuming no user"));
+			Assert.NotEqual(WolfNetwork.WolfNetworkStatus.Shutdown, Session.Instance.Network.Status);
+		}
+
+		[Fact]
+		public void AnAnswerForACommandNoLongerWaitedForIsLogged()
+		{
+			WolfNetwork network = Session.Instance.Network;
+			NamePlayerCommand.CreateAndEnqueue("Wolfden");
+			RunUntil(() => network.Status == WolfNetwork.WolfNetworkStatus.Sending);
+
+			network.Purge();
+			RunUntil(() => network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
+
+			Assert.Contains(log, l => l.Contains("Could not find command mapped to"));
+		}
+
+		/// <summary>
+		/// An open alliance founded by another account.
+		/// </summary>
+		private Alliance Others(string name)
+		{
+			Player founder = server.Players.Create(null);
+			lock (server.Players)
+			{
+				Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
+				alliance.Members.Add(founder.Clide);
+				alliance.Roles[founder.Clide] = "leader";
+				founder.State.alliance = alliance.Info;
+				alliance.Info.memberCount = 1;
+				return alliance;
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the server has received a request with this part, and returns the part.
+		/// </summary>
+		private T Sent<T>(Func<WolfServiceReq, T> part) where T : class
+		{
+			T found = null;
+			RunUntil(() =>
+			{
+				lock (server.Players)
+				{
+					found = Me.Received.Select(part).LastOrDefault(p => p != null);
+				}
+				return found != null;
+			});
+			// One more round so that the answer is handled.
+			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
+			return found;
+		}
+
+		private void OnLog(string condition, string stackTrace, LogType type)
+		{
+			lock (log)
+			{
+				log.Add(condition);
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds; the network's replies come in on its own thread.
+		/// </summary>
+		private void RunUntil(Func<bool> condition)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
