@@ -84,9 +84,9 @@ namespace Comms.Tests
 			Assert.True(castle.BeingUpgraded);
 			Assert.Equal("castle-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
 
-			castle.SetBuildingReadyForCompletion(castle.UpgradeTarget);
-			FinishBuildingWorkCommand.StartPostFinishUpgradeSequence(castle);
+			new FinishBuildingWorkCommand(castle).StartSequence();
 			Assert.Equal("castle-2", Sent(r => r.finishBuilding).upgradeTargetTemplateId);
+			RunUntil(() => !castle.WorkInProgress);
 		}
 
 		[Fact]
@@ -240,7 +240,7 @@ namespace Comms.Tests
 			RunUntil(() => Session.Instance.Scenes.AtBattle());
 
 			Assert.Equal(BattleType.PVP, Sent(r => r.findPlayerToAttack).battleType);
-			Assert.Equal(other.Clide, TileWorld.Primary.Setup.Owner.Clide);
+			Assert.Equal(other.Clide, TileWorld.Primary.Setup.Defender.Clide);
 		}
 
 		[Fact]
