@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using comms;
 using com.torvinex.wolf.commands;
 using gameserver;
@@ -26,15 +24,11 @@ namespace Comms.Tests
 		public NetworkTests()
 		{
 			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(FindRoot(), "002_comms", "Resources");
+			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
 			Application.logMessageReceived += OnLog;
 
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"));
+			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
 			server.Start();
 			App.EnsureInit();
 			session = Session.Create();
@@ -130,27 +124,6 @@ namespace Comms.Tests
 				PlayerLoop.RunFrame();
 				System.Threading.Thread.Sleep(1);
 			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		private static string FindRoot()
-		{
-			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			{
-				if (File.Exists(Path.Combine(dir.FullName, "Game.sln")))
-				{
-					return dir.FullName;
-				}
-			}
-			throw new DirectoryNotFoundException("Game.sln");
 		}
 	}
 }
