@@ -244,6 +244,41 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ACampaignBattleStartsAndItsResultIsSaved()
+		{
+			Profile.Info.SetSwitch("tutorial-noTroopSelect", true, false);
+			PlayerCampaignNode node = Profile.Campaign.FindGroup(Config.Shared.campaignGroups[0], true).GetCurrentNode();
+
+			StartCampaignCommand.StartCoroutine(node);
+			RunUntil(() => Session.Instance.Scenes.AtBattle());
+			Assert.Equal(node.NodeTemplate.id, Sent(r => r.startCampaignBattle).campaignNodeId);
+
+			SaveCampaignCommand.CreateAndEnqueue(node, TileWorld.Primary);
+			Assert.Equal(node.NodeTemplate.id, Sent(r => r.saveCampaignBattle).battleLog.campaignNodeId);
+		}
+
+		[Fact]
+		public void AReplayIsFetchedAndWatched()
+		{
+			Player other = server.Players.Create(null);
+			lock (server.Players)
+			{
+				server.Battles.Save(new BattleResultTO
+				{
+					battleId = "battle-1",
+					attackerClide = other.Clide,
+					defenderClide = Profile.Clide,
+					replay = new BattleReplayTO { configVersion = Config.WorldConfig.battleConfigVersion, engineVersion = 16 }
+				}, Me.State.villageLayout);
+			}
+
+			ReplayAttackCommand.StartCoroutine(new BattleReplayId { AttackClide = other.Clide, ReplayId = "battle-1", battleType = BattleType.PVP });
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup);
+
+			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
+		}
+
+		[Fact]
 		public void ARedeemedPromoCodeWorksOnce()
 		{
 			RespRedeemPromoCode.RedeemPromoCodeResult? first = null, second = null;
