@@ -26,6 +26,8 @@ namespace gameserver
 		private readonly Alliances alliances = new Alliances();
 		private readonly Battles battles = new Battles();
 		private readonly Dictionary<string, HashSet<string>> redeemedCodes = new Dictionary<string, HashSet<string>>();
+		private readonly Dictionary<string, PlayerToAttackTO> lastFound = new Dictionary<string, PlayerToAttackTO>();
+		private readonly Dictionary<string, PlayerToAttackTO> ongoing = new Dictionary<string, PlayerToAttackTO>();
 
 		public GameService(Players players, ServerData data, Configs configs)
 		{
@@ -131,7 +133,48 @@ namespace gameserver
 			if (request.reqSaveBattle != null && request.reqSaveBattle.battleResult != null)
 			{
 				SaveBattle(player, request.reqSaveBattle.battleResult);
+				ongoing.Remove(player.Clide);
 			}
+			if (request.startCampaignBattle != null)
+			{
+				lastFound[player.Clide] = new PlayerToAttackTO
+				{
+					battleType = BattleType.CAMPAIGN,
+					campaignGroupId = request.startCampaignBattle.campaignGroupId,
+					initialBattleSetup = request.startCampaignBattle.initialBattleSetup
+				};
+			}
+			if (request.saveCampaignBattle != null)
+			{
+				ongoing.Remove(player.Clide);
+			}
+			if (request.recordOngoingBattleStart != null)
+			{
+				Ongoing(player, request.recordOngoingBattleStart);
+			}
+			PlayerToAttackTO battle;
+			if (request.recordOngoingBattleInput != null && ongoing.TryGetValue(player.Clide, out battle) && battle.battleId == request.recordOngoingBattleInput.battleId)
+			{
+				battle.progress.inputs = battle.progress.inputs.Concat(request.recordOngoingBattleInput.inputs).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// A battle the client says it started (the one last found or begun for it, when the ids
+		/// or the kind agree) is the player's active attack until its result is saved.
+		/// </summary>
+		private void Ongoing(Player player, ReqRecordOngoingBattleStart start)
+		{
+			PlayerToAttackTO found;
+			lastFound.TryGetValue(player.Clide, out found);
+			if (found == null || (found.battleId != start.battleId && found.battleType != start.battleType))
+			{
+				found = new PlayerToAttackTO { battleType = start.battleType };
+			}
+			found.battleId = start.battleId;
+			found.progress = start.battleReplay ?? new BattleReplayTO();
+			lastFound.Remove(player.Clide);
+			ongoing[player.Clide] = found;
 		}
 
 		private void Answer(Player player, WolfServiceReq request, WolfServiceResp response)
@@ -239,11 +282,11 @@ namespace gameserver
 			}
 			if (request.findPlayerToAttack != null)
 			{
-				response.findPlayerToAttack.playerToAttack = Opponent(player, mine, request.findPlayerToAttack.battleType, request.findPlayerToAttack.battleZoneId, request.findPlayerToAttack.battleSetup);
+				response.findPlayerToAttack.playerToAttack = Found(player, Opponent(player, mine, request.findPlayerToAttack.battleType, request.findPlayerToAttack.battleZoneId, request.findPlayerToAttack.battleSetup));
 			}
 			if (request.attackContestNode != null)
 			{
-				response.attackContestNode.playerToAttack = Opponent(player, mine, BattleType.WAR_NODE, string.Empty, null);
+				response.attackContestNode.playerToAttack = Found(player, Opponent(player, mine, BattleType.WAR_NODE, string.Empty, null));
 			}
 			if (request.visitPlayer != null)
 			{
@@ -286,8 +329,8 @@ namespace gameserver
 
 		/// <summary>
 		/// The player as kept, the server time, each config whose version the client does not
-		/// hold, the battles it saved as attacker, and the notifications it has not polled yet,
-		/// handed over as missed.
+		/// hold, the battle it started and has not saved, the battles it saved as attacker, and
+		/// the notifications it has not polled yet, handed over as missed.
 		/// </summary>
 		private RespSync Sync(Player player, BatchReq batch)
 		{
@@ -297,6 +340,7 @@ namespace gameserver
 			sync.gameConfig = Configs.IfNewer(configs.Game, batch.cmsVersion);
 			sync.langConfig = Configs.IfNewer(configs.Lang, batch.cmsLangVersion);
 			sync.newsConfig = Configs.IfNewer(configs.News, batch.cmsNewsVersion);
+			ongoing.TryGetValue(player.Clide, out sync.activeAttack);
 			sync.attackLog = battles.All().Where(battle => battle.Result.attackerClide == player.Clide).Select(battle => battle.Result).ToArray();
 			sync.missedNotifications = player.Notifications.ToArray();
 			player.Notifications.Clear();
@@ -535,6 +579,15 @@ namespace gameserver
 				villageSnapshotTimestamp = Players.Now(),
 				initialBattleSetup = setup
 			};
+		}
+
+		private PlayerToAttackTO Found(Player attacker, PlayerToAttackTO opponent)
+		{
+			if (opponent != null)
+			{
+				lastFound[attacker.Clide] = opponent;
+			}
+			return opponent;
 		}
 
 		/// <summary>
