@@ -395,8 +395,9 @@ public class BattleDirector : TileWorldComponent
 		{
 			return;
 		}
+		// Not in the determinism log: a replay skips the countdown, so its stages come at other
+		// ticks while the battle itself runs the same.
 		Stage = stage;
-		World.WorldSession.RecordLog("STAGE {0}", stage);
 		if (StageChanged != null)
 		{
 			StageChanged(stage);
