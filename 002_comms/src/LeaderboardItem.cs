@@ -20,7 +20,7 @@ public class LeaderboardItem : MonoBehaviour
 	public AllianceMember allianceMember { get; private set; }
 
 	/// <summary>
-	/// What the row shows: an Alliance, or the AllianceMember.
+	/// What the row shows: an Alliance, the AllianceMember, or a player's PlayerTO.
 	/// </summary>
 	public object Item { get; private set; }
 
@@ -74,6 +74,26 @@ public class LeaderboardItem : MonoBehaviour
 		if (Emblem)
 		{
 			Emblem.Setup(alliance);
+		}
+	}
+
+	/// <summary>
+	/// A player's row: their name and flag, with their alliance's name where the row has a label
+	/// for it.
+	/// </summary>
+	public void Populate(int index, com.torvinex.wolf.model.PlayerTO player, long score)
+	{
+		allianceMember = null;
+		Item = player;
+		PositionIndex = index;
+		com.torvinex.wolf.model.ProfileTO profile = player == null ? null : player.profile;
+		PopulateUtil.Populate(PositionLabel, (index + 1).ToString());
+		PopulateUtil.Populate(NameLabel, profile == null ? string.Empty : profile.name);
+		PopulateUtil.Populate(ScoreLabel, StringUtils.AddCommasToNumber(score));
+		PopulateUtil.Activate(RoleLabel, player == null || player.alliance == null ? null : player.alliance.name);
+		if (Emblem)
+		{
+			Emblem.Setup(profile == null ? null : profile.flag, profile == null ? null : profile.clide);
 		}
 	}
 }

@@ -26,6 +26,16 @@ public class PlayerProfileDialog : BaseDialog
 		return dialog;
 	}
 
+	/// <summary>
+	/// The profile of a player known by their record only (a leaderboard row, a chat line).
+	/// </summary>
+	public static PlayerProfileDialog Show(com.torvinex.wolf.model.PlayerTO player)
+	{
+		PlayerProfile other = new PlayerProfile();
+		other.PopulateFromTO(player, false, true);
+		return Show(other);
+	}
+
 	protected override void Start()
 	{
 		base.Start();

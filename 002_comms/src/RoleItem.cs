@@ -23,7 +23,7 @@ public class RoleItem : MonoBehaviour
     [SerializeField]
     private RoleSetDialog roleSetDialog;
 
-    private Config.AllianceRole template;
+    private Config::AllianceRole template;
 
     /// <summary>
     /// Redraws on every enable so counts reflect membership changes while the item was hidden.
@@ -36,7 +36,7 @@ public class RoleItem : MonoBehaviour
         }
     }
 
-    public void Populate(Config.AllianceRole temp)
+    public void Populate(Config::AllianceRole temp)
     {
         template = temp;
 

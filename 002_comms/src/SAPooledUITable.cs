@@ -26,6 +26,33 @@ public class SAPooledUITable : SAUIGridBase
 	private SATablePopulatorInterface populator;
 
 	/// <summary>
+	/// Raised after the cells are laid out again, as the cells in view may have changed.
+	/// </summary>
+	public event Action VisibleCellsChanged;
+
+	/// <summary>
+	/// The cells in view. The table is not scrolled by itself, so these are all its active cells.
+	/// </summary>
+	public IEnumerable<GameObject> VisibleCells
+	{
+		get
+		{
+			foreach (GameObject cell in cells)
+			{
+				if (cell && cell.activeInHierarchy)
+				{
+					yield return cell;
+				}
+			}
+		}
+	}
+
+	public int CellCount
+	{
+		get { return cells.Count; }
+	}
+
+	/// <summary>
 	/// A cell made from the prefab: a free one from the pool, or a new copy.
 	/// </summary>
 	public GameObject GetPooledInstance(GameObject prefab)
@@ -185,6 +212,10 @@ public class SAPooledUITable : SAUIGridBase
 			{
 				pos.y -= direction * (b.extents.y * 2f + Padding);
 			}
+		}
+		if (VisibleCellsChanged != null)
+		{
+			VisibleCellsChanged();
 		}
 	}
 }
