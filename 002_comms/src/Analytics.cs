@@ -8,7 +8,7 @@ using com.torvinex.wolf.model;
 /// Game events for analytics. No analytics service is connected: events are logged on the
 /// analytics channel and the latest are kept in memory.
 /// </summary>
-public static class Analytics
+public static partial class Analytics
 {
 	private const int KeptEvents = 200;
 

@@ -7,7 +7,7 @@ using com.torvinex.wolf.model;
 /// <summary>
 /// Reading config values: tri-state switches, optional strings, resources and templates.
 /// </summary>
-public static class ConfigUtils
+public static partial class ConfigUtils
 {
 	/// <summary>
 	/// TRUE and FALSE as they say; DONT_CARE gives whenDontCare.

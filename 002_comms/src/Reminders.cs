@@ -26,7 +26,7 @@ public class Reminders : ISessionManaged
 		invalid = false;
 		scheduled.Clear();
 		UserProfile profile = Session.Instance.Profile;
-		int missing = profile.Resources.GetCap(ResourceType.STONES, isUser: true) - profile.Resources.Get(ResourceType.STONES);
+		int missing = profile.Resources.GetCap(ResourceType.STONES, hardCap: true) - profile.Resources.Get(ResourceType.STONES);
 		if (missing > 0 && Config.Globals != null)
 		{
 			long full = DateUtils.DateTimeToUnixMSTimestamp(profile.Records.stonesHarvestTime) + missing * (long)Config.Globals.stoneRechargeTimeSeconds * 1000L;

@@ -118,21 +118,69 @@ public class ResourceLoader : MonoBehaviour
 	/// </summary>
 	public void LoadInto(UISprite sprite, UnityAsset asset, bool makePixelPerfect = false, Action onLoaded = null)
 	{
-		if (!sprite || asset == null || string.IsNullOrEmpty(asset.id))
+		if (asset != null)
+		{
+			LoadSpriteInto(sprite, asset.id, makePixelPerfect, onLoaded);
+		}
+	}
+
+	/// <summary>
+	/// Puts the scaling sprite's image into the widget, keeping its bounds in view.
+	/// </summary>
+	public void LoadInto(UIScalingSprite sprite, ScalingSprite scalingSprite, bool makePixelPerfect = false, Action onLoaded = null)
+	{
+		if (scalingSprite != null)
+		{
+			LoadUrlOrAssetIntoWithBounds(sprite, null, scalingSprite.sprite_id, scalingSprite.bounds, makePixelPerfect, onLoaded);
+		}
+	}
+
+	/// <summary>
+	/// Puts an image into the widget: the asset when one is named, else the image at the URL. The
+	/// bounds (a normalised rectangle of the image, from its top left) stay in view when it is
+	/// cropped.
+	/// </summary>
+	public void LoadUrlOrAssetIntoWithBounds(UIScalingSprite sprite, string url, string assetId, com.torvinex.wolf.config.Bounds bounds, bool makePixelPerfect, Action onLoaded)
+	{
+		if (!sprite)
 		{
 			return;
 		}
-		int split = asset.id.LastIndexOf('/');
+		if (bounds != null && bounds.min != null && bounds.size != null)
+		{
+			sprite.Center = new Rect(bounds.min.x, bounds.min.y, bounds.size.x, bounds.size.y);
+		}
+		if (string.IsNullOrEmpty(assetId) && !string.IsNullOrEmpty(url))
+		{
+			using (WWW www = new WWW(url))
+			{
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					Logger.WarnCh(LogChannels.Asset, "Image not loaded from " + url + ": " + www.error);
+					return;
+				}
+			}
+		}
+		LoadSpriteInto(sprite, assetId, makePixelPerfect, onLoaded);
+	}
+
+	private void LoadSpriteInto(UISprite sprite, string assetId, bool makePixelPerfect, Action onLoaded)
+	{
+		if (!sprite || string.IsNullOrEmpty(assetId))
+		{
+			return;
+		}
+		int split = assetId.LastIndexOf('/');
 		if (split > 0)
 		{
-			GameObject atlasPrefab = Load<GameObject>(asset.id.Substring(0, split));
+			GameObject atlasPrefab = Load<GameObject>(assetId.Substring(0, split));
 			UIAtlas atlas = atlasPrefab ? atlasPrefab.GetComponent<UIAtlas>() : null;
 			if (atlas)
 			{
 				sprite.atlas = atlas;
 			}
 		}
-		sprite.spriteName = asset.id.Substring(split + 1);
+		sprite.spriteName = assetId.Substring(split + 1);
 		UISpriteData data = makePixelPerfect ? sprite.GetAtlasSprite() : null;
 		if (data != null)
 		{
@@ -168,6 +216,28 @@ public class ResourceLoader : MonoBehaviour
 	{
 		GameObject go = LoadInto(parent, asset, localPosition);
 		return go ? go.GetComponent<T>() : null;
+	}
+
+	/// <summary>
+	/// Loads the asset the config names (else the baked config's) behind the loading overlay, and
+	/// hands it to onLoaded.
+	/// </summary>
+	public Coroutine LoadAsyncWithTransition(Func<GameConfig, UnityAsset> getAsset, Action<UnityEngine.Object> onLoaded)
+	{
+		Transition.Lock transition = Transition.Show(TransitionType.QuickLoad);
+		UnityAsset asset = Config.Shared != null ? getAsset(Config.Shared) : null;
+		if (asset == null && Config.SharedBaked != null)
+		{
+			asset = getAsset(Config.SharedBaked);
+		}
+		return LoadAsync<UnityEngine.Object>(asset == null ? null : asset.id, loaded =>
+		{
+			transition.Release();
+			if (onLoaded != null)
+			{
+				onLoaded(loaded);
+			}
+		}, null);
 	}
 
 	public Coroutine LoadAsync(string assetId, Action<UnityEngine.Object> onLoaded)

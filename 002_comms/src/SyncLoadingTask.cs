@@ -159,9 +159,9 @@ public class SyncLoadingTask : LoadingTask
 
 			// Prompts when the profile records a confirmed push registration that this device does
 			// not remember.
-			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
+			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !com.torvinex.wolf.push.PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
 				session.Queues.QueueCanvas(hud => {
-					PushNotificationUtils.NewDeviceAskForPushNotification();
+					com.torvinex.wolf.push.PushNotificationUtils.NewDeviceAskForPushNotification();
 				}, null, SessionCallbackQueues.CanvasPriority.Standard);
 			}
 			

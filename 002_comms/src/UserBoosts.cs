@@ -9,6 +9,8 @@ public class UserBoosts : PlayerComponent
 {
 	private readonly List<OwnedBoost> owned = new List<OwnedBoost>();
 
+	private BattleBoost lastUsed;
+
 	public void AddBoost(string boostId)
 	{
 		owned.Add(new OwnedBoost { boost_id = boostId });
@@ -24,6 +26,7 @@ public class UserBoosts : PlayerComponent
 		{
 			return;
 		}
+		lastUsed = boost;
 		int index = owned.FindIndex(b => b.boost_id == boost.id);
 		if (index >= 0)
 		{
@@ -33,6 +36,14 @@ public class UserBoosts : PlayerComponent
 		{
 			Logger.WarnCh(LogChannels.Reward, "Spent a boost the player does not own: " + boost.id);
 		}
+	}
+
+	/// <summary>
+	/// The boost the player spent last, to offer it first next time.
+	/// </summary>
+	public BattleBoost GetLastUsedBoost()
+	{
+		return lastUsed;
 	}
 
 	public List<OwnedBoost> GetOwnedBoosts()

@@ -68,7 +68,7 @@ public class UserProfile : PlayerProfile, ISessionManaged
                         // total-delta is the amount before spending, so the harvest clock restarts
                         // only when the spend starts at or above the user cap. Example: cap 100,
                         // spend 10 from 105 gives total 95 and 95-(-10)=105>=100.
-                        if (total-delta >= Resources.GetCap(ResourceType.STONES, isUser: true))
+                        if (total-delta >= Resources.GetCap(ResourceType.STONES, hardCap: true))
                             profileExtraTo.stonesHarvestTime = ServerTime.Instance.GetCurrentTimeLong();       // reset harvest time when we spend stones above cap
                     }
                 }
@@ -121,7 +121,7 @@ public class UserProfile : PlayerProfile, ISessionManaged
     public virtual void PopulateFromSync(RespSync sync)
     {
         // populate from personal details...
-        PopulateFromTO(sync.player, initial: true);
+        PopulateFromTO(sync.player, loadVillage: true);
 
         // adjust shield expiry to server time...
         if (sync.shieldExpiry > 0)
@@ -158,7 +158,7 @@ public class UserProfile : PlayerProfile, ISessionManaged
         if (to != null && proto == null)
         {
             Logger.InfoCh("persist", "Populating from offline");
-            PopulateFromTO(to, initial: true);
+            PopulateFromTO(to, loadVillage: true);
         }
 
         // World is still null when nothing was saved or a prototype was given. That is the sign to

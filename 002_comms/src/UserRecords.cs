@@ -196,7 +196,7 @@ public class UserRecords : PlayerComponent
         }
         else if (reward is RefillStonesReward)
         {
-            int stonesCap = Profile.Resources.GetCap(ResourceType.STONES, isUser: true);
+            int stonesCap = Profile.Resources.GetCap(ResourceType.STONES, hardCap: true);
             int stonesTotal = Profile.Resources.Get(ResourceType.STONES);
 
             if (stonesTotal < stonesCap)
