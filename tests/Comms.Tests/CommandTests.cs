@@ -142,6 +142,8 @@ namespace Comms.Tests
 			Alliance open = Others("Pack");
 
 			RequestJoinAllianceCommand.StartCoroutine(Session.Instance.Alliances.PopulateFromTO(open.Info));
+			Sent(r => r.requestMembership);
+			Poll();
 			RunUntil(() => Session.Instance.MyAlliance != null);
 
 			Assert.Equal(open.Info.id, Session.Instance.MyAlliance.Id);
@@ -360,6 +362,16 @@ namespace Comms.Tests
 				alliance.Info.memberCount = 1;
 				return alliance;
 			}
+		}
+
+		/// <summary>
+		/// Polls now, as the poller does every poll interval, and waits for the answer.
+		/// </summary>
+		private void Poll()
+		{
+			WolfServiceResult result = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(result));
+			RunUntil(() => result.Finished);
 		}
 
 		/// <summary>
