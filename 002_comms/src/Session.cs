@@ -66,6 +66,10 @@ public class Session : MonoBehaviour
 
 	public SpeechBubbles SpeechBubbles { get; private set; }
 
+	public SessionPrompts Prompts { get; private set; }
+
+	public SessionActions Actions { get; private set; }
+
 	/// <summary>
 	/// The player's quests.
 	/// </summary>
@@ -136,6 +140,8 @@ public class Session : MonoBehaviour
 		Queues = Manage(new SessionCallbackQueues());
 		Reminders = Manage(new Reminders());
 		Context = Manage(new ClientContexts());
+		Prompts = Manage(new SessionPrompts());
+		Actions = Manage(new SessionActions());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
