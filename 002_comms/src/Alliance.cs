@@ -13,6 +13,11 @@ public class Alliance
 	public AllianceMembers Members { get; private set; }
 	public AllianceProjects Projects { get; private set; }
 
+	/// <summary>
+	/// The perks the alliance's completed projects give its members.
+	/// </summary>
+	public AlliancePerks Perks { get; private set; }
+
 	private string faction;
 
 	/// <summary>
@@ -26,6 +31,7 @@ public class Alliance
 		Info = new AllianceInfo();
 		Members = new AllianceMembers(this);
 		Projects = new AllianceProjects();
+		Perks = new AlliancePerks();
 	}
 
 	public void PopulateFromTO(AllianceTO to)

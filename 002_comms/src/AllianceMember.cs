@@ -37,6 +37,14 @@ public class AllianceMember
 		get { return Members.Alliance; }
 	}
 
+	/// <summary>
+	/// Whether role names take their female form for this member, as their avatar says.
+	/// </summary>
+	public bool IsFemale
+	{
+		get { return ConfigUtils.IsFemale(Flag, Clide); }
+	}
+
 	internal void PopulateFromTO(AllianceMemberTO to)
 	{
 		Name = to.name;

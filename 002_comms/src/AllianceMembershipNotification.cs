@@ -393,7 +393,7 @@ public class AllianceMembershipNotification : NotificationBase, IChatItem
     {
         // BB code is allowed only when the application scope's name appears in the configured list
         // of BB code channels.
-        return ArrayUtils.Contains(Globals.chatBBCodeChannels, ChatTO.Scope.ALLIANCE_APPLICATION.ToString());
+        return ArrayUtils.Contains(Config.Globals.chatBBCodeChannels, ChatTO.Scope.ALLIANCE_APPLICATION.ToString());
     }
 
     #region IChatItem

@@ -40,4 +40,18 @@ public class AllianceProjects
 			status.PopulateFromTO(to);
 		}
 	}
+
+	/// <summary>
+	/// The project's state, made empty when the alliance has none for it yet.
+	/// </summary>
+	public AllianceProjectStatus FindOrCreateStateByTemplateId(string templateId)
+	{
+		AllianceProjectStatus status = States.Find(s => s.TemplateId == templateId);
+		if (status == null)
+		{
+			status = new AllianceProjectStatus(templateId);
+			States.Add(status);
+		}
+		return status;
+	}
 }

@@ -158,7 +158,7 @@ public static class AllianceUtils
     /// Unlike the other lookups this does not fall back to the default role, so a null role throws
     /// here.
     /// </summary>
-    public static string GetLocalisedRoleDesc(this AllianceRole role, bool female)
+    public static string GetLocalisedRoleDesc(this AllianceRole role, bool female = false)
     {
         string roleId = role.id;
         return Lang.Tran(GetRoleDescTranId(roleId, female),null);

@@ -581,7 +581,7 @@ public class BattleSetupTroopSelector : BaseDialog
 				troopSlot.SetTroop(chosenTroop, true);
 				if (currentSquadPowerValue != null)
 				{
-					currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), animated: false);
+					currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), true);
 				}
 			}
 			else
@@ -729,7 +729,7 @@ public class BattleSetupTroopSelector : BaseDialog
 
 		if (currentSquadPowerValue != null)
 		{
-			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), animated: false);
+			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), true);
 		}
 	}
 
@@ -765,7 +765,7 @@ public class BattleSetupTroopSelector : BaseDialog
 
 		if (currentSquadPowerValue != null)
 		{
-			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), animated: false);
+			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), true);
 		}
 	}
 
@@ -920,7 +920,7 @@ public class BattleSetupTroopSelector : BaseDialog
 
 		if (currentSquadPowerValue != null)
 		{
-			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), animated: false);
+			currentSquadPowerValue.SetValue(CalculateCurrentSquadPower(), true);
 		}
 	}
 

@@ -225,7 +225,7 @@ public class CanvasContextCombinerLab : CanvasContextBase
   private bool DisplayCombinerStateTimeRemaining() {
     // A status of None also counts, so the countdown holder can be shown for a combiner that is
     // not upgrading.
-    return UpgradingCombiner.UnlockStatus == Combiner.UnlockState.None
+    return UpgradingCombiner.UnlockStatus == Combiner.UnlockState.Locked
         || UpgradingCombiner.UnlockStatus == Combiner.UnlockState.Unlocking
         || UpgradingCombiner.LevelUpStatus == Combiner.LevelUpState.LevelingUp
         || UpgradingCombiner.RankUpStatus == Combiner.RankUpState.RankingUp;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class CastleLevelPredicate : Predicate<CastleLevelRequirement>
 {
     public CastleLevelPredicate(CastleLevelRequirement castleLevelRequirement) : base (castleLevelRequirement) {}
+    public CastleLevelPredicate(int minCastleLevel) : this(new CastleLevelRequirement { minCastleLevel = minCastleLevel }) {}
 
     public override int GetGoalProgress()
     {

@@ -122,7 +122,7 @@ public class CharacterDetailDialog : BaseDialog {
 
 		if (DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance) {
 			var troopView = new TroopEntity3DView(troop);
-			DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance.SetTroop(troopView, TroopUtils.HasState(state, TroopUtils.TroopState.StasisLocked));
+			DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance.SetTroop(troopView, TroopUtils.HasState(state, TroopUtils.TroopState.StasisLocked), null);
 		}
 	}
 

@@ -13,7 +13,7 @@ public class ChestPredicate : Predicate<ChestRequirement>
     /// </summary>
     public override bool Evaluate(RequirementContext context)
     {
-        PlayerProfile profile = Session.Instance.Profile;
+        var profile = Session.Instance.Profile;
         return profile.Inventory.FindOwnedChest(template.clientChest) != null;
     }
 
@@ -22,13 +22,13 @@ public class ChestPredicate : Predicate<ChestRequirement>
     /// </summary>
     public override void AttachUserRecheck(System.Action recheck)
     {
-        PlayerProfile profile = Session.Instance.Profile;
+        var profile = Session.Instance.Profile;
         profile.Inventory.InventoryChanged += recheck;
     }
 
     public override void DetachUserRecheck(System.Action recheck)
     {
-        PlayerProfile profile = Session.Instance.Profile;
+        var profile = Session.Instance.Profile;
         profile.Inventory.InventoryChanged -= recheck;
     }
 }

@@ -136,7 +136,7 @@ public class CombinerLabLevelPresentation : BasePresentation
     {
         get
         {
-            bool flag = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.NotLevelingUp;
+            bool flag = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.None;
             flag &= CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocked;
             return flag;
         }
@@ -215,9 +215,9 @@ public class CombinerLabLevelPresentation : BasePresentation
         {
             if (HaveTimerOperation)
             {
-                return MultiCostButton.ButtonUse.SkipButton;
+                return MultiCostButton.ButtonUse.Skip;
             }
-            return MultiCostButton.ButtonUse.NormalButton;
+            return MultiCostButton.ButtonUse.Regular;
         }
     }
 

@@ -228,7 +228,7 @@ public class CombinerLabRankPresentation : BasePresentation
     { 
         get
         {
-            if ( CurrentCombiner.UnlockStatus == Combiner.UnlockState.None ||
+            if ( CurrentCombiner.UnlockStatus == Combiner.UnlockState.Locked ||
                  CurrentCombiner.UnlockStatus == Combiner.UnlockState.CanBeUnlocked)
             {
                 return Lang.Tran ("combiner-unlock", "Combine");
@@ -328,7 +328,7 @@ public class CombinerLabRankPresentation : BasePresentation
     {
         get
         {
-            return HaveTimerOperation ? MultiCostButton.ButtonUse.SkipTimer : MultiCostButton.ButtonUse.Read;
+            return HaveTimerOperation ? MultiCostButton.ButtonUse.Skip : MultiCostButton.ButtonUse.Regular;
         }
     }
 

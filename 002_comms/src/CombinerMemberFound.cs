@@ -40,7 +40,7 @@ public class CombinerMemberFound : MonoBehaviour, IPresentationView<CombinerMemb
       // Locked combiners show their current star template; unlocked ones show the next star level.
       var starLevel = combiner.UnlockStatus != Combiner.UnlockState.Unlocked ? combiner.StarTemplate : combiner.GetNextStarLevelTemplate();
       var lowestLevel = CombinerUtils.GetLowestLevelTemplate(identity, starLevel);
-      combinerPortrait.SetTemplate(lowestLevel, doAnnimate: true);
+      combinerPortrait.SetTemplate(lowestLevel);
     }
 
     SetupButtons(presentationModel);

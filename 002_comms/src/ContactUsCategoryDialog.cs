@@ -113,7 +113,7 @@ public class ContactUsCategoryDialog : BaseDialog
     /// Holds a quick-load transition while the news feed prepares, then shows the story and
     /// releases the lock.
     /// </summary>
-    private static IEnumerator LoadNewsTask(NewsFeedStory story)
+    private static IEnumerator LoadNewsTask(com.torvinex.wolf.newsconfig.NewsFeedStory story)
     {
         Transition.Lock transition = Transition.Show(TransitionType.QuickLoad);
         foreach (YieldInstruction yi in NewsFeed.Prepare())

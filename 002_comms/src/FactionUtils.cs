@@ -39,6 +39,14 @@ public static class FactionUtils
 		return chest == null ? null : Find(chest.factionOverrides, null, o => o.faction_id);
 	}
 
+	/// <summary>
+	/// The overrides of the shop item's chest.
+	/// </summary>
+	public static ChestFactionOverrides CreateChestDetailsForFaction(ShopChestItem item)
+	{
+		return CreateChestDetailsForFaction(item == null ? null : item.clientChest);
+	}
+
 	public static ChestFactionOverrides CreateChestDetailsForFaction(string chestId)
 	{
 		return CreateChestDetailsForFaction(Config.Shared.GetClientChestById(chestId));

@@ -158,7 +158,7 @@ public class FullscreenBundleDialog : BaseDialog
             Grid.Refresh();
         }
 
-        portrait.SetTemplateForDialog(bundle);
+        portrait.SetTemplateForDialog(bundle, null);
 
         if (countdownContainer) {
             countdownContainer.SetActive (timeline != null && timeline.NextEvent.HasValue);

@@ -198,7 +198,7 @@ public class InAppPurchaseBundleButton : MonoBehaviour
                     if (countdown)
                     {
                         countdown.gameObject.SetActive(true);
-                        countdown.SetTargetTime(DateUtils.UnixTimeStampToDateTime(timeLimitedBundle.endTime));
+                        countdown.SetTargetTime(DateUtils.UnixTimeStampToDateTime((long)timeLimitedBundle.endTime));
                         // Removing the handler first keeps it subscribed once however many times
                         // the bundle is set up.
                         countdown.OnFinished -= Setup;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 
@@ -15,6 +16,21 @@ public class PlayerTroops : PlayerComponent
 	private readonly List<TroopUseTimeTO> useTimes = new List<TroopUseTimeTO>();
 
 	public event Action<TroopLevelTO> OnTroopUnlocked;
+
+	/// <summary>
+	/// A troop began upgrading in a workshop slot (the slot's index, the troop's level).
+	/// </summary>
+	public event Action<int, TroopLevelTO> UpgradeStarted;
+
+	/// <summary>
+	/// A troop finished upgrading and left its workshop slot.
+	/// </summary>
+	public event Action<int, TroopLevelTO> UpgradeFinished;
+
+	/// <summary>
+	/// Spark a technique upgrade costs per technique level it reaches (no config holds it).
+	/// </summary>
+	public const int TechniqueUpgradeSparkPerLevel = 10;
 
 	public override void PopulateFromTO(PlayerTO to)
 	{
@@ -323,6 +339,10 @@ public class PlayerTroops : PlayerComponent
 		if (level != null)
 		{
 			level.upgradeStageStartTime = DateUtils.DateTimeToUnixMSTimestamp(startTime);
+			if (UpgradeStarted != null)
+			{
+				UpgradeStarted(slotIndex, level);
+			}
 		}
 	}
 
@@ -333,17 +353,186 @@ public class PlayerTroops : PlayerComponent
 	{
 		TroopLevelTO level = GetTroopLevelByTroopId(troopLevel.troopId, true, true) ?? troopLevel;
 		TroopTemplate next = level.GetTemplate().GetNextLevel();
-		foreach (WorkshopSlotTO slot in slots)
+		int slotIndex = -1;
+		for (int i = 0; i < slots.Count; i++)
 		{
-			if (slot.troopId == level.troopId)
+			if (slots[i].troopId == level.troopId)
 			{
-				slot.troopId = string.Empty;
+				slots[i].troopId = string.Empty;
+				slotIndex = i;
 			}
 		}
 		if (next != null)
 		{
 			level.troopId = next.id;
 		}
+		level.upgradeStageStartTime = 0;
+		if (UpgradeFinished != null)
+		{
+			UpgradeFinished(slotIndex, level);
+		}
+	}
+
+	/// <summary>
+	/// Every troop level the player holds, locked ones too.
+	/// </summary>
+	public List<TroopLevelTO> GetTroopLevels()
+	{
+		return new List<TroopLevelTO>(levels);
+	}
+
+	/// <summary>
+	/// Troops whose workshop upgrade has run its time and waits to be collected.
+	/// </summary>
+	public IEnumerable<TroopLevelTO> IteratePendingUpgradeStages()
+	{
+		foreach (TroopLevelTO level in levels)
+		{
+			if (level.upgradeStageStartTime != 0 && level.IsUpgradeStageFinished())
+			{
+				yield return level;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Troops upgrading in the workshop whose time has not run yet.
+	/// </summary>
+	public IEnumerable<TroopLevelTO> IterateUpgradingStages()
+	{
+		foreach (TroopLevelTO level in levels)
+		{
+			if (level.upgradeStageStartTime != 0 && !level.IsUpgradeStageFinished())
+			{
+				yield return level;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Collects every finished workshop upgrade: each troop reaches its next level.
+	/// </summary>
+	public void TryFinishUpgrades()
+	{
+		foreach (TroopLevelTO level in new List<TroopLevelTO>(IteratePendingUpgradeStages()))
+		{
+			comms.FinishUpgradeTroopStageCommand.StartSequence(level, ServerTime.Instance.GetCurrentTimeLong());
+		}
+	}
+
+	/// <summary>
+	/// The strongest squad the player can field: the powers of their strongest troops available
+	/// for battle, as many as the active shuttle seats.
+	/// </summary>
+	public int GetMaxSquadPower()
+	{
+		TroopShuttle shuttle = Profile == null || Profile.Squads == null ? null : Profile.Squads.GetActiveShuttle();
+		int seats = shuttle == null ? int.MaxValue : shuttle.GetNumberSlots();
+		List<int> powers = new List<int>();
+		foreach (TroopTemplate troop in GetTroopsAvailableForBattle())
+		{
+			powers.Add(TroopUtils.GetTroopPower(troop, GetTechniqueLevelForTemplate(troop)));
+		}
+		powers.Sort((a, b) => b.CompareTo(a));
+		int power = 0;
+		for (int i = 0; i < powers.Count && i < seats; i++)
+		{
+			power += powers[i];
+		}
+		return power;
+	}
+
+	/// <summary>
+	/// Unlocked troops that can guard the outpost: not in the workshop, and not guarding another
+	/// building (the outpost's own troop stays on the list).
+	/// </summary>
+	public List<TroopTemplate> GetTroopsAvailableForOutpost(TroopAssignableBuilding outpost)
+	{
+		int outpostId = outpost == null ? 0 : outpost.Entity.Id;
+		List<TroopTemplate> result = new List<TroopTemplate>();
+		foreach (TroopTemplate troop in GetTroopsUnlocked())
+		{
+			TroopLevelTO level = GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
+			if (level == null || level.IsUpgrading())
+			{
+				continue;
+			}
+			if (level.assignedBuildingId != 0 && level.assignedBuildingId != outpostId)
+			{
+				continue;
+			}
+			result.Add(troop);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The troops given replace the player's (a faction switch seeds the new faction's troops):
+	/// each at its level, technique level 1.
+	/// </summary>
+	public void SetNewTroops(TroopTemplate[] troops, bool clearExisting, TroopsIncrementReason reason)
+	{
+		if (clearExisting)
+		{
+			levels.Clear();
+			slots.ForEach(s => s.troopId = string.Empty);
+		}
+		if (troops != null)
+		{
+			foreach (TroopTemplate troop in troops)
+			{
+				if (troop != null && GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id) == null)
+				{
+					levels.Add(new TroopLevelTO { troopId = troop.id, techniqueLevel = 1 });
+				}
+			}
+		}
+		EnsureDefaultTroops();
+	}
+
+	/// <summary>
+	/// What raising the troop's technique one level costs: spark, by the level reached.
+	/// </summary>
+	public Resource[] GetCostApplyUpgradeTechnique(TroopLevelTO troopLevel)
+	{
+		int next = Math.Max(1, troopLevel.techniqueLevel) + 1;
+		return new[] { ConfigUtils.CreateResource(ResourceType.SPARK, TechniqueUpgradeSparkPerLevel * next) };
+	}
+
+	/// <summary>
+	/// The troop's technique goes up a level, paid for in spark.
+	/// </summary>
+	public void ApplyUpgradeTechnique(TroopLevelTO troopLevel)
+	{
+		TroopLevelTO level = GetTroopLevelByTroopId(troopLevel.troopId, true, true) ?? troopLevel;
+		TroopTemplate template = level.GetTemplate();
+		int max = template == null ? 0 : template.GetTechnique().GetMaxLevelNumber();
+		int current = Math.Max(1, level.techniqueLevel);
+		if (current >= max)
+		{
+			return;
+		}
+		if (Profile != null)
+		{
+			Profile.Resources.Spend(GetCostApplyUpgradeTechnique(level));
+		}
+		level.techniqueLevel = current + 1;
+		level.techniqueStep = 0;
+	}
+
+	/// <summary>
+	/// The troop reaches its next level at once, spending the experience it required.
+	/// </summary>
+	public void ApplyUpgradeTroop(TroopLevelTO troopLevel)
+	{
+		TroopLevelTO level = GetTroopLevelByTroopId(troopLevel.troopId, true, true) ?? troopLevel;
+		TroopTemplate next = level.GetTemplate() == null ? null : level.GetTemplate().GetNextLevel();
+		if (next == null)
+		{
+			return;
+		}
+		level.xp = Math.Max(0, level.xp - next.xpRequired);
+		level.troopId = next.id;
 		level.upgradeStageStartTime = 0;
 	}
 

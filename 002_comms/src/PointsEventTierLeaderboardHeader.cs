@@ -29,8 +29,8 @@ public class PointsEventTierLeaderboardHeader : MonoBehaviour
             const string messageKey = "leaderboard-ranks-title";
             var parameters = new Dictionary<string, string>
                                  {
-                                     {"min", tierConfig.ranks.min.AddCommasToNumber()},
-                                     {"max", tierConfig.ranks.max.AddCommasToNumber()},
+                                     {"min", StringUtils.AddCommasToNumber(tierConfig.ranks.min)},
+                                     {"max", StringUtils.AddCommasToNumber(tierConfig.ranks.max)},
                                  };
             rankString = Lang.Tran(messageKey, parameters, "Ranks [min] - [max]");
         }

@@ -1,3 +1,4 @@
+using com.torvinex.wolf.push;
 using com.torvinex.wolf.config;
 using System.Collections;
 using System.Collections.Generic;

@@ -219,7 +219,7 @@ public class PostBattleXPDialog : BaseDialog
 	{
 		yield return StartCoroutine(WaitLogic(container, delay));
 
-		container.SetupTroop(Config.Shared.GetTroopById(troop.troopId));
+		container.SetupTroop(Config.Shared.GetTroopById(troop.troopId), false);
 
 		container.NumIdleAnims = 1;
 		TroopXP.Troop3DContainer = container;
@@ -256,7 +256,7 @@ public class PostBattleXPDialog : BaseDialog
 		trackedTroopContainer = DialogBackgroundSceneView<TroopSelectView>.Instance.GetActiveTroopContainers()[0];
 		TroopTemplate troop = Config.Shared.GetTroopById(troops[0].troopId);
 		trackedTroopContainer.TapIntercept = () => {};
-		trackedTroopContainer.SetupTroop(troop);
+		trackedTroopContainer.SetupTroop(troop, false);
 
 		// The queue is built only once, so a repeat call won't enqueue the same troops twice.
 		if (troops.Length > 0 && XPQueue == null)

@@ -1,3 +1,4 @@
+using com.torvinex.wolf.push;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;

@@ -73,7 +73,7 @@ public static class Requirements
     }
 
     // Building eval
-    public static BasePredicate GetBuildingPredicate(BuildingTemplate buildingTemplate, PlayerProfile profile, bool includeResourceCosts, int resourceMultiplier = 1)
+    public static BasePredicate GetBuildingPredicate(BuildingTemplate buildingTemplate, PlayerProfile profile, bool includeResourceCosts = true, int resourceMultiplier = 1)
     {
         List<BasePredicate> predicateList = new List<BasePredicate>();
         predicateList.Add(BasePredicate.Create(buildingTemplate.requirement));

@@ -457,7 +457,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
 
         if (active)
         {
-            Portrait.SetTemplateForShop(bundle);
+            Portrait.SetTemplateForShop(bundle, null);
             var callout = Lang.Tran(bundle.calloutText);
             if (CalloutContainer)
             {

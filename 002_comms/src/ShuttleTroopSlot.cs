@@ -100,7 +100,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 			// Availability is cached so Update only needs to detect the change from unavailable to
 			// available.
 			isAvailable = IsTroopAvailable();
-			troop3DContainer.SetupTroop(base.TroopTemplate, !isAvailable, adjustScale: true);
+			troop3DContainer.SetupTroop(base.TroopTemplate, !isAvailable);
 		}
 		// Dereferenced outside the null check above, so a null container throws here.
 		troop3DContainer.TapIntercept = OnShuttleTroopChanged;

@@ -1,3 +1,4 @@
+using com.torvinex.wolf.push;
 using System;
 using System.Collections;
 using System.Collections.Generic;

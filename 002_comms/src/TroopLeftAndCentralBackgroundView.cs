@@ -102,7 +102,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void SetTroop(IEntity3DView troop, bool isStasisLocked, string postLoadAnimationTrigger)
 	{
-		if (lastLoadedPrefab != null && lastLoadedPrefab == troop.GetUiPrefabAsset())
+		if (lastLoadedPrefab != null && lastLoadedPrefab == troop.GetUiPrefabAsset(false))
 		{
 			if (!string.IsNullOrEmpty(postLoadAnimationTrigger))
 			{
@@ -118,11 +118,11 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 			}
 			return;
 		}
-		lastLoadedPrefab = troop.GetUiPrefabAsset();
+		lastLoadedPrefab = troop.GetUiPrefabAsset(false);
 		CaptureCameraPositions();
 		if ((bool)troopContainer)
 		{
-			troopContainer.Setup(troop, isStasisLocked, useInteractionPoints: false, useAmbientAnimations: false, playEntrance: false, postLoadAnimationTrigger);
+			troopContainer.Setup(troop, isStasisLocked, setAnimationTriggerAfterLoad: postLoadAnimationTrigger);
 		}
 		ShowMinionsInSpaceship(troop, isStasisLocked);
 	}
@@ -162,7 +162,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 				if (num < list.Count && !isStasisLocked)
 				{
 					TroopTemplate data = list[num];
-					troop3DContainer.SetupTroop(data, animateIdle: false, useInteractionPoints: false, useAmbientAnimations: false, refreshPlayback: false);
+					troop3DContainer.SetupTroop(data, false);
 					TroopViewComponent troopViewComponent = troop3DContainer.GetTroop();
 					if (troopViewComponent != null)
 					{
@@ -179,7 +179,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 				}
 				else
 				{
-					troop3DContainer.Setup(null, false, useInteractionPoints: false, useAmbientAnimations: false, playEntrance: false, null);
+					troop3DContainer.Setup(null, false);
 				}
 			}
 		}

@@ -54,7 +54,7 @@ public class UpgradeBuildingOverlay : CanvasBuildingOverlayUI
             if (nextLevel != null && Display != null)
             {
                 RequirementContext context = new RequirementContext(Session.Instance.Profile, nextLevel);
-                BasePredicate p = Requirements.GetBuildingPredicate (nextLevel, context.Profile, isUpgrade: true);
+                BasePredicate p = Requirements.GetBuildingPredicate (nextLevel, context.Profile, true);
                 return p.Evaluate(context);
             }
         }

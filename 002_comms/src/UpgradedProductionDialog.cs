@@ -65,7 +65,7 @@ public class UpgradedProductionDialog : UpgradedBuildingDialog
 		// Marker 1 is when the number counts up to the new template's value.
 		if (markIndex == 1)
 		{
-			this.AnimateUpdatedValue((float)this.GetValue(this.thisTemplate));
+			this.AnimateUpdatedValue(this.GetValue(this.thisTemplate));
 		}
 	}
 }

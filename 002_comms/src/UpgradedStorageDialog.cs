@@ -37,7 +37,7 @@ public class UpgradedStorageDialog : UpgradedBuildingDialog
 			// the cap minus all of it.
 			updatedValue = this.thisTotalCap - this.thisTemplate.resourceStorageAmount;
 		}
-		this.UpdatedValue = (float)updatedValue;
+		this.UpdatedValue = updatedValue;
 		if (this.description && this.pathInfos != null)
 		{
 			// Only paths listed in pathInfos change the description; otherwise it keeps its
@@ -55,7 +55,7 @@ public class UpgradedStorageDialog : UpgradedBuildingDialog
 		// Marker 1 animates up to the full current cap.
 		if (markIndex == 1)
 		{
-			this.AnimateUpdatedValue((float)this.thisTotalCap);
+			this.AnimateUpdatedValue(this.thisTotalCap);
 		}
 	}
 }

@@ -23,9 +23,9 @@ public class UserContests : PlayerComponent
 		}
 	}
 
-	public WarStage War
+	public WarContestStage War
 	{
-		get { return Get(ContestType.WAR) as WarStage; }
+		get { return Get(ContestType.WAR) as WarContestStage; }
 	}
 
 	public PersonalTournamentStage PersonalTournament

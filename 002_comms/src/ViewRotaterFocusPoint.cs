@@ -5,4 +5,13 @@ using UnityEngine;
 /// </summary>
 public class ViewRotaterFocusPoint : MonoBehaviour
 {
+	/// <summary>
+	/// The object looked at; this one unless another is set.
+	/// </summary>
+	[SerializeField] private GameObject focus;
+
+	public GameObject Focus
+	{
+		get { return focus ? focus : gameObject; }
+	}
 }

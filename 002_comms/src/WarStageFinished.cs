@@ -1,6 +1,6 @@
 /// <summary>
 /// The war's finished stage.
 /// </summary>
-public class WarStageFinished : WarStage
+public class WarStageFinished : WarContestStage
 {
 }

@@ -4,9 +4,17 @@ using com.torvinex.wolf.model;
 /// A running alliance war: the player's morale (one point per attack) and the rival nodes, each
 /// taken when won.
 /// </summary>
-public class WarStageInProgress : WarStage
+public class WarStageInProgress : WarContestStage
 {
 	public override int GetPlayerMorale(UserProfile profile)
+	{
+		return Data == null || Data.klProgress == null ? 0 : Data.klProgress.morale;
+	}
+
+	/// <summary>
+	/// Each attack costs one morale, so the player's morale is the attacks they have left.
+	/// </summary>
+	public override int GetNumberOfStrikesRemainingForPlayer(string clide)
 	{
 		return Data == null || Data.klProgress == null ? 0 : Data.klProgress.morale;
 	}

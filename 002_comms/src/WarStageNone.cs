@@ -1,6 +1,6 @@
 /// <summary>
 /// The war when none is running.
 /// </summary>
-public class WarStageNone : WarStage
+public class WarStageNone : WarContestStage
 {
 }

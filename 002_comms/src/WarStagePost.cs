@@ -1,6 +1,6 @@
 /// <summary>
 /// The war stage just after it ended.
 /// </summary>
-public class WarStagePost : WarStage
+public class WarStagePost : WarContestStage
 {
 }

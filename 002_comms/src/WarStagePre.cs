@@ -1,6 +1,6 @@
 /// <summary>
 /// The war's preparation stage.
 /// </summary>
-public class WarStagePre : WarStage
+public class WarStagePre : WarContestStage
 {
 }

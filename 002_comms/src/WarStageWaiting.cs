@@ -1,6 +1,6 @@
 /// <summary>
 /// The war's waiting stage.
 /// </summary>
-public class WarStageWaiting : WarStage
+public class WarStageWaiting : WarContestStage
 {
 }

@@ -187,7 +187,7 @@ public class WeaponUpgradeDialog : BaseDialog
         {
             if (result.Success)
             {
-                com.torvinex.wolf.comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(curTroopTemplate, troopToCancel);
+                comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(curTroopTemplate, troopToCancel);
                 RootUI.Instance.CloseAllButBottomDialog();
                 // The command is queued before the dialogs close, so the request is sent even
                 // though this dialog is being destroyed.

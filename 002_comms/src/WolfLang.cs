@@ -2,13 +2,29 @@ using System.Collections.Generic;
 using com.torvinex.wolf.config;
 
 /// <summary>
-/// Player texts for resources: a resource's name, and an amount of it ("1,500 Gold").
+/// Player texts for resources: a resource's name and description, and an amount of it ("1,500 Gold").
 /// </summary>
 public static class WolfLang
 {
-	public static string GetName(ResourceType type)
+	public static string GetName(this ResourceType type)
 	{
-		return Lang.Tran("resource-" + type.ToString().ToLower(), type.ToString());
+		return Lang.Tran(type.GetNameId(), type.ToString());
+	}
+
+	/// <summary>
+	/// The translation id of the resource's name: "resource-gold".
+	/// </summary>
+	public static string GetNameId(this ResourceType type)
+	{
+		return "resource-" + type.ToString().ToLower();
+	}
+
+	/// <summary>
+	/// The translation id of the resource's description: "resource-gold-desc".
+	/// </summary>
+	public static string GetDescId(this ResourceType type)
+	{
+		return type.GetNameId() + "-desc";
 	}
 
 	public static string String(ResourceType type, int amount)

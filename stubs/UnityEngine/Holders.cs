@@ -754,6 +754,15 @@ namespace UnityEngine
 			return new Vector3(0.5f + local.x / (local.z * h * aspect), 0.5f + local.y / (local.z * h), local.z);
 		}
 
+		/// <summary>The point of the world at x and y (0 to 1) across the view, z in front of the camera.</summary>
+		public Vector3 ViewportToWorldPoint(Vector3 viewport)
+		{
+			Transform t = transform;
+			float h = 2f * (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+			Vector3 local = new Vector3((viewport.x - 0.5f) * viewport.z * h * aspect, (viewport.y - 0.5f) * viewport.z * h, viewport.z);
+			return t.position + t.rotation * local;
+		}
+
 		/// <summary>In pixels of the screen, z the distance in front of the camera.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

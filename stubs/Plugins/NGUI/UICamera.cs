@@ -8,6 +8,21 @@ public class UICamera : MonoBehaviour
 	public static GameObject hoveredObject;
 	public static Vector3 lastWorldPosition = Vector3.zero;
 
+	private Camera m_Camera;
+
+	/// <summary>The camera on the same object, which draws the UI.</summary>
+	public Camera cachedCamera
+	{
+		get
+		{
+			if (m_Camera == null)
+			{
+				m_Camera = GetComponent<Camera>();
+			}
+			return m_Camera;
+		}
+	}
+
 	/// <summary>
 	/// Calls funcName on every component of go that has it, as NGUI does for input: Notify(button, "OnClick", null)
 	/// clicks it.

@@ -103,6 +103,13 @@ namespace com.torvinex.wolf.commands
 		public ReqStashReward stashReward;
 		public ReqConsumeChest consumeChest;
 		public ReqBuyChest buyChest;
+		public ReqStartContest startKingdomLeague;
+		public ReqStartContest startPersonalTournament;
+		public ReqStartContest startEliteMode;
+		public ReqStartPurchase startPurchase;
+		public ReqSetInAppPurchaseTimelines setInAppPurchaseTimelines;
+		public ReqSelectFaction selectFaction;
+		public ReqStartBuilding startBuilding;
 
 		public WolfServiceReq()
 		{
@@ -590,6 +597,41 @@ namespace com.torvinex.wolf.commands
 					this.buyChest = (ReqBuyChest)_input.ReadObject(typeof(ReqBuyChest));
 					break;
 				}
+				// field: startKingdomLeague
+				case 97: {
+					this.startKingdomLeague = (ReqStartContest)_input.ReadObject(typeof(ReqStartContest));
+					break;
+				}
+				// field: startPersonalTournament
+				case 98: {
+					this.startPersonalTournament = (ReqStartContest)_input.ReadObject(typeof(ReqStartContest));
+					break;
+				}
+				// field: startEliteMode
+				case 99: {
+					this.startEliteMode = (ReqStartContest)_input.ReadObject(typeof(ReqStartContest));
+					break;
+				}
+				// field: startPurchase
+				case 100: {
+					this.startPurchase = (ReqStartPurchase)_input.ReadObject(typeof(ReqStartPurchase));
+					break;
+				}
+				// field: setInAppPurchaseTimelines
+				case 101: {
+					this.setInAppPurchaseTimelines = (ReqSetInAppPurchaseTimelines)_input.ReadObject(typeof(ReqSetInAppPurchaseTimelines));
+					break;
+				}
+				// field: selectFaction
+				case 102: {
+					this.selectFaction = (ReqSelectFaction)_input.ReadObject(typeof(ReqSelectFaction));
+					break;
+				}
+				// field: startBuilding
+				case 103: {
+					this.startBuilding = (ReqStartBuilding)_input.ReadObject(typeof(ReqStartBuilding));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -887,6 +929,27 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.buyChest != null) {
 				_output.Write(96, this.buyChest);
+			}
+			if (this.startKingdomLeague != null) {
+				_output.Write(97, this.startKingdomLeague);
+			}
+			if (this.startPersonalTournament != null) {
+				_output.Write(98, this.startPersonalTournament);
+			}
+			if (this.startEliteMode != null) {
+				_output.Write(99, this.startEliteMode);
+			}
+			if (this.startPurchase != null) {
+				_output.Write(100, this.startPurchase);
+			}
+			if (this.setInAppPurchaseTimelines != null) {
+				_output.Write(101, this.setInAppPurchaseTimelines);
+			}
+			if (this.selectFaction != null) {
+				_output.Write(102, this.selectFaction);
+			}
+			if (this.startBuilding != null) {
+				_output.Write(103, this.startBuilding);
 			}
 		}
 	}

@@ -33,6 +33,9 @@ namespace com.torvinex.wolf.commands
 		public RespScoutWarRival scoutWarRival;
 		public RespVisitPlayer visitPlayer;
 		public RespConsumeChest consumeChest;
+		public RespStartContest startKingdomLeague;
+		public RespStartContest startPersonalTournament;
+		public RespStartContest startEliteMode;
 
 		public static class Status {
 			public const ResponseStatus Ok = ResponseStatus.OK;
@@ -179,6 +182,21 @@ namespace com.torvinex.wolf.commands
 					this.consumeChest = (RespConsumeChest)_input.ReadObject(typeof(RespConsumeChest));
 					break;
 				}
+				// field: startKingdomLeague
+				case 28: {
+					this.startKingdomLeague = (RespStartContest)_input.ReadObject(typeof(RespStartContest));
+					break;
+				}
+				// field: startPersonalTournament
+				case 29: {
+					this.startPersonalTournament = (RespStartContest)_input.ReadObject(typeof(RespStartContest));
+					break;
+				}
+				// field: startEliteMode
+				case 30: {
+					this.startEliteMode = (RespStartContest)_input.ReadObject(typeof(RespStartContest));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -269,6 +287,15 @@ namespace com.torvinex.wolf.commands
 			}
 			if (this.consumeChest != null) {
 				_output.Write(27, this.consumeChest);
+			}
+			if (this.startKingdomLeague != null) {
+				_output.Write(28, this.startKingdomLeague);
+			}
+			if (this.startPersonalTournament != null) {
+				_output.Write(29, this.startPersonalTournament);
+			}
+			if (this.startEliteMode != null) {
+				_output.Write(30, this.startEliteMode);
 			}
 		}
 	}

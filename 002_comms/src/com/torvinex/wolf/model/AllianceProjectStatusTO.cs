@@ -11,6 +11,7 @@ namespace com.torvinex.wolf.model
 		public bool completed;
 		public int totalDonated;
 		public string[] currentPerkIds = new string[0];
+		public AllianceProjectDonationTO[] donations = new AllianceProjectDonationTO[0];
 
 		public AllianceProjectStatusTO()
 		{
@@ -38,6 +39,11 @@ namespace com.torvinex.wolf.model
 					this.currentPerkIds = _input.ReadStrings();
 					break;
 				}
+				// field: donations
+				case 5: {
+					this.donations = (AllianceProjectDonationTO[])_input.ReadObjects(typeof(AllianceProjectDonationTO));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -59,6 +65,9 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.currentPerkIds != null && this.currentPerkIds.Length > 0) {
 				_output.Write(4, this.currentPerkIds);
+			}
+			if (this.donations != null && this.donations.Length > 0) {
+				_output.Write(5, this.donations);
 			}
 		}
 	}

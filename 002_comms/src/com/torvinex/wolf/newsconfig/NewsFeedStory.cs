@@ -12,6 +12,7 @@ namespace com.torvinex.wolf.newsconfig
 		public long startTime;
 		public long endTime;
 		public bool pinned;
+		public bool popup;
 		public string headerText = "";
 		public string bodyText = "";
 		public string callToActionButtonText = "";
@@ -74,6 +75,11 @@ namespace com.torvinex.wolf.newsconfig
 					this.items = (NewsFeedStoryItem[])_input.ReadObjects(typeof(NewsFeedStoryItem));
 					break;
 				}
+				// field: popup
+				case 11: {
+					this.popup = _input.ReadBool();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -110,6 +116,9 @@ namespace com.torvinex.wolf.newsconfig
 			}
 			_output.Write(9, this.ctaActions);
 			_output.Write(10, this.items);
+			if (this.popup) {
+				_output.Write(11, this.popup);
+			}
 		}
 	}
 }

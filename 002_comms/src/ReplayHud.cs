@@ -1,0 +1,56 @@
+using UnityEngine;
+
+/// <summary>
+/// The HUD over a replayed battle: the battle's time and loot as it was fought, and a button that
+/// leaves the replay for home.
+/// </summary>
+public class ReplayHud : BaseBattleHud
+{
+	protected const string PrefabId = "UI/ReplayHud";
+
+	[SerializeField] private UILabel titleLabel;
+
+	public static ReplayHud Show()
+	{
+		return Show<ReplayHud>(PrefabId);
+	}
+
+	protected static T Show<T>(string prefabId) where T : ReplayHud
+	{
+		GameObject prefab = ResourceLoader.Instance.Load<GameObject>(prefabId);
+		return prefab == null ? null : RootUI.AddPrefab<T>(prefab);
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		ReplayWorldSetup setup = World.Setup as ReplayWorldSetup;
+		PopulateUtil.Activate(titleLabel, setup == null ? null : setup.GetLoadingString());
+	}
+
+	public override string GetExitText()
+	{
+		return Lang.Tran("replay-exit-title", "Leave the replay?");
+	}
+
+	public override string GetExitButtonText()
+	{
+		return Lang.Tran("replay-exit-button", "Leave");
+	}
+
+	/// <summary>
+	/// Leaving a replay ends its session (no retreat is recorded).
+	/// </summary>
+	public override void RetreatBattle()
+	{
+		LeaveReplay();
+	}
+
+	public void LeaveReplay()
+	{
+		if (World != null && World.WorldSession != null)
+		{
+			World.WorldSession.OnEndOfSession();
+		}
+	}
+}
