@@ -1,4 +1,3 @@
-using wwwLib.utility;
 
 /// <summary>
 /// Receives the default pan limit and returns the limit to apply.

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using comms;
+using com.torvinex.wolf.push;
 using com.torvinex.wolf.commands;
 using UnityEngine;
 using JsonFx.Json;
