@@ -25,13 +25,52 @@ public partial class App
 
 	private const string LocalEnvironment = "local";
 
+	private PromoCode.Attribution attribution;
+
+	/// <summary>
+	/// The last session whose sign-in and sync were followed up (attribution, deep links, the
+	/// device's fingerprint).
+	/// </summary>
+	private Session followedUpSession;
+
 	partial void InitSession()
 	{
 		// A local environment has no remote log service: its error reports stay on the device.
 		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
+		LogstashLogger.Instance.ServerHostname = AppConfig.Selected().logHost;
+		LogstashLogger.Instance.ServerPort = AppConfig.Selected().logPort;
 		WolfLogging.Init();
+		Yodo1U3dSDK.setProductsDataDelegate(WolfIAP.OnQueryYodo1SucceededEvent);
+		Yodo1U3dSDK.setPurchaseDelegate((paid, errorCode, errorMessage, product) => {
+			if (paid)
+			{
+				WolfIAP.OnPurchaseSucceededEvent(product);
+			}
+			else
+			{
+				WolfIAP.OnPurchaseFailedEvent(errorCode, errorMessage);
+			}
+		});
 		WolfIAP.Initialise();
-		Session.Create();
+		com.torvinex.wolf.push.PushNotificationUtils.Instance = new com.torvinex.wolf.push.IosPushNotification();
+		Session session = Session.Create();
+		attribution = new PromoCode.Attribution();
+		attribution.Init(new PromoCode.PromoCodes(), gameObject, session);
+	}
+
+	/// <summary>
+	/// Once a session has signed in and synced, attribution rewards and deep links are checked and
+	/// the device's fingerprint is sent.
+	/// </summary>
+	private void Update()
+	{
+		if (Session.Exists && Session.Instance.CommsLoginFinished && followedUpSession != Session.Instance)
+		{
+			followedUpSession = Session.Instance;
+			attribution.UpdateAndRewardAttributionIfAvailable();
+			WolfSocial.DeepLinkingCheck();
+			UserFingerPrintingUtils.SendFingerPrint();
+		}
 	}
 
 	/// <summary>

@@ -34,6 +34,13 @@ public class AppConfig
 	public string logEnv = "";
 
 	/// <summary>
+	/// The remote log service's host and port.
+	/// </summary>
+	public string logHost = "";
+
+	public int logPort = 0;
+
+	/// <summary>
 	/// The game server's gateway.
 	/// </summary>
 	public NetworkConfig networkConfig = new NetworkConfig();

@@ -64,12 +64,20 @@ public class Yodo1SDKLauncher
 		return channelId;
 	}
 
+	/// <summary>Payment result code: no store is behind this stand-in, so nothing was paid.</summary>
+	public const int PayNotPaid = 2;
+
 	/// <summary>
-	/// No store is behind this stand-in: the payment is never made and no purchase is delivered.
+	/// No store is behind this stand-in: the payment is never made and no purchase is delivered;
+	/// the payment listener hears that it was not paid.
 	/// </summary>
 	public static void Pay(string productId, string extra)
 	{
 		Debug.Log("Yodo1 pay " + productId + ": unpaid");
+		if (Yodo1U3dSDK.purchaseDelegate != null)
+		{
+			Yodo1U3dSDK.purchaseDelegate(false, PayNotPaid, "Not paid", new Yodo1U3dProductData { ProductId = productId });
+		}
 	}
 
 	public string getUserID()

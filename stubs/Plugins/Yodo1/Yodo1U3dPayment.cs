@@ -5,12 +5,22 @@ public class Yodo1U3dPayment
 {
 	static List<Yodo1U3dProductData> lossOrders = new List<Yodo1U3dProductData>();
 
+	static List<Yodo1U3dProductData> products = new List<Yodo1U3dProductData>();
+
 	/// <summary>
 	/// For tests: the orders that the next lost-order queries answer.
 	/// </summary>
 	public static void SetLossOrders(List<Yodo1U3dProductData> orders)
 	{
 		lossOrders = orders ?? new List<Yodo1U3dProductData>();
+	}
+
+	/// <summary>
+	/// For tests: the store products that the next product data requests answer.
+	/// </summary>
+	public static void SetProducts(List<Yodo1U3dProductData> storeProducts)
+	{
+		products = storeProducts ?? new List<Yodo1U3dProductData>();
 	}
 
 	public static void QueryLossOrder()
@@ -23,5 +33,9 @@ public class Yodo1U3dPayment
 
 	public static void requestProductsData()
 	{
+		if (Yodo1U3dSDK.productsDataDelegate != null)
+		{
+			Yodo1U3dSDK.productsDataDelegate(new List<Yodo1U3dProductData>(products));
+		}
 	}
 }
