@@ -27,16 +27,17 @@ namespace gameserver
 		private Thread acceptThread;
 
 		/// <summary>
-		/// dataFile: the starting player (JSON) every new account begins with. configFolder: the
-		/// current configs (the game's baked ones, Resources/configs), sent to a client whose
-		/// version differs; none are sent without it.
+		/// dataFile: the starting player (JSON) every new account begins with; ServerData.json
+		/// beside it, when there, sets up the rest. configFolder: the current configs (the game's
+		/// baked ones, Resources/configs), sent to a client whose version differs; none are sent
+		/// without it.
 		/// </summary>
 		public GameServer(int port, string dataFile, string configFolder = null)
 		{
 			this.port = port;
 			players = new Players(dataFile);
 			userService = new UserService(players);
-			gameService = new GameService(players, new Configs(configFolder));
+			gameService = new GameService(players, ServerData.Load(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "ServerData.json")), new Configs(configFolder));
 		}
 
 		/// <summary>
@@ -45,6 +46,22 @@ namespace gameserver
 		public Players Players
 		{
 			get { return players; }
+		}
+
+		/// <summary>
+		/// The alliances the players made. Lock on Players while reading them.
+		/// </summary>
+		public Alliances Alliances
+		{
+			get { return gameService.Alliances; }
+		}
+
+		/// <summary>
+		/// The battles the players saved. Lock on Players while reading them.
+		/// </summary>
+		public Battles Battles
+		{
+			get { return gameService.Battles; }
 		}
 
 		/// <summary>
