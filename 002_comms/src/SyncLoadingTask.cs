@@ -1,8 +1,10 @@
+using com.torvinex.wolf.push;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using comms;
+using com.torvinex.wolf.push;
 using com.torvinex.wolf.commands;
 using UnityEngine;
 using JsonFx.Json;
