@@ -101,7 +101,7 @@ public class WorldView : BaseSceneView
 
 	private void CreateView(TileEntity entity)
 	{
-		if (!entity.ViewRepresentable || views.ContainsKey(entity))
+		if (Session.IsHeadless || !entity.ViewRepresentable || views.ContainsKey(entity))
 		{
 			return;
 		}

@@ -48,6 +48,14 @@ namespace gameserver
 		}
 
 		/// <summary>
+		/// The battles the clients saved (PvP and campaign), in the order saved.
+		/// </summary>
+		public List<com.torvinex.wolf.model.BattleResultTO> SavedBattles()
+		{
+			return gameService.Battles.Saved();
+		}
+
+		/// <summary>
 		/// When set, a login without this access code is refused (AUTH_CODE_REQUIRED).
 		/// </summary>
 		public string RequiredAccessCode

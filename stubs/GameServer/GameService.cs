@@ -11,17 +11,24 @@ namespace gameserver
 	/// <summary>
 	/// Answers every request of a batch with status 200 and a response of its type. It applies no
 	/// game rule: the player it keeps changes only by the resources each request says the client
-	/// ended with.
+	/// ended with. Matchmaking, saved battles, replays and visits are Battles' answers.
 	/// </summary>
 	internal class GameService
 	{
 		private readonly Players players;
 		private readonly Configs configs;
+		private readonly Battles battles;
 
 		public GameService(Players players, Configs configs)
 		{
 			this.players = players;
 			this.configs = configs;
+			battles = new Battles(players);
+		}
+
+		public Battles Battles
+		{
+			get { return battles; }
 		}
 
 		public byte[] Answer(ClientServerMessageHeader header, byte[] payload)
@@ -82,6 +89,23 @@ namespace gameserver
 			{
 				case ReqRepType.syncReq:
 					response.respSync = Sync(player, batch);
+					break;
+				case ReqRepType.matchMakeReq:
+					response.findPlayerToAttack = battles.FindOpponent(player, request.findPlayerToAttack);
+					break;
+				case ReqRepType.replayAttackReq:
+					response.replay = battles.Replay(request.replay);
+					break;
+				case ReqRepType.getPlayerReq:
+					response.visitPlayer = battles.Visit(request.visitPlayer);
+					break;
+				case ReqRepType.saveBattleReq:
+					battles.Save(request.reqSaveBattle == null ? null : request.reqSaveBattle.battleResult);
+					EmptyResponseOfItsType(request, response);
+					break;
+				case ReqRepType.saveOfflineModeReq:
+					battles.Save(request.saveCampaignBattle == null ? null : request.saveCampaignBattle.battleLog);
+					EmptyResponseOfItsType(request, response);
 					break;
 				default:
 					EmptyResponseOfItsType(request, response);

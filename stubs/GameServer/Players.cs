@@ -78,6 +78,39 @@ namespace gameserver
 			}
 		}
 
+		public Player FindByClide(string clide)
+		{
+			lock (this)
+			{
+				foreach (Player player in byCinta.Values)
+				{
+					if (player.Clide == clide)
+					{
+						return player;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Some account other than the given one; null when there is none.
+		/// </summary>
+		public Player AnyOtherThan(Player player)
+		{
+			lock (this)
+			{
+				foreach (Player other in byCinta.Values)
+				{
+					if (other != player)
+					{
+						return other;
+					}
+				}
+				return null;
+			}
+		}
+
 		/// <summary>
 		/// Gives the player a new ticket; the one before stops working.
 		/// </summary>
