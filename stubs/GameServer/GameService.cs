@@ -146,6 +146,10 @@ namespace gameserver
 			}
 			if (request.saveCampaignBattle != null)
 			{
+				if (request.saveCampaignBattle.battleLog != null)
+				{
+					battles.Save(request.saveCampaignBattle.battleLog, null);
+				}
 				ongoing.Remove(player.Clide);
 			}
 			if (request.recordOngoingBattleStart != null)
@@ -290,11 +294,11 @@ namespace gameserver
 			}
 			if (request.visitPlayer != null)
 			{
-				response.visitPlayer.player = State(players.FindByClide(request.visitPlayer.clide));
+				response.visitPlayer.player = Copy(players.FindByClide(request.visitPlayer.clide));
 			}
 			if (request.scoutWarRival != null)
 			{
-				response.scoutWarRival.player = State(players.FindByClide(request.scoutWarRival.clide));
+				response.scoutWarRival.player = Copy(players.FindByClide(request.scoutWarRival.clide));
 			}
 			if (request.replay != null)
 			{
@@ -303,7 +307,7 @@ namespace gameserver
 				{
 					response.replay.battleResult = battle.Result;
 					response.replay.villageLayout = battle.DefenderVillage;
-					response.replay.troopLevels = new TroopLevelsTO();
+					response.replay.troopLevels = battle.DefenderTroops;
 				}
 			}
 			if (request.redeemPromoCode != null)
@@ -556,8 +560,9 @@ namespace gameserver
 		}
 
 		/// <summary>
-		/// The player someone else last saw the least, out of every other account outside the
-		/// attacker's alliance; null when there is none.
+		/// The account attacked least so far out of every other account outside the attacker's
+		/// alliance; with none, a new account starting as the data file's player. It is kept as
+		/// found for the battle's replay.
 		/// </summary>
 		private PlayerToAttackTO Opponent(Player attacker, Alliance mine, BattleType type, string battleZoneId, BattleSetupTO setup)
 		{
@@ -565,17 +570,14 @@ namespace gameserver
 				.Where(player => player != attacker && (mine == null || !mine.Members.Contains(player.Clide)))
 				.OrderBy(player => battles.All().Count(battle => battle.Result.defenderClide == player.Clide))
 				.ThenBy(player => player.Clide, StringComparer.Ordinal)
-				.FirstOrDefault();
-			if (defender == null)
-			{
-				return null;
-			}
+				.FirstOrDefault() ?? players.Create(null);
+			string battleId = Players.NewId();
 			return new PlayerToAttackTO
 			{
-				battleId = Players.NewId(),
+				battleId = battleId,
 				battleType = type,
 				battleZoneId = battleZoneId ?? string.Empty,
-				player = State(defender),
+				player = battles.Found(battleId, defender.State),
 				villageSnapshotTimestamp = Players.Now(),
 				initialBattleSetup = setup
 			};
@@ -596,7 +598,7 @@ namespace gameserver
 		private void SaveBattle(Player attacker, BattleResultTO result)
 		{
 			Player defender = players.FindByClide(result.defenderClide);
-			battles.Save(result, defender == null ? attacker.State.villageLayout : defender.State.villageLayout);
+			battles.Save(result, defender == null ? null : defender.State);
 			if (defender != null && defender != attacker)
 			{
 				players.Notify(defender, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = result });
@@ -657,9 +659,12 @@ namespace gameserver
 			return RespRedeemPromoCode.RedeemPromoCodeResult.RESULT_SUCCESS;
 		}
 
-		private static PlayerTO State(Player player)
+		/// <summary>
+		/// The player as it is now, apart from the one kept.
+		/// </summary>
+		private static PlayerTO Copy(Player player)
 		{
-			return player == null ? null : player.State;
+			return player == null ? null : ProtoItem.FromBytes<PlayerTO>(player.State.ToBytes());
 		}
 
 		/// <summary>

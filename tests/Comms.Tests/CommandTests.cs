@@ -271,7 +271,7 @@ namespace Comms.Tests
 					attackerClide = other.Clide,
 					defenderClide = Profile.Clide,
 					replay = new BattleReplayTO { configVersion = Config.WorldConfig.battleConfigVersion, engineVersion = 16 }
-				}, Me.State.villageLayout);
+				}, Me.State);
 			}
 
 			ReplayAttackCommand.StartCoroutine(new BattleReplayId { AttackClide = other.Clide, ReplayId = "battle-1", battleType = BattleType.PVP });
