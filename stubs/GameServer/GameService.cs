@@ -28,6 +28,7 @@ namespace gameserver
 		private readonly Dictionary<string, HashSet<string>> redeemedCodes = new Dictionary<string, HashSet<string>>();
 		private readonly Dictionary<string, PlayerToAttackTO> lastFound = new Dictionary<string, PlayerToAttackTO>();
 		private readonly Dictionary<string, PlayerToAttackTO> ongoing = new Dictionary<string, PlayerToAttackTO>();
+		private readonly Dictionary<string, ContestTO> contests = new Dictionary<string, ContestTO>();
 
 		public GameService(Players players, ServerData data, Configs configs)
 		{
@@ -308,6 +309,25 @@ namespace gameserver
 					response.replay.battleResult = battle.Result;
 					response.replay.villageLayout = battle.DefenderVillage;
 					response.replay.troopLevels = battle.DefenderTroops;
+				}
+			}
+			if (request.startKingdomLeague != null)
+			{
+				response.startKingdomLeague = StartContest(mine == null ? player.Clide : mine.Info.id, request.startKingdomLeague.contestId);
+			}
+			if (request.startPersonalTournament != null)
+			{
+				response.startPersonalTournament = StartContest(player.Clide, request.startPersonalTournament.contestId);
+			}
+			if (request.startEliteMode != null)
+			{
+				response.startEliteMode = StartContest(player.Clide, request.startEliteMode.contestId);
+			}
+			if (request.getWarProgress != null && mine != null)
+			{
+				foreach (KeyValuePair<string, ContestTO> war in contests.Where(c => c.Key.StartsWith(mine.Info.id + "/")))
+				{
+					players.Notify(player, new NotificationTO { type = NotificationType.WAR_PROGRESS, warProgress = war.Value });
 				}
 			}
 			if (request.redeemPromoCode != null)
@@ -641,6 +661,25 @@ namespace gameserver
 			{
 				players.Notify(reader, new NotificationTO { type = NotificationType.CHAT, chat = chat });
 			}
+		}
+
+		/// <summary>
+		/// A contest is started once for its owner (the alliance for a kingdom league, else the
+		/// player): it enters the first stage its template names beyond none, when the server's
+		/// config has the template. Starting it again answers the one already running.
+		/// </summary>
+		private RespStartContest StartContest(string owner, string contestId)
+		{
+			ContestTO contest;
+			if (contests.TryGetValue(owner + "/" + contestId, out contest))
+			{
+				return new RespStartContest { status = StartStatus.alreadyStarted, contest = contest };
+			}
+			ContestTemplate template = configs.Game == null ? null : configs.Game.GetContestTemplateById(contestId);
+			ContestStage stage = template == null ? null : Array.Find(template.stages, s => s.type != ContestStageType.NONE);
+			contest = new ContestTO { contestId = contestId, stageId = stage == null ? string.Empty : stage.id };
+			contests[owner + "/" + contestId] = contest;
+			return new RespStartContest { status = StartStatus.started, contest = contest };
 		}
 
 		private RespRedeemPromoCode.RedeemPromoCodeResult Redeem(Player player, string code)
