@@ -223,6 +223,19 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AContestStartsOnceAndAgainAnswersTheRunningOne()
+		{
+			ContestTemplate league = Config.Shared.contests[0];
+
+			StartKingdomLeagueCommand.Start(league);
+			Sent(r => r.startKingdomLeague);
+			StartKingdomLeagueCommand.Start(league);
+			RunUntil(() => log.Exists(l => l.Contains("Contest already started")));
+
+			Assert.Equal(2, Me.Received.Count(r => r.startKingdomLeague != null && r.startKingdomLeague.contestId == league.id));
+		}
+
+		[Fact]
 		public void ANudgeNamesTheContestAndItsStage()
 		{
 			NudgeContestCommand.CreateAndEnqueue("contest-1", new ContestTemplate { id = "kingdom-league" }, new ContestStage { id = "in-progress" });
