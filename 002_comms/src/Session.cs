@@ -64,6 +64,8 @@ public class Session : MonoBehaviour
 
 	public ClientContexts Context { get; private set; }
 
+	public SpeechBubbles SpeechBubbles { get; private set; }
+
 	/// <summary>
 	/// The player's contests (war, tournaments, elite mode).
 	/// </summary>
@@ -130,6 +132,7 @@ public class Session : MonoBehaviour
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
 		Chat = new ChatsManager();
+		SpeechBubbles = new SpeechBubbles();
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged

@@ -112,7 +112,7 @@ namespace Comms.Tests
 			BattleResultTO saved = server.SavedBattles().Single(b => b.battleId == battleId);
 
 			ReplayAttackCommand.StartCoroutine(new BattleReplayId { AttackClide = saved.attackerClide, ReplayId = battleId, battleType = saved.type });
-			RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.IsReady());
+			RunUntil(() => TileWorld.Primary.Setup is ReplayWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
 			TileWorld replay = TileWorld.Primary;
 			RunUntil(() => replay.BattleDirector.Stage >= BattleDirectorStage.POST_BATTLE);
 
@@ -127,7 +127,7 @@ namespace Comms.Tests
 			PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup(outskirts, true).GetCurrentNode();
 
 			StartCampaignCommand.StartCoroutine(node);
-			RunUntil(() => TileWorld.Primary.Setup is CampaignWorldSetup && WorldView.IsReady());
+			RunUntil(() => TileWorld.Primary.Setup is CampaignWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
 			TileWorld battle = TileWorld.Primary;
 			Deploy(battle, 28f, 15f);
 			RunUntil(() => battle.BattleDirector.Stage >= BattleDirectorStage.POST_BATTLE);
@@ -145,7 +145,7 @@ namespace Comms.Tests
 			TileWorld home = Session.Instance.Profile.World;
 
 			GetPlayerCommand.StartVisitCoroutine(other.Clide);
-			RunUntil(() => TileWorld.Primary.Setup is VisitWorldSetup && WorldView.IsReady());
+			RunUntil(() => TileWorld.Primary.Setup is VisitWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
 			TileWorld visit = TileWorld.Primary;
 
 			Assert.Equal(other.Clide, visit.Setup.Defender.Clide);
@@ -169,7 +169,7 @@ namespace Comms.Tests
 
 			PVPWorldSetup setup = PVPWorldSetup.Create(opponent);
 			Session.Instance.Scenes.GoToWorldSetup(setup, null, null);
-			RunUntil(() => TileWorld.Primary.Setup == setup && WorldView.IsReady());
+			RunUntil(() => TileWorld.Primary.Setup == setup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
 			TileWorld battle = TileWorld.Primary;
 			Deploy(battle, 24f, 11f);
 			RunUntil(() => battle.BattleDirector.Stage >= BattleDirectorStage.POST_BATTLE);
