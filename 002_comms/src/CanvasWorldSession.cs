@@ -8,6 +8,15 @@ public class CanvasWorldSession : WorldSessionTyped<CanvasWorldSetup>
 {
 	public CanvasWorldSession() {}
 
+	/// <summary>
+	/// The home HUD comes up over the village.
+	/// </summary>
+	public override IEnumerator OnAfterWorldViewLoaded(WorldView worldView)
+	{
+		worldView.HudUi = CanvasHud.Show();
+		yield break;
+	}
+
 	public override IEnumerator OnWorldViewArrival(WorldView worldView, SceneFlightPlan flightPlan)
 	{
 		SceneFlightPlan.SceneData from = flightPlan == null ? null : flightPlan.From;

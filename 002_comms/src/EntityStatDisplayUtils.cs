@@ -272,6 +272,15 @@ public static class EntityStatDisplayUtils
 		return Lang.Tran(technique.name + "-desc", values, string.Empty);
 	}
 
+	/// <summary>
+	/// A combiner's technique at the level of the combiner.
+	/// </summary>
+	public static string TranslateDescription(TechniqueTemplate technique, CombinerLevelTemplate combiner)
+	{
+		TechniqueLevelTemplate level = technique == null || combiner == null ? null : technique.GetTechniqueLevelTemplate(combiner.level);
+		return TranslateDescription(technique, level);
+	}
+
 	private static EntityStat Stat(string name, float value)
 	{
 		return new EntityStat { name = name, value = value };

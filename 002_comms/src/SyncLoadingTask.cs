@@ -1,4 +1,3 @@
-using com.torvinex.wolf.push;
 using System;
 using System.Collections;
 using System.Collections.Generic;

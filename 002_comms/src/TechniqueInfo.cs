@@ -6,7 +6,7 @@ using com.torvinex.wolf.config;
 /// </summary>
 public class TechniqueInfo : MonoBehaviour
 {
-	public UISprite Icon;
+	public UIScalingSprite Icon;
 	public UILabel NameLabel;
 	public UILabel LevelLabel;
 	public UILabel DescriptionLabel;

@@ -592,6 +592,30 @@ namespace UnityEngine
 			return m_Children[index];
 		}
 
+		/// <summary>The descendant at a path of child names ("Frame/Title"); null when there is none.</summary>
+		public Transform Find(string path)
+		{
+			Transform current = this;
+			foreach (string part in path.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform child in current.m_Children)
+				{
+					if (child.name == part)
+					{
+						next = child;
+						break;
+					}
+				}
+				if (next == null)
+				{
+					return null;
+				}
+				current = next;
+			}
+			return current;
+		}
+
 		public void SetParent(Transform parent)
 		{
 			SetParent(parent, true);

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using comms;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using gameserver;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// The game's screens as the player reaches them, in a game started against the game server
+	/// stand-in: each opens from its own opener (a HUD button, a dialog's button, Show), its
+	/// buttons are pressed through the NGUI stand-in (UICamera.Notify "OnClick"), and the test
+	/// looks at its widgets and at what the press did (a command sent, the profile changed).
+	/// </summary>
+	[Collection("game")]
+	public class ScreenTests : IDisposable
+	{
+		private readonly GameServer server;
+		private readonly List<string> log = new List<string>();
+
+		public ScreenTests()
+		{
+			PlayerLoop.Reset();
+			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
+			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+			}
+			Application.logMessageReceived += OnLog;
+			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
+			server.Start();
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+			RunFrames(5);
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			lock (log)
+			{
+				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
+			}
+			if (Session.Exists)
+			{
+				Session.Instance.Destroy();
+			}
+			PlayerLoop.Reset();
+			server.Stop();
+		}
+
+		private static UserProfile Profile
+		{
+			get { return Session.Instance.Profile; }
+		}
+
+		[Fact]
+		public void TheHubOpensTheSettingsWhereAFlagSwitchesTheLanguageAndRestarts()
+		{
+			Assert.NotNull(CanvasHud.Instance);
+			Click(CanvasHud.Instance, "Hub");
+			HubDialog hub = Current<HubDialog>();
+
+			Click(hub, "Frame/Buttons/Settings");
+			SettingsDialog settings = Current<SettingsDialog>();
+			Assert.Equal(Profile.Name, Label(settings, "Frame/Pages/Account/PlayerName"));
+
+			Click(settings, "Frame/Tabs/Language");
+			RunFrames(2);
+			SettingsLanguageFlag[] flags = settings.GetComponentsInChildren<SettingsLanguageFlag>();
+			Assert.Equal(2, flags.Length);
+			Assert.Equal("en", DeviceSettings.Language);
+			SettingsLanguageFlag french = flags.Single(f => f.transform.Find("Image").GetComponent<UISprite>().spriteName == "flag_fr");
+
+			Click(french.gameObject);
+			Assert.Equal("fr", DeviceSettings.Language);
+			Assert.True(DeviceSettings.LanguageChanged);
+			RunUntil(() => log.Exists(l => l.Contains("Restarting")) && Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+		}
+
+		/// <summary>
+		/// Presses the object as NGUI does when it is clicked.
+		/// </summary>
+		private void Click(GameObject target)
+		{
+			Assert.True(target.activeInHierarchy, target.name + " is not shown");
+			UICamera.Notify(target, "OnClick", null);
+			RunFrames(2);
+		}
+
+		private void Click(Component root, string path)
+		{
+			Click(Find(root, path));
+		}
+
+		private static GameObject Find(Component root, string path)
+		{
+			Transform found = root.transform.Find(path);
+			Assert.True(found != null, root.name + " has no " + path);
+			return found.gameObject;
+		}
+
+		private static string Label(Component root, string path)
+		{
+			return Find(root, path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The dialog on top, which must be of the type.
+		/// </summary>
+		private static T Current<T>() where T : SABaseDialog
+		{
+			SABaseDialog current = RootUI.Instance.GetCurrentDialog();
+			Assert.True(current is T, "the dialog on top is " + (current == null ? "none" : current.GetType().Name) + ", not " + typeof(T).Name);
+			return (T)current;
+		}
+
+		private void OnLog(string condition, string stackTrace, LogType type)
+		{
+			lock (log)
+			{
+				log.Add("[" + type + "] " + condition + (type == LogType.Exception || type == LogType.Error ? " " + stackTrace : string.Empty));
+			}
+		}
+
+		private void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds; the network's replies come in on its own thread.
+		/// </summary>
+		private void RunUntil(Func<bool> condition)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (clock.Elapsed > TimeSpan.FromSeconds(20))
+				{
+					string dump = Path.Combine(Path.GetTempPath(), "screen-test-log.txt");
+					lock (log)
+					{
+						File.WriteAllLines(dump, log);
+					}
+					Assert.Fail("timed out (log in " + dump + "); last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 6), Math.Min(6, log.Count))));
+				}
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
