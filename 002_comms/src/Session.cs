@@ -67,6 +67,14 @@ public class Session : MonoBehaviour
 	public SpeechBubbles SpeechBubbles { get; private set; }
 
 	/// <summary>
+	/// The player's quests.
+	/// </summary>
+	public UserQuests Quests
+	{
+		get { return Profile != null ? Profile.Quests : null; }
+	}
+
+	/// <summary>
 	/// The player's contests (war, tournaments, elite mode).
 	/// </summary>
 	public UserContests Contests

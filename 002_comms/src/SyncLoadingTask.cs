@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using comms;
+using com.torvinex.wolf.push;
 using com.torvinex.wolf.commands;
 using UnityEngine;
 using JsonFx.Json;
@@ -159,9 +160,9 @@ public class SyncLoadingTask : LoadingTask
 
 			// Prompts when the profile records a confirmed push registration that this device does
 			// not remember.
-			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
+			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !com.torvinex.wolf.push.PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
 				session.Queues.QueueCanvas(hud => {
-					PushNotificationUtils.NewDeviceAskForPushNotification();
+					com.torvinex.wolf.push.PushNotificationUtils.NewDeviceAskForPushNotification();
 				}, null, SessionCallbackQueues.CanvasPriority.Standard);
 			}
 			

@@ -27,16 +27,17 @@ namespace gameserver
 		private Thread acceptThread;
 
 		/// <summary>
-		/// dataFile: the starting player (JSON) every new account begins with. configFolder: the
-		/// current configs (the game's baked ones, Resources/configs), sent to a client whose
-		/// version differs; none are sent without it.
+		/// dataFile: the starting player (JSON) every new account begins with; ServerData.json
+		/// beside it, when there, sets up the rest. configFolder: the current configs (the game's
+		/// baked ones, Resources/configs), sent to a client whose version differs; none are sent
+		/// without it.
 		/// </summary>
 		public GameServer(int port, string dataFile, string configFolder = null)
 		{
 			this.port = port;
 			players = new Players(dataFile);
 			userService = new UserService(players);
-			gameService = new GameService(players, new Configs(configFolder));
+			gameService = new GameService(players, ServerData.Load(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(dataFile)), "ServerData.json")), new Configs(configFolder));
 		}
 
 		/// <summary>
@@ -48,11 +49,19 @@ namespace gameserver
 		}
 
 		/// <summary>
-		/// The battles the clients saved (PvP and campaign), in the order saved.
+		/// The alliances the players made. Lock on Players while reading them.
 		/// </summary>
-		public List<com.torvinex.wolf.model.BattleResultTO> SavedBattles()
+		public Alliances Alliances
 		{
-			return gameService.Battles.Saved();
+			get { return gameService.Alliances; }
+		}
+
+		/// <summary>
+		/// The battles the players saved. Lock on Players while reading them.
+		/// </summary>
+		public Battles Battles
+		{
+			get { return gameService.Battles; }
 		}
 
 		/// <summary>
