@@ -88,6 +88,82 @@ namespace Comms.Tests
 			RunUntil(() => log.Exists(l => l.Contains("Restarting")) && Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
 		}
 
+		[Fact]
+		public void TheSettingsRenameThePlayerThroughTheNameDialog()
+		{
+			NamePlayerDialog dialog = OpenRename();
+			Assert.False(string.IsNullOrEmpty(dialog.input.defaultText));
+
+			dialog.input.Insert("Wolfden");
+			Click(dialog, "Frame/Confirm");
+
+			Assert.Equal("Wolfden", Sent(r => r.reqNameVillage).villageName);
+			Assert.Equal("Wolfden", Profile.Name);
+			Assert.Equal(0, Profile.Info.NameChangesAvailable);
+			Assert.True(dialog.IsClosed);
+		}
+
+		[Fact]
+		public void TheNameDialogRefusesAShortOrBannedName()
+		{
+			NamePlayerDialog dialog = OpenRename();
+
+			dialog.input.Insert("ab");
+			Click(dialog, "Frame/Confirm");
+			Assert.Equal(Lang.Tran("invalid-name", "That name is not valid"), Label(dialog, "Frame/Error"));
+
+			dialog.input.value = string.Empty;
+			dialog.input.Insert("badword");
+			Click(dialog, "Frame/Confirm");
+			Assert.Equal(Lang.Tran("invalid-valdedor-name", "This name contains an illegal content"), Label(dialog, "Frame/Error"));
+
+			Assert.False(dialog.IsClosed);
+			RunFrames(5);
+			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
+			Assert.Equal(1, Profile.Info.NameChangesAvailable);
+		}
+
+		[Fact]
+		public void AnEmptyNameIsNeverSent()
+		{
+			NamePlayerCommand.CreateAndEnqueue(string.Empty);
+			RunFrames(5);
+			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
+			Assert.False(PlayerInfo.IsYodo1NameValid(string.Empty));
+		}
+
+		private NamePlayerDialog OpenRename()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Settings");
+			Click(Current<SettingsDialog>(), "Frame/Pages/Account/ChangeName");
+			return Current<NamePlayerDialog>();
+		}
+
+		/// <summary>
+		/// The last request of the kind the server received from the player, once the answer to it
+		/// has come back.
+		/// </summary>
+		private T Sent<T>(Func<WolfServiceReq, T> part) where T : class
+		{
+			T found = null;
+			RunUntil(() =>
+			{
+				lock (server.Players)
+				{
+					found = Me.Received.Select(part).LastOrDefault(p => p != null);
+				}
+				return found != null;
+			});
+			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
+			return found;
+		}
+
+		private Player Me
+		{
+			get { return server.Players.FindByClide(Profile.Clide); }
+		}
+
 		/// <summary>
 		/// Presses the object as NGUI does when it is clicked.
 		/// </summary>
