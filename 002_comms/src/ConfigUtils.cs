@@ -12,7 +12,7 @@ public static class ConfigUtils
 	/// <summary>
 	/// TRUE and FALSE as they say; DONT_CARE gives whenDontCare.
 	/// </summary>
-	public static bool Resolve(BooleanOrDontCare value, bool whenDontCare = false)
+	public static bool Resolve(this BooleanOrDontCare value, bool whenDontCare = false)
 	{
 		switch (value)
 		{

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.push;
+using gameserver;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// Purchases, lost orders, promo codes, push, device ids, remote logs and the debug console,
+	/// each through its own entry point, in a game started as the start program starts it.
+	/// </summary>
+	[Collection("game")]
+	public class MiscTests : IDisposable
+	{
+		private readonly GameServer server;
+		private readonly List<string> log = new List<string>();
+
+		public MiscTests()
+		{
+			PlayerLoop.Reset();
+			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
+			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+			}
+			Application.logMessageReceived += OnLog;
+			Yodo1U3dPayment.SetProducts(null);
+			Yodo1U3dPayment.SetLossOrders(null);
+			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
+			server.Start();
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			if (Session.Exists)
+			{
+				Session.Instance.Destroy();
+			}
+			PlayerLoop.Reset();
+			server.Stop();
+		}
+
+		[Fact]
+		public void APurchaseIsAnsweredUnpaidAndTakesTheFailurePath()
+		{
+			StartGame();
+			Yodo1U3dPayment.SetProducts(new List<Yodo1U3dProductData> {
+				new Yodo1U3dProductData { ProductId = "sku-gems-small", Price = "4.99", Currency = "USD", PriceDisplay = "$4.99" }
+			});
+			Yodo1U3dPayment.requestProductsData();
+			Assert.Equal("$4.99", Config.Shared.GetInAppPurchaseSkuById("sku-gems-small").GetPriceStr());
+
+			Session.Instance.StartCoroutine(WolfIAP.StartPurchaseTask(Config.Shared.GetInAppPurchaseBundleById("bundle-gems-small"), null, null, "shop"));
+			RunUntil(() => log.Exists(l => l.Contains("OnPurchaseFailedEvent")));
+
+			Assert.Contains(log, l => l.Contains("Yodo1 pay sku-gems-small: unpaid"));
+			Assert.Null(WolfIAP.transitionLock);
+		}
+
+		[Fact]
+		public void LostOrdersAreCheckedWithTheServerAfterSync()
+		{
+			Yodo1U3dPayment.SetLossOrders(new List<Yodo1U3dProductData> { new Yodo1U3dProductData { ProductId = "sku-gems-large", OrderId = "order-1" } });
+			StartGame();
+			Assert.Contains(log, l => l.Contains("Check Order Dropping"));
+		}
+
+		[Fact]
+		public void APromoCodeIsRedeemedThroughTheServer()
+		{
+			StartGame();
+			RespRedeemPromoCode.RedeemPromoCodeResult? result = null;
+			new PromoCode.PromoCodes().Redeem("WELCOME", r => result = r);
+			RunUntil(() => result.HasValue);
+		}
+
+		[Fact]
+		public void ADeepLinkRedeemsItsPromoCode()
+		{
+			List<string> redeemed = new List<string>();
+			PromoCode.DeepLinking deepLinking = new PromoCode.DeepLinking();
+			deepLinking.Init(new RecordingPromoCodes(redeemed));
+			deepLinking.RedeemPromoCode(new Dictionary<string, string> { { "promoCode", "FRIEND" }, { "source", "link" } });
+			deepLinking.RedeemPromoCode(new Dictionary<string, string> { { "source", "link" } });
+			Assert.Equal(new[] { "FRIEND" }, redeemed);
+		}
+
+		[Fact]
+		public void APlayerWhoSaidYesRegistersThisDeviceForPush()
+		{
+			StartGame();
+			Assert.False(PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice());
+			Session.Instance.Profile.ConfirmPushNotification();
+			PushNotificationUtils.RegisterForRemoteNotification();
+			RunUntil(() => PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice());
+		}
+
+		[Fact]
+		public void TheFingerprintGoesOutOnceTheAdvertisingIdArrives()
+		{
+			StartGame();
+			UserFingerPrintingUtils.SendFingerPrint();
+			Assert.Contains(log, l => l.Contains("Couldn't get the AndroidJNI interface for Android-Identity"));
+			AndroidIdentity.GetInstance().gameObject.BroadcastMessage("RecieveAdvertisingId", "ad-id-1", SendMessageOptions.RequireReceiver);
+			Assert.Equal("ad-id-1", UserFingerPrintingUtils.GetAdvertisingId());
+			Assert.Contains(log, l => l.Contains("User Fingerprint") && l.Contains("ad-id-1"));
+		}
+
+		[Fact]
+		public void ARemoteLogReachesTheLogServiceOnThisMachine()
+		{
+			StartGame();
+			Assert.Equal("127.0.0.1", LogstashLogger.Instance.ServerHostname);
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				LogstashLogger.Instance.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+				Task<string> received = Task.Run(() => {
+					using (TcpClient client = listener.AcceptTcpClient())
+					using (StreamReader reader = new StreamReader(client.GetStream()))
+					{
+						string line;
+						while ((line = reader.ReadLine()) != null && !line.Contains("purchase check"))
+						{
+						}
+						return line;
+					}
+				});
+				LogstashLogger.Instance.ReportLog("purchase check", new Dictionary<string, string> { { "errorCode", "97" } });
+				RunUntil(() => received.IsCompleted);
+				Assert.NotNull(received.Result);
+				Assert.Contains("errorCode", received.Result);
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void ThePrivacyButtonOpensThePolicyPage()
+		{
+			StartGame();
+			PrivacyPolicy.PrivacyPolicyButtonClicked();
+			Assert.Contains(log, l => l.StartsWith("OpenURL: http"));
+		}
+
+		[Fact]
+		public void TheHomeWorldsLoadIsTimed()
+		{
+			StartGame();
+			Assert.Contains(log, l => l.Contains("Load time") && l.Contains("world-"));
+		}
+
+		[Fact]
+		public void TheDebugConsoleStarts()
+		{
+			StartGame();
+			WolfLogging.StartConsole();
+			Assert.NotNull(JBConsole.instance);
+		}
+
+		private void StartGame()
+		{
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+		}
+
+		private class RecordingPromoCodes : PromoCode.IPromoCodes
+		{
+			private readonly List<string> redeemed;
+
+			public RecordingPromoCodes(List<string> redeemed)
+			{
+				this.redeemed = redeemed;
+			}
+
+			public void Redeem(string promoCode, Action<RespRedeemPromoCode.RedeemPromoCodeResult> callback)
+			{
+				redeemed.Add(promoCode);
+				callback(RespRedeemPromoCode.RedeemPromoCodeResult.Ok);
+			}
+		}
+
+		private void OnLog(string condition, string stackTrace, LogType type)
+		{
+			lock (log)
+			{
+				log.Add(condition);
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds; the network's replies come in on its own thread.
+		/// </summary>
+		private void RunUntil(Func<bool> condition)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
