@@ -40,6 +40,10 @@ public partial class App
 		LogstashLogger.Instance.ServerHostname = AppConfig.Selected().logHost;
 		LogstashLogger.Instance.ServerPort = AppConfig.Selected().logPort;
 		WolfLogging.Init();
+		if (DeviceSettings.ShowPerformance)
+		{
+			PerformanceMonitor.Toggle();
+		}
 		Yodo1U3dSDK.setProductsDataDelegate(WolfIAP.OnQueryYodo1SucceededEvent);
 		Yodo1U3dSDK.setPurchaseDelegate((paid, errorCode, errorMessage, product) => {
 			if (paid)

@@ -14,6 +14,7 @@ public class DebugConsoleMenus
 		AddSwitch(menu, "Debug/Skip requirements", "debug-skip-reqs");
 		AddSwitch(menu, "Debug/Debug troops", "debug-troops");
 		AddSwitch(menu, "Debug/Show performance", "debug-show-performance");
+		menu.Add("Debug/Troop animations", () => TroopBattleAnimationTester.Create());
 		menu.Add("App/Save settings", PlayerPrefs.Save);
 		menu.Add("App/Quit", Application.Quit);
 	}
