@@ -64,6 +64,20 @@ public class Session : MonoBehaviour
 
 	public ClientContexts Context { get; private set; }
 
+	public SpeechBubbles SpeechBubbles { get; private set; }
+
+	public SessionPrompts Prompts { get; private set; }
+
+	public SessionActions Actions { get; private set; }
+
+	/// <summary>
+	/// The player's quests.
+	/// </summary>
+	public UserQuests Quests
+	{
+		get { return Profile != null ? Profile.Quests : null; }
+	}
+
 	/// <summary>
 	/// The player's contests (war, tournaments, elite mode).
 	/// </summary>
@@ -126,10 +140,13 @@ public class Session : MonoBehaviour
 		Queues = Manage(new SessionCallbackQueues());
 		Reminders = Manage(new Reminders());
 		Context = Manage(new ClientContexts());
+		Prompts = Manage(new SessionPrompts());
+		Actions = Manage(new SessionActions());
 		Scenes = gameObject.AddComponent<SceneTransitions>();
 		Notifications = new NotificationsManager();
 		Alliances = new Alliances();
 		Chat = new ChatsManager();
+		SpeechBubbles = new SpeechBubbles();
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged

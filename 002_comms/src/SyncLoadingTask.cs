@@ -1,3 +1,4 @@
+using com.torvinex.wolf.push;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,9 +161,9 @@ public class SyncLoadingTask : LoadingTask
 
 			// Prompts when the profile records a confirmed push registration that this device does
 			// not remember.
-			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
+			if (profile.LastTimeWeAskedUserConfirmedPushRegistration() && !com.torvinex.wolf.push.PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice()) {
 				session.Queues.QueueCanvas(hud => {
-					PushNotificationUtils.NewDeviceAskForPushNotification();
+					com.torvinex.wolf.push.PushNotificationUtils.NewDeviceAskForPushNotification();
 				}, null, SessionCallbackQueues.CanvasPriority.Standard);
 			}
 			
