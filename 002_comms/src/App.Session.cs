@@ -28,6 +28,13 @@ public partial class App
 	private PromoCode.Attribution attribution;
 
 	/// <summary>
+	/// The ApeLink host; the debug console's menu joins it once the console has started.
+	/// </summary>
+	public com.torvinex.apelink.ApeLink ApeLink { get; private set; }
+
+	private bool apeLinkHasConsole;
+
+	/// <summary>
 	/// The last session whose sign-in and sync were followed up (attribution, deep links, the
 	/// device's fingerprint).
 	/// </summary>
@@ -60,14 +67,20 @@ public partial class App
 		Session session = Session.Create();
 		attribution = new PromoCode.Attribution();
 		attribution.Init(new PromoCode.PromoCodes(), gameObject, session);
+		ApeLink = new com.torvinex.apelink.ApeLink();
 	}
 
 	/// <summary>
 	/// Once a session has signed in and synced, attribution rewards and deep links are checked and
-	/// the device's fingerprint is sent.
+	/// the device's fingerprint is sent. The debug console, once started, joins ApeLink.
 	/// </summary>
 	private void Update()
 	{
+		if (!apeLinkHasConsole && JBConsole.instance)
+		{
+			apeLinkHasConsole = true;
+			ApeLink.RegisterModule(new com.torvinex.apelink.ApeLinkJBConsoleModule());
+		}
 		if (Session.Exists && Session.Instance.CommsLoginFinished && followedUpSession != Session.Instance)
 		{
 			followedUpSession = Session.Instance;

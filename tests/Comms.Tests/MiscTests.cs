@@ -164,11 +164,22 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheDebugConsoleStarts()
+		public void TheDebugConsolesMenuRunsThroughApeLink()
 		{
 			StartGame();
 			WolfLogging.StartConsole();
-			Assert.NotNull(JBConsole.instance);
+			PlayerLoop.RunFrame();
+			Assert.Contains(App.Instance.ApeLink.GetViews(), v => v.id == "JBConsole/Debug/Troop_animations");
+			Assert.True(App.Instance.ApeLink.RunCommand("JBConsole/Debug/Troop_animations", null, null));
+			Assert.NotNull(App.Instance.GetComponent<TroopBattleAnimationTester>());
+		}
+
+		[Fact]
+		public void ThePerformanceOverlayTogglesOnAndOff()
+		{
+			Assert.True(PerformanceMonitor.Toggle());
+			PlayerLoop.RunFrame();
+			Assert.False(PerformanceMonitor.Toggle());
 		}
 
 		private void StartGame()
