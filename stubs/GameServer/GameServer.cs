@@ -65,6 +65,15 @@ namespace gameserver
 		}
 
 		/// <summary>
+		/// The battles the clients saved (PvP and campaign), in the order saved. Lock on Players
+		/// while reading them.
+		/// </summary>
+		public List<com.torvinex.wolf.model.BattleResultTO> SavedBattles()
+		{
+			return gameService.Battles.Saved();
+		}
+
+		/// <summary>
 		/// When set, a login without this access code is refused (AUTH_CODE_REQUIRED).
 		/// </summary>
 		public string RequiredAccessCode
