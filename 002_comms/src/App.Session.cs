@@ -28,6 +28,13 @@ public partial class App
 	private PromoCode.Attribution attribution;
 
 	/// <summary>
+	/// The ApeLink host; the debug console's menu joins it once the console has started.
+	/// </summary>
+	public com.torvinex.apelink.ApeLink ApeLink { get; private set; }
+
+	private bool apeLinkHasConsole;
+
+	/// <summary>
 	/// The last session whose sign-in and sync were followed up (attribution, deep links, the
 	/// device's fingerprint).
 	/// </summary>
@@ -40,6 +47,10 @@ public partial class App
 		LogstashLogger.Instance.ServerHostname = AppConfig.Selected().logHost;
 		LogstashLogger.Instance.ServerPort = AppConfig.Selected().logPort;
 		WolfLogging.Init();
+		if (DeviceSettings.ShowPerformance)
+		{
+			PerformanceMonitor.Toggle();
+		}
 		Yodo1U3dSDK.setProductsDataDelegate(WolfIAP.OnQueryYodo1SucceededEvent);
 		Yodo1U3dSDK.setPurchaseDelegate((paid, errorCode, errorMessage, product) => {
 			if (paid)
@@ -56,14 +67,20 @@ public partial class App
 		Session session = Session.Create();
 		attribution = new PromoCode.Attribution();
 		attribution.Init(new PromoCode.PromoCodes(), gameObject, session);
+		ApeLink = new com.torvinex.apelink.ApeLink();
 	}
 
 	/// <summary>
 	/// Once a session has signed in and synced, attribution rewards and deep links are checked and
-	/// the device's fingerprint is sent.
+	/// the device's fingerprint is sent. The debug console, once started, joins ApeLink.
 	/// </summary>
 	private void Update()
 	{
+		if (!apeLinkHasConsole && JBConsole.instance)
+		{
+			apeLinkHasConsole = true;
+			ApeLink.RegisterModule(new com.torvinex.apelink.ApeLinkJBConsoleModule());
+		}
 		if (Session.Exists && Session.Instance.CommsLoginFinished && followedUpSession != Session.Instance)
 		{
 			followedUpSession = Session.Instance;
