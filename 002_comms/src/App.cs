@@ -111,10 +111,10 @@ public partial class App : MonoBehaviour
 
 	private static void InitConfigs()
 	{
-		Config.GameHandle = new ConfigHandle<com.torvinex.wolf.config.GameConfig>(Config.Root);
+		Config.GameHandle = new GameConfigHandle(Config.Root);
 		Config.LangHandle = new LangConfigHandle(Config.Root);
 		Config.NewsHandle = new NewsConfigHandle(Config.Root);
-		Config.LiveHandle = new ConfigHandle<com.torvinex.wolf.liveconfig.LiveConfig>(Config.Root);
+		Config.LiveHandle = new LiveConfigHandle(Config.Root);
 		Logger.InfoCh(LogChannels.Config, "Configs: game " + Config.GameHandle.VersionForServer + ", lang " + Config.LangHandle.VersionForServer + ", news " + Config.NewsHandle.VersionForServer + ", live " + Config.LiveHandle.VersionForServer);
 	}
 }

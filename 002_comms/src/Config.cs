@@ -15,13 +15,13 @@ public static class Config
 	/// </summary>
 	public static RakshaRoot Root = new RakshaRoot();
 
-	public static ConfigHandle<GameConfig> GameHandle;
+	public static GameConfigHandle GameHandle;
 
 	public static LangConfigHandle LangHandle;
 
 	public static NewsConfigHandle NewsHandle;
 
-	public static ConfigHandle<LiveConfig> LiveHandle;
+	public static LiveConfigHandle LiveHandle;
 
 	public static GameConfig Shared
 	{

@@ -117,7 +117,9 @@ public static class ErrorCodes
 	public const int IAPWarning = 90;
 	public const int IAPInfo = 91;
 	/// <summary>
-	/// New codes should continue from 93.
+	/// New codes should continue from 95.
 	/// </summary>
 	public const int UrlSprite = 92;
+	public const int TimelineHasTooManySteps = 93;
+	public const int TimelineIdInvalid = 94;
 }

@@ -31,6 +31,11 @@ public static class FactionUtils
 		return found == null ? null : found.sprite;
 	}
 
+	public static CanvasSceneBundle Resolve(this CanvasSceneBundle[] bundles, FactionConfig faction)
+	{
+		return Find(bundles, faction, b => b.faction_id);
+	}
+
 	/// <summary>
 	/// The chest's overrides for the player's faction; null when it has none.
 	/// </summary>

@@ -10,9 +10,12 @@ public class PlayerCampaignGroup
 
 	public readonly List<PlayerCampaignNode> Nodes = new List<PlayerCampaignNode>();
 
-	public PlayerCampaignGroup(CampaignGroup groupTemplate)
+	private readonly UserCampaign campaign;
+
+	public PlayerCampaignGroup(CampaignGroup groupTemplate, UserCampaign campaign)
 	{
 		GroupTemplate = groupTemplate;
+		this.campaign = campaign;
 		foreach (CampaignNode node in groupTemplate.nodes)
 		{
 			if (node != null)
@@ -29,5 +32,27 @@ public class PlayerCampaignGroup
 	{
 		PlayerCampaignNode node = Nodes.Find(n => !n.Completed);
 		return node ?? (Nodes.Count > 0 ? Nodes[Nodes.Count - 1] : null);
+	}
+
+	public int GetCompletedCount()
+	{
+		return Nodes.FindAll(n => n.Completed).Count;
+	}
+
+	/// <summary>
+	/// The best count of this group and the player's groups of its equivalent campaigns.
+	/// </summary>
+	public int GetCompletedCountIncludingEquivalent()
+	{
+		int max = GetCompletedCount();
+		foreach (CampaignGroup equivalent in GroupTemplate.equivalentCampaigns)
+		{
+			PlayerCampaignGroup group = campaign == null ? null : campaign.FindGroup(equivalent, false);
+			if (group != null)
+			{
+				max = System.Math.Max(max, group.GetCompletedCount());
+			}
+		}
+		return max;
 	}
 }

@@ -125,13 +125,17 @@ public class ResourceLoader : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the scaling sprite's image into the widget, keeping its bounds in view.
+	/// Puts the scaling sprite's image into the widget, keeping its bounds in view in a scaling widget.
 	/// </summary>
-	public void LoadInto(UIScalingSprite sprite, ScalingSprite scalingSprite, bool makePixelPerfect = false, Action onLoaded = null)
+	public void LoadInto(UISprite sprite, ScalingSprite scalingSprite, bool makePixelPerfect = false, Action onLoaded = null)
 	{
-		if (scalingSprite != null)
+		if (scalingSprite != null && sprite is UIScalingSprite)
 		{
-			LoadUrlOrAssetIntoWithBounds(sprite, null, scalingSprite.sprite_id, scalingSprite.bounds, makePixelPerfect, onLoaded);
+			LoadUrlOrAssetIntoWithBounds((UIScalingSprite)sprite, null, scalingSprite.sprite_id, scalingSprite.bounds, makePixelPerfect, onLoaded);
+		}
+		else if (scalingSprite != null)
+		{
+			LoadSpriteInto(sprite, scalingSprite.sprite_id, makePixelPerfect, onLoaded);
 		}
 	}
 

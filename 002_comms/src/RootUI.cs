@@ -98,12 +98,12 @@ public class RootUI : SARootUI
 		return !instance.TouchControlsEnabled || IsTouchHittingUI() || (includeDialogs && instance.HasBlockingDialog());
 	}
 
-	public static GameObject AddPrefab(GameObject prefab)
+	public static GameObject AddPrefab(Object prefab)
 	{
-		return NGUITools.AddChild(Instance.gameObject, prefab);
+		return NGUITools.AddChild(Instance.gameObject, prefab as GameObject);
 	}
 
-	public static T AddPrefab<T>(GameObject prefab) where T : Component
+	public static T AddPrefab<T>(Object prefab) where T : Component
 	{
 		GameObject go = AddPrefab(prefab);
 		return go ? go.GetComponent<T>() : null;

@@ -53,6 +53,15 @@ public static class TileWorldUtils
 	/// more may be built and the highest level of it the new castle level allows, for each path
 	/// where either grew.
 	/// </summary>
+	/// <summary>
+	/// What the profile's next castle level unlocks, the given number of levels on from its own.
+	/// </summary>
+	public static List<BuildingCastleUnlock> FindBuildingsUnlocked(PlayerProfile profile, int levelsOn)
+	{
+		int from = profile.CastleLevel + levelsOn;
+		return FindBuildingsUnlocked(from, from + 1);
+	}
+
 	public static List<BuildingCastleUnlock> FindBuildingsUnlocked(int fromCastleLevel, int toCastleLevel)
 	{
 		List<BuildingCastleUnlock> unlocks = new List<BuildingCastleUnlock>();

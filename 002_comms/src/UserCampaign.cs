@@ -20,7 +20,7 @@ public class UserCampaign : PlayerComponent
 		PlayerCampaignGroup group;
 		if (!groups.TryGetValue(template.id, out group) && create)
 		{
-			group = new PlayerCampaignGroup(template);
+			group = new PlayerCampaignGroup(template, this);
 			groups[template.id] = group;
 		}
 		return group;

@@ -103,7 +103,7 @@ public class UserTimeline {
                 // example a repeatable timeline whose steps all have zero durations) cannot hang
                 // the frame.
                 if (++loopCount >= 1000) {
-                    Logger.ErrorCh("timeline", sar.Error.TimelineHasTooManySteps, "Timeline " +  Template.id + " contains infinite (>"+1000+") loop");
+                    Logger.ErrorCh("timeline", ErrorCodes.TimelineHasTooManySteps, "Timeline " +  Template.id + " contains infinite (>"+1000+") loop");
                     break;
                 }
             }            
@@ -318,7 +318,7 @@ public class UserTimelines: PlayerComponent {
 
     public UserTimeline GetTimelineById(string id) {
         if (!String.IsNullOrEmpty(id) && timelines.ContainsKey(id)) return timelines[id];
-        if (!String.IsNullOrEmpty(id)) Logger.ErrorCh("timeline", sar.Error.TimelineIdInvalid, "Time line with id " + id + " does not exist");
+        if (!String.IsNullOrEmpty(id)) Logger.ErrorCh("timeline", ErrorCodes.TimelineIdInvalid, "Time line with id " + id + " does not exist");
         return null;
     }
 

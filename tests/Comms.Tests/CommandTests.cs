@@ -139,7 +139,7 @@ namespace Comms.Tests
 		[Fact]
 		public void JoiningAnOpenAllianceIsApprovedAndClaimed()
 		{
-			Alliance open = Others("Pack");
+			gameserver.Alliance open = Others("Pack");
 
 			RequestJoinAllianceCommand.StartCoroutine(Session.Instance.Alliances.PopulateFromTO(open.Info));
 			Sent(r => r.requestMembership);
@@ -169,7 +169,7 @@ namespace Comms.Tests
 			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
 			RunUntil(() => Session.Instance.MyAlliance != null);
 			Player other = server.Players.Create(null);
-			Alliance mine = server.Alliances.Find(Session.Instance.MyAlliance.Id);
+			gameserver.Alliance mine = server.Alliances.Find(Session.Instance.MyAlliance.Id);
 			lock (server.Players)
 			{
 				mine.Members.Add(other.Clide);
@@ -363,12 +363,12 @@ namespace Comms.Tests
 		/// <summary>
 		/// An open alliance founded by another account.
 		/// </summary>
-		private Alliance Others(string name)
+		private gameserver.Alliance Others(string name)
 		{
 			Player founder = server.Players.Create(null);
 			lock (server.Players)
 			{
-				Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
+				gameserver.Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
 				alliance.Members.Add(founder.Clide);
 				alliance.Roles[founder.Clide] = "leader";
 				founder.State.alliance = alliance.Info;

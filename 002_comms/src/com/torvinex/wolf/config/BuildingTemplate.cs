@@ -33,6 +33,7 @@ namespace com.torvinex.wolf.config
 		public FactionPrefab[] factionPrefab = new FactionPrefab[0];
 		public bool walkableOnCanvas;
 		public int upgradeSecs;
+		public CombinerActivationTemplate combinerActivation;
 
 		private BuildingUpgradePath _buildingUpgradePath;
 
@@ -256,6 +257,11 @@ namespace com.torvinex.wolf.config
 					this.upgradeSecs = _input.ReadInt();
 					break;
 				}
+				// field: combinerActivation
+				case 42: {
+					this.combinerActivation = (CombinerActivationTemplate)_input.ReadObject(typeof(CombinerActivationTemplate));
+					break;
+				}
 				default: {
 					base.ReadKey(_key, _input);
 					break;
@@ -331,6 +337,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.upgradeSecs != 0) {
 				_output.Write(41, this.upgradeSecs);
+			}
+			if (this.combinerActivation != null) {
+				_output.Write(42, this.combinerActivation);
 			}
 		}
 	}

@@ -24,6 +24,7 @@ namespace com.torvinex.wolf.config
 		public string rankUpText = "";
 		public string unlockText = "";
 		public string numOfNumBotsUnlocked = "";
+		public EntityTemplateCommon entityCommon;
 
 		private FactionConfig _faction;
 
@@ -254,6 +255,11 @@ namespace com.torvinex.wolf.config
 					this.numOfNumBotsUnlocked = _input.ReadString();
 					break;
 				}
+				// field: entityCommon
+				case 18: {
+					this.entityCommon = (EntityTemplateCommon)_input.ReadObject(typeof(EntityTemplateCommon));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -308,6 +314,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (!string.IsNullOrEmpty(this.numOfNumBotsUnlocked)) {
 				_output.Write(17, this.numOfNumBotsUnlocked);
+			}
+			if (this.entityCommon != null) {
+				_output.Write(18, this.entityCommon);
 			}
 		}
 	}

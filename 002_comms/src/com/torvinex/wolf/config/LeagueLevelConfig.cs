@@ -10,6 +10,7 @@ namespace com.torvinex.wolf.config
 		public string id = "";
 		public string name = "";
 		public string icon_id = "";
+		public Resource battleCost;
 
 		private UnityAsset _icon;
 
@@ -45,6 +46,11 @@ namespace com.torvinex.wolf.config
 					this.icon_id = _input.ReadString();
 					break;
 				}
+				// field: battleCost
+				case 4: {
+					this.battleCost = (Resource)_input.ReadObject(typeof(Resource));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -63,6 +69,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (!string.IsNullOrEmpty(this.icon_id)) {
 				_output.Write(3, this.icon_id);
+			}
+			if (this.battleCost != null) {
+				_output.Write(4, this.battleCost);
 			}
 		}
 	}
