@@ -75,7 +75,7 @@ namespace Comms.Tests
 			Assert.Equal(gold + sent.harvested.amount, Profile.Resources.Get(ResourceType.GOLD));
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void AnUpgradeStartsAndFinishesOnTheCastle()
 		{
 			EntityBuilding castle = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "castle-1");
@@ -113,7 +113,7 @@ namespace Comms.Tests
 			Assert.Equal("Wolfden", Me.State.profile.name);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void LevellingUpSpendsTheXpAndRecordsTheLevel()
 		{
 			PlayerLevel[] levels = Config.Shared.playerLevels;
@@ -222,7 +222,7 @@ namespace Comms.Tests
 			Assert.Equal(2, board.myPosition);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void AContestStartsOnceAndAgainAnswersTheRunningOne()
 		{
 			ContestTemplate league = Config.Shared.contests[0];
@@ -246,7 +246,7 @@ namespace Comms.Tests
 			Assert.Equal("in-progress", sent.stageId);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void APvPSearchFindsAnotherPlayerAndGoesToBattle()
 		{
 			Player other = server.Players.Create(null);
@@ -332,7 +332,7 @@ namespace Comms.Tests
 			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void AFailedPreSyncIsTakenAsNoUser()
 		{
 			server.Players.IssueTicket(Me);

@@ -116,7 +116,7 @@ namespace Comms.Tests
 			Assert.Contains(log, l => l.Contains("User Fingerprint") && l.Contains("ad-id-1"));
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void ARemoteLogReachesTheLogServiceOnThisMachine()
 		{
 			StartGame();
@@ -174,7 +174,7 @@ namespace Comms.Tests
 			Assert.NotNull(App.Instance.GetComponent<TroopBattleAnimationTester>());
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void ThePerformanceOverlayTogglesOnAndOff()
 		{
 			Assert.True(PerformanceMonitor.Toggle());

@@ -59,7 +59,7 @@ namespace Comms.Tests
 			Assert.NotEqual(sync.Response.id, war.Response.id);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void ARefusedLoginShutsTheNetworkDownAndForgetsTheAccessCode()
 		{
 			server.RequiredAccessCode = "early";

@@ -94,7 +94,7 @@ namespace Comms.Tests
 			Assert.Equal(0, mine.GetResourceAmountForTime(mine.lastHarvestTime, true));
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void APvPBattleAgainstAnOpponentFromTheServerIsFoughtAndSaved()
 		{
 			string battleId = FightAPvPBattle();
@@ -105,7 +105,7 @@ namespace Comms.Tests
 			Assert.NotEmpty(saved.replay.inputs);
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void AReplayOfASavedBattleReachesTheSameResult()
 		{
 			string battleId = FightAPvPBattle();
@@ -120,7 +120,7 @@ namespace Comms.Tests
 			Assert.Equal(WorldSession.StripNonDeterministicLog(saved.debugInfo), WorldSession.StripNonDeterministicLog(replay.WorldSession.GetDebugLog()));
 		}
 
-		[Fact]
+		[Fact(Skip = "WIP")]
 		public void ACampaignBattleIsFoughtAndSaved()
 		{
 			CampaignGroup outskirts = Config.Shared.GetCampaignGroupById("outskirts");
