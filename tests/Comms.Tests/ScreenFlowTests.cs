@@ -1,0 +1,108 @@
+using System.Linq;
+using comms;
+using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using gameserver;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// Screens that lead one to the next, each from its own opener and buttons: finding and joining
+	/// an alliance, the battle history and its replays, the squad chosen before a battle, and the
+	/// screen after it.
+	/// </summary>
+	[Collection("game")]
+	public class ScreenFlowTests : ScreenTestBase
+	{
+		[Fact]
+		public void AnAllianceFoundBySearchIsJoinedFromItsProfile()
+		{
+			gameserver.Alliance pack = Others("Pack");
+
+			Click(CanvasHud.Instance, "Alliance");
+			Click(Current<JoinAllianceDialog>(), "Frame/Join");
+			FindAllianceDialog find = Current<FindAllianceDialog>();
+			Click(find, "Frame/Tabs/Search");
+			Find(find, "Frame/Pages/Search/Input").GetComponent<UIInput>().Insert("Pa");
+			Click(find, "Frame/Pages/Search/Search");
+			GameObject results = Find(find, "Frame/Pages/Search/Table");
+			RunUntil(() => results.GetComponentsInChildren<AllianceRecommendedItem>().Any());
+			AllianceRecommendedItem row = results.GetComponentsInChildren<AllianceRecommendedItem>().Single();
+			Assert.Equal("Pack", row.NameLabel.text);
+
+			Click(row.gameObject);
+			AllianceProfileDialog profile = Current<AllianceProfileDialog>();
+			Assert.Equal("Pack", Label(profile, "Frame/Title"));
+			Click(profile, "Frame/Pages/Info/Join");
+			BasicDialog confirm = Current<BasicDialog>();
+			Click(confirm.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == "Yes").gameObject);
+
+			Assert.Equal(pack.Info.id, Sent(r => r.requestMembership).allianceId);
+			RunUntil(() => Profile.MembershipRequest != null);
+			Assert.Equal(pack.Info.id, Profile.MembershipRequest.allianceId);
+		}
+
+		[Fact]
+		public void TheBattleHistoryShowsADefenceAndReplaysIt()
+		{
+			Player raider = server.Players.Create(null);
+			BattleResultTO defence = new BattleResultTO
+			{
+				battleId = "battle-1",
+				type = BattleType.PVP,
+				attackerClide = raider.Clide,
+				attackerName = "Raider",
+				defenderClide = Profile.Clide,
+				attackerWon = true,
+				destruction = 40,
+				timestamp = (ulong)ServerTime.Instance.GetCurrentTimeLong(),
+				replay = new BattleReplayTO
+				{
+					configVersion = Config.WorldConfig.battleConfigVersion,
+					engineVersion = 16,
+					inputs = new[] { new PlayerInputTO { type = PlayerInputTO.Type.TRACK_CAMERA, tickNumber = 1, camera = new PlayerInputCameraTO() } }
+				}
+			};
+			lock (server.Players)
+			{
+				server.Battles.Save(defence, Me.State);
+				server.Players.Notify(Me, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = defence });
+			}
+			WolfServiceResult poll = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
+			RunUntil(() => Profile.Records.RecentDefences.Count == 1);
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/BattleHistory");
+			BattleLogDialog history = Current<BattleLogDialog>();
+			Assert.False(Find(history, "Frame/List").activeSelf);
+			Click(history, "Frame/Tabs/Defences");
+			Assert.Single(history.GetComponentsInChildren<BattleLogItem>());
+			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
+
+			Click(history, "Frame/List/Detail/Replay");
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup);
+			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
+		}
+
+		/// <summary>
+		/// An open alliance founded by another account.
+		/// </summary>
+		private gameserver.Alliance Others(string name)
+		{
+			Player founder = server.Players.Create(null);
+			lock (server.Players)
+			{
+				gameserver.Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
+				alliance.Members.Add(founder.Clide);
+				alliance.Roles[founder.Clide] = "leader";
+				founder.State.alliance = alliance.Info;
+				alliance.Info.memberCount = 1;
+				return alliance;
+			}
+		}
+	}
+}
