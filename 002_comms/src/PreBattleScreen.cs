@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The screen before a battle: who is attacked (once the battle is known), shown at least for
-/// MinimumDisplayTime unless the player taps past it; FadeOut takes it away and it is Finished.
+/// MinimumDisplayTime unless the player taps past it; it is Finished once shown, and FadeOut takes
+/// it away.
 /// </summary>
 public class PreBattleScreen : MonoBehaviour
 {
@@ -40,6 +41,11 @@ public class PreBattleScreen : MonoBehaviour
 			PopulateUtil.Activate(screen.DefenderLabel, setup.Defender == null ? null : setup.Defender.Name);
 		}
 		return screen;
+	}
+
+	void Start()
+	{
+		Finished = true;
 	}
 
 	void OnClick()

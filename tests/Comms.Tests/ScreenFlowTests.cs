@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -86,6 +87,59 @@ namespace Comms.Tests
 			Click(history, "Frame/List/Detail/Replay");
 			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup);
 			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
+		}
+
+		[Fact]
+		public void TheSquadChosenBeforeAPvPBattleIsLaunchedIntoIt()
+		{
+			Player other = server.Players.Create(null);
+
+			BattleSetupTroopSelector selector = OpenSquadSelection();
+			ShuttleTroopSlot[] slots = selector.GetComponentsInChildren<ShuttleTroopSlot>();
+			Assert.Equal(3, slots.Length);
+			Assert.Equal("trooper-1", slots[0].TroopTemplate.id);
+			Assert.Equal("Squad Shuttle", Label(selector, "Frame/Shuttle/Name"));
+
+			Click(selector, "Frame/Footer/Launch");
+			Assert.True(selector.Confirmed);
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
+			Assert.Equal(BattleType.PVP, Sent(r => r.findPlayerToAttack).battleType);
+			Assert.Equal(other.Clide, TileWorld.Primary.Setup.Defender.Clide);
+		}
+
+		[Fact]
+		public void TheResultScreenAfterARetreatGoesHome()
+		{
+			server.Players.Create(null);
+			Click(OpenSquadSelection(), "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
+			BattleDirector director = TileWorld.Primary.FindComponent<BattleDirector>();
+
+			director.Retreat();
+			RunUntil(() => director.Stage == BattleDirectorStage.Finished);
+			TileWorld.Primary.WorldSession.ShowPostBattleScreen();
+			RunFrames(2);
+			PostBattleScreen screen = Current<PostBattleScreen>();
+			Assert.Equal(Lang.Tran("battle-rewards-lost", "Rewards"), Label(screen, "Frame/Rewards/Title"));
+			Assert.False(Find(screen, "Frame/Restart").activeSelf);
+
+			Click(screen, "Frame/Home");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+			Assert.True(Sent(r => r.reqSaveBattle).battleResult.attackerClide == Profile.Clide);
+		}
+
+		/// <summary>
+		/// The squad screen a PvP search opens first, once it has set up its slots. The game's clock
+		/// starts again with each test, so the time of another test's search is forgotten first.
+		/// </summary>
+		private BattleSetupTroopSelector OpenSquadSelection()
+		{
+			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+			FindPlayerToAttackPvPCommand.StartCoroutine();
+			RunFrames(2);
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			return selector;
 		}
 
 		/// <summary>
