@@ -8,7 +8,7 @@ using com.torvinex.wolf.model;
 /// Game events for analytics. No analytics service is connected: events are logged on the
 /// analytics channel and the latest are kept in memory.
 /// </summary>
-public static partial class Analytics
+public static class Analytics
 {
 	private const int KeptEvents = 200;
 
@@ -103,5 +103,37 @@ public static partial class Analytics
 	public static void ReportTroopsAvailable(List<TroopTemplate> troops)
 	{
 		TrackEvent("troops.available", "troops", string.Join(",", troops.Select(t => t.id).ToArray()));
+	}
+
+	/// <summary>
+	/// The group of in-game item a requirement is about: building, troop, or another kind of entity.
+	/// </summary>
+	public static string GetIGGroup(RequirementContext context)
+	{
+		if (context == null || context.Target == null)
+		{
+			return "other";
+		}
+		if (context.Target is BuildingTemplate)
+		{
+			return "building";
+		}
+		if (context.Target is TroopTemplate)
+		{
+			return "troop";
+		}
+		return context.Target.GetType().Name;
+	}
+
+	/// <summary>
+	/// The points event running while the battle is fought, if any.
+	/// </summary>
+	public static void AddPointsEventParameters(Dictionary<string, string> parameters, PVPWorldSetup setup)
+	{
+		PointsEvent pointsEvent = Config.LiveHandle != null ? Config.LiveHandle.GetCurrentRunningPointsEvent() : null;
+		if (setup != null && pointsEvent != null)
+		{
+			parameters["points_event"] = pointsEvent.id;
+		}
 	}
 }

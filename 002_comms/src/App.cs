@@ -1,18 +1,21 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The start object: lives for the whole run. EnsureInit sets up the configs, logging, in-app
-/// purchases and the session (App.Session.cs); when the start scene starts it, the session loads
+/// purchases and the session; when the start scene starts it, the session loads
 /// into the game. Errors raised anywhere in the game go through Errors; Restart begins a new
 /// session.
 /// </summary>
-public partial class App : MonoBehaviour
+public class App : MonoBehaviour
 {
 	/// <summary>
 	/// Errors raised by the game: critical ones (Throw) stop play until the player restarts;
 	/// non-critical ones (ThrowNonCritical) tell the player and let play go on.
 	/// </summary>
-	public partial class ErrorHandler
+	public class ErrorHandler
 	{
 		private ErrorIncident shown;
 
@@ -43,7 +46,20 @@ public partial class App : MonoBehaviour
 			ShowNonCritical(message, buttonText);
 		}
 
-		partial void ShowNonCritical(string message, string buttonText);
+		/// <summary>
+		/// With a button, the player reloads the game; without, the dialog's own OK closes it.
+		/// </summary>
+		private void ShowNonCritical(string message, string buttonText)
+		{
+			if (buttonText == null)
+			{
+				BasicDialog.Show(message);
+			}
+			else
+			{
+				BasicDialog.Show(message, new Dictionary<string, Action> { { buttonText, () => Instance.RestartWithTransition() } });
+			}
+		}
 	}
 
 	private const string AppVersion = "1.0.0.20";
@@ -55,6 +71,23 @@ public partial class App : MonoBehaviour
 	public ErrorHandler Errors { get; private set; }
 
 	private bool? appVersionChanged;
+
+	private const string LocalEnvironment = "local";
+
+	private PromoCode.Attribution attribution;
+
+	/// <summary>
+	/// The ApeLink host; the debug console's menu joins it once the console has started.
+	/// </summary>
+	public com.torvinex.apelink.ApeLink ApeLink { get; private set; }
+
+	private bool apeLinkHasConsole;
+
+	/// <summary>
+	/// The last session whose sign-in and sync were followed up (attribution, deep links, the
+	/// device's fingerprint).
+	/// </summary>
+	private Session followedUpSession;
 
 	public static void EnsureInit()
 	{
@@ -79,12 +112,6 @@ public partial class App : MonoBehaviour
 		InitConfigs();
 		InitSession();
 	}
-
-	/// <summary>
-	/// Logging, in-app purchases and the session, once the configs are there (the remote log
-	/// output reads them).
-	/// </summary>
-	partial void InitSession();
 
 	private void OnDestroy()
 	{
@@ -116,5 +143,102 @@ public partial class App : MonoBehaviour
 		Config.NewsHandle = new NewsConfigHandle(Config.Root);
 		Config.LiveHandle = new LiveConfigHandle(Config.Root);
 		Logger.InfoCh(LogChannels.Config, "Configs: game " + Config.GameHandle.VersionForServer + ", lang " + Config.LangHandle.VersionForServer + ", news " + Config.NewsHandle.VersionForServer + ", live " + Config.LiveHandle.VersionForServer);
+	}
+
+	/// <summary>
+	/// Logging, in-app purchases and the session, once the configs are there (the remote log
+	/// output reads them).
+	/// </summary>
+	private void InitSession()
+	{
+		// A local environment has no remote log service: its error reports stay on the device.
+		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
+		LogstashLogger.Instance.ServerHostname = AppConfig.Selected().logHost;
+		LogstashLogger.Instance.ServerPort = AppConfig.Selected().logPort;
+		WolfLogging.Init();
+		if (DeviceSettings.ShowPerformance)
+		{
+			PerformanceMonitor.Toggle();
+		}
+		Yodo1U3dSDK.setProductsDataDelegate(WolfIAP.OnQueryYodo1SucceededEvent);
+		Yodo1U3dSDK.setPurchaseDelegate((paid, errorCode, errorMessage, product) => {
+			if (paid)
+			{
+				WolfIAP.OnPurchaseSucceededEvent(product);
+			}
+			else
+			{
+				WolfIAP.OnPurchaseFailedEvent(errorCode, errorMessage);
+			}
+		});
+		WolfIAP.Initialise();
+		com.torvinex.wolf.push.PushNotificationUtils.Instance = new com.torvinex.wolf.push.IosPushNotification();
+		Session session = Session.Create();
+		attribution = new PromoCode.Attribution();
+		attribution.Init(new PromoCode.PromoCodes(), gameObject, session);
+		ApeLink = new com.torvinex.apelink.ApeLink();
+	}
+
+	/// <summary>
+	/// Once a session has signed in and synced, attribution rewards and deep links are checked and
+	/// the device's fingerprint is sent. The debug console, once started, joins ApeLink.
+	/// </summary>
+	private void Update()
+	{
+		if (!apeLinkHasConsole && JBConsole.instance)
+		{
+			apeLinkHasConsole = true;
+			ApeLink.RegisterModule(new com.torvinex.apelink.ApeLinkJBConsoleModule());
+		}
+		if (Session.Exists && Session.Instance.CommsLoginFinished && followedUpSession != Session.Instance)
+		{
+			followedUpSession = Session.Instance;
+			attribution.UpdateAndRewardAttributionIfAvailable();
+			WolfSocial.DeepLinkingCheck();
+			UserFingerPrintingUtils.SendFingerPrint();
+		}
+	}
+
+	/// <summary>
+	/// The start scene's start: a session nothing has started yet loads into the game.
+	/// </summary>
+	private void Start()
+	{
+		if (Session.Exists && !Session.Instance.Started)
+		{
+			Session.Instance.StartPlaying();
+		}
+	}
+
+	/// <summary>
+	/// Ends the session and begins a new one that loads into the game again; the transition, if
+	/// given, stays up until the new session's loading takes over.
+	/// </summary>
+	public void Restart(Transition.Lock transition = null)
+	{
+		Logger.InfoCh(LogChannels.Loading, "Restarting");
+		Errors = new ErrorHandler();
+		StartCoroutine(RestartTask(transition));
+	}
+
+	public void RestartWithTransition()
+	{
+		Restart(Transition.Show(TransitionType.Default));
+	}
+
+	private IEnumerator RestartTask(Transition.Lock transition)
+	{
+		if (Session.Exists)
+		{
+			Session.Instance.Destroy();
+		}
+		yield return null;
+		Config.LiveHandle.Reset();
+		Session.Create().StartPlaying();
+		yield return null;
+		if (transition != null)
+		{
+			transition.Release();
+		}
 	}
 }

@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
+
 /// <summary>
 /// Something that went wrong, raised through App.Instance.Errors: a code (ErrorCodes,
 /// ErrorCategory), the text shown to the player (FriendlyMessage) and the text logged (Message).
 /// </summary>
-public partial class ErrorIncident
+public class ErrorIncident
 {
 	public readonly int Code;
 
@@ -61,10 +64,16 @@ public partial class ErrorIncident
 		ShowDialog();
 	}
 
-	partial void ShowDialog();
-
 	public override string ToString()
 	{
 		return "Error " + Code + ": " + Message;
+	}
+
+	private void ShowDialog()
+	{
+		BasicDialog dialog = BasicDialog.Show(FriendlyMessage, new Dictionary<string, Action> {
+			{ Lang.Tran("error-dialog-restart", "Restart"), () => App.Instance.RestartWithTransition() }
+		});
+		dialog.CloseOnClick = true;
 	}
 }

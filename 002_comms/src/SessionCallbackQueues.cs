@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Things to do later, when the player can take them in: the canvas queue runs its actions on
-/// the home world's HUD while it is shown (SessionCallbackQueues.Canvas.cs); the non-battle queue
+/// the home world's HUD while it is shown; the non-battle queue
 /// runs its actions one at a time (a dialog that does not block pops the next one); player XP
 /// actions (level-up dialogs) go first. Higher priority runs first; equal priorities run in the
 /// order queued.
 /// </summary>
-public partial class SessionCallbackQueues : ISessionManaged
+public class SessionCallbackQueues : ISessionManaged
 {
 	public enum CanvasPriority
 	{
@@ -77,10 +77,6 @@ public partial class SessionCallbackQueues : ISessionManaged
 		}
 	}
 
-	partial void PopCanvasQueue();
-
-	partial void ClearCanvasQueue();
-
 	public void Update()
 	{
 		PopCanvasQueue();
@@ -92,5 +88,55 @@ public partial class SessionCallbackQueues : ISessionManaged
 		nonBattle.Clear();
 		playerXP.Clear();
 		ClearCanvasQueue();
+	}
+
+	private class CanvasEntry
+	{
+		public Action<CanvasHud> action;
+		public string name;
+		public int priority;
+	}
+
+	private readonly List<CanvasEntry> canvas = new List<CanvasEntry>();
+
+	public void QueueCanvas(Action<CanvasHud> action, string name = null, CanvasPriority priority = CanvasPriority.Standard)
+	{
+		CanvasEntry entry = new CanvasEntry { action = action, name = name, priority = (int)priority };
+		int index = canvas.FindIndex(e => e.priority < entry.priority);
+		if (index < 0)
+		{
+			canvas.Add(entry);
+		}
+		else
+		{
+			canvas.Insert(index, entry);
+		}
+	}
+
+	/// <summary>
+	/// Runs the next canvas action while the home world's HUD is shown.
+	/// </summary>
+	private void PopCanvasQueue()
+	{
+		CanvasHud hud = CanvasHud.Instance;
+		if (canvas.Count == 0 || !hud || !hud.gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		CanvasEntry entry = canvas[0];
+		canvas.RemoveAt(0);
+		if (entry.name != null)
+		{
+			Logger.DebugCh(LogChannels.UI, "Running queued " + entry.name);
+		}
+		if (entry.action != null)
+		{
+			entry.action(hud);
+		}
+	}
+
+	private void ClearCanvasQueue()
+	{
+		canvas.Clear();
 	}
 }
