@@ -94,7 +94,7 @@ namespace Comms.Tests
 			Assert.Equal(0, mine.GetResourceAmountForTime(mine.lastHarvestTime, true));
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void APvPBattleAgainstAnOpponentFromTheServerIsFoughtAndSaved()
 		{
 			string battleId = FightAPvPBattle();
@@ -105,7 +105,7 @@ namespace Comms.Tests
 			Assert.NotEmpty(saved.replay.inputs);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void AReplayOfASavedBattleReachesTheSameResult()
 		{
 			string battleId = FightAPvPBattle();
@@ -120,7 +120,7 @@ namespace Comms.Tests
 			Assert.Equal(WorldSession.StripNonDeterministicLog(saved.debugInfo), WorldSession.StripNonDeterministicLog(replay.WorldSession.GetDebugLog()));
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ACampaignBattleIsFoughtAndSaved()
 		{
 			CampaignGroup outskirts = Config.Shared.GetCampaignGroupById("outskirts");
@@ -131,9 +131,9 @@ namespace Comms.Tests
 			TileWorld battle = TileWorld.Primary;
 			Deploy(battle, 28f, 15f);
 			RunUntil(() => battle.BattleDirector.Stage >= BattleDirectorStage.POST_BATTLE);
-			RunUntil(() => server.SavedBattles().Any(b => b.campaignId == node.NodeTemplate.campaignLevel.id));
+			RunUntil(() => server.SavedBattles().Any(b => b.campaignNodeId == node.NodeTemplate.id));
 
-			BattleResultTO saved = server.SavedBattles().Single(b => b.campaignId == node.NodeTemplate.campaignLevel.id);
+			BattleResultTO saved = server.SavedBattles().Single(b => b.campaignNodeId == node.NodeTemplate.id);
 			Assert.True(node.Started);
 			Assert.Equal(battle.BattleDirector.GetDestructionDonePercent(), (int)saved.destruction);
 		}
