@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The screen before a battle: who is attacked (once the battle is known), shown at least for
-/// MinimumDisplayTime unless the player taps past it; FadeOut takes it away and it is Finished.
+/// MinimumDisplayTime unless the player taps past it. It is Finished once it is up, so the battle's
+/// view loads behind it; FadeOut then takes it away.
 /// </summary>
 public class PreBattleScreen : MonoBehaviour
 {
@@ -42,6 +43,11 @@ public class PreBattleScreen : MonoBehaviour
 		return screen;
 	}
 
+	void Start()
+	{
+		Finished = true;
+	}
+
 	void OnClick()
 	{
 		Skipped = true;
@@ -63,7 +69,6 @@ public class PreBattleScreen : MonoBehaviour
 
 	private void Finish()
 	{
-		Finished = true;
 		if (current == this)
 		{
 			current = null;
