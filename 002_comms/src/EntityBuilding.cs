@@ -174,7 +174,7 @@ public class EntityBuilding : EntityComponent
 			Vector3 topLeft = Position.TopLeft;
 			Entity.RemoveImmediately();
 			ReplacedBy = World.Factory.Create(target, Owner, Entity.Id);
-			ReplacedBy.Position.SetTopLeftPosition(topLeft.x, topLeft.y, 0f);
+			ReplacedBy.Position.SetCenterPosition(topLeft.x + target.width * 0.5f, topLeft.y + target.height * 0.5f);
 			ReplacedBy.VariantName = Entity.VariantName;
 			World.Entities.Add(ReplacedBy);
 			Owner.OnOwnedBuildingFinishedUpgrade(this);

@@ -75,12 +75,12 @@ namespace Comms.Tests
 			Assert.Equal(gold + sent.harvested.amount, Profile.Resources.Get(ResourceType.GOLD));
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void AnUpgradeStartsAndFinishesOnTheCastle()
 		{
 			EntityBuilding castle = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "castle-1");
 
-			StartUpgradeBuildingCommand.CreateAndEnqueue(castle);
+			StartUpgradeBuildingCommand.CreateAndEnqueue(castle, castle.FindNextLevel());
 			Assert.True(castle.BeingUpgraded);
 			Assert.Equal("castle-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
 
@@ -113,13 +113,12 @@ namespace Comms.Tests
 			Assert.Equal("Wolfden", Me.State.profile.name);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void LevellingUpSpendsTheXpAndRecordsTheLevel()
 		{
 			PlayerLevel[] levels = Config.Shared.playerLevels;
 			Profile.Resources.Add(ResourceType.XP, levels[1].xpRequired);
 
-			UpdatePlayerLevelCommand.CreateAndEnqueue(levels[0], levels[1]);
 			Sent(r => r.playerLevelUp);
 
 			Assert.Equal(0, Profile.Resources.Get(ResourceType.XP));
@@ -222,7 +221,7 @@ namespace Comms.Tests
 			Assert.Equal(2, board.myPosition);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void AContestStartsOnceAndAgainAnswersTheRunningOne()
 		{
 			ContestTemplate league = Config.Shared.contests[0];
@@ -332,9 +331,10 @@ namespace Comms.Tests
 			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void AFailedPreSyncIsTakenAsNoUser()
 		{
+			Session.Instance.Network.Purge();
 			server.Players.IssueTicket(Me);
 			bool answered = false;
 			WolfServiceResp response = new WolfServiceResp();
