@@ -245,12 +245,15 @@ namespace Comms.Tests
 			Assert.Equal("in-progress", sent.stageId);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void APvPSearchFindsAnotherPlayerAndGoesToBattle()
 		{
 			Player other = server.Players.Create(null);
 
 			FindPlayerToAttackPvPCommand.StartCoroutine();
+			BattleSetupTroopSelector selector = null;
+			RunUntil(() => (selector = RootUI.Instance.GetCurrentDialog() as BattleSetupTroopSelector) != null);
+			RunUntil(() => { selector.ConfirmSelectionIfLegal(); return selector.Confirmed; });
 			RunUntil(() => Session.Instance.Scenes.AtBattle());
 
 			Assert.Equal(BattleType.PVP, Sent(r => r.findPlayerToAttack).battleType);
