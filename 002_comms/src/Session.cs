@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using comms;
@@ -18,8 +17,6 @@ public class Session : MonoBehaviour
 	private readonly List<ISessionManaged> managed = new List<ISessionManaged>();
 
 	private readonly List<LoadingTask> loadingTasks = new List<LoadingTask>();
-
-	private Coroutine networkLoop;
 
 	public static Session Instance
 	{
@@ -165,19 +162,6 @@ public class Session : MonoBehaviour
 		{
 			Profile.Update();
 		}
-		if (networkLoop == null && Network.Status != WolfNetwork.WolfNetworkStatus.Shutdown)
-		{
-			networkLoop = StartCoroutine(RunNetwork());
-		}
-	}
-
-	/// <summary>
-	/// Runs the network's loop until it shuts down; a later GoOnline starts it again.
-	/// </summary>
-	private IEnumerator RunNetwork()
-	{
-		yield return StartCoroutine(Network.Loop());
-		networkLoop = null;
 	}
 
 	private void OnApplicationPause(bool paused)

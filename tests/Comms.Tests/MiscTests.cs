@@ -116,7 +116,7 @@ namespace Comms.Tests
 			Assert.Contains(log, l => l.Contains("User Fingerprint") && l.Contains("ad-id-1"));
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ARemoteLogReachesTheLogServiceOnThisMachine()
 		{
 			StartGame();
@@ -174,12 +174,14 @@ namespace Comms.Tests
 			Assert.NotNull(App.Instance.GetComponent<TroopBattleAnimationTester>());
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ThePerformanceOverlayTogglesOnAndOff()
 		{
 			Assert.True(PerformanceMonitor.Toggle());
 			PlayerLoop.RunFrame();
-			Assert.False(PerformanceMonitor.Toggle());
+			PerformanceMonitor.Toggle();
+			PlayerLoop.RunFrame();
+			Assert.False(GameObject.Find("MemoryMonitor").GetComponent<PerformanceMonitor>());
 		}
 
 		private void StartGame()

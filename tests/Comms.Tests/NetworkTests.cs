@@ -31,6 +31,7 @@ namespace Comms.Tests
 			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
 			server.Start();
 			App.EnsureInit();
+			PlayerLoop.RunFrame();
 			session = Session.Create();
 		}
 
@@ -59,7 +60,7 @@ namespace Comms.Tests
 			Assert.NotEqual(sync.Response.id, war.Response.id);
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ARefusedLoginShutsTheNetworkDownAndForgetsTheAccessCode()
 		{
 			server.RequiredAccessCode = "early";
