@@ -157,6 +157,19 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheAccountSettingsHideWhatIsSwitchedOffAndOpenThePolicyPage()
+		{
+			StartGame();
+			Transform account = SettingsDialog.Show().transform.Find("Frame/Pages/Account");
+			PlayerLoop.RunFrame();
+			Assert.False(account.Find("CDKey").gameObject.activeSelf);
+			Assert.False(account.Find("GoogleLogin").gameObject.activeSelf);
+			Assert.DoesNotContain(log, l => l.StartsWith("OpenURL: http"));
+			UICamera.Notify(account.Find("Privacy").gameObject, "OnClick", null);
+			Assert.Contains(log, l => l.StartsWith("OpenURL: http"));
+		}
+
+		[Fact]
 		public void TheHomeWorldsLoadIsTimed()
 		{
 			StartGame();
