@@ -152,7 +152,8 @@ namespace Comms.Tests
 		public void ThePrivacyButtonOpensThePolicyPage()
 		{
 			StartGame();
-			PrivacyPolicy.PrivacyPolicyButtonClicked();
+			Transition.Show();
+			UICamera.Notify(GameObject.Find("Persisted UI").GetComponentInChildren<Transition>().PrivacyButton.gameObject, "OnClick", null);
 			Assert.Contains(log, l => l.StartsWith("OpenURL: http"));
 		}
 
