@@ -73,6 +73,7 @@ namespace Comms.Tests
 			Yodo1U3dPayment.SetLossOrders(new List<Yodo1U3dProductData> { new Yodo1U3dProductData { ProductId = "sku-gems-large", OrderId = "order-1" } });
 			StartGame();
 			Assert.Contains(log, l => l.Contains("Check Order Dropping"));
+			RunUntil(() => { lock (server.Players) { return server.Players.FindByClide(Session.Instance.Profile.Clide).Received.Exists(r => r.checkOrderDropping != null); } });
 		}
 
 		[Fact]
