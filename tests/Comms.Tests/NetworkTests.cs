@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using comms;
 using com.torvinex.wolf.commands;
 using gameserver;
@@ -26,6 +28,10 @@ namespace Comms.Tests
 			PlayerLoop.Reset();
 			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+			}
 			Application.logMessageReceived += OnLog;
 
 			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
@@ -125,6 +131,15 @@ namespace Comms.Tests
 				PlayerLoop.RunFrame();
 				System.Threading.Thread.Sleep(1);
 			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
 		}
 	}
 }
