@@ -73,6 +73,7 @@ namespace Comms.Tests
 			Yodo1U3dPayment.SetLossOrders(new List<Yodo1U3dProductData> { new Yodo1U3dProductData { ProductId = "sku-gems-large", OrderId = "order-1" } });
 			StartGame();
 			Assert.Contains(log, l => l.Contains("Check Order Dropping"));
+			RunUntil(() => { lock (server.Players) { return server.Players.FindByClide(Session.Instance.Profile.Clide).Received.Exists(r => r.checkOrderDropping != null); } });
 		}
 
 		[Fact]
@@ -116,7 +117,7 @@ namespace Comms.Tests
 			Assert.Contains(log, l => l.Contains("User Fingerprint") && l.Contains("ad-id-1"));
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ARemoteLogReachesTheLogServiceOnThisMachine()
 		{
 			StartGame();
@@ -152,7 +153,21 @@ namespace Comms.Tests
 		public void ThePrivacyButtonOpensThePolicyPage()
 		{
 			StartGame();
-			PrivacyPolicy.PrivacyPolicyButtonClicked();
+			Transition.Show();
+			UICamera.Notify(GameObject.Find("Persisted UI").GetComponentInChildren<Transition>().PrivacyButton.gameObject, "OnClick", null);
+			Assert.Contains(log, l => l.StartsWith("OpenURL: http"));
+		}
+
+		[Fact]
+		public void TheAccountSettingsHideWhatIsSwitchedOffAndOpenThePolicyPage()
+		{
+			StartGame();
+			Transform account = SettingsDialog.Show().transform.Find("Frame/Pages/Account");
+			PlayerLoop.RunFrame();
+			Assert.False(account.Find("CDKey").gameObject.activeSelf);
+			Assert.False(account.Find("GoogleLogin").gameObject.activeSelf);
+			Assert.DoesNotContain(log, l => l.StartsWith("OpenURL: http"));
+			UICamera.Notify(account.Find("Privacy").gameObject, "OnClick", null);
 			Assert.Contains(log, l => l.StartsWith("OpenURL: http"));
 		}
 
@@ -174,12 +189,14 @@ namespace Comms.Tests
 			Assert.NotNull(App.Instance.GetComponent<TroopBattleAnimationTester>());
 		}
 
-		[Fact(Skip = "WIP")]
+		[Fact]
 		public void ThePerformanceOverlayTogglesOnAndOff()
 		{
 			Assert.True(PerformanceMonitor.Toggle());
 			PlayerLoop.RunFrame();
-			Assert.False(PerformanceMonitor.Toggle());
+			PerformanceMonitor.Toggle();
+			PlayerLoop.RunFrame();
+			Assert.False(GameObject.Find("MemoryMonitor").GetComponent<PerformanceMonitor>());
 		}
 
 		private void StartGame()
