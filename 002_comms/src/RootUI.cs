@@ -199,7 +199,7 @@ public class RootUI : SARootUI
 	public void DestroyAllInactiveDialogs()
 	{
 		SABaseDialog current = GetCurrentDialog();
-		foreach (SABaseDialog dialog in dialogs.ToArray())
+		foreach (SABaseDialog dialog in GetComponentsInChildren<SABaseDialog>(true))
 		{
 			if (dialog != current && !dialog.gameObject.activeSelf)
 			{

@@ -51,6 +51,11 @@ namespace Comms.Tests
 			{
 				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
 			}
+			if (RootUI.HasInstance())
+			{
+				RootUI.Instance.CloseAllDialogs();
+				RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+			}
 			if (Session.Exists)
 			{
 				Session.Instance.Destroy();
@@ -130,6 +135,84 @@ namespace Comms.Tests
 			RunFrames(5);
 			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
 			Assert.False(PlayerInfo.IsYodo1NameValid(string.Empty));
+		}
+
+		[Fact]
+		public void TheShopBuysGoldWithPremiumCurrency()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("resources");
+
+			Click(ShopItem(category, "gold-100"));
+			BasicDialog confirm = Current<BasicDialog>();
+			Assert.Contains("100", Label(confirm, "Frame/Body"));
+			Click(ButtonLabelled(confirm, Lang.Tran("yes")));
+
+			ReqBuyResource sent = Sent(r => r.buyResource);
+			Assert.Equal(100, sent.purchaseResource.amount);
+			Assert.Equal(gold + 100, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(premium - 10, Profile.Resources.Get(ResourceType.DIAMONDS));
+		}
+
+		[Fact]
+		public void TheShopRefusesAPurchaseThePlayerCannotAfford()
+		{
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("resources");
+
+			Click(ShopItem(category, "gold-1000"));
+
+			RequirementDialog refusal = Current<RequirementDialog>();
+			Assert.Equal(premium, Profile.Resources.Get(ResourceType.DIAMONDS));
+			Click(refusal, "Frame/Close");
+			RunFrames(5);
+			Assert.DoesNotContain(Me.Received, r => r.buyResource != null);
+		}
+
+		[Fact]
+		public void ABuildingThePlayerCannotHaveYetExplainsItsRequirement()
+		{
+			ShopCategoryDialog category = OpenShopCategory("buildings");
+
+			Click(ShopItem(category, "goldmine-1"));
+
+			RequirementDialog explained = Current<RequirementDialog>();
+			Assert.Equal(Lang.Tran("level-n-castle-required", "Level", "2", "Level [Level] castle required"), explained.Dialog.Title);
+			Assert.Contains("2", explained.DescLabel.text);
+		}
+
+		private ShopCategoryDialog OpenShopCategory(string id)
+		{
+			Click(CanvasHud.Instance, "Shop");
+			ShopDialog shop = Current<ShopDialog>();
+			Click(FindNamed(shop, id));
+			return Current<ShopCategoryDialog>();
+		}
+
+		/// <summary>
+		/// The item of a shop category whose portrait shows the template of the id.
+		/// </summary>
+		private static GameObject ShopItem(ShopCategoryDialog category, string id)
+		{
+			return FindNamed(category, id).GetComponentInParent<ShopCategoryDialogItem>().gameObject;
+		}
+
+		private static GameObject ButtonLabelled(Component root, string text)
+		{
+			ButtonSymbol button = root.GetComponentsInChildren<ButtonSymbol>().FirstOrDefault(b => b.InternalLabels.Any(l => l != null && l.text == text));
+			Assert.True(button != null, root.name + " has no button " + text);
+			return button.gameObject;
+		}
+
+		/// <summary>
+		/// The active object of the name anywhere under root.
+		/// </summary>
+		private static GameObject FindNamed(Component root, string name)
+		{
+			Transform found = root.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == name);
+			Assert.True(found != null, root.name + " shows no " + name);
+			return found.gameObject;
 		}
 
 		private NamePlayerDialog OpenRename()
