@@ -182,6 +182,43 @@ namespace Comms.Tests
 			Assert.Contains("2", explained.DescLabel.text);
 		}
 
+		[Fact]
+		public void TroopInfoShowsTheTroopsLevelsAndItsStatsOnTheInfoTab()
+		{
+			TroopInfoDialog info = TroopInfoDialog.Show(Config.Shared.GetTroopById("trooper-1"));
+			RunFrames(2);
+
+			Assert.Same(info, Current<TroopInfoDialog>());
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(info, "Frame/Header/Name"));
+			Assert.Equal("1", Label(info, "Frame/Header/Level"));
+			Assert.Equal("2", Label(info, "Frame/Header/NextLevel"));
+			Click(info, "Frame/Tabs/Info");
+			Assert.False(Find(info, "Frame/Pages/Bio").activeSelf);
+			Assert.Equal("100", Label(info, "Frame/Pages/Info/Stats/Health/After"));
+			Assert.False(Find(info, "Frame/Pages/Info/Stats/Health/Arrow").activeSelf);
+
+			Click(info, "Frame/Close");
+			Assert.True(info.IsClosed);
+		}
+
+		[Fact]
+		public void TheCombinerLabUnlocksTheCombinerForItsCost()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			Session.Instance.Scenes.ShowCombinerLabDialog();
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
+			CombinerLabDialog lab = Current<CombinerLabDialog>();
+			Assert.Equal(Lang.Tran("combiner-vanguard-bot-name"), Label(lab, "Frame/Name"));
+			Assert.Equal(Combiner.UnlockState.CanBeUnlocked, Profile.Combiners.FirstCombiner.UnlockStatus);
+
+			Click(lab, "Frame/Rank/Combine/Button");
+
+			Assert.Equal("vanguard-bot", Sent(r => r.unlockCombiner).combinerId);
+			Assert.Equal(gold - 300, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(Combiner.UnlockState.Unlocking, Profile.Combiners.FirstCombiner.UnlockStatus);
+			Assert.True(Find(lab, "Frame/Rank/Countdown").activeSelf);
+		}
+
 		private ShopCategoryDialog OpenShopCategory(string id)
 		{
 			Click(CanvasHud.Instance, "Shop");
