@@ -202,6 +202,24 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheSpaceBridgeOpensAStoredChestAndPaysOutWhatItHeld()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			SpaceBridgeDialog.Show();
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
+			SpaceBridgeDialog bridge = Current<SpaceBridgeDialog>();
+			DraggableChestContainer slot = bridge.GetComponentsInChildren<DraggableChestContainer>().Single();
+			Assert.Equal("1", Label(slot, "Quantity"));
+
+			Click(slot.DraggableItem.gameObject);
+
+			Assert.Equal("common-chest", Sent(r => r.consumeChest).chestId);
+			RunUntil(() => Profile.Resources.Get(ResourceType.GOLD) == gold + 100);
+			Assert.Empty(Profile.Inventory.GetSupplyDrops());
+			Assert.False(Find(bridge, "Frame/Carousel/DragHint").activeSelf);
+		}
+
+		[Fact]
 		public void TheCombinerLabUnlocksTheCombinerForItsCost()
 		{
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
