@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The screen before a battle: who is attacked (once the battle is known), shown at least for
-/// MinimumDisplayTime unless the player taps past it; it is Finished once shown, and FadeOut takes
-/// it away.
+/// MinimumDisplayTime unless the player taps past it. It is Finished once it is up, so the battle's
+/// view loads behind it; FadeOut then takes it away.
 /// </summary>
 public class PreBattleScreen : MonoBehaviour
 {
@@ -69,7 +69,6 @@ public class PreBattleScreen : MonoBehaviour
 
 	private void Finish()
 	{
-		Finished = true;
 		if (current == this)
 		{
 			current = null;

@@ -128,18 +128,32 @@ namespace Comms.Tests
 			Assert.True(Sent(r => r.reqSaveBattle).battleResult.attackerClide == Profile.Clide);
 		}
 
+		public override void Dispose()
+		{
+			ForgetLastSearch();
+			base.Dispose();
+		}
+
 		/// <summary>
-		/// The squad screen a PvP search opens first, once it has set up its slots. The game's clock
-		/// starts again with each test, so the time of another test's search is forgotten first.
+		/// The squad screen a PvP search opens first, once it has set up its slots.
 		/// </summary>
 		private BattleSetupTroopSelector OpenSquadSelection()
 		{
-			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+			ForgetLastSearch();
 			FindPlayerToAttackPvPCommand.StartCoroutine();
 			RunFrames(2);
 			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
 			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
 			return selector;
+		}
+
+		/// <summary>
+		/// The game's clock starts again with each test while the time of the last PvP search stays,
+		/// so it is forgotten before and after a test, as a new start of the game would.
+		/// </summary>
+		private static void ForgetLastSearch()
+		{
+			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace Comms.Tests
 			RunFrames(5);
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Application.logMessageReceived -= OnLog;
 			lock (log)

@@ -51,6 +51,11 @@ namespace Comms.Tests
 			{
 				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
 			}
+			if (RootUI.HasInstance())
+			{
+				RootUI.Instance.CloseAllDialogs();
+				RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+			}
 			if (Session.Exists)
 			{
 				Session.Instance.Destroy();
@@ -130,6 +135,139 @@ namespace Comms.Tests
 			RunFrames(5);
 			Assert.DoesNotContain(Me.Received, r => r.reqNameVillage != null);
 			Assert.False(PlayerInfo.IsYodo1NameValid(string.Empty));
+		}
+
+		[Fact]
+		public void TheShopBuysGoldWithPremiumCurrency()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("resources");
+
+			Click(ShopItem(category, "gold-100"));
+			BasicDialog confirm = Current<BasicDialog>();
+			Assert.Contains("100", Label(confirm, "Frame/Body"));
+			Click(ButtonLabelled(confirm, Lang.Tran("yes")));
+
+			ReqBuyResource sent = Sent(r => r.buyResource);
+			Assert.Equal(100, sent.purchaseResource.amount);
+			Assert.Equal(gold + 100, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(premium - 10, Profile.Resources.Get(ResourceType.DIAMONDS));
+		}
+
+		[Fact]
+		public void TheShopRefusesAPurchaseThePlayerCannotAfford()
+		{
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("resources");
+
+			Click(ShopItem(category, "gold-1000"));
+
+			RequirementDialog refusal = Current<RequirementDialog>();
+			Assert.Equal(premium, Profile.Resources.Get(ResourceType.DIAMONDS));
+			Click(refusal, "Frame/Close");
+			RunFrames(5);
+			Assert.DoesNotContain(Me.Received, r => r.buyResource != null);
+		}
+
+		[Fact]
+		public void ABuildingThePlayerCannotHaveYetExplainsItsRequirement()
+		{
+			ShopCategoryDialog category = OpenShopCategory("buildings");
+
+			Click(ShopItem(category, "goldmine-1"));
+
+			RequirementDialog explained = Current<RequirementDialog>();
+			Assert.Equal(Lang.Tran("level-n-castle-required", "Level", "2", "Level [Level] castle required"), explained.Dialog.Title);
+			Assert.Contains("2", explained.DescLabel.text);
+		}
+
+		[Fact]
+		public void TroopInfoShowsTheTroopsLevelsAndItsStatsOnTheInfoTab()
+		{
+			TroopInfoDialog info = TroopInfoDialog.Show(Config.Shared.GetTroopById("trooper-1"));
+			RunFrames(2);
+
+			Assert.Same(info, Current<TroopInfoDialog>());
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(info, "Frame/Header/Name"));
+			Assert.Equal("1", Label(info, "Frame/Header/Level"));
+			Assert.Equal("2", Label(info, "Frame/Header/NextLevel"));
+			Click(info, "Frame/Tabs/Info");
+			Assert.False(Find(info, "Frame/Pages/Bio").activeSelf);
+			Assert.Equal("100", Label(info, "Frame/Pages/Info/Stats/Health/After"));
+			Assert.False(Find(info, "Frame/Pages/Info/Stats/Health/Arrow").activeSelf);
+
+			Click(info, "Frame/Close");
+			Assert.True(info.IsClosed);
+		}
+
+		[Fact]
+		public void TheSpaceBridgeOpensAStoredChestAndPaysOutWhatItHeld()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			SpaceBridgeDialog.Show();
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
+			SpaceBridgeDialog bridge = Current<SpaceBridgeDialog>();
+			DraggableChestContainer slot = bridge.GetComponentsInChildren<DraggableChestContainer>().Single();
+			Assert.Equal("1", Label(slot, "Quantity"));
+
+			Click(slot.DraggableItem.gameObject);
+
+			Assert.Equal("common-chest", Sent(r => r.consumeChest).chestId);
+			RunUntil(() => Profile.Resources.Get(ResourceType.GOLD) == gold + 100);
+			Assert.Empty(Profile.Inventory.GetSupplyDrops());
+			Assert.False(Find(bridge, "Frame/Carousel/DragHint").activeSelf);
+		}
+
+		[Fact]
+		public void TheCombinerLabUnlocksTheCombinerForItsCost()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			Session.Instance.Scenes.ShowCombinerLabDialog();
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
+			CombinerLabDialog lab = Current<CombinerLabDialog>();
+			Assert.Equal(Lang.Tran("combiner-vanguard-bot-name"), Label(lab, "Frame/Name"));
+			Assert.Equal(Combiner.UnlockState.CanBeUnlocked, Profile.Combiners.FirstCombiner.UnlockStatus);
+
+			Click(lab, "Frame/Rank/Combine/Button");
+
+			Assert.Equal("vanguard-bot", Sent(r => r.unlockCombiner).combinerId);
+			Assert.Equal(gold - 300, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(Combiner.UnlockState.Unlocking, Profile.Combiners.FirstCombiner.UnlockStatus);
+			Assert.True(Find(lab, "Frame/Rank/Countdown").activeSelf);
+		}
+
+		private ShopCategoryDialog OpenShopCategory(string id)
+		{
+			Click(CanvasHud.Instance, "Shop");
+			ShopDialog shop = Current<ShopDialog>();
+			Click(FindNamed(shop, id));
+			return Current<ShopCategoryDialog>();
+		}
+
+		/// <summary>
+		/// The item of a shop category whose portrait shows the template of the id.
+		/// </summary>
+		private static GameObject ShopItem(ShopCategoryDialog category, string id)
+		{
+			return FindNamed(category, id).GetComponentInParent<ShopCategoryDialogItem>().gameObject;
+		}
+
+		private static GameObject ButtonLabelled(Component root, string text)
+		{
+			ButtonSymbol button = root.GetComponentsInChildren<ButtonSymbol>().FirstOrDefault(b => b.InternalLabels.Any(l => l != null && l.text == text));
+			Assert.True(button != null, root.name + " has no button " + text);
+			return button.gameObject;
+		}
+
+		/// <summary>
+		/// The active object of the name anywhere under root.
+		/// </summary>
+		private static GameObject FindNamed(Component root, string name)
+		{
+			Transform found = root.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == name);
+			Assert.True(found != null, root.name + " shows no " + name);
+			return found.gameObject;
 		}
 
 		private NamePlayerDialog OpenRename()
