@@ -48,6 +48,11 @@ namespace Comms.Tests
 			{
 				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
 			}
+			if (RootUI.HasInstance())
+			{
+				RootUI.Instance.CloseAllDialogs();
+				RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+			}
 			if (Session.Exists)
 			{
 				Session.Instance.Destroy();
