@@ -47,7 +47,7 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheBattleHistoryShowsADefenceAndReplaysIt()
+		public void TheBattleHistoryReplaysADefenceUntilThePlayerLeaves()
 		{
 			Player raider = server.Players.Create(null);
 			BattleResultTO defence = new BattleResultTO
@@ -85,8 +85,15 @@ namespace Comms.Tests
 			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
 
 			Click(history, "Frame/List/Detail/Replay");
-			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup);
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup && WorldView.Current.HudUi != null);
 			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
+			ReplayHud hud = (ReplayHud)WorldView.Current.HudUi;
+			RunFrames(2);
+			Assert.Equal(Lang.Tran("loading-replay-offensive", "Replaying historical archive"), Label(hud, "Title"));
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
 		}
 
 		[Fact]
