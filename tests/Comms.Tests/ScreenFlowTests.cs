@@ -37,6 +37,10 @@ namespace Comms.Tests
 			Click(row.gameObject);
 			AllianceProfileDialog profile = Current<AllianceProfileDialog>();
 			Assert.Equal("Pack", Label(profile, "Frame/Title"));
+			Click(profile, "Frame/Tabs/Members");
+			RunUntil(() => profile.GetComponentsInChildren<LeaderboardItem>().Any());
+			Assert.Equal(pack.Members.Single(), profile.GetComponentsInChildren<LeaderboardItem>().Single().allianceMember.Clide);
+			Click(profile, "Frame/Tabs/Info");
 			Click(profile, "Frame/Pages/Info/Join");
 			BasicDialog confirm = Current<BasicDialog>();
 			Click(confirm.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == "Yes").gameObject);
@@ -132,7 +136,7 @@ namespace Comms.Tests
 
 			Click(screen, "Frame/Home");
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
-			Assert.True(Sent(r => r.reqSaveBattle).battleResult.attackerClide == Profile.Clide);
+			Assert.Equal(Profile.Clide, Sent(r => r.reqSaveBattle).battleResult.attackerClide);
 		}
 
 		public override void Dispose()
