@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -15,27 +13,14 @@ namespace Comms.Tests
 	/// they allow, effects end when their time runs out, troops land only away from buildings.
 	/// </summary>
 	[Collection("game")]
-	public class BattleRulesTests : IDisposable
+	public class BattleRulesTests : GameTest
 	{
-		private readonly Session session;
-
 		public BattleRulesTests()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
 			Session.IsHeadless = true;
 			Config.GameHandle = new GameConfigHandle(Config.Root);
 			Config.LangHandle = new LangConfigHandle(Config.Root);
-			session = Session.Create();
-			session.InitUserProfile();
-		}
-
-		public void Dispose()
-		{
-			session.Destroy();
-			PlayerLoop.Reset();
-			Session.IsHeadless = false;
+			Session.Create().InitUserProfile();
 		}
 
 		[Fact]

@@ -1,8 +1,6 @@
-using System.IO;
 using com.torvinex.wolf.langconfig;
 using com.torvinex.wolf.model;
 using raksha;
-using UnityEngine;
 using Xunit;
 
 namespace Comms.Tests
@@ -12,15 +10,8 @@ namespace Comms.Tests
 	/// records saved to a file and read back.
 	/// </summary>
 	[Collection("game")]
-	public class ConfigTests
+	public class ConfigTests : GameTest
 	{
-		public ConfigTests()
-		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-		}
-
 		[Fact]
 		public void AHandleStartsFromTheBakedCopyAndASavedConfigLoadsBackInItsPlace()
 		{

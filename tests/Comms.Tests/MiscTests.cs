@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.push;
-using gameserver;
 using UnityEngine;
 using Xunit;
 
@@ -18,36 +16,13 @@ namespace Comms.Tests
 	/// each through its own entry point, in a game started as the start program starts it.
 	/// </summary>
 	[Collection("game")]
-	public class MiscTests : IDisposable
+	public class MiscTests : GameTest
 	{
-		private readonly GameServer server;
-		private readonly List<string> log = new List<string>();
-
 		public MiscTests()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
-			Application.logMessageReceived += OnLog;
+			StartServer();
 			Yodo1U3dPayment.SetProducts(null);
 			Yodo1U3dPayment.SetLossOrders(null);
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
-			server.Start();
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			if (Session.Exists)
-			{
-				Session.Instance.Destroy();
-			}
-			PlayerLoop.Reset();
-			server.Stop();
 		}
 
 		[Fact]
@@ -73,7 +48,7 @@ namespace Comms.Tests
 			Yodo1U3dPayment.SetLossOrders(new List<Yodo1U3dProductData> { new Yodo1U3dProductData { ProductId = "sku-gems-large", OrderId = "order-1" } });
 			StartGame();
 			Assert.Contains(log, l => l.Contains("Check Order Dropping"));
-			RunUntil(() => { lock (server.Players) { return server.Players.FindByClide(Session.Instance.Profile.Clide).Received.Exists(r => r.checkOrderDropping != null); } });
+			RunUntil(() => { lock (server.Players) { return Me.Received.Exists(r => r.checkOrderDropping != null); } });
 		}
 
 		[Fact]
@@ -101,7 +76,7 @@ namespace Comms.Tests
 		{
 			StartGame();
 			Assert.False(PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice());
-			Session.Instance.Profile.ConfirmPushNotification();
+			Profile.ConfirmPushNotification();
 			PushNotificationUtils.RegisterForRemoteNotification();
 			RunUntil(() => PushNotificationUtils.CanRememberThatWeRegisteredForPushOnThisDevice());
 		}
@@ -199,12 +174,6 @@ namespace Comms.Tests
 			Assert.False(GameObject.Find("MemoryMonitor").GetComponent<PerformanceMonitor>());
 		}
 
-		private void StartGame()
-		{
-			new GameObject("App").AddComponent<App>();
-			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
-		}
-
 		private class RecordingPromoCodes : PromoCode.IPromoCodes
 		{
 			private readonly List<string> redeemed;
@@ -219,37 +188,6 @@ namespace Comms.Tests
 				redeemed.Add(promoCode);
 				callback(RespRedeemPromoCode.RedeemPromoCodeResult.Ok);
 			}
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			lock (log)
-			{
-				log.Add(condition);
-			}
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds; the network's replies come in on its own thread.
-		/// </summary>
-		private void RunUntil(Func<bool> condition)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
-				PlayerLoop.RunFrame();
-				System.Threading.Thread.Sleep(1);
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 }

@@ -1,9 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using comms;
 using com.torvinex.wolf.commands;
 using gameserver;
@@ -17,36 +11,17 @@ namespace Comms.Tests
 	/// stand-in over TCP, at the host and port AppConfig names.
 	/// </summary>
 	[Collection("game")]
-	public class NetworkTests : IDisposable
+	public class NetworkTests : GameTest
 	{
-		private readonly GameServer server;
 		private readonly Session session;
-		private readonly List<string> warnings = new List<string>();
 
 		public NetworkTests()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
-			Application.logMessageReceived += OnLog;
-
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
-			server.Start();
+			timeout = 10;
+			StartServer();
 			App.EnsureInit();
 			PlayerLoop.RunFrame();
 			session = Session.Create();
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			session.Destroy();
-			PlayerLoop.Reset();
-			server.Stop();
 		}
 
 		[Fact]
@@ -95,7 +70,7 @@ namespace Comms.Tests
 			RunUntil(() => session.Network.Status == WolfNetwork.WolfNetworkStatus.Shutdown);
 			PlayerLoop.Run(10);
 
-			Assert.Contains(warnings, w => w.Contains("logged in on another device"));
+			Assert.Contains(log, w => w.Contains("logged in on another device"));
 			Assert.False(sync.Finished);
 		}
 
@@ -108,38 +83,12 @@ namespace Comms.Tests
 			RunUntil(() => network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
 		}
 
-		private void OnLog(string condition, string stackTrace, LogType type)
+		protected override void OnLog(string condition, string stackTrace, LogType type)
 		{
 			if (type == LogType.Warning)
 			{
-				lock (warnings)
-				{
-					warnings.Add(condition);
-				}
+				base.OnLog(condition, stackTrace, type);
 			}
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds; the network's replies come in on its own thread.
-		/// </summary>
-		private static void RunUntil(Func<bool> condition)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "timed out");
-				PlayerLoop.RunFrame();
-				System.Threading.Thread.Sleep(1);
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,15 +8,8 @@ namespace Comms.Tests
 	/// in the frame after the last lock is released.
 	/// </summary>
 	[Collection("game")]
-	public class TransitionTests
+	public class TransitionTests : GameTest
 	{
-		public TransitionTests()
-		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-		}
-
 		[Fact]
 		public void TheOverlayStaysWhileLockedAndGoesOnceReleased()
 		{

@@ -1,16 +1,7 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
-using gameserver;
-using UnityEngine;
 using Xunit;
 
 namespace Comms.Tests
@@ -20,46 +11,12 @@ namespace Comms.Tests
 	/// the game server stand-in: the local change and the request the server received.
 	/// </summary>
 	[Collection("game")]
-	public class TroopCommandTests : IDisposable
+	public class TroopCommandTests : GameTest
 	{
-		private readonly GameServer server;
-		private readonly List<string> log = new List<string>();
-
 		public TroopCommandTests()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
-			Application.logMessageReceived += OnLog;
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
-			server.Start();
-			new GameObject("App").AddComponent<App>();
-			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			if (Session.Exists)
-			{
-				Session.Instance.Destroy();
-			}
-			PlayerLoop.Reset();
-			server.Stop();
-		}
-
-		private static UserProfile Profile
-		{
-			get { return Session.Instance.Profile; }
-		}
-
-		private Player Me
-		{
-			get { return server.Players.FindByClide(Profile.Clide); }
+			StartServer();
+			StartGame();
 		}
 
 		[Fact]
@@ -104,56 +61,6 @@ namespace Comms.Tests
 			Assert.Equal(combiner.IdentityTemplate.id, skipped.combinerId);
 			Assert.Equal(diamonds - skipped.cost.amount, Profile.Resources.Get(ResourceType.DIAMONDS));
 			RunUntil(() => combiner.UnlockStatus == Combiner.UnlockState.Unlocked);
-		}
-
-		/// <summary>
-		/// Runs frames until the server has received a request with this part, and returns the part.
-		/// </summary>
-		private T Sent<T>(Func<WolfServiceReq, T> part) where T : class
-		{
-			T found = null;
-			RunUntil(() =>
-			{
-				lock (server.Players)
-				{
-					found = Me.Received.Select(part).LastOrDefault(p => p != null);
-				}
-				return found != null;
-			});
-			// One more round so that the answer is handled.
-			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
-			return found;
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			lock (log)
-			{
-				log.Add(condition);
-			}
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds; the network's replies come in on its own thread.
-		/// </summary>
-		private void RunUntil(Func<bool> condition)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(20), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
-				PlayerLoop.RunFrame();
-				System.Threading.Thread.Sleep(1);
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 }

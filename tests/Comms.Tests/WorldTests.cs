@@ -1,10 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -22,28 +17,16 @@ namespace Comms.Tests
 	/// battle and its save, a visit to another base.
 	/// </summary>
 	[Collection("game")]
-	public class WorldTests : IDisposable
+	public class WorldTests : GameTest
 	{
-		private readonly GameServer server;
-		private readonly List<string> log = new List<string>();
-
 		public WorldTests()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
 			Session.IsHeadless = true;
-			Application.logMessageReceived += OnLog;
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
-			server.Start();
+			timeout = 60;
+			StartServer();
 			try
 			{
-				new GameObject("App").AddComponent<App>();
-				RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+				StartGame();
 			}
 			catch
 			{
@@ -52,22 +35,10 @@ namespace Comms.Tests
 			}
 		}
 
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			if (Session.Exists)
-			{
-				Session.Instance.Destroy();
-			}
-			PlayerLoop.Reset();
-			Session.IsHeadless = false;
-			server.Stop();
-		}
-
 		[Fact]
 		public void TheHomeWorldHoldsTheStartingPlayersVillage()
 		{
-			TileWorld home = Session.Instance.Profile.World;
+			TileWorld home = Profile.World;
 
 			Assert.Same(home, TileWorld.Primary);
 			Assert.NotNull(Building(home, "castle-1").FindComponent<EntityBuilding>());
@@ -78,7 +49,7 @@ namespace Comms.Tests
 		[Fact]
 		public void HarvestingTheMineGivesWhatItMadeAndTellsTheServer()
 		{
-			UserProfile profile = Session.Instance.Profile;
+			UserProfile profile = Profile;
 			ResourceHarvestEntity mine = Building(profile.World, "goldmine-1").FindComponent<ResourceHarvestEntity>();
 			DateTime start = ServerTime.Instance.GetCurrentTime().AddSeconds(-100);
 			mine.lastHarvestTime = start;
@@ -124,7 +95,7 @@ namespace Comms.Tests
 		public void ACampaignBattleIsFoughtAndSaved()
 		{
 			CampaignGroup outskirts = Config.Shared.GetCampaignGroupById("outskirts");
-			PlayerCampaignNode node = Session.Instance.Profile.Campaign.FindGroup(outskirts, true).GetCurrentNode();
+			PlayerCampaignNode node = Profile.Campaign.FindGroup(outskirts, true).GetCurrentNode();
 
 			StartCampaignCommand.StartCoroutine(node);
 			RunUntil(() => TileWorld.Primary.Setup is CampaignWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
@@ -142,7 +113,7 @@ namespace Comms.Tests
 		public void VisitingAnotherBaseOpensItReadOnly()
 		{
 			Player other = server.Players.Create(null);
-			TileWorld home = Session.Instance.Profile.World;
+			TileWorld home = Profile.World;
 
 			GetPlayerCommand.StartVisitCoroutine(other.Clide);
 			RunUntil(() => TileWorld.Primary.Setup is VisitWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
@@ -152,7 +123,7 @@ namespace Comms.Tests
 			Assert.NotNull(Building(visit, "castle-1"));
 			Assert.Null(visit.Editor);
 			Assert.DoesNotContain(visit.Entities.Entities, e => e.FindComponent<ResourceHarvestEntity>() != null);
-			Assert.Same(home, Session.Instance.Profile.World);
+			Assert.Same(home, Profile.World);
 		}
 
 		/// <summary>
@@ -192,42 +163,11 @@ namespace Comms.Tests
 
 		private int ServerGold()
 		{
-			Player player = server.Players.FindByClide(Session.Instance.Profile.Clide);
 			lock (server.Players)
 			{
-				Resource gold = player.State.profile.resources.FirstOrDefault(r => r.type == ResourceType.GOLD);
+				Resource gold = Me.State.profile.resources.FirstOrDefault(r => r.type == ResourceType.GOLD);
 				return gold == null ? 0 : gold.amount;
 			}
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			lock (log)
-			{
-				log.Add(condition);
-			}
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds; the network's replies come in on its own thread.
-		/// </summary>
-		private void RunUntil(Func<bool> condition)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(60), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
-				PlayerLoop.RunFrame();
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 }

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using comms;
+using com.torvinex.wolf.commands;
+using gameserver;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// What the tests of the running game share: the baked resources and a fresh data folder, the
+	/// game server stand-in on a free port, the game started as the start program starts it, the log
+	/// lines, and the frame loop run until a condition holds.
+	/// </summary>
+	public abstract class GameTest : IDisposable
+	{
+		protected readonly List<string> log = new List<string>();
+		protected GameServer server;
+		protected int timeout = 20;
+
+		protected GameTest()
+		{
+			PlayerLoop.Reset();
+			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
+			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			if (Session.Exists)
+			{
+				Session.Instance.Destroy();
+			}
+			PlayerLoop.Reset();
+			Session.IsHeadless = false;
+			if (server != null)
+			{
+				server.Stop();
+			}
+		}
+
+		protected static UserProfile Profile
+		{
+			get { return Session.Instance.Profile; }
+		}
+
+		protected Player Me
+		{
+			get { return server.Players.FindByClide(Profile.Clide); }
+		}
+
+		protected void StartServer()
+		{
+			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
+			}
+			Application.logMessageReceived += OnLog;
+			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
+			server.Start();
+		}
+
+		protected void StartGame()
+		{
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+		}
+
+		/// <summary>
+		/// Runs frames until the server has received a request with this part, and returns the part.
+		/// </summary>
+		protected T Sent<T>(Func<WolfServiceReq, T> part) where T : class
+		{
+			T found = null;
+			RunUntil(() =>
+			{
+				lock (server.Players)
+				{
+					found = Me.Received.Select(part).LastOrDefault(p => p != null);
+				}
+				return found != null;
+			});
+			// One more round so that the answer is handled.
+			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
+			return found;
+		}
+
+		protected virtual void OnLog(string condition, string stackTrace, LogType type)
+		{
+			lock (log)
+			{
+				log.Add(condition);
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds; the network's replies come in on its own thread.
+		/// </summary>
+		protected void RunUntil(Func<bool> condition)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!condition())
+			{
+				Assert.True(clock.Elapsed < TimeSpan.FromSeconds(timeout), "timed out; last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 8), Math.Min(8, log.Count))));
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
