@@ -31,7 +31,7 @@ namespace Comms.Tests
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Application.logMessageReceived -= OnLog;
 			if (Session.Exists)

@@ -1,49 +1,25 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using comms;
-using com.torvinex.wolf.commands;
-using com.torvinex.wolf.config;
-using com.torvinex.wolf.model;
-using gameserver;
 using UnityEngine;
 using Xunit;
 
 namespace Comms.Tests
 {
 	/// <summary>
-	/// A game started against the game server stand-in, with the means to press its screens'
-	/// buttons through the NGUI stand-in and to look at their widgets and at what the server got.
+	/// The game started to its home world, with the means to press its screens' buttons through the
+	/// NGUI stand-in and to look at their widgets; the dialogs still open are closed at the end, and
+	/// the log is kept in screen-test-log.txt in the temporary folder.
 	/// </summary>
-	public abstract class ScreenTestBase : IDisposable
+	public abstract class ScreenTestBase : GameTest
 	{
-		protected readonly GameServer server;
-		protected readonly List<string> log = new List<string>();
-
 		protected ScreenTestBase()
 		{
-			PlayerLoop.Reset();
-			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
-			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
-			if (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") == null)
-			{
-				Environment.SetEnvironmentVariable("GAME_SERVER_PORT", FreePort().ToString());
-			}
-			Application.logMessageReceived += OnLog;
-			server = new GameServer(AppConfig.Selected().networkConfig.port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
-			server.Start();
-			new GameObject("App").AddComponent<App>();
-			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+			StartServer();
+			StartGame();
 			RunFrames(5);
 		}
 
-		public virtual void Dispose()
+		public override void Dispose()
 		{
-			Application.logMessageReceived -= OnLog;
 			lock (log)
 			{
 				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
@@ -53,41 +29,15 @@ namespace Comms.Tests
 				RootUI.Instance.CloseAllDialogs();
 				RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
 			}
-			if (Session.Exists)
+			base.Dispose();
+		}
+
+		protected override void OnLog(string condition, string stackTrace, LogType type)
+		{
+			lock (log)
 			{
-				Session.Instance.Destroy();
+				log.Add("[" + type + "] " + condition + (type == LogType.Exception || type == LogType.Error ? " " + stackTrace : string.Empty));
 			}
-			PlayerLoop.Reset();
-			server.Stop();
-		}
-
-		protected static UserProfile Profile
-		{
-			get { return Session.Instance.Profile; }
-		}
-
-		/// <summary>
-		/// The last request of the kind the server received from the player, once the answer to it
-		/// has come back.
-		/// </summary>
-		protected T Sent<T>(Func<WolfServiceReq, T> part) where T : class
-		{
-			T found = null;
-			RunUntil(() =>
-			{
-				lock (server.Players)
-				{
-					found = Me.Received.Select(part).LastOrDefault(p => p != null);
-				}
-				return found != null;
-			});
-			RunUntil(() => Session.Instance.Network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
-			return found;
-		}
-
-		protected Player Me
-		{
-			get { return server.Players.FindByClide(Profile.Clide); }
 		}
 
 		/// <summary>
@@ -127,14 +77,6 @@ namespace Comms.Tests
 			return (T)current;
 		}
 
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			lock (log)
-			{
-				log.Add("[" + type + "] " + condition + (type == LogType.Exception || type == LogType.Error ? " " + stackTrace : string.Empty));
-			}
-		}
-
 		protected void RunFrames(int count)
 		{
 			for (int i = 0; i < count; i++)
@@ -142,37 +84,6 @@ namespace Comms.Tests
 				PlayerLoop.RunFrame();
 				System.Threading.Thread.Sleep(1);
 			}
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds; the network's replies come in on its own thread.
-		/// </summary>
-		protected void RunUntil(Func<bool> condition)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!condition())
-			{
-				if (clock.Elapsed > TimeSpan.FromSeconds(20))
-				{
-					string dump = Path.Combine(Path.GetTempPath(), "screen-test-log.txt");
-					lock (log)
-					{
-						File.WriteAllLines(dump, log);
-					}
-					Assert.Fail("timed out (log in " + dump + "); last log lines: " + string.Join(" | ", log.GetRange(Math.Max(0, log.Count - 6), Math.Min(6, log.Count))));
-				}
-				PlayerLoop.RunFrame();
-				System.Threading.Thread.Sleep(1);
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 }
