@@ -26,6 +26,9 @@ namespace Comms.Tests
 			Click(CanvasHud.Instance, "Alliance");
 			Click(Current<JoinAllianceDialog>(), "Frame/Join");
 			FindAllianceDialog find = Current<FindAllianceDialog>();
+			GameObject recommended = Find(find, "Frame/Pages/Recommended/Table");
+			RunUntil(() => recommended.GetComponentsInChildren<AllianceRecommendedItem>().Any());
+			Assert.Equal("Pack", recommended.GetComponentInChildren<AllianceRecommendedItem>().NameLabel.text);
 			Click(find, "Frame/Tabs/Search");
 			Find(find, "Frame/Pages/Search/Input").GetComponent<UIInput>().Insert("Pa");
 			Click(find, "Frame/Pages/Search/Search");
