@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The HUD of the home world: its buttons open the hub, the shop, the battle map, the alliance
-/// menu, the team screen and the space bridge; notifications appear on it as toasts. The queued
-/// canvas callbacks of the session run while it is shown.
+/// menu, the team screen, the space bridge and the chat side bar; notifications appear on it as
+/// toasts. The queued canvas callbacks of the session run while it is shown.
 /// </summary>
 public class CanvasHud : BaseHudUi
 {
@@ -16,6 +16,9 @@ public class CanvasHud : BaseHudUi
 
 	[SerializeField]
 	private GameObject toastContainer;
+
+	[SerializeField]
+	private SideBar sideBarPrefab;
 
 	public static CanvasHud Show()
 	{
@@ -76,6 +79,14 @@ public class CanvasHud : BaseHudUi
 	public void TeamClicked()
 	{
 		Session.Instance.Scenes.GoToTeamScreen();
+	}
+
+	public void ChatClicked()
+	{
+		if (!SideBar.Current)
+		{
+			RootUI.AddDialogPrefab(sideBarPrefab.gameObject);
+		}
 	}
 
 	public void SpaceBridgeClicked()

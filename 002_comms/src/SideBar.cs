@@ -8,6 +8,9 @@ public class SideBar : SABaseDialog
 {
 	public static SideBar Current { get; private set; }
 
+	[SerializeField]
+	private SideBarContent content;
+
 	private void Awake()
 	{
 		Current = this;
@@ -19,6 +22,12 @@ public class SideBar : SABaseDialog
 		{
 			Current = null;
 		}
+	}
+
+	public override void DialogShown()
+	{
+		content.SetInteractable(true);
+		content.Show();
 	}
 
 	public override void Close()

@@ -142,6 +142,24 @@ namespace Comms.Tests
 			Assert.Equal(Profile.Clide, Sent(r => r.reqSaveBattle).battleResult.attackerClide);
 		}
 
+		[Fact]
+		public void AMessageTypedInTheGlobalChatIsSentAndShown()
+		{
+			Click(CanvasHud.Instance, "Chat");
+			SideBar sideBar = Current<SideBar>();
+			SideBarLobbyItem global = sideBar.GetComponentsInChildren<SideBarLobbyItem>().Single();
+			Assert.Equal(ChatTO.Scope.GLOBAL, global.Channel.Scope);
+
+			Click(global.gameObject);
+			SideBarChannelPage page = sideBar.GetComponentInChildren<SideBarChannelPage>();
+			Assert.Equal(global.Channel.GetChannelName(), Label(page, "Scope"));
+			Find(page, "Chat/Input").GetComponent<UIInput>().Insert("Hello all");
+			Click(page, "Chat/Send");
+
+			Assert.Equal("Hello all", Sent(r => r.sendChat).message);
+			Assert.Equal("Hello all", page.GetComponentInChildren<ChatMessageItem>().messageLbl.text.Trim());
+		}
+
 		public override void Dispose()
 		{
 			ForgetLastSearch();
