@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// The hub menu's screens, each opened from its button on the hub and doing its job.
+	/// </summary>
+	[Collection("game")]
+	public class HubScreenTests : ScreenTestBase
+	{
+		[Fact]
+		public void ContactUsShowsACategorysFaqAndSendsTheMessageWrittenThere()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/ContactUs");
+			ContactUsDialog help = Current<ContactUsDialog>();
+			ContactUsItem[] categories = help.GetComponentsInChildren<ContactUsItem>();
+			Assert.Equal(2, categories.Length);
+			ContactUsItem battles = categories.Single(c => Label(c, "Title") == Lang.Tran("faq-battles-title"));
+
+			Click(battles.gameObject);
+			ContactUsCategoryDialog faq = Current<ContactUsCategoryDialog>();
+			Assert.Equal(Lang.Tran("faq-battles-body"), Label(faq, "Frame/Body"));
+
+			Click(faq, "Frame/Contact");
+			MessageEntryDialog form = Current<MessageEntryDialog>();
+			Find(form, "Frame/Input").GetComponent<UIInput>().Insert("My replay does not start");
+			Click(form, "Frame/Submit");
+
+			Assert.True(form.IsClosed);
+			string mail = log.Last(l => l.Contains("OpenURL: mailto:"));
+			Assert.Contains(Uri.EscapeDataString("[faq-battles] " + Profile.Clide), mail);
+			Assert.Contains(Uri.EscapeDataString("My replay does not start"), mail);
+		}
+
+		[Fact]
+		public void TheInventoryListsTheStartingChestAndShowsWhatItHolds()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			HubDialog hub = Current<HubDialog>();
+			Assert.Equal("1", Label(hub, "Frame/Buttons/Inventory/Rooster/Count"));
+
+			Click(hub, "Frame/Buttons/Inventory");
+			InventoryDialog inventory = Current<InventoryDialog>();
+			RewardInfo chest = inventory.GetComponentsInChildren<RewardInfo>().Single();
+			Assert.Equal(ConfigUtils.GetChestName("common-chest"), Label(chest, "Reward/Title"));
+			Assert.False(Find(inventory, "Frame/Empty").activeSelf);
+			Assert.Contains(Sent(r => r.updateRoosters).roosters, r => r.roosterId == "InventoryViewTime" && r.roosterValue > 0);
+
+			Click(chest, "Reward/Info");
+			CrystalContentsDialog contents = Current<CrystalContentsDialog>();
+			Assert.Equal(Lang.Tran("chest-common-desc"), Label(contents, "Frame/Description"));
+		}
+	}
+}
