@@ -92,6 +92,7 @@ public class WorldView : BaseSceneView
 			CreateView(entity);
 		}
 		world.Entities.Added += CreateView;
+		world.DisplayBridge.HudChanged += HandleHudChanged;
 
 		TileEntity castle = world.DefensiveOwner != null ? world.DefensiveOwner.Castle : null;
 		Vector2 center = castle != null ? new Vector2(castle.CenterPosition.x, castle.CenterPosition.y) : new Vector2(world.Setup.Width * 0.5f, world.Setup.Height * 0.5f);
@@ -109,6 +110,24 @@ public class WorldView : BaseSceneView
 		go.transform.parent = transform;
 		EntityView view = go.AddComponent<EntityView>();
 		view.SetEntity(entity);
+	}
+
+	/// <summary>
+	/// The battle HUD comes up the first time the world asks for it (headless worlds get none, like
+	/// their entities); each request then sets whether it offers the exit and shows it (fading in)
+	/// or hides it.
+	/// </summary>
+	private void HandleHudChanged(SetHudAction hud)
+	{
+		if (hud.type == HudType.BATTLE_HUD && !Session.IsHeadless)
+		{
+			if (!HudUi)
+			{
+				HudUi = BattleHud.Show();
+			}
+			HudUi.CanExit = hud.canExit;
+			HudUi.SetVisible(!hud.hidden, !hud.hidden);
+		}
 	}
 
 	public void AddEntityView(EntityView view)
@@ -227,6 +246,7 @@ public class WorldView : BaseSceneView
 		if (World != null)
 		{
 			World.Entities.Added -= CreateView;
+			World.DisplayBridge.HudChanged -= HandleHudChanged;
 		}
 		if (Current == this)
 		{

@@ -127,11 +127,13 @@ namespace Comms.Tests
 			server.Players.Create(null);
 			Click(OpenSquadSelection(), "Frame/Footer/Launch");
 			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
-			BattleDirector director = TileWorld.Primary.FindComponent<BattleDirector>();
+			RunUntil(() => WorldView.Current.HudUi is BattleHud);
+			BattleHud hud = (BattleHud)WorldView.Current.HudUi;
+			RunFrames(2);
 
-			director.Retreat();
-			RunUntil(() => director.Stage == BattleDirectorStage.Finished);
-			TileWorld.Primary.WorldSession.ShowPostBattleScreen();
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Finished);
 			RunFrames(2);
 			PostBattleScreen screen = Current<PostBattleScreen>();
 			Assert.Equal(Lang.Tran("battle-rewards-lost", "Rewards"), Label(screen, "Frame/Rewards/Title"));
