@@ -332,10 +332,14 @@ public class BattleDirector : TileWorldComponent
 				ServerTimeFinished = World.ServerTimeAtTick;
 				World.WorldSession.RecordLog("RESULT d:{0} w:{1}", GetDestructionDonePercent(), AttackerWon);
 				SetStage(BattleDirectorStage.POST_BATTLE);
+				// A replay stays finished, so its session can check it against the original when
+				// it is left; another battle's result is complete at once, before the result
+				// screen pauses the world.
+				if (!(Setup is ReplayWorldSetup))
+				{
+					SetStage(BattleDirectorStage.CompleteAndGapResolved);
+				}
 			}
-			break;
-		case BattleDirectorStage.POST_BATTLE:
-			SetStage(BattleDirectorStage.CompleteAndGapResolved);
 			break;
 		case BattleDirectorStage.NotStarted:
 			if (endRequested)

@@ -133,7 +133,7 @@ namespace Comms.Tests
 
 			Click(hud, "Exit");
 			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
-			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.Finished);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage >= BattleDirectorStage.Finished);
 			RunFrames(2);
 			PostBattleScreen screen = Current<PostBattleScreen>();
 			Assert.Equal(Lang.Tran("battle-rewards-lost", "Rewards"), Label(screen, "Frame/Rewards/Title"));
