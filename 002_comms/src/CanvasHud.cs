@@ -1,3 +1,4 @@
+using com.torvinex.wolf.config;
 using UnityEngine;
 
 /// <summary>
@@ -19,6 +20,9 @@ public class CanvasHud : BaseHudUi
 
 	[SerializeField]
 	private SideBar sideBarPrefab;
+
+	private CanvasContextBase context;
+	private Object contextPrefab;
 
 	public static CanvasHud Show()
 	{
@@ -43,6 +47,48 @@ public class CanvasHud : BaseHudUi
 		if (Instance == this)
 		{
 			Instance = null;
+		}
+	}
+
+	/// <summary>
+	/// The building selected in the village, outside edit mode, has its context panel shown; the
+	/// panel goes when the selection is cleared, and ending it clears the selection.
+	/// </summary>
+	void Update()
+	{
+		WorldEditor editor = TileWorld.Primary == null ? null : TileWorld.Primary.Editor;
+		TileEntity selected = editor == null || editor.EditMode || editor.Selections.Count == 0 ? null : editor.Selections[0].Entity;
+		TileEntity shown = context && context.gameObject.activeSelf ? context.CurrentEntity : null;
+		if (selected == shown)
+		{
+			return;
+		}
+		if (selected == null || selected.Building == null)
+		{
+			if (context)
+			{
+				context.gameObject.SetActive(false);
+			}
+			return;
+		}
+		BuildingInfoTemplate info = EntityConfigUtils.FindInfoTemplate(selected.TemplateAsBuilding);
+		Object prefab = info == null ? null : ResourceLoader.Instance.Load(info.infoPrefab);
+		if (prefab != contextPrefab)
+		{
+			if (context)
+			{
+				Destroy(context.gameObject);
+			}
+			contextPrefab = prefab;
+			context = prefab ? NGUITools.AddChild(gameObject, (GameObject)prefab).GetComponent<CanvasContextBase>() : null;
+			if (context)
+			{
+				context.Ended += editor.ClearSelection;
+			}
+		}
+		if (context)
+		{
+			context.Populate(selected);
 		}
 	}
 
