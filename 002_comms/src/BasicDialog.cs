@@ -94,13 +94,13 @@ public class BasicDialog : BaseDialog
 
 	private void ButtonClicked(Action action)
 	{
-		if (action != null)
-		{
-			action();
-		}
 		if (CloseOnClick)
 		{
 			Close();
+		}
+		if (action != null)
+		{
+			action();
 		}
 	}
 
