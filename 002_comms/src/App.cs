@@ -232,8 +232,8 @@ public class App : MonoBehaviour
 		{
 			Session.Instance.Destroy();
 		}
+		WorldView.ClearCurrent();
 		yield return null;
-		Config.LiveHandle.Reset();
 		Session.Create().StartPlaying();
 		yield return null;
 		if (transition != null)
