@@ -2,11 +2,13 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using com.torvinex.wolf.commands;
 
 namespace Comms.Tests
 {
 	/// <summary>
-	/// The hub menu's screens, each opened from its button on the hub and doing its job.
+	/// The hub menu's screens (contact us, inventory, the personal tournament), each opened from its
+	/// button on the hub and doing its job.
 	/// </summary>
 	[Collection("game")]
 	public class HubScreenTests : ScreenTestBase
@@ -53,6 +55,26 @@ namespace Comms.Tests
 			Click(chest, "Reward/Info");
 			CrystalContentsDialog contents = Current<CrystalContentsDialog>();
 			Assert.Equal(Lang.Tran("chest-common-desc"), Label(contents, "Frame/Description"));
+		}
+
+		[Fact]
+		public void TheHubsPersonalTournamentStartsTheTournamentAndThenShowsItRunning()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			HubDialog hub = Current<HubDialog>();
+			Click(hub, "Frame/Buttons/PersonalTournament");
+			BasicDialog offer = Current<BasicDialog>();
+			Assert.Equal(Lang.Tran("contest-perstour-available"), Label(offer, "Frame/Body"));
+			Click(offer.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == Lang.Tran("contest-start")).gameObject);
+
+			ReqStartContest sent = Sent(r => r.startPersonalTournament);
+			Assert.Equal("personal-tournament", sent.contestId);
+			RunUntil(() => Profile.Contests.PersonalTournament is PersonalTournamentInProgress);
+
+			Click(Current<HubDialog>(), "Frame/Buttons/PersonalTournament");
+			BasicDialog running = Current<BasicDialog>();
+			Assert.Equal(Lang.Tran("contest-perstour"), Label(running, "Frame/Title"));
+			Assert.Equal(Lang.Tran("contest-perstour-inprogress"), Label(running, "Frame/Body"));
 		}
 	}
 }
