@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using com.torvinex.wolf.config;
 
 /// <summary>
@@ -8,7 +10,7 @@ public static class WolfLang
 {
 	public static string GetName(this ResourceType type)
 	{
-		return Lang.Tran(type.GetNameId(), type.ToString());
+		return Lang.Tran(type.GetNameId(), MainName(type));
 	}
 
 	/// <summary>
@@ -16,7 +18,16 @@ public static class WolfLang
 	/// </summary>
 	public static string GetNameId(this ResourceType type)
 	{
-		return "resource-" + type.ToString().ToLower();
+		return "resource-" + MainName(type).ToLower();
+	}
+
+	/// <summary>
+	/// The first name the enum declares for the value; ToString may give any of its other spellings.
+	/// </summary>
+	private static string MainName(ResourceType type)
+	{
+		FieldInfo field = typeof(ResourceType).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (ResourceType)f.GetValue(null) == type);
+		return field != null ? field.Name : type.ToString();
 	}
 
 	/// <summary>
