@@ -206,5 +206,33 @@ namespace Comms.Tests
 				return alliance;
 			}
 		}
+
+		[Fact]
+		public void ATroopThatGainedXPInABattleIsShownAndUpgradedOnTheWayHome()
+		{
+			server.Players.Create(null);
+			// XP from earlier battles, one short of the trooper's next level.
+			Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true).xp = Config.Shared.GetTroopById("trooper-2").xpRequired - 1;
+			Click(OpenSquadSelection(), "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
+			RunUntil(() => WorldView.Current.HudUi is BattleHud);
+			TileWorld battle = TileWorld.Primary;
+			TroopTemplate troop = battle.Setup.GetOffensiveTroops()[0];
+			Vector2 position = battle.Inputs.GetDeployablePositionNear(24f, 11f, troop).Value;
+			battle.InputProvider.AddTroopDeploy(position.x, position.y, troop, 1);
+			RunUntil(() => battle.BattleDirector.Stage >= BattleDirectorStage.Finished);
+			RunFrames(2);
+
+			Click(Current<PostBattleScreen>(), "Frame/Home");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
+			PostBattleXPDialog dialog = Current<PostBattleXPDialog>();
+			int earned = Sent(r => r.reqSaveBattle).battleResult.troopsExperienceEarned.Single().xpEarned;
+			RunUntil(() => Label(dialog, "Frame/XPRecieved") != "");
+			Assert.Equal("+" + earned + " Experience Recieved", Label(dialog, "Frame/XPRecieved"));
+
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+			Assert.Equal("trooper-1", Sent(r => r.upgradeTroop).troopIdBefore);
+			Assert.Equal("trooper-2", Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true).troopId);
+		}
 	}
 }
