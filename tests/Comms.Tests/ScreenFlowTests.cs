@@ -211,8 +211,11 @@ namespace Comms.Tests
 		public void ATroopThatGainedXPInABattleIsShownAndUpgradedOnTheWayHome()
 		{
 			server.Players.Create(null);
-			// XP from earlier battles, one short of the trooper's next level.
-			Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true).xp = Config.Shared.GetTroopById("trooper-2").xpRequired - 1;
+			// A trooper upgraded before, with XP from earlier battles one short of its next level,
+			// which needs no workshop stage.
+			TroopLevelTO trooper = Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true);
+			trooper.troopId = "trooper-2";
+			trooper.xp = Config.Shared.GetTroopById("trooper-3").xpRequired - 1;
 			Click(OpenSquadSelection(), "Frame/Footer/Launch");
 			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
 			RunUntil(() => WorldView.Current.HudUi is BattleHud);
@@ -221,6 +224,9 @@ namespace Comms.Tests
 			Vector2 position = battle.Inputs.GetDeployablePositionNear(24f, 11f, troop).Value;
 			battle.InputProvider.AddTroopDeploy(position.x, position.y, troop, 1);
 			RunUntil(() => battle.BattleDirector.Stage >= BattleDirectorStage.Finished);
+			RunFrames(2);
+			// The first win asks about notifications over the result screen.
+			Click(Current<BasicDialog>().GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == Lang.Tran("button-push-later", "Not now")).gameObject);
 			RunFrames(2);
 
 			Click(Current<PostBattleScreen>(), "Frame/Home");
@@ -231,8 +237,8 @@ namespace Comms.Tests
 			Assert.Equal("+" + earned + " Experience Recieved", Label(dialog, "Frame/XPRecieved"));
 
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
-			Assert.Equal("trooper-1", Sent(r => r.upgradeTroop).troopIdBefore);
-			Assert.Equal("trooper-2", Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true).troopId);
+			Assert.Equal("trooper-2", Sent(r => r.upgradeTroop).troopIdBefore);
+			Assert.Equal("trooper-3", trooper.troopId);
 		}
 	}
 }
