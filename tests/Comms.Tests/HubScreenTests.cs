@@ -7,7 +7,7 @@ using com.torvinex.wolf.commands;
 namespace Comms.Tests
 {
 	/// <summary>
-	/// The hub menu's screens (contact us, inventory, the personal tournament), each opened from its
+	/// The hub menu's screens (contact us, inventory, the personal tournament, elite mode), each opened from its
 	/// button on the hub and doing its job.
 	/// </summary>
 	[Collection("game")]
@@ -75,6 +75,23 @@ namespace Comms.Tests
 			BasicDialog running = Current<BasicDialog>();
 			Assert.Equal(Lang.Tran("contest-perstour"), Label(running, "Frame/Title"));
 			Assert.Equal(Lang.Tran("contest-perstour-inprogress"), Label(running, "Frame/Body"));
+		}
+
+		[Fact]
+		public void TheHubsEliteModeStartsEliteModeAndThenShowsItRunning()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Elite");
+			BasicDialog offer = Current<BasicDialog>();
+			Assert.Equal(Lang.Tran("contest-elitemode-available"), Label(offer, "Frame/Body"));
+			Click(offer.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == Lang.Tran("contest-start")).gameObject);
+
+			Assert.Equal("elite-mode", Sent(r => r.startEliteMode).contestId);
+			RunUntil(() => Profile.Contests.EliteMode is EliteModeInProgress);
+			Assert.False(Profile.Contests.EliteMode.ShouldCapHonor());
+
+			Click(Current<HubDialog>(), "Frame/Buttons/Elite");
+			Assert.Equal(Lang.Tran("contest-elitemode-inprogress"), Label(Current<BasicDialog>(), "Frame/Body"));
 		}
 	}
 }
