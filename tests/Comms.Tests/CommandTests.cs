@@ -50,6 +50,34 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ChargingTheMineSpendsItsCostAndStartsTheFirstCharge()
+		{
+			EntityBuildingCharges mine = Profile.World.Entities.Entities.Select(e => e.FindComponent<EntityBuildingCharges>()).First(c => c != null);
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			ChargeBuildingCommand.TryAndEnqueue(mine);
+			ReqChargeBuilding sent = Sent(r => r.chargeBuilding);
+
+			Assert.Equal((int)mine.Entity.Id, sent.buildingId);
+			Assert.Equal(1, sent.newCharge);
+			Assert.Equal(1, mine.Charges);
+			Assert.Equal(gold - 100, Profile.Resources.Get(ResourceType.GOLD));
+		}
+
+		[Fact]
+		public void SwitchingTheCastlesVariantNamesItOnBothSides()
+		{
+			EntityBuilding castle = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "castle-1");
+
+			SwitchBuildingVariantCommand.Enqueue(castle, "winter");
+			ReqSwitchBuildingVariant sent = Sent(r => r.switchBuildingVariant);
+
+			Assert.Equal((int)castle.Entity.Id, sent.buildingId);
+			Assert.Equal("winter", sent.variantId);
+			Assert.Equal("winter", castle.Entity.VariantName);
+		}
+
+		[Fact]
 		public void BuyingGoldSpendsDiamonds()
 		{
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
@@ -83,6 +111,77 @@ namespace Comms.Tests
 
 			Assert.Equal(0, Profile.Resources.Get(ResourceType.XP));
 			Assert.Equal(levels[1].level, Me.State.profile.level);
+		}
+
+		[Fact]
+		public void ACompletedQuestPaysItsRewardOnce()
+		{
+			QuestStatus quest = Profile.Quests.GetQuestStatus("castle-quest");
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			Assert.True(quest.CanComplete());
+
+			quest.Complete();
+
+			Assert.Equal("castle-quest", Sent(r => r.completeQuest).questId);
+			Assert.Equal(gold + 50, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.False(quest.CanComplete());
+		}
+
+		[Fact]
+		public void ATutorialGiftIsClaimedOnce()
+		{
+			TutorialGift gift = new TutorialGift { id = "welcome", rewards = new BaseReward[] { new CurrencyReward { resource = new Resource { type = ResourceType.DIAMONDS, amount = 5 } } } };
+			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
+
+			ClaimTutorialGiftCommand.CreateAndEnqueue(gift);
+			Assert.Equal("welcome", Sent(r => r.claimTutorialGift).tutorialGiftId);
+			ClaimTutorialGiftCommand.CreateAndEnqueue(gift);
+
+			Assert.Equal(diamonds + 5, Profile.Resources.Get(ResourceType.DIAMONDS));
+			Assert.Contains(log, l => l.Contains("Already claimed gift 'welcome'"));
+		}
+
+		[Fact]
+		public void ConfirmingTheRivalFactionSwapsFactionAndTroops()
+		{
+			FactionConfig rival = Profile.Faction.Faction.rivalFaction;
+
+			ConfirmFactionCommand.CreateAndEnqueue(rival);
+
+			Assert.True(Sent(r => r.confirmFaction).swap);
+			Assert.Same(rival, Profile.Faction.Faction);
+			Assert.True(Profile.Info.HasSwitch("faction-confirmed"));
+		}
+
+		[Fact]
+		public void SwitchesAndTheGameRatingReachTheServer()
+		{
+			Profile.Info.SetSwitch("music-off", true);
+			Assert.Contains("music-off", Sent(r => r.updateSwitches).switches);
+
+			Profile.DismissRateGame();
+			Profile.ConfirmRateGame();
+			ReqUpdateRateGame rating = Sent(r => r.updateRateGame);
+			Assert.Equal("1.0.0.20", rating.rateGameClientVersion);
+			Assert.True(rating.rateGameDismissedTime > 0 && rating.rateGameConfirmedTime > 0);
+		}
+
+		[Fact]
+		public void StonesRechargeUpToTheCapAndTheFreeTopupFillsThem()
+		{
+			Profile.Resources.Spend(ResourceType.STONES, 3);
+			Profile.profileExtraTo.stonesHarvestTime = 0;
+
+			HarvestStonesCommand.TryCreateAndEnqueue();
+			Assert.Equal(3, Sent(r => r.harvestStones).harvested);
+			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
+
+			Profile.Resources.Spend(ResourceType.STONES, 10);
+			int topups = Profile.profileExtraTo.freeBattleStoneTopups;
+			FreeTopupCommand.CreateAndEnqueue();
+			Assert.Equal(10, Sent(r => r.freeTopup).amount);
+			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
+			Assert.Equal(topups - 1, Profile.profileExtraTo.freeBattleStoneTopups);
 		}
 
 		[Fact]
