@@ -150,6 +150,7 @@ namespace Comms.Tests
 
 			Assert.True(Sent(r => r.confirmFaction).swap);
 			Assert.Same(rival, Profile.Faction.Faction);
+			Assert.Equal(new[] { "sniper-1" }, Profile.Troops.GetTroopsUnlocked().Select(t => t.id));
 			Assert.True(Profile.Info.HasSwitch("faction-confirmed"));
 		}
 
