@@ -234,7 +234,7 @@ namespace gameserver
 			if (request.abdicate != null && mine != null && mine.Members.Contains(request.abdicate.newKingClide))
 			{
 				string crown = mine.Roles[player.Clide];
-				SetRole(mine, player.Clide, mine.Roles[request.abdicate.newKingClide], player);
+				SetRole(mine, player.Clide, data.allianceDefaultRole, player);
 				SetRole(mine, request.abdicate.newKingClide, crown, player);
 			}
 			if (request.getAllianceMembers != null)
