@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -93,6 +94,7 @@ namespace Comms.Tests
 		{
 			Found();
 			Player rival = server.Players.Create(null);
+			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 
 			AttackWarNodeCommand.StartCoroutine(new WarNodeTO { nodeId = "node-1" });
 			BattleSetupTroopSelector selector = null;
