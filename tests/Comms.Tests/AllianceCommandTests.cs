@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -94,7 +93,6 @@ namespace Comms.Tests
 		{
 			Found();
 			Player rival = server.Players.Create(null);
-			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 
 			AttackWarNodeCommand.StartCoroutine(new WarNodeTO { nodeId = "node-1" });
 			BattleSetupTroopSelector selector = null;

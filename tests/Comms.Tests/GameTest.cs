@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
 using gameserver;
@@ -29,6 +30,9 @@ namespace Comms.Tests
 			PlayerLoop.Reset();
 			Resources.Folder = Path.Combine(TestFolders.Root, "002_comms", "Resources");
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("comms-tests").FullName;
+			// The game's clock starts again with each test while the time of the last PvP search
+			// stays, so it is forgotten, as a new start of the game would.
+			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 		}
 
 		public virtual void Dispose()

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
@@ -162,18 +161,11 @@ namespace Comms.Tests
 			Assert.Equal("Hello all", page.GetComponentInChildren<ChatMessageItem>().messageLbl.text.Trim());
 		}
 
-		public override void Dispose()
-		{
-			ForgetLastSearch();
-			base.Dispose();
-		}
-
 		/// <summary>
 		/// The squad screen a PvP search opens first, once it has set up its slots.
 		/// </summary>
 		private BattleSetupTroopSelector OpenSquadSelection()
 		{
-			ForgetLastSearch();
 			FindPlayerToAttackPvPCommand.StartCoroutine();
 			RunFrames(2);
 			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
@@ -181,14 +173,6 @@ namespace Comms.Tests
 			return selector;
 		}
 
-		/// <summary>
-		/// The game's clock starts again with each test while the time of the last PvP search stays,
-		/// so it is forgotten before and after a test, as a new start of the game would.
-		/// </summary>
-		private static void ForgetLastSearch()
-		{
-			typeof(AttackPlayerCommand).GetField("lastSearchTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
-		}
 
 		/// <summary>
 		/// An open alliance founded by another account.
