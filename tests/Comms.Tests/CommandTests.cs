@@ -424,23 +424,6 @@ namespace Comms.Tests
 		}
 
 		/// <summary>
-		/// An open alliance founded by another account.
-		/// </summary>
-		private gameserver.Alliance Others(string name)
-		{
-			Player founder = server.Players.Create(null);
-			lock (server.Players)
-			{
-				gameserver.Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
-				alliance.Members.Add(founder.Clide);
-				alliance.Roles[founder.Clide] = "leader";
-				founder.State.alliance = alliance.Info;
-				alliance.Info.memberCount = 1;
-				return alliance;
-			}
-		}
-
-		/// <summary>
 		/// Polls now, as the poller does every poll interval, and waits for the answer.
 		/// </summary>
 		private void Poll()

@@ -126,5 +126,22 @@ namespace Comms.Tests
 			listener.Stop();
 			return port;
 		}
+
+		/// <summary>
+		/// An open alliance founded by another account.
+		/// </summary>
+		protected gameserver.Alliance Others(string name)
+		{
+			Player founder = server.Players.Create(null);
+			lock (server.Players)
+			{
+				gameserver.Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
+				alliance.Members.Add(founder.Clide);
+				alliance.Roles[founder.Clide] = "leader";
+				founder.State.alliance = alliance.Info;
+				alliance.Info.memberCount = 1;
+				return alliance;
+			}
+		}
 	}
 }

@@ -173,24 +173,6 @@ namespace Comms.Tests
 			return selector;
 		}
 
-
-		/// <summary>
-		/// An open alliance founded by another account.
-		/// </summary>
-		private gameserver.Alliance Others(string name)
-		{
-			Player founder = server.Players.Create(null);
-			lock (server.Players)
-			{
-				gameserver.Alliance alliance = server.Alliances.Create(name, founder.State.profile.faction);
-				alliance.Members.Add(founder.Clide);
-				alliance.Roles[founder.Clide] = "leader";
-				founder.State.alliance = alliance.Info;
-				alliance.Info.memberCount = 1;
-				return alliance;
-			}
-		}
-
 		[Fact]
 		public void ATroopThatGainedXPInABattleIsShownAndUpgradedOnTheWayHome()
 		{
