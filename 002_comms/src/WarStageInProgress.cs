@@ -19,10 +19,6 @@ public class WarStageInProgress : WarContestStage
 		return Data == null || Data.klProgress == null ? 0 : Data.klProgress.morale;
 	}
 
-	public override void UpdatePlayerProgress(WarPlayerProgressUpdateTO update)
-	{
-	}
-
 	public override void OnPlayerStartAttackNode(UserProfile profile, string nodeId)
 	{
 		if (Data != null && Data.klProgress != null && Data.klProgress.morale > 0)
