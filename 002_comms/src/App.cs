@@ -109,6 +109,7 @@ public class App : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 		Errors = new ErrorHandler();
 		Logger.InfoCh(LogChannels.Loading, "App starting, version " + AppVersion);
+		DidAppVersionChange();
 		InitConfigs();
 		InitSession();
 	}

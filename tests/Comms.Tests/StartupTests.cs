@@ -1,3 +1,8 @@
+using System;
+using System.IO;
+using com.torvinex.wolf.config;
+using gameserver;
+using raksha;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +41,30 @@ namespace Comms.Tests
 			RunUntil(() => log.Exists(l => l.Contains("Could not connect to server")));
 
 			Assert.False(Session.Instance.CommsLoginFinished);
+		}
+
+		[Fact]
+		public void TheConfigTheServerSentLoadsFromTheCacheOnTheNextStart()
+		{
+			string folder = Directory.CreateTempSubdirectory("comms-configs").FullName;
+			foreach (string file in Directory.GetFiles(Path.Combine(Resources.Folder, "configs"), "*.bytes"))
+			{
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+			}
+			GameConfig newer = ProtoInput.FromBytes<GameConfig>(File.ReadAllBytes(Path.Combine(Resources.Folder, "configs", "gameconfig.bytes")), new RakshaRoot());
+			newer.version = "server-2";
+			File.WriteAllBytes(Path.Combine(folder, "gameconfig.bytes"), newer.ToBytes());
+			server.Stop();
+			server = new GameServer(server.Port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), folder);
+			server.Start();
+			StartGame();
+			Session.Instance.Destroy();
+			PlayerLoop.Reset();
+
+			StartGame();
+
+			Assert.Contains(log, l => l.Contains("Loaded cached GameConfig server-2"));
+			Assert.DoesNotContain(log, l => l.Contains("has expired"));
 		}
 
 		[Fact]
