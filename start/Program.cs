@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using gameserver;
+using logservice;
 using UnityEngine;
 
 namespace start
@@ -8,9 +9,10 @@ namespace start
 	/// <summary>
 	/// Does what the Unity player does for the start scene, and no more: starts the game server
 	/// stand-in on 127.0.0.1 at the port AppConfig names (Resources/AppConfig.json, or the
-	/// environment variable GAME_SERVER_PORT), with the game's configs to hand out; points the
-	/// resources and persistent data folders at the game's, creates the start object (App) and runs
-	/// the frame loop in real time until stopped (Ctrl+C).
+	/// environment variable GAME_SERVER_PORT), with the game's configs to hand out, and the log
+	/// service stand-in at AppConfig's log port; points the resources and persistent data folders
+	/// at the game's, creates the start object (App, or with the argument "offline" the debug
+	/// scene's OfflineLogin) and runs the frame loop in real time until stopped (Ctrl+C).
 	/// </summary>
 	public static class Program
 	{
@@ -29,6 +31,9 @@ namespace start
 			GameServer server = new GameServer(port, Path.Combine(AppContext.BaseDirectory, "StartingPlayer.json"), Path.Combine(Resources.Folder, "configs"));
 			server.Start();
 			Console.WriteLine("Game server stand-in on 127.0.0.1:" + server.Port);
+			LogService logService = new LogService(AppConfig.Selected().logPort);
+			logService.Start();
+			Console.WriteLine("Log service stand-in on 127.0.0.1:" + logService.Port);
 
 			Console.CancelKeyPress += (sender, e) =>
 			{
@@ -36,10 +41,18 @@ namespace start
 				Application.Quit();
 			};
 
-			new GameObject("App").AddComponent<App>();
+			if (args.Length > 0 && args[0] == "offline")
+			{
+				new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
+			}
+			else
+			{
+				new GameObject("App").AddComponent<App>();
+			}
 			PlayerLoop.Realtime = true;
 			PlayerLoop.Run();
 
+			logService.Stop();
 			server.Stop();
 			return 0;
 		}

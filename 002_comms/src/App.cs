@@ -66,13 +66,16 @@ public class App : MonoBehaviour
 
 	private const string AppVersionKey = "app-version";
 
+	/// <summary>
+	/// The game's page in the app store, where the player rates it or updates it.
+	/// </summary>
+	public const string StoreUrl = "market://details?id=com.torvinex.wolf";
+
 	public static App Instance { get; private set; }
 
 	public ErrorHandler Errors { get; private set; }
 
 	private bool? appVersionChanged;
-
-	private const string LocalEnvironment = "local";
 
 	private PromoCode.Attribution attribution;
 
@@ -93,6 +96,10 @@ public class App : MonoBehaviour
 	{
 		if (Instance != null)
 		{
+			if (!Session.Exists)
+			{
+				Session.Create();
+			}
 			return;
 		}
 		new GameObject("App").AddComponent<App>();
@@ -152,8 +159,6 @@ public class App : MonoBehaviour
 	/// </summary>
 	private void InitSession()
 	{
-		// A local environment has no remote log service: its error reports stay on the device.
-		LogstashLogger.SendOnError = AppConfig.Selected().logEnv != LocalEnvironment;
 		LogstashLogger.Instance.ServerHostname = AppConfig.Selected().logHost;
 		LogstashLogger.Instance.ServerPort = AppConfig.Selected().logPort;
 		WolfLogging.Init();

@@ -7,7 +7,6 @@ using UnityEngine;
 public class RateGameDialog : BaseDialog
 {
 	private const string PrefabId = "UI/RateGameDialog";
-	private const string StoreUrl = "market://details?id=com.torvinex.wolf";
 
 	public static RateGameDialog ConsiderShowing(BattleDirector director)
 	{
@@ -26,7 +25,7 @@ public class RateGameDialog : BaseDialog
 	public void RateClicked()
 	{
 		Session.Instance.Profile.ConfirmRateGame();
-		Application.OpenURL(StoreUrl);
+		Application.OpenURL(App.StoreUrl);
 		Close();
 	}
 

@@ -83,6 +83,12 @@ namespace gameserver
 		}
 
 		/// <summary>
+		/// When set, a batch from a client of another version is answered with status 426 (upgrade
+		/// required) and no payload.
+		/// </summary>
+		public string RequiredClientVersion { get; set; }
+
+		/// <summary>
 		/// The port it listens on (the one chosen by the system when constructed with 0).
 		/// </summary>
 		public int Port
@@ -190,6 +196,11 @@ namespace gameserver
 					replyHeader.status = 200;
 					return userService.Answer(payload);
 				case "gameservice":
+					if (RequiredClientVersion != null && header.version != RequiredClientVersion)
+					{
+						replyHeader.status = 426;
+						return new byte[0];
+					}
 					replyHeader.status = 200;
 					return gameService.Answer(header, payload);
 				default:

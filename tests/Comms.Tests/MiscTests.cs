@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
+using System.Linq;
+using System.Reflection;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.push;
+using logservice;
 using UnityEngine;
 using Xunit;
 
@@ -61,6 +60,19 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AServerThatWantsANewerClientSendsThePlayerToTheStorePage()
+		{
+			StartGame();
+			server.RequiredClientVersion = "1.0.0.21";
+			new PromoCode.PromoCodes().Redeem("WELCOME", r => { });
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is BasicDialog);
+
+			BasicDialog upgrade = (BasicDialog)RootUI.Instance.GetCurrentDialog();
+			UICamera.Notify(upgrade.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == "Continue").gameObject, "OnClick", null);
+			Assert.Contains("OpenURL: market://details?id=com.torvinex.wolf", log);
+		}
+
+		[Fact]
 		public void ADeepLinkRedeemsItsPromoCode()
 		{
 			List<string> redeemed = new List<string>();
@@ -93,34 +105,25 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void ARemoteLogReachesTheLogServiceOnThisMachine()
+		public void AnErrorReachesTheLogServiceOnThisMachine()
 		{
-			StartGame();
-			Assert.Equal("127.0.0.1", LogstashLogger.Instance.ServerHostname);
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
+			// The log service's sender is made once a run; an earlier test's game left it mid-send.
+			typeof(LogstashLogger).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			int port = AppConfig.Selected().logPort;
+			LogService logService = new LogService(0);
+			logService.Start();
+			AppConfig.Selected().logPort = logService.Port;
 			try
 			{
-				LogstashLogger.Instance.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-				Task<string> received = Task.Run(() => {
-					using (TcpClient client = listener.AcceptTcpClient())
-					using (StreamReader reader = new StreamReader(client.GetStream()))
-					{
-						string line;
-						while ((line = reader.ReadLine()) != null && !line.Contains("purchase check"))
-						{
-						}
-						return line;
-					}
-				});
-				LogstashLogger.Instance.ReportLog("purchase check", new Dictionary<string, string> { { "errorCode", "97" } });
-				RunUntil(() => received.IsCompleted);
-				Assert.NotNull(received.Result);
-				Assert.Contains("errorCode", received.Result);
+				StartGame();
+				Assert.Equal("127.0.0.1", LogstashLogger.Instance.ServerHostname);
+				Logger.Error(97, "purchase check failed");
+				RunUntil(() => { lock (logService.Reports) { return logService.Reports.Exists(r => r.Contains("purchase check failed") && r.Contains("\"errorCode\":\"97\"")); } });
 			}
 			finally
 			{
-				listener.Stop();
+				AppConfig.Selected().logPort = port;
+				logService.Stop();
 			}
 		}
 

@@ -33,6 +33,17 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheLoadingOverlayShowsHowFarTheStartHasGot()
+		{
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => log.Exists(l => l.Contains("Finished task ConnectTask")));
+
+			YodoLoadUI loading = GameObject.Find("Persisted UI").GetComponentInChildren<YodoLoadUI>();
+			Assert.Matches("^[1-9][0-9]?%$", loading.loadText.text);
+			Assert.Equal("load-1", loading.loadSprite.spriteName);
+		}
+
+		[Fact]
 		public void ASyncWithoutAServerTakesTheOfflinePath()
 		{
 			new GameObject("App").AddComponent<App>();
@@ -65,6 +76,20 @@ namespace Comms.Tests
 
 			Assert.Contains(log, l => l.Contains("Loaded cached GameConfig server-2"));
 			Assert.DoesNotContain(log, l => l.Contains("has expired"));
+		}
+
+		[Fact]
+		public void TheOfflineStartReachesHomeFromTheSavedProfileWithTheServerStopped()
+		{
+			StartGame();
+			string clide = Profile.Clide;
+			server.Stop();
+
+			new GameObject("OfflineLogin").AddComponent<OfflineLogin>();
+			RunUntil(() => log.Contains("[load] Session starting without a server") && Session.Instance.Scenes.AtHomeLand());
+
+			Assert.Contains(log, l => l.Contains("Populating from offline"));
+			Assert.Equal(clide, Profile.Clide);
 		}
 
 		[Fact]

@@ -4,8 +4,8 @@ namespace comms
 {
 	/// <summary>
 	/// Checks the gateway's status on a response header before its payload is read. Status 426
-	/// means this client is too old for the server; the header names no store page, so the
-	/// upgrade incident has no URL to open.
+	/// means this client is too old for the server: the upgrade incident opens the game's store
+	/// page.
 	/// </summary>
 	internal static class GatewayResponseValidator
 	{
@@ -21,7 +21,7 @@ namespace comms
 
 			if (header.status == StatusUpgradeRequired)
 			{
-				App.Instance.Errors.Throw(new UpgradeRequiredErrorIncident(null));
+				App.Instance.Errors.Throw(new UpgradeRequiredErrorIncident(App.StoreUrl));
 			}
 			else if (!allowErrors)
 			{

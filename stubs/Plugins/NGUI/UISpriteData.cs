@@ -1,4 +1,5 @@
 // Stand-in for NGUI's UISpriteData: one sprite's rectangle and borders in its atlas, in pixels.
+[System.Serializable]
 public class UISpriteData
 {
 	public string name;
