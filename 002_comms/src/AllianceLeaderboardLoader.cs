@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// A board of alliances (honour, wars won, the player's own alliances) from the server's
-/// leaderboard, page by page. Tapping a row opens the alliance's profile.
+/// leaderboard, page by page. Tapping a row opens the alliance's profile; others are searched for.
 /// </summary>
 public class AllianceLeaderboardLoader : LeaderboardLoader<Alliance>
 {
@@ -71,5 +71,18 @@ public class AllianceLeaderboardLoader : LeaderboardLoader<Alliance>
 	{
 		scores.Clear();
 		base.Clear();
+	}
+
+	public override bool HasSearchFeature()
+	{
+		return true;
+	}
+
+	/// <summary>
+	/// Alliances off the board are found by name.
+	/// </summary>
+	public override void OnSearchClicked()
+	{
+		SearchAllianceDialog.Show();
 	}
 }

@@ -64,7 +64,22 @@ public class AllianceProfileLeaderboardDialog : BaseDialog {
 	{
 		LeaderboardItem item = table.GetPooledInstance<LeaderboardItem>(memberItemPrefab);
 		item.Populate(member, cellIndex);
+		item.Clicked -= MemberClicked;
+		item.Clicked += MemberClicked;
 		return item.gameObject;
+	}
+
+	/// <summary>
+	/// In the player's own alliance, a member holding a role the player's role may change can be
+	/// kicked from their row.
+	/// </summary>
+	private void MemberClicked(LeaderboardItem item) {
+		AllianceMember me = Session.Instance.Profile.AllianceMembership;
+		AllianceMember member = item.allianceMember;
+		if(ShowingAlliance == Session.Instance.MyAlliance && me != null && member != null && member.Clide != me.Clide
+			&& System.Array.IndexOf(AllianceUtils.GetChangableRolesBy(me.Role), member.Role) >= 0) {
+			comms.KickAllianceMemberCommand.KickWithConfirmation(member);
+		}
 	}
 
     private void onMembersLoadOffline() {

@@ -24,14 +24,14 @@ public class AllianceRoleChangeDialog : BaseDialog
 	{
 		Dictionary<string, string> tags = notification.CreateLangDict();
 		return Show(Lang.Tran("alliance-joined-title", tags, "Welcome!"),
-			Lang.Tran("alliance-joined", tags, "You have joined [alliance]."), notification.membership.allianceFlag);
+			Lang.Tran("alliance-joined", tags, "You have joined [allianceName]."), notification.membership.allianceFlag);
 	}
 
 	public static AllianceRoleChangeDialog ShowRoleChanged(AllianceMembershipNotification notification)
 	{
 		Dictionary<string, string> tags = notification.CreateLangDict();
 		return Show(Lang.Tran("alliance-role-changed-title", tags, "New Role"),
-			Lang.Tran("alliance-role-changed", tags, "Your role in [alliance] has changed."), notification.membership.allianceFlag);
+			Lang.Tran("alliance-role-changed", tags, "You are now a [role] of [allianceName]."), notification.membership.allianceFlag);
 	}
 
 	public static AllianceRoleChangeDialog ShowKicked(AllianceMembershipNotification notification, string allianceName, AllianceFlag flag, string comment)

@@ -68,6 +68,19 @@ public abstract class ContestStageBase
 	public virtual BaseDialog ShowMainDialog()
 	{
 		string contestKey = "contest-" + (ContestTemplate == null ? "none" : ContestTemplate.type.ToString().ToLower());
+		return BasicDialog.Show(new BasicDialog.DialogData("title-headline-1")
+		{
+			Title = Lang.Tran(contestKey, contestKey),
+			Body = GetStatusText()
+		});
+	}
+
+	/// <summary>
+	/// How the stage stands, with the time it has left.
+	/// </summary>
+	public string GetStatusText()
+	{
+		string contestKey = "contest-" + (ContestTemplate == null ? "none" : ContestTemplate.type.ToString().ToLower());
 		string stageKey = contestKey + "-" + (StageTemplate == null ? "none" : StageTemplate.type.ToString().ToLower());
 		TimeSpan left = GetTimeToExpire();
 		string body = Lang.Tran(stageKey, "There is no contest running right now.");
@@ -75,11 +88,7 @@ public abstract class ContestStageBase
 		{
 			body += "\n" + Lang.Tran("contest-time-left", "time", DateUtils.CreateFriendlyTimeSpanString(left, string.Empty, false), "Ends in [time]");
 		}
-		return BasicDialog.Show(new BasicDialog.DialogData("title-headline-1")
-		{
-			Title = Lang.Tran(contestKey, contestKey),
-			Body = body
-		});
+		return body;
 	}
 
 	public virtual void OnPrePollNotification()

@@ -52,6 +52,14 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
         base.Awake();
         myLeaderboardTop.SetActiveIfExists(false);
         myLeaderboard.SetActiveIfExists(false);
+        if (myLeaderboardTop)
+        {
+            myLeaderboardTop.Clicked += ShowContributions;
+        }
+        if (myLeaderboard)
+        {
+            myLeaderboard.Clicked += ShowContributions;
+        }
         // Resets the cached visible range whenever the table's visible cells change, so the next
         // Update rebuilds it.
         Table.VisibleCellsChanged += ClearVisibleCellsRange;
@@ -279,6 +287,8 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
         LeaderboardItem leaderboardItem = table.GetPooledInstance<LeaderboardItem>(Prefab);
         leaderboardItem.SetLeaderboardType(LeaderboardType.AllianceTierThisPointsEvent);
         leaderboardItem.Populate(pos, allianceOrHeader.alliance, allianceOrHeader.score);
+        leaderboardItem.Clicked -= ShowContributions;
+        leaderboardItem.Clicked += ShowContributions;
 
         // Remembers the cell for the player's team so Update can decide whether to show the pinned
         // row.
@@ -287,6 +297,31 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
             myAllianceItemInTheTable = leaderboardItem;
         }
         return leaderboardItem.gameObject;
+    }
+
+    /// <summary>
+    /// What each member of the row's team has put into the event, best first.
+    /// </summary>
+    private void ShowContributions(LeaderboardItem row)
+    {
+        Alliance alliance = row.Item as Alliance;
+        if (alliance == null || PointsEvent == null)
+        {
+            return;
+        }
+        GetPointsEventContributionLeaderboard.Request(alliance.Id, PointsEvent.id, board =>
+            {
+                var lines = new List<string>();
+                foreach (PlayerLeaderBoardItemTO item in board.items)
+                {
+                    lines.Add(item.position + ". " + item.player.profile.name + "  " + StringUtils.AddCommasToNumber(item.score));
+                }
+                BasicDialog.Show(new BasicDialog.DialogData("title-headline-1")
+                    {
+                        Title = alliance.Name,
+                        Body = string.Join("\n", lines.ToArray())
+                    });
+            }, OfflineUtils.ShowOfflineDialog);
     }
 
     private GameObject GenerateTierLeadboardHeader(SAPooledUITable table, AllianceOrHeader allianceOrHeader)

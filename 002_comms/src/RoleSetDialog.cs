@@ -41,11 +41,22 @@ public class RoleSetDialog : BaseDialog
 		}
 	}
 
+	/// <summary>
+	/// The creator's role is handed on: its holder abdicates to the member chosen.
+	/// </summary>
 	private void MemberClicked(LeaderboardItem item)
 	{
+		AllianceMember me = Session.Instance.Profile.AllianceMembership;
 		if (item.allianceMember != null && item.allianceMember.Role != role)
 		{
-			comms.ChangeAllianceRoleCommand.CreateAndEnqueue(item.allianceMember, role);
+			if (role == AllianceUtils.GetCreatorRole() && me != null)
+			{
+				comms.AbdicateAllianceRoleCommand.CreateAndEnqueue(item.allianceMember, me);
+			}
+			else
+			{
+				comms.ChangeAllianceRoleCommand.CreateAndEnqueue(item.allianceMember, role);
+			}
 		}
 		Close();
 	}

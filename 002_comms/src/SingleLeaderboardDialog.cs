@@ -173,7 +173,7 @@ public class SingleLeaderboardDialog : BaseDialog
             {
                 loader.Type = type;
             }
-            searchButton.SetActiveIfExists(false);
+            searchButton.SetActiveIfExists(loader.HasSearchFeature());
         }
 
         // Returns null when no loader matches.

@@ -31,6 +31,14 @@ public abstract class WarContestStage : ContestStageBase
 	}
 
 	/// <summary>
+	/// The war's screen is the alliance's war screen, whatever the stage.
+	/// </summary>
+	public override BaseDialog ShowMainDialog()
+	{
+		return AllianceLeagueRaidDialog.Show();
+	}
+
+	/// <summary>
 	/// How far an alliance has come in the war: the nodes of the war the player's alliance
 	/// fights, as the last contest state brought them.
 	/// </summary>

@@ -313,15 +313,20 @@ namespace gameserver
 			}
 			if (request.startKingdomLeague != null)
 			{
-				response.startKingdomLeague = StartContest(mine == null ? player.Clide : mine.Info.id, request.startKingdomLeague.contestId);
+				response.startKingdomLeague = StartContest(mine == null ? player.Clide : mine.Info.id, request.startKingdomLeague.contestId, Rivals(player, mine));
 			}
 			if (request.startPersonalTournament != null)
 			{
-				response.startPersonalTournament = StartContest(player.Clide, request.startPersonalTournament.contestId);
+				response.startPersonalTournament = StartContest(player.Clide, request.startPersonalTournament.contestId, new Player[0]);
 			}
 			if (request.startEliteMode != null)
 			{
-				response.startEliteMode = StartContest(player.Clide, request.startEliteMode.contestId);
+				response.startEliteMode = StartContest(player.Clide, request.startEliteMode.contestId, new Player[0]);
+			}
+			if (request.payToSkipContest != null)
+			{
+				contests.Remove((mine == null ? player.Clide : mine.Info.id) + "/" + request.payToSkipContest.contestId);
+				contests.Remove(player.Clide + "/" + request.payToSkipContest.contestId);
 			}
 			if (request.getWarProgress != null && mine != null)
 			{
@@ -449,7 +454,7 @@ namespace gameserver
 			}
 			player.State.membershipRequest = null;
 			Join(player, alliance, data.allianceDefaultRole);
-			NotifyMembers(alliance, player, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.JOINED, alliance, player, null, null));
+			NotifyMembers(alliance, null, Membership(AllianceMembershipRequestTO.AllianceMembershipStatus.JOINED, alliance, player, null, null));
 			return Info(alliance);
 		}
 
@@ -666,9 +671,10 @@ namespace gameserver
 		/// <summary>
 		/// A contest is started once for its owner (the alliance for a kingdom league, else the
 		/// player): it enters the first stage its template names beyond none, when the server's
-		/// config has the template. Starting it again answers the one already running.
+		/// config has the template, until the stage's time is up, with a node to take from each
+		/// rival. Starting it again answers the one already running; paying to skip it ends it.
 		/// </summary>
-		private RespStartContest StartContest(string owner, string contestId)
+		private RespStartContest StartContest(string owner, string contestId, IEnumerable<Player> rivals)
 		{
 			ContestTO contest;
 			if (contests.TryGetValue(owner + "/" + contestId, out contest))
@@ -678,8 +684,21 @@ namespace gameserver
 			ContestTemplate template = configs.Game == null ? null : configs.Game.GetContestTemplateById(contestId);
 			ContestStage stage = template == null ? null : Array.Find(template.stages, s => s.type != ContestStageType.NONE);
 			contest = new ContestTO { contestId = contestId, stageId = stage == null ? string.Empty : stage.id };
+			if (stage != null && stage.durationSeconds > 0)
+			{
+				contest.stageEndTime = Players.Now() + stage.durationSeconds * 1000L;
+			}
+			contest.nodes = rivals.Select((rival, i) => new WarNodeTO { nodeId = "node-" + (i + 1), clide = rival.Clide }).ToArray();
 			contests[owner + "/" + contestId] = contest;
 			return new RespStartContest { status = StartStatus.started, contest = contest };
+		}
+
+		/// <summary>
+		/// The accounts outside the player's alliance, in the order they were made.
+		/// </summary>
+		private IEnumerable<Player> Rivals(Player player, Alliance mine)
+		{
+			return players.All().Where(other => other != player && (mine == null || !mine.Members.Contains(other.Clide))).ToList();
 		}
 
 		private RespRedeemPromoCode.RedeemPromoCodeResult Redeem(Player player, string code)

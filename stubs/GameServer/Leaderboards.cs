@@ -8,8 +8,8 @@ using com.torvinex.wolf.model;
 namespace gameserver
 {
 	/// <summary>
-	/// Players rank by their honour or level, alliances by their members' honour or their level,
-	/// and event standings by the event points their saved battles brought.
+	/// Players rank by their honour or level, alliances by their members' honour, their level or
+	/// the wars they won, and event standings by the event points their saved battles brought.
 	/// </summary>
 	internal static class Leaderboards
 	{
@@ -42,10 +42,11 @@ namespace gameserver
 			switch (type)
 			{
 				case LeaderboardType.Alliances:
+				case LeaderboardType.AllianceWarsGlobal:
 				case LeaderboardType.ALLIANCE_HONOR:
 				case LeaderboardType.ALLIANCE_LEVEL:
 					List<Alliance> ranked = alliances.All()
-						.OrderByDescending(alliance => type == LeaderboardType.ALLIANCE_LEVEL ? alliance.Info.level : Info(alliance, players).honor)
+						.OrderByDescending(alliance => type == LeaderboardType.ALLIANCE_LEVEL ? alliance.Info.level : type == LeaderboardType.AllianceWarsGlobal ? alliance.Info.warsWon : Info(alliance, players).honor)
 						.ThenBy(alliance => alliance.Info.id, System.StringComparer.Ordinal).ToList();
 					board.myPosition = ranked.IndexOf(mine) + 1;
 					board.allianceItems = Page(ranked, offset, count).Select(alliance => new AllianceSearchTO { alliance = Info(alliance, players) }).ToArray();

@@ -9,6 +9,7 @@ namespace com.torvinex.wolf.config
 		public string id = "";
 		public ContestStageType type;
 		public int postHonourAdjust;
+		public int durationSeconds;
 
 		public ContestStage()
 		{
@@ -31,6 +32,11 @@ namespace com.torvinex.wolf.config
 					this.postHonourAdjust = _input.ReadInt();
 					break;
 				}
+				// field: durationSeconds
+				case 4: {
+					this.durationSeconds = _input.ReadInt();
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -49,6 +55,9 @@ namespace com.torvinex.wolf.config
 			}
 			if (this.postHonourAdjust != 0) {
 				_output.Write(3, this.postHonourAdjust);
+			}
+			if (this.durationSeconds != 0) {
+				_output.Write(4, this.durationSeconds);
 			}
 		}
 	}
