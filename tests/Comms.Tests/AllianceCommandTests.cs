@@ -168,26 +168,6 @@ namespace Comms.Tests
 		}
 
 		/// <summary>
-		/// The founder of a new alliance, as the create command makes it.
-		/// </summary>
-		private gameserver.Alliance Found()
-		{
-			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
-			RunUntil(() => Session.Instance.MyAlliance != null);
-			return server.Alliances.Find(Session.Instance.MyAlliance.Id);
-		}
-
-		/// <summary>
-		/// Polls now, as the poller does every poll interval, and waits for the answer.
-		/// </summary>
-		private void Poll()
-		{
-			WolfServiceResult result = new WolfServiceResult();
-			Session.Instance.StartCoroutine(new PollCommand().Execute(result));
-			RunUntil(() => result.Finished);
-		}
-
-		/// <summary>
 		/// Another account asking to join the alliance.
 		/// </summary>
 		private Player Applicant(gameserver.Alliance alliance)
@@ -198,23 +178,6 @@ namespace Comms.Tests
 				alliance.Requests[other.Clide] = new AllianceMembershipRequestTO();
 			}
 			return other;
-		}
-
-		/// <summary>
-		/// Another account in the alliance, with the members list loaded.
-		/// </summary>
-		private AllianceMember Member(gameserver.Alliance alliance)
-		{
-			Player other = server.Players.Create(null);
-			lock (server.Players)
-			{
-				alliance.Members.Add(other.Clide);
-				alliance.Roles[other.Clide] = "member";
-			}
-			bool loaded = false;
-			GetAllianceMembersCommand.Request(Session.Instance.MyAlliance, resp => loaded = true, null);
-			RunUntil(() => loaded);
-			return Session.Instance.MyAlliance.Members.Find(other.Clide);
 		}
 	}
 }

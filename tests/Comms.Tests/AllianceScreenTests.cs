@@ -369,16 +369,6 @@ namespace Comms.Tests
 		}
 
 		/// <summary>
-		/// The player founds an alliance of their own, as the create command makes it.
-		/// </summary>
-		private gameserver.Alliance Found()
-		{
-			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
-			RunUntil(() => Session.Instance.MyAlliance != null);
-			return server.Alliances.Find(Session.Instance.MyAlliance.Id);
-		}
-
-		/// <summary>
 		/// The player in another account's open alliance, joined as its request and claim do it.
 		/// </summary>
 		private gameserver.Alliance Joined(string name)
@@ -391,34 +381,6 @@ namespace Comms.Tests
 			RootUI.Instance.CloseAllDialogs();
 			RunFrames(2);
 			return alliance;
-		}
-
-		/// <summary>
-		/// Another account in the alliance, with the members list loaded.
-		/// </summary>
-		private AllianceMember Member(gameserver.Alliance alliance)
-		{
-			Player other = server.Players.Create(null);
-			lock (server.Players)
-			{
-				alliance.Members.Add(other.Clide);
-				alliance.Roles[other.Clide] = "member";
-			}
-			bool loaded = false;
-			GetAllianceMembersCommand.Request(Session.Instance.MyAlliance, resp => loaded = true, null);
-			RunUntil(() => loaded);
-			return Session.Instance.MyAlliance.Members.Find(other.Clide);
-		}
-
-		/// <summary>
-		/// Polls now, as the poller does every poll interval, and waits for the answer.
-		/// </summary>
-		private void Poll()
-		{
-			WolfServiceResult result = new WolfServiceResult();
-			Session.Instance.StartCoroutine(new PollCommand().Execute(result));
-			RunUntil(() => result.Finished);
-			RunFrames(2);
 		}
 	}
 }

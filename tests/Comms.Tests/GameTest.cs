@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using comms;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.model;
 using gameserver;
 using UnityEngine;
 using Xunit;
@@ -142,6 +143,43 @@ namespace Comms.Tests
 				alliance.Info.memberCount = 1;
 				return alliance;
 			}
+		}
+
+		/// <summary>
+		/// The player founds an alliance of their own, as the create command makes it.
+		/// </summary>
+		protected gameserver.Alliance Found()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+			return server.Alliances.Find(Session.Instance.MyAlliance.Id);
+		}
+
+		/// <summary>
+		/// Another account in the player's alliance, with the members list loaded.
+		/// </summary>
+		protected AllianceMember Member(gameserver.Alliance alliance)
+		{
+			Player other = server.Players.Create(null);
+			lock (server.Players)
+			{
+				alliance.Members.Add(other.Clide);
+				alliance.Roles[other.Clide] = "member";
+			}
+			bool loaded = false;
+			GetAllianceMembersCommand.Request(Session.Instance.MyAlliance, resp => loaded = true, null);
+			RunUntil(() => loaded);
+			return Session.Instance.MyAlliance.Members.Find(other.Clide);
+		}
+
+		/// <summary>
+		/// Polls now, as the poller does every poll interval, and waits for the answer.
+		/// </summary>
+		protected void Poll()
+		{
+			WolfServiceResult result = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(result));
+			RunUntil(() => result.Finished);
 		}
 	}
 }
