@@ -83,7 +83,7 @@ public class CombinerLabProgress : IProgressOverlay
     /// </summary>
     public void RemoveHooks()
     {
-        UserProfile profile = Session.Instance.Profile;
+        UserProfile profile = Session.Exists ? Session.Instance.Profile : null;
         if (profile != null)
         {
             profile.Combiners.OnCombinerUpdated -= HandleCombinerChange;

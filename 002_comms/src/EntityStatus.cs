@@ -249,4 +249,9 @@ public class EntityStatus : EntityComponent
 		}
 		Entity.Remove();
 	}
+
+	public override void PopulateViewComponents(GameObject go)
+	{
+		go.AddComponent<EntityStatusView>();
+	}
 }

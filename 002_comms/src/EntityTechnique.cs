@@ -71,6 +71,11 @@ public class EntityTechnique : EntityComponent
 		return currentTechnique;
 	}
 
+	public override void PopulateViewComponents(GameObject go)
+	{
+		go.AddComponent<EntityTechniqueView>().SetTechnique(this);
+	}
+
 	public TechniqueLevelTemplate GetTechniqueLevelTemplate()
 	{
 		return currentTechnique == null ? null : EntityConfigUtils.GetTechniqueLevelTemplate(currentTechnique, TechniqueLevel);

@@ -144,6 +144,10 @@ public class Session : MonoBehaviour
 		Alliances = new Alliances();
 		Chat = new ChatsManager();
 		SpeechBubbles = new SpeechBubbles();
+		ReplayAttackCommand.RegisterActions(Actions);
+		ShopDialog.RegisterActions(Actions);
+		WorldDisplayBridge.RegisterActions(Actions);
+		WorldTriggers.RegisterActions(Actions);
 	}
 
 	private T Manage<T>(T part) where T : ISessionManaged

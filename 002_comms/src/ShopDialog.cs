@@ -24,6 +24,25 @@ public class ShopDialog : BaseDialog
 		return shop ? shop.OpenCategory(category) : null;
 	}
 
+	/// <summary>
+	/// A store direction opens the shop on the category that sells its building.
+	/// </summary>
+	public static void RegisterActions(SessionActions actions)
+	{
+		actions.Handle<StoreDirectionAction>(direction =>
+		{
+			ShopCategory category = System.Array.Find(Config.Shared.shopCategories, c => System.Array.Exists(c.items, i => i.building_id == direction.building_id));
+			if (category != null)
+			{
+				ShowCategory(category);
+			}
+			else
+			{
+				Show();
+			}
+		});
+	}
+
 	protected override void Start()
 	{
 		base.Start();

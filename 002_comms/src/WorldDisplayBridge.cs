@@ -32,6 +32,25 @@ public class WorldDisplayBridge : TileWorldComponent
 	}
 	
 	/// <summary>
+	/// The HUD and camera actions set what the world being played shows.
+	/// </summary>
+	public static void RegisterActions(SessionActions actions)
+	{
+		actions.Handle<SetHudAction>(action => Primary(bridge => bridge.Hud = action));
+		actions.Handle<PanCameraAction>(action => Primary(bridge => bridge.Panning = action));
+		actions.Handle<LockCameraAction>(action => Primary(bridge => bridge.CameraLocking = action));
+		actions.Handle<ZoomCameraAction>(action => Primary(bridge => bridge.CameraZooming = action));
+	}
+
+	private static void Primary(System.Action<WorldDisplayBridge> set)
+	{
+		if (TileWorld.Primary != null)
+		{
+			set(TileWorld.Primary.DisplayBridge);
+		}
+	}
+
+	/// <summary>
 	/// Builds a new HUD action each call and assigns it through Hud, so HudChanged always fires.
 	/// </summary>
 	public void SetHud(HudType type, bool canExit = true, bool hidden = false)

@@ -139,6 +139,18 @@ public class WorldTriggers : TileWorldComponent
 		this.triggers.Clear ();
 	}
 
+	/// <summary>
+	/// A variable action changes the variable of the world being played.
+	/// </summary>
+	public static void RegisterActions (SessionActions actions)
+	{
+		actions.Handle<WorldVariableAction> (action =>
+		{
+			if (TileWorld.Primary != null)
+				TileWorld.Primary.Triggers.WorldVariableAction (action);
+		});
+	}
+
 	public void WorldVariableAction (WorldVariableAction action)
 	{
 		var current = this.GetVariable (action.key);

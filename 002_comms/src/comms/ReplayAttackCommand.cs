@@ -54,6 +54,19 @@ namespace comms
             return Session.Instance.StartCoroutine(cmd.GetAndReplayCoroutine ());
         }
         /// <summary>
+        /// A replay action (such as a chat message's) starts the replay it names.
+        /// </summary>
+        public static void RegisterActions(SessionActions actions)
+        {
+            actions.Handle<com.torvinex.wolf.config.ShowReplayAction>(show => StartCoroutine(new BattleReplayId
+            {
+                AttackClide = show.attackerClide,
+                ReplayId = show.replayId,
+                battleType = show.battleType
+            }));
+        }
+
+        /// <summary>
         /// onFinishedReplay may be null; every place that invokes it checks for that first.
         /// </summary>
         public static Coroutine StartCoroutine(BattleReplayId replayId, Action onFinishedReplay = null, bool allowSharing = false)
