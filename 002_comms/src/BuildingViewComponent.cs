@@ -5,16 +5,19 @@ using UnityEngine;
 /// <summary>
 /// The view of a building: its model's sub view, which plays its animations and holds its effect
 /// nodes. In the village on screen it also keeps the overlays over the building: the work under
-/// way (from its start to its end), whether it can be upgraded, an outpost's guard and a lab's
-/// progress.
+/// way (from its start to its end), whether it can be upgraded, an outpost's guard, a lab's
+/// progress, and each harvest's amount floating up.
 /// </summary>
 public class BuildingViewComponent : ViewComponent
 {
+	private const string FloatingResourcePrefabId = "UI/ResourceFloatingOverlay";
+
 	public BuildingSubViewComponent ActiveSubView { get; private set; }
 
 	private readonly List<MonoBehaviour> overlays = new List<MonoBehaviour>();
 	private UnderconstructionOverlay workOverlay;
 	private EntityBuilding building;
+	private ResourceHarvestEntity harvest;
 
 	/// <summary>
 	/// Shakes the camera looking at the buildings, as a heavy hit does: each step of the scale
@@ -51,6 +54,11 @@ public class BuildingViewComponent : ViewComponent
 		{
 			HandleWorkStarted(building);
 		}
+		harvest = Entity.FindComponent<ResourceHarvestEntity>();
+		if (harvest != null)
+		{
+			harvest.Harvested += HandleHarvested;
+		}
 		Keep(UpgradeBuildingOverlay.Create(Entity));
 		if (Entity.FindComponent<TroopAssignableBuilding>() != null)
 		{
@@ -84,6 +92,16 @@ public class BuildingViewComponent : ViewComponent
 		}
 	}
 
+	private void HandleHarvested(ResourceType type, int amount)
+	{
+		GameObject prefab = ResourceLoader.Instance.Load<GameObject>(FloatingResourcePrefabId);
+		ResourceFloatingOverlay floating = prefab && WorldView.Current ? WorldView.Current.AddOverlayUiPrefab<ResourceFloatingOverlay>(prefab) : null;
+		if (floating)
+		{
+			floating.AnimateFor(Entity, type, amount);
+		}
+	}
+
 	private void HandleWorkFinished(BuildingTemplate target)
 	{
 		if (workOverlay)
@@ -100,6 +118,11 @@ public class BuildingViewComponent : ViewComponent
 			Entity.Owner.OwnedBuildingStartUpgrade -= HandleWorkStarted;
 			building.WorkFinished -= HandleWorkFinished;
 			building = null;
+		}
+		if (harvest != null)
+		{
+			harvest.Harvested -= HandleHarvested;
+			harvest = null;
 		}
 		foreach (MonoBehaviour overlay in overlays)
 		{

@@ -9,6 +9,11 @@ public class ResourceHarvestEntity : EntityComponent
 {
 	public DateTime lastHarvestTime;
 
+	/// <summary>
+	/// The resource and amount of each harvest.
+	/// </summary>
+	public event Action<ResourceType, int> Harvested;
+
 	public override void SetParent(TileEntity parent)
 	{
 		base.SetParent(parent);
@@ -46,6 +51,10 @@ public class ResourceHarvestEntity : EntityComponent
 	{
 		lastHarvestTime = time;
 		Owner.OnResourceGained(ResourceType, amount);
+		if (Harvested != null)
+		{
+			Harvested(ResourceType, amount);
+		}
 	}
 
 	public override void PopulateFromLayoutTO(LayoutEntity to)

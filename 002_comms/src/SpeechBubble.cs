@@ -4,7 +4,7 @@ using UnityEngine;
 /// A line of talk over a troop on the home world or in battle: it follows the troop, stays a few
 /// seconds and goes away by itself.
 /// </summary>
-public class SpeechBubble : MonoBehaviour
+public class SpeechBubble : TransformTrackingUI
 {
 	private const string PrefabId = "UI/SpeechBubble";
 
@@ -17,13 +17,15 @@ public class SpeechBubble : MonoBehaviour
 
 	public UILabel Label;
 
-	private Transform anchor;
 	private float timeLeft;
 
+	/// <summary>
+	/// The bubble goes over the world's overlays when a world is on screen.
+	/// </summary>
 	public static SpeechBubble Create(Transform anchor, string text)
 	{
 		GameObject prefab = ResourceLoader.Instance.Load<GameObject>(PrefabId);
-		GameObject go = prefab ? Object.Instantiate(prefab) : new GameObject("SpeechBubble");
+		GameObject go = !prefab ? new GameObject("SpeechBubble") : WorldView.Current ? WorldView.Current.AddOverlayUiPrefab(prefab) : Object.Instantiate(prefab);
 		SpeechBubble bubble = go.GetComponent<SpeechBubble>();
 		if (!bubble)
 		{
@@ -37,29 +39,23 @@ public class SpeechBubble : MonoBehaviour
 		{
 			bubble.Label.text = text;
 		}
-		bubble.anchor = anchor;
+		bubble.Offset = Vector3.up * bubble.Height;
 		bubble.timeLeft = bubble.Seconds;
-		bubble.Follow();
+		bubble.Track(anchor);
 		return bubble;
 	}
 
-	void LateUpdate()
+	/// <summary>
+	/// The troop's view going away (death, release) takes the bubble with it.
+	/// </summary>
+	protected override void LateUpdate()
 	{
 		timeLeft -= Time.deltaTime;
-		// The troop's view going away (death, release) takes the bubble with it.
-		if (timeLeft <= 0f || anchor == null)
+		if (timeLeft <= 0f)
 		{
 			Destroy(gameObject);
 			return;
 		}
-		Follow();
-	}
-
-	void Follow()
-	{
-		if (anchor != null)
-		{
-			transform.position = anchor.position + Vector3.up * Height;
-		}
+		base.LateUpdate();
 	}
 }
