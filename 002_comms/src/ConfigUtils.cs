@@ -132,7 +132,7 @@ public static class ConfigUtils
 	/// </summary>
 	public static bool IsFromSupplyDrop(BaseReward reward)
 	{
-		return reward is ChestReward;
+		return reward is ChestReward || (reward != null && reward.sourceType == RewardSourceType.SUPPLY_DROP);
 	}
 
 	/// <summary>
@@ -181,11 +181,11 @@ public static class ConfigUtils
 	}
 
 	/// <summary>
-	/// The shop category that sells the chest.
+	/// The shop category that sells the chest; with no chest id, the first that sells any chest.
 	/// </summary>
 	public static ShopCategory GetChestShopCategory(string chestId)
 	{
-		return FindShopCategory(i => i.chest_id == chestId || (i.chest != null && i.chest.chestIds.Contains(chestId)));
+		return FindShopCategory(i => i.chest != null && (string.IsNullOrEmpty(chestId) || i.chest_id == chestId || i.chest.chestIds.Contains(chestId)));
 	}
 
 	/// <summary>

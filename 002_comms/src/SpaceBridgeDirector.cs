@@ -32,9 +32,12 @@ public class SpaceBridgeDirector : MonoBehaviour
 		RememberOwnedTroops();
 	}
 
+	/// <summary>
+	/// The bridge powers up while the chest's contents are on their way; the reveal starts with
+	/// StartSequence once they arrive.
+	/// </summary>
 	public void WarmupSequence()
 	{
-		IsRunning = true;
 		Sound.PostEvent(WARMUP_SFX);
 	}
 

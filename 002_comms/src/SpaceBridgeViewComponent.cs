@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the ready effect on the bridge only while the profile holds at least one supply drop.
+/// Shows the ready effect on the bridge only while the profile holds at least one supply drop, and
+/// puts the bridge's overlay (what waits there) over it.
 /// </summary>
 public class SpaceBridgeViewComponent : ViewComponent
 {
@@ -32,6 +33,7 @@ public class SpaceBridgeViewComponent : ViewComponent
 		{
 			Session.Instance.Profile.Inventory.InventoryChanged += Refresh;
 		}
+		SpaceBridgeOverlay.Create(Entity);
 	}
 
 	public override void OnRelease()

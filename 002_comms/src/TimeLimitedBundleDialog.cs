@@ -20,8 +20,17 @@ public class TimeLimitedBundleDialog : BaseDialog
 	private TimeLimitedBundle timeLimitedBundle;
 	private string trafficSource;
 
+	/// <summary>
+	/// A step with its own in-progress dialog shows that one (FullscreenBundleDialog) instead, and
+	/// null is returned.
+	/// </summary>
 	public static TimeLimitedBundleDialog ShowInProgress(UserTimeline timeline, InAppPurchaseTimelineStepBundle step, string trafficSource)
 	{
+		if (step != null && step.inProgressDialog != null)
+		{
+			FullscreenBundleDialog.ShowInProgress(timeline, step, timeline == null ? null : timeline.Template.id, trafficSource);
+			return null;
+		}
 		TimeLimitedBundleDialog dialog = Open(step == null ? timeline.Bundle : step.bundle, trafficSource);
 		if (dialog)
 		{

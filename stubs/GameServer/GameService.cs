@@ -341,8 +341,11 @@ namespace gameserver
 			if (request.consumeChest != null)
 			{
 				Resource[] contents;
+				string[] troops;
 				data.chestRewards.TryGetValue(request.consumeChest.chestId, out contents);
-				response.consumeChest.rewards = (contents ?? new Resource[0]).Select(resource => (BaseReward)new CurrencyReward { resource = resource }).ToArray();
+				data.chestTroops.TryGetValue(request.consumeChest.chestId, out troops);
+				response.consumeChest.rewards = (contents ?? new Resource[0]).Select(resource => (BaseReward)new CurrencyReward { resource = resource, sourceType = RewardSourceType.SUPPLY_DROP })
+					.Concat((troops ?? new string[0]).Select(path => (BaseReward)new TroopUnlockReward { troopUpgradePath_id = path, sourceType = RewardSourceType.SUPPLY_DROP })).ToArray();
 			}
 			if (request.consumePurchase != null)
 			{

@@ -3,12 +3,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using com.torvinex.wolf.commands;
+using com.torvinex.wolf.config;
 
 namespace Comms.Tests
 {
 	/// <summary>
-	/// The hub menu's screens (contact us, inventory, the personal tournament, elite mode), each opened from its
-	/// button on the hub and doing its job.
+	/// The hub menu's screens (contact us, inventory, the personal tournament, elite mode, and the
+	/// settings' gift code and push notification dialogs), each opened from its button on the hub
+	/// and doing its job.
 	/// </summary>
 	[Collection("game")]
 	public class HubScreenTests : ScreenTestBase
@@ -92,6 +94,46 @@ namespace Comms.Tests
 
 			Click(Current<HubDialog>(), "Frame/Buttons/Elite");
 			Assert.Equal(Lang.Tran("contest-elitemode-inprogress"), Label(Current<BasicDialog>(), "Frame/Body"));
+		}
+
+		[Fact]
+		public void AGiftCodeTypedInTheSettingsIsRedeemedAndARefusedOneIsExplained()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Settings");
+			SettingsDialog settings = Current<SettingsDialog>();
+			Click(settings, "Frame/Pages/Account/CDKey");
+			CDKeyDialog dialog = Current<CDKeyDialog>();
+
+			Find(dialog, "Frame/Input").GetComponent<UIInput>().Insert("NOSUCHCODE");
+			Click(dialog, "Frame/Submit");
+			RunUntil(() => Find(dialog, "Frame/Result").activeSelf);
+			Assert.Equal("That code cannot be used", Label(dialog, "Frame/Result"));
+
+			UIInput input = Find(dialog, "Frame/Input").GetComponent<UIInput>();
+			input.value = string.Empty;
+			input.Insert("WELCOME");
+			Click(dialog, "Frame/Submit");
+			RunUntil(() => dialog.IsClosed);
+			Assert.Equal("WELCOME", Sent(r => r.redeemPromoCode).code);
+			Assert.True(settings.IsClosed);
+		}
+
+		[Fact]
+		public void ThePushSettingsSendTheNotificationsTurnedOff()
+		{
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Settings");
+			Click(Current<SettingsDialog>(), "Frame/Pages/Account/Notifications");
+			BaseDialog dialog = Current<BaseDialog>();
+			NotificationsDialog push = dialog.GetComponent<NotificationsDialog>();
+			Assert.Equal(1, Find(push, "Frame/Toggles/Buildings").GetComponent<SATabbedUI>().ActiveTabIndex);
+
+			Click(push, "Frame/Toggles/Buildings/Off");
+			Click(push, "Frame/Close");
+
+			Assert.Equal(new[] { NotificationPref.NEVER_11_BUILDING_COMPLETE }, Sent(r => r.updateDisabledNotifications).disabledNotifications);
+			Assert.True(dialog.IsClosed);
 		}
 	}
 }

@@ -1,17 +1,37 @@
-using System.Collections.Generic;
+using System.Linq;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using Xunit;
 
 namespace Comms.Tests
 {
 	/// <summary>
-	/// The home HUD's live-ops buttons: the news button opens the news feed on its story, and the
-	/// offer button opens the time-limited bundle, whose purchase goes to the store and comes back
-	/// unpaid.
+	/// The home HUD's live-ops: the news popup shows once, the news button opens the news feed on its
+	/// story, the offer button opens the time-limited bundle, whose purchase goes to the store (at
+	/// the price the store gives) and comes back unpaid, and the starter offer's timeline shows its
+	/// bundle full screen once it runs.
 	/// </summary>
 	[Collection("game")]
 	public class HudScreenTests : ScreenTestBase
 	{
+		protected override bool ShowsNewsPopup
+		{
+			get { return true; }
+		}
+
+		[Fact]
+		public void ThePopupStoryShowsOnceOnTheHomeWorld()
+		{
+			NewsFeed popup = Current<NewsFeed>();
+			Assert.Equal("Crystal week", Label(popup, "Frame/Story/Header"));
+			Assert.False(EnvironmentPrefs.HasKey("SeenStory-crystal-week"));
+
+			Click(popup, "Frame/Close");
+
+			RunUntil(() => EnvironmentPrefs.HasKey("SeenStory-crystal-week"));
+			Assert.Null(RootUI.Instance.GetCurrentDialog());
+		}
+
 		[Fact]
 		public void TheNewsButtonOpensTheFeedOnItsStory()
 		{
@@ -27,10 +47,6 @@ namespace Comms.Tests
 		[Fact]
 		public void TheOfferButtonOpensTheBundleWhosePurchaseComesBackUnpaid()
 		{
-			Yodo1U3dPayment.SetProducts(new List<Yodo1U3dProductData> {
-				new Yodo1U3dProductData { ProductId = "sku-gems-small", Price = "4.99", Currency = "USD", PriceDisplay = "$4.99" }
-			});
-			Yodo1U3dPayment.requestProductsData();
 			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
 			RunUntil(() => Label(CanvasHud.Instance, "Offer/Button/Headline") == "Gem pouch offer");
 
@@ -54,7 +70,30 @@ namespace Comms.Tests
 			Assert.Equal(premium, Profile.Resources.Get(ResourceType.DIAMONDS));
 			Current<BasicDialog>();
 			Assert.False(dialog.IsClosed);
-			Yodo1U3dPayment.SetProducts(null);
+		}
+
+		[Fact]
+		public void AnHourAfterSigningUpTheStarterOfferRunsAndShowsFullScreen()
+		{
+			long hour = 3600 * 1000L;
+			ServerTime.Instance.serverTimeMsOffset += hour;
+			try
+			{
+				Click(CanvasHud.Instance, "Hub");
+
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is FullscreenBundleDialog);
+				FullscreenBundleDialog offer = Current<FullscreenBundleDialog>();
+				Assert.Equal("Gem chest", Label(offer, "Frame/BundleName"));
+				Assert.Equal("$19.99", Label(offer, "Frame/Buy/Label"));
+				Assert.True(Find(offer, "Frame/Countdown").activeSelf);
+				TimelineStatusTO status = Sent(r => r.setInAppPurchaseTimelines).statuses.Single();
+				Assert.Equal("starter-offer-step", status.timelineStepId);
+				Assert.Equal(TimelineStatusTO.Status.InProgress, status.status);
+			}
+			finally
+			{
+				ServerTime.Instance.serverTimeMsOffset -= hour;
+			}
 		}
 	}
 }

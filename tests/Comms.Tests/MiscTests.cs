@@ -139,7 +139,7 @@ namespace Comms.Tests
 			StartGame();
 			Transform account = SettingsDialog.Show().transform.Find("Frame/Pages/Account");
 			PlayerLoop.RunFrame();
-			Assert.False(account.Find("CDKey").gameObject.activeSelf);
+			Assert.True(account.Find("CDKey").gameObject.activeSelf);
 			Assert.False(account.Find("GoogleLogin").gameObject.activeSelf);
 			Assert.DoesNotContain(log, l => l.StartsWith("OpenURL: http"));
 			UICamera.Notify(account.Find("Privacy").gameObject, "OnClick", null);

@@ -16,6 +16,20 @@ namespace Comms.Tests
 			StartServer();
 			StartGame();
 			RunFrames(5);
+			if (!ShowsNewsPopup && Config.NewsHandle.GetPinnedStories(null).Exists(story => story.popup))
+			{
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is NewsFeed);
+				Click(RootUI.Instance.GetCurrentDialog(), "Frame/Close");
+			}
+		}
+
+		/// <summary>
+		/// The news popup that the home world shows once, on arrival, is closed as the player would
+		/// close it, unless the test class looks at it.
+		/// </summary>
+		protected virtual bool ShowsNewsPopup
+		{
+			get { return false; }
 		}
 
 		public override void Dispose()

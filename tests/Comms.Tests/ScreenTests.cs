@@ -126,6 +126,47 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheGemShopShowsTheStorePriceAndItsPurchaseComesBackUnpaid()
+		{
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("gems");
+			ShopCategoryDialogItem gems = category.GetComponentsInChildren<ShopCategoryDialogItem>().Single();
+			Assert.Equal("$4.99", Label(gems, "Price/Label"));
+
+			// The game drops a purchase started within two seconds of the last one as a double tap,
+			// and another test's purchase may have been the last one.
+			System.Threading.Thread.Sleep(2000);
+			Click(gems.gameObject);
+
+			Assert.Equal("bundle-gems-small", Sent(r => r.startPurchase).bundleId);
+			RunUntil(() => log.Exists(l => l.Contains("OnPurchaseFailedEvent")));
+			Assert.Contains(log, l => l.Contains("Yodo1 pay sku-gems-small: unpaid"));
+			Assert.Equal(Lang.Tran("iap-failed-title", "Sorry!"), Current<BasicDialog>().Dialog.Title);
+			Assert.Null(WolfIAP.transitionLock);
+			Assert.Equal(premium, Profile.Resources.Get(ResourceType.DIAMONDS));
+		}
+
+		[Fact]
+		public void TheCrystalShopsGroupedPackBuysThreeChestsAndOpensTheSpaceBridge()
+		{
+			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
+			ShopCategoryDialog category = OpenShopCategory("crystals");
+			ShopCategoryDialogGroupButton pack = category.GetComponentsInChildren<ShopCategoryDialogGroupButton>()[1];
+			Assert.Equal(Lang.Tran("shop-button-buy-value", "number", "3", "Buy [number]"), Label(pack, "Button/Label"));
+			Assert.Equal("100", Label(pack, "Cost/Amount"));
+
+			Click(pack, "Button");
+
+			ReqBuyChest sent = Sent(r => r.buyChest);
+			Assert.Equal("shop-rare-chest-pack", sent.shopChestId);
+			Assert.Equal(premium - 100, Profile.Resources.Get(ResourceType.DIAMONDS));
+			Assert.True(Profile.ScheduledItems.GetLastPurchaseTimeForItem("rare-chest-pack").HasValue);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
+			DraggableChestContainer[] slots = Current<SpaceBridgeDialog>().GetComponentsInChildren<DraggableChestContainer>();
+			Assert.Equal(new[] { "1", "3" }, slots.Select(slot => Label(slot, "Quantity")));
+		}
+
+		[Fact]
 		public void ABuildingThePlayerCannotHaveYetExplainsItsRequirement()
 		{
 			ShopCategoryDialog category = OpenShopCategory("buildings");
@@ -157,21 +198,67 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheSpaceBridgeOpensAStoredChestAndPaysOutWhatItHeld()
+		public void TheSpaceBridgesPanelOpensTheBridgeWhereADraggedChestRevealsWhatItHeld()
 		{
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
-			SpaceBridgeDialog.Show();
+			EntityBuilding building = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "spacebridge-1");
+			SpaceBridgeOverlay overlay = WorldView.Current.OverlayUi.GetComponentInChildren<SpaceBridgeOverlay>();
+			Assert.Equal("1 x CRYSTAL AVAILABLE", Label(overlay, "Button/Text"));
+
+			TileWorld.Primary.Editor.Select(building.Entity);
+			RunFrames(2);
+			CanvasContextSpaceBridge panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextSpaceBridge>();
+			Assert.Equal(Lang.Tran("buttonSpaceBridge-OpenCrystals"), Label(panel, "Top/Button/Label"));
+			Click(panel, "Top/Button");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
 			SpaceBridgeDialog bridge = Current<SpaceBridgeDialog>();
+			Assert.NotNull(DialogBackgroundSceneView<SpaceBridgeView>.Instance);
 			DraggableChestContainer slot = bridge.GetComponentsInChildren<DraggableChestContainer>().Single();
 			Assert.Equal("1", Label(slot, "Quantity"));
 
-			Click(slot.DraggableItem.gameObject);
+			GameObject chest = slot.DraggableItem.gameObject;
+			UICamera.Notify(chest, "OnDragStart", null);
+			UICamera.hoveredObject = Find(bridge, "Frame/Carousel/Collector");
+			UICamera.Notify(chest, "OnDragEnd", null);
+			UICamera.hoveredObject = null;
 
 			Assert.Equal("common-chest", Sent(r => r.consumeChest).chestId);
-			RunUntil(() => Profile.Resources.Get(ResourceType.GOLD) == gold + 100);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is RewardDialog);
+			RewardDialog reward = Current<RewardDialog>();
+			Assert.Equal(gold + 100, Profile.Resources.Get(ResourceType.GOLD));
+			RunFrames(2);
+			RewardInfo gained = reward.GetComponentInChildren<RewardInfo>();
+			Assert.Equal(Lang.Tran("reward-header-resource", "Resources Gained"), Label(gained, "Reward/Header"));
+			Assert.Equal("100", Label(gained, "Reward/Resource/Amount"));
 			Assert.Empty(Profile.Inventory.GetSupplyDrops());
+
+			Click(reward, "Frame/Claim");
+			Assert.Same(bridge, Current<SpaceBridgeDialog>());
 			Assert.False(Find(bridge, "Frame/Carousel/DragHint").activeSelf);
+			Click(bridge, "Frame/Carousel/GetMore");
+			Assert.Equal("crystals", Current<ShopCategoryDialog>().GetCategory().id);
+		}
+
+		[Fact]
+		public void ATroopThePlayerHasFoundInAChestShowsWhatTheDuplicateTurnedInto()
+		{
+			ShopCategoryDialog category = OpenShopCategory("crystals");
+			Click(category.GetComponentsInChildren<ShopCategoryDialogGroupButton>()[0], "Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
+			SpaceBridgeDialog bridge = Current<SpaceBridgeDialog>();
+			DraggableChestContainer rare = bridge.GetComponentsInChildren<DraggableChestContainer>()[1];
+
+			Click(rare.DraggableItem.gameObject);
+
+			Assert.Equal("rare-chest", Sent(r => r.consumeChest).chestId);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDuplicateRewardsOverlay);
+			SpaceBridgeDuplicateRewardsOverlay duplicate = Current<SpaceBridgeDuplicateRewardsOverlay>();
+			RunFrames(2);
+			Assert.Equal("20", Label(duplicate.GetComponentInChildren<RewardInfo>(), "Reward/Resource/Amount"));
+			Assert.False(Find(bridge, "Frame/Carousel").activeSelf);
+
+			Click(duplicate, "Frame/Close");
+			Assert.True(Find(bridge, "Frame/Carousel").activeSelf);
 		}
 
 		[Fact]

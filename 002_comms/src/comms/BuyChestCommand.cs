@@ -44,7 +44,12 @@ namespace comms
 			};
 			UserProfile profile = Session.Instance.Profile;
 			profile.Resources.Spend(cost);
-			profile.Inventory.add(new ChestReward { chestId_id = chest.clientChest_id, quantity = 1 });
+			foreach (string chestId in chest.chestIds.Length > 0 ? chest.chestIds : new[] { chest.clientChest_id })
+			{
+				ChestReward bought = new ChestReward { chestId_id = chestId, quantity = 1 };
+				bought.SetRoot(Config.Root);
+				profile.Inventory.add(bought);
+			}
 			if (!string.IsNullOrEmpty(itemId))
 			{
 				profile.ScheduledItems.PurchaseItem(itemId, ServerTime.Instance.GetCurrentTimeLong());

@@ -86,6 +86,7 @@ namespace comms
 			{
 				found = new CurrencyReward { resource = ConfigUtils.CreateResource(ResourceType.GOLD, 100) };
 			}
+			found.sourceType = RewardSourceType.SUPPLY_DROP;
 			resp.consumeChest.rewards = new BaseReward[] { found };
 			HandleResponse(resp);
 		}

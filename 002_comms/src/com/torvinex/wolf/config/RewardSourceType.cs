@@ -10,6 +10,7 @@ namespace com.torvinex.wolf.config
 		stone = 4,
 		WAR_REWARD = 5,
 		ADMIN_TOOLS = 6,
-		FROM_EVENT_POINT = 7
+		FROM_EVENT_POINT = 7,
+		SUPPLY_DROP = 8
 	}
 }
