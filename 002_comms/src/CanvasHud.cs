@@ -21,6 +21,12 @@ public class CanvasHud : BaseHudUi
 	[SerializeField]
 	private SideBar sideBarPrefab;
 
+	/// <summary>
+	/// Shown in edit mode: its buttons keep or give up what was moved or placed.
+	/// </summary>
+	[SerializeField]
+	private GameObject editModeBar;
+
 	private CanvasContextBase context;
 	private Object contextPrefab;
 
@@ -57,6 +63,7 @@ public class CanvasHud : BaseHudUi
 	void Update()
 	{
 		WorldEditor editor = TileWorld.Primary == null ? null : TileWorld.Primary.Editor;
+		GameObjectUtils.SetActiveIfExists(editModeBar, editor != null && editor.EditMode);
 		TileEntity selected = editor == null || editor.EditMode || editor.Selections.Count == 0 ? null : editor.Selections[0].Entity;
 		TileEntity shown = context && context.gameObject.activeSelf ? context.CurrentEntity : null;
 		if (selected == shown)
@@ -100,6 +107,16 @@ public class CanvasHud : BaseHudUi
 		}
 		GameObject container = toastContainer ? toastContainer : gameObject;
 		return NGUITools.AddChild(container, toastPrefab.gameObject).GetComponent<Toast>();
+	}
+
+	public void EditDoneClicked()
+	{
+		TileWorld.Primary.Editor.ConfirmEditMode();
+	}
+
+	public void EditCancelClicked()
+	{
+		TileWorld.Primary.Editor.CancelEditMode();
 	}
 
 	public void HubClicked()

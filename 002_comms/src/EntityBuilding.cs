@@ -115,6 +115,15 @@ public class EntityBuilding : EntityComponent
 		Owner.OnOwnedBuildingStartUpgrade(this);
 	}
 
+	/// <summary>
+	/// A building just placed is built for its own template's time.
+	/// </summary>
+	public void StartBuild()
+	{
+		StartWork(TemplateAsBuilding, false, TemplateAsBuilding.upgradeSecs);
+		Owner.OnOwnedBuildingStartUpgrade(this);
+	}
+
 	public void StartRemove()
 	{
 		StartWork(null, true, TemplateAsBuilding.upgradeSecs);

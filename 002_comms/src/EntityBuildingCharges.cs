@@ -61,6 +61,17 @@ public class EntityBuildingCharges : EntityComponent
 		}
 	}
 
+	/// <summary>
+	/// Where the world shows overlays, the building's view gets the overlay of its charges.
+	/// </summary>
+	public override void PopulateViewComponents(UnityEngine.GameObject go)
+	{
+		if (World.Setup.ShowUIOverlays)
+		{
+			ChargeBuildingOverlay.Create(Entity);
+		}
+	}
+
 	public override void PopulateFromLayoutTO(LayoutEntity to)
 	{
 		if (to.building != null)

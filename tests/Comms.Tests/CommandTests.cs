@@ -170,14 +170,15 @@ namespace Comms.Tests
 		[Fact]
 		public void StonesRechargeUpToTheCapAndTheFreeTopupFillsThem()
 		{
+			int cap = Profile.Resources.GetCap(ResourceType.STONES, true);
 			Profile.Resources.Spend(ResourceType.STONES, 3);
 			Profile.profileExtraTo.stonesHarvestTime = 0;
 
 			HarvestStonesCommand.TryCreateAndEnqueue();
-			Assert.Equal(3, Sent(r => r.harvestStones).harvested);
-			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
+			Assert.Equal(cap - 7, Sent(r => r.harvestStones).harvested);
+			Assert.Equal(cap, Profile.Resources.Get(ResourceType.STONES));
 
-			Profile.Resources.Spend(ResourceType.STONES, 10);
+			Profile.Resources.Spend(ResourceType.STONES, cap);
 			int topups = Profile.profileExtraTo.freeBattleStoneTopups;
 			FreeTopupCommand.CreateAndEnqueue();
 			Assert.Equal(10, Sent(r => r.freeTopup).amount);

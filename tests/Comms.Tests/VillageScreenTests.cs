@@ -3,6 +3,7 @@ using System.Linq;
 using Xunit;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using comms;
 
 namespace Comms.Tests
@@ -38,6 +39,82 @@ namespace Comms.Tests
 			UpgradedCastleDialog upgraded = Current<UpgradedCastleDialog>();
 			string level = Lang.Tran("upgraded-buildinglevel", new Dictionary<string, string> { { "name", EntityConfigUtils.GetName(castle.TemplateAsBuilding) }, { "level", "2" } }, "[name] Level [level] upgrade completed").ToUpper();
 			Assert.Equal(level, Label(upgraded, "Frame/SubTitle"));
+		}
+
+		[Fact]
+		public void AMineBoughtInTheShopIsGivenUpOnCancelAndBuiltOnDone()
+		{
+			CastleAtLevel2();
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			EntityBuilding placed = BuyBuilding("goldmine-1");
+			Assert.True(placed.Entity.Selectable.Placeholder);
+			Click(CanvasHud.Instance, "EditMode/Cancel");
+			Assert.True(placed.Entity.IsRemoved);
+			Assert.False(TileWorld.Primary.Editor.EditMode);
+
+			placed = BuyBuilding("goldmine-1");
+			Click(CanvasHud.Instance, "EditMode/Done");
+			ReqStartBuilding sent = Sent(r => r.startBuilding);
+			Assert.Equal("goldmine-1", sent.templateId);
+			Assert.Equal(placed.Entity.Id, sent.buildingId);
+			Assert.Equal(placed.Entity.Position.TopLeft.x, sent.x);
+			Assert.True(placed.BeingBuilt);
+			Assert.False(placed.Entity.Selectable.Placeholder);
+			Assert.Equal(gold - 150, Profile.Resources.Get(ResourceType.GOLD));
+		}
+
+		[Fact]
+		public void AMineDraggedInEditModeMovesAndItsNewPlaceIsSentOnDone()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/EditMode");
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			Assert.False(TileWorld.Primary.Editor.MoveSelection(new TilePosition(11, 11)));
+			Assert.True(TileWorld.Primary.Editor.MoveSelection(new TilePosition(22, 10)));
+			Click(CanvasHud.Instance, "EditMode/Done");
+
+			MoveBuildingTO move = Assert.Single(Sent(r => r.editVillage).moveBuildings);
+			Assert.Equal((uint)mine.Entity.Id, move.id);
+			Assert.Equal(16, move.previousX);
+			Assert.Equal(22f, move.newX);
+			Assert.Equal(22, mine.Entity.Position.TopLeft.x);
+		}
+
+		[Fact]
+		public void TappingTheMineCollectsItsGoldAndTappingTheCastleItsStones()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+			mine.Entity.FindComponent<ResourceHarvestEntity>().lastHarvestTime = ServerTime.Instance.GetCurrentTime().AddHours(-1);
+			Profile.Resources.Spend(ResourceType.STONES, 3);
+			Profile.profileExtraTo.stonesHarvestTime = 0;
+
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			ReqHarvestResource harvested = Sent(r => r.harvestResource);
+			Assert.Equal(mine.Entity.Id, harvested.buildingId);
+			Assert.Equal(mine.TemplateAsBuilding.resourceStorageAmount, harvested.harvested.amount);
+
+			TileWorld.Primary.Editor.Select(Building("castle-1").Entity);
+			Assert.Equal(8, Sent(r => r.harvestStones).harvested);
+			Assert.Equal(Profile.Resources.GetCap(ResourceType.STONES, true), Profile.Resources.Get(ResourceType.STONES));
+		}
+
+		[Fact]
+		public void PressingTheMinesChargeOverlayChargesIt()
+		{
+			EntityBuildingCharges mine = Building("goldmine-1").Entity.FindComponent<EntityBuildingCharges>();
+			ChargeBuildingOverlay overlay = WorldView.Current.OverlayUi.GetComponentsInChildren<ChargeBuildingOverlay>().Single(o => o.TrackingEntity == mine.Entity);
+			Assert.False(Find(overlay, "Display/Time").activeSelf);
+
+			UICamera.Notify(Find(overlay, "Display/Icon"), "OnPress", true);
+			ReqChargeBuilding sent = Sent(r => r.chargeBuilding);
+			Assert.Equal(mine.Entity.Id, sent.buildingId);
+			Assert.Equal(1, mine.Charges);
+			RunFrames(2);
+			Assert.Equal("charge-full", Find(overlay, "Display/Icon").GetComponent<UISprite>().spriteName);
+			Assert.True(Find(overlay, "Display/Time").activeSelf);
 		}
 
 		[Fact]
@@ -114,6 +191,40 @@ namespace Comms.Tests
 			Assert.Equal(gold - 100, Profile.Resources.Get(ResourceType.GOLD));
 			Assert.Same(combiner, Profile.Combiners.ActiveCombiner);
 			Assert.True(Find(panel, "LabActive").activeSelf);
+		}
+
+		private static EntityBuilding Building(string templateId)
+		{
+			return Profile.World.Entities.IterateBuildings().First(b => b.Template.id == templateId);
+		}
+
+		/// <summary>
+		/// The castle upgraded and the work skipped, with the gold it cost given back, so that the
+		/// shop's gold mine may be built.
+		/// </summary>
+		private void CastleAtLevel2()
+		{
+			EntityBuilding castle = Building("castle-1");
+			StartUpgradeBuildingCommand.CreateAndEnqueue(castle, castle.FindNextLevel());
+			new PayToSkipBuildingWorkCommand(castle, null).StartSequence();
+			Sent(r => r.payToSkipBuilding);
+			RunUntil(() => castle.ReplacedBy != null && RootUI.Instance.GetCurrentDialog() != null);
+			RootUI.Instance.CloseAllDialogs();
+			Profile.Resources.Add(ResourceType.GOLD, 1000);
+		}
+
+		/// <summary>
+		/// Picks the building in the shop's building category: the shop closes on the placeholder
+		/// the editor puts in the village.
+		/// </summary>
+		private EntityBuilding BuyBuilding(string templateId)
+		{
+			Click(CanvasHud.Instance, "Shop");
+			Click(Current<ShopDialog>().GetComponentsInChildren<UnityEngine.Transform>().First(t => t.name == "buildings").gameObject);
+			ShopCategoryDialog category = Current<ShopCategoryDialog>();
+			Click(category.GetComponentsInChildren<ShopCategoryDialogItem>().First(i => i.GetComponentsInChildren<UnityEngine.Transform>().Any(t => t.name == templateId)).gameObject);
+			Assert.True(Find(CanvasHud.Instance, "EditMode").activeSelf);
+			return TileWorld.Primary.Editor.Selections[0].Entity.Building;
 		}
 	}
 }
