@@ -118,6 +118,25 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheCastlesPanelSwitchesItToTheVariantPickedInTheSelection()
+		{
+			EntityBuilding castle = Building("castle-1");
+			TileWorld.Primary.Editor.Select(castle.Entity);
+			RunFrames(2);
+			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
+			Assert.Equal("Classic", Label(panel, "Variant/Info/Title"));
+
+			Click(panel, "Variant/Switch");
+			VariantSelectionDialog selection = Current<VariantSelectionDialog>();
+			Click(selection.GetComponentsInChildren<VariantInfo>().Single(v => v.GetComponentInChildren<UILabel>().text == "Winter").gameObject);
+
+			ReqSwitchBuildingVariant sent = Sent(r => r.switchBuildingVariant);
+			Assert.Equal(castle.Entity.Id, sent.buildingId);
+			Assert.Equal("winter", sent.variantId);
+			Assert.Equal("Winter", Label(panel, "Variant/Info/Title"));
+		}
+
+		[Fact]
 		public void PickingATroopForTheOutpostAssignsItOnTheServerAndInTheVillage()
 		{
 			TroopAssignableBuilding outpost = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "outpost-1").Entity.FindComponent<TroopAssignableBuilding>();
