@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: rendering, animation, particles, physics, input, immediate GUI, downloads and Android bridges, which keep the values set on them and draw, play or fetch nothing.
+// Stands in for the Unity engine: rendering, animation, particles, physics, input, immediate GUI, downloads and Android bridges, which keep the values set on them and draw, play or fetch nothing; a clip played by an animation or animator only calls its events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,9 +70,14 @@ namespace UnityEngine
 		Clamp = 1
 	}
 
+	/// <summary>A call the clip makes at its time: the function of that name on the playing object's scripts, given the parameter its argument's type takes.</summary>
 	public class AnimationEvent
 	{
+		public float time;
+		public string functionName = "";
 		public string stringParameter = "";
+		public float floatParameter;
+		public int intParameter;
 	}
 
 	public sealed class AnimationClip : Object
@@ -81,6 +86,51 @@ namespace UnityEngine
 		[SerializeField] public float length;
 		[SerializeField] public WrapMode wrapMode;
 		[SerializeField] public AnimationEvent[] events = new AnimationEvent[0];
+
+		/// <summary>Calls on the object the events whose time the clip's play passed, after from up to to (play time, which runs on past the length when the clip loops).</summary>
+		internal void FireEvents(GameObject go, float from, float to, bool loops)
+		{
+			foreach (AnimationEvent e in events)
+			{
+				for (float t = e.time; t <= to; t += length)
+				{
+					if (t > from)
+					{
+						Fire(go, e);
+					}
+					if (!loops || length <= 0f)
+					{
+						break;
+					}
+				}
+			}
+		}
+
+		static void Fire(GameObject go, AnimationEvent e)
+		{
+			bool received = false;
+			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			{
+				System.Reflection.MethodInfo m = Messages.Find(b.GetType(), e.functionName, true);
+				if (m == null)
+				{
+					continue;
+				}
+				received = true;
+				System.Reflection.ParameterInfo[] parameters = m.GetParameters();
+				object argument = null;
+				if (parameters.Length == 1)
+				{
+					Type type = parameters[0].ParameterType;
+					argument = type == typeof(int) ? e.intParameter : type == typeof(float) ? e.floatParameter : type == typeof(string) ? e.stringParameter : type == typeof(AnimationEvent) ? (object)e : null;
+				}
+				Messages.Invoke(b, m, parameters.Length == 0 ? null : new object[] { argument });
+			}
+			if (!received)
+			{
+				Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver!");
+			}
+		}
 	}
 
 	/// <summary>A clip's playback in an Animation: its time runs on with the frame loop's time while it plays.</summary>
@@ -90,6 +140,7 @@ namespace UnityEngine
 		internal bool m_Playing;
 		float m_Time;
 		float m_SetAt;
+		float m_EventsDoneTo;
 
 		internal AnimationState(Animation animation, AnimationClip clip, string name)
 		{
@@ -141,6 +192,31 @@ namespace UnityEngine
 			set { speed = value * length; }
 		}
 
+		/// <summary>Calls the events that the play passed since the last step; false once the clip stopped.</summary>
+		internal bool StepEvents()
+		{
+			if (!m_Playing)
+			{
+				return false;
+			}
+			WrapMode mode = wrapMode == WrapMode.Default ? m_Animation.wrapMode : wrapMode;
+			bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
+			float to = loops ? time : Mathf.Min(time, length);
+			if (speed >= 0f && to > m_EventsDoneTo)
+			{
+				float from = m_EventsDoneTo;
+				m_EventsDoneTo = to;
+				clip.FireEvents(m_Animation.gameObject, from, to, loops);
+			}
+			return IsPlaying;
+		}
+
+		/// <summary>The play starts again from its time now: an event at that time is still to come.</summary>
+		internal void ResetEvents()
+		{
+			m_EventsDoneTo = time - 0.0001f;
+		}
+
 		/// <summary>A clip that plays once stops at its end; looping and clamped ones play until stopped.</summary>
 		internal bool IsPlaying
 		{
@@ -181,6 +257,8 @@ namespace UnityEngine
 		[SerializeField] WrapMode m_WrapMode;
 		[SerializeField] AnimationCullingType m_CullingType;
 		Dictionary<string, AnimationState> m_States;
+		bool m_Live;
+		static readonly List<Animation> s_Playing = new List<Animation>();
 
 		public AnimationClip clip
 		{
@@ -289,9 +367,50 @@ namespace UnityEngine
 			{
 				state.enabled = false;
 				state.time = state.speed >= 0f ? 0f : state.length;
+				state.ResetEvents();
 			}
 			state.enabled = true;
+			if (!s_Playing.Contains(this))
+			{
+				s_Playing.Add(this);
+			}
 			return true;
+		}
+
+		/// <summary>As it comes alive, an animation that plays automatically plays its clip.</summary>
+		internal void Refresh()
+		{
+			bool live = isActiveAndEnabled;
+			if (live && !m_Live && m_PlayAutomatically)
+			{
+				Play();
+			}
+			m_Live = live;
+		}
+
+		/// <summary>The frame loop's step: each playing clip calls the events it passed.</summary>
+		internal static void StepAll()
+		{
+			foreach (Animation a in s_Playing.ToArray())
+			{
+				bool playing = false;
+				if (a.isActiveAndEnabled)
+				{
+					foreach (AnimationState s in a.States.Values)
+					{
+						playing |= s.StepEvents();
+					}
+				}
+				if (!playing)
+				{
+					s_Playing.Remove(a);
+				}
+			}
+		}
+
+		internal static void Clear()
+		{
+			s_Playing.Clear();
 		}
 
 		public void CrossFade(string animation, float fadeLength)
@@ -383,7 +502,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Keeps the parameters its controller defines; plays nothing.</summary>
 	/// <summary>An animator state; the default one (no state) has no name.</summary>
 	public struct AnimatorStateInfo
 	{
@@ -395,11 +513,15 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Keeps the parameters its controller defines. Of the controller's clips it plays the first (its entry state) from when it comes alive, and that clip's events are called as its play passes them, on the frame loop and on Update.</summary>
 	public class Animator : Behaviour
 	{
 		[SerializeField] RuntimeAnimatorController m_Controller;
 		[SerializeField] float m_Speed = 1f;
 		readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+		float m_ClipTime;
+		bool m_Live;
+		static readonly List<Animator> s_Live = new List<Animator>();
 
 		public bool logWarnings = true;
 
@@ -488,13 +610,14 @@ namespace UnityEngine
 			return new AnimatorStateInfo();
 		}
 
-		/// <summary>Steps the state machine: with no states to move through, triggers set before are used up.</summary>
+		/// <summary>Steps the state machine: the entry clip plays on, and with no states to move through, triggers set before are used up.</summary>
 		public void Update(float deltaTime)
 		{
 			if ((object)m_Controller == null)
 			{
 				return;
 			}
+			Advance(deltaTime);
 			foreach (AnimatorControllerParameter p in m_Controller.Parameters)
 			{
 				if (p.type == AnimatorControllerParameterType.Trigger)
@@ -507,6 +630,66 @@ namespace UnityEngine
 		public void Rebind()
 		{
 			m_Values.Clear();
+		}
+
+		void Advance(float deltaTime)
+		{
+			AnimationClip[] clips = (object)m_Controller == null ? null : m_Controller.animationClips;
+			if (clips == null || clips.Length == 0 || (object)clips[0] == null)
+			{
+				return;
+			}
+			AnimationClip clip = clips[0];
+			bool loops = clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong;
+			float to = m_ClipTime + deltaTime * m_Speed;
+			if (!loops)
+			{
+				to = Mathf.Min(to, clip.length);
+			}
+			if (to > m_ClipTime)
+			{
+				float from = m_ClipTime;
+				m_ClipTime = to;
+				clip.FireEvents(gameObject, from, to, loops);
+			}
+		}
+
+		/// <summary>As it comes alive, the entry clip starts again from its beginning.</summary>
+		internal void Refresh()
+		{
+			bool live = isActiveAndEnabled;
+			if (live && !m_Live)
+			{
+				m_ClipTime = -0.0001f;
+				s_Live.Add(this);
+			}
+			else if (!live && m_Live)
+			{
+				s_Live.Remove(this);
+			}
+			m_Live = live;
+		}
+
+		/// <summary>The frame loop's step of the animators alive.</summary>
+		internal static void StepAll()
+		{
+			foreach (Animator a in s_Live.ToArray())
+			{
+				if (a.isActiveAndEnabled)
+				{
+					a.Advance(Time.deltaTime);
+				}
+				else
+				{
+					a.m_Live = false;
+					s_Live.Remove(a);
+				}
+			}
+		}
+
+		internal static void Clear()
+		{
+			s_Live.Clear();
 		}
 	}
 

@@ -924,6 +924,16 @@ namespace UnityEngine
 
 		internal static void Refresh(Component c)
 		{
+			Animation animation = c as Animation;
+			if ((object)animation != null && (object)animation.m_GameObject != null && !animation.m_GameObject.m_IsAsset)
+			{
+				animation.Refresh();
+			}
+			Animator animator = c as Animator;
+			if ((object)animator != null && (object)animator.m_GameObject != null && !animator.m_GameObject.m_IsAsset)
+			{
+				animator.Refresh();
+			}
 			MonoBehaviour b = c as MonoBehaviour;
 			if ((object)b == null || b.m_Destroyed || (object)b.m_GameObject == null || b.m_GameObject.m_IsAsset)
 			{

@@ -10,10 +10,11 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// The player's frame loop, run by the host and the tests. Each frame: Start for scripts not
-	/// started yet, FixedUpdate for each fixed step (0.02 s) the frame's time passed, Update, due
-	/// Invokes, coroutines, LateUpdate, due Destroys, then coroutines waiting for the end of the
-	/// frame. Time advances by <see cref="FrameStep"/> each frame; with <see cref="Realtime"/> set,
-	/// the loop also waits so that frames keep pace with the wall clock.
+	/// started yet, FixedUpdate for each fixed step (0.02 s) the frame's time passed, Update, the
+	/// events of the clips that animations and animators play, due Invokes, coroutines,
+	/// LateUpdate, due Destroys, then coroutines waiting for the end of the frame. Time advances
+	/// by <see cref="FrameStep"/> each frame; with <see cref="Realtime"/> set, the loop also waits
+	/// so that frames keep pace with the wall clock.
 	/// </summary>
 	public static class PlayerLoop
 	{
@@ -91,6 +92,8 @@ namespace UnityEngine
 					Messages.Call(b, "Update");
 				}
 			}
+			Animation.StepAll();
+			Animator.StepAll();
 			RunInvokes();
 			Coroutines.ResumeFrame(false);
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -120,6 +123,8 @@ namespace UnityEngine
 			s_Destroys.Clear();
 			s_Invokes.Clear();
 			Coroutines.Clear();
+			Animation.Clear();
+			Animator.Clear();
 			SceneLoads.Clear();
 			s_QuitRequested = false;
 			Time.Reset();

@@ -137,6 +137,25 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheMinesUpgradeDialogCountsUpToTheNewRateAtItsAnimationsMarker()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			RunFrames(2);
+			CanvasContextUpgrade panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextUpgrade>();
+
+			Click(panel, "Upgrade/Button");
+			Assert.Equal("goldmine-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
+			Click(panel, "Upgrade/Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedProductionDialog);
+			UpgradedProductionDialog upgraded = Current<UpgradedProductionDialog>();
+			RunFrames(2);
+			Assert.Equal("1,800", Label(upgraded, "Frame/Value"));
+
+			RunUntil(() => Label(upgraded, "Frame/Value") == "3,600");
+		}
+
+		[Fact]
 		public void PickingATroopForTheOutpostAssignsItOnTheServerAndInTheVillage()
 		{
 			TroopAssignableBuilding outpost = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "outpost-1").Entity.FindComponent<TroopAssignableBuilding>();
