@@ -231,6 +231,40 @@ namespace Comms.Tests
 			Assert.True(Find(panel, "LabActive").activeSelf);
 		}
 
+		[Fact]
+		public void TheLabOpensFromItsPanelAndUnlocksLevelsUpAndRanksUpTheCombiner()
+		{
+			ICombiner combiner = Profile.Combiners.FirstCombiner;
+			TileWorld.Primary.Editor.Select(Building("combinerlab-1").Entity);
+			RunFrames(2);
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "Open");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
+			CombinerLabDialog lab = Current<CombinerLabDialog>();
+
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.unlockCombiner);
+			Click(lab, "Frame/Rank/Combine/Button");
+			Assert.Equal(20, Sent(r => r.payToSkipUnlockCombiner).cost.amount);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Assert.Equal(Lang.Tran("combiner-unlocked", "Unlocked"), Label(Current<CombinerUpgradeDialog>(), "Frame/State"));
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+
+			Click(lab, "Frame/Level/LevelUp/Button");
+			Assert.Equal(2, Sent(r => r.levelUpCombiner).upgradeToLevel);
+			Click(lab, "Frame/Level/LevelUp/Button");
+			Sent(r => r.finishLevelUpCombiner);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Assert.Equal("650", Label(Current<CombinerUpgradeDialog>(), "Frame/UpgradeLevel/NewHealth"));
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+			Assert.Equal(2, combiner.LevelTemplate.level);
+
+			Click(lab, "Frame/View360");
+			Click(Current<CombinerDetailDialog>(), "Frame/Close");
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.rankUpCombiner);
+			Assert.Equal(Combiner.RankUpState.RankingUp, combiner.RankUpStatus);
+		}
+
 		private static EntityBuilding Building(string templateId)
 		{
 			return Profile.World.Entities.IterateBuildings().First(b => b.Template.id == templateId);
