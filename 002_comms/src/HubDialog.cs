@@ -121,6 +121,29 @@ public class HubDialog : BaseDialog {
 
     }
 
+    /// <summary>
+    /// The quests that may be claimed now, each with its claim.
+    /// </summary>
+    public void OpenQuests()
+    {
+        UserQuests quests = Session.Instance.Profile.Quests;
+        Dictionary<string, Action> claims = new Dictionary<string, Action>();
+        foreach (QuestTemplate quest in quests.GetSuggestedQuests())
+        {
+            QuestStatus status = quests.GetQuestStatus(quest);
+            if (status.CanComplete())
+            {
+                claims[Lang.Tran(quest.name)] = status.Complete;
+            }
+        }
+        BasicDialog.Show(new BasicDialog.DialogData
+        {
+            Title = Lang.Tran("hub-quests", "Quests"),
+            Body = claims.Count == 0 ? Lang.Tran("quests-none-claimable", "No quest is ready to claim.") : null,
+            Buttons = claims
+        });
+    }
+
     public void EditModeClicked()
     {
         // Edit mode needs both a primary world and its editor; dialogs are closed first so none

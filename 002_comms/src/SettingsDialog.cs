@@ -13,6 +13,7 @@ public class SettingsDialog : BaseDialog
 	[SerializeField] private UILabel playerName;
 	[SerializeField] private UILabel changeNameLeft;
 	[SerializeField] private ButtonSymbol changeNameButton;
+	[SerializeField] private ButtonSymbol factionButton;
 
 	[SerializeField] public UILabel appVersion;
 
@@ -120,12 +121,31 @@ public class SettingsDialog : BaseDialog
 				// Renaming is blocked once no name changes are left.
 				changeNameButton.Enabled = profile.Info.NameChangesAvailable > 0;
             }
+			GameObjectUtils.SetActiveIfExists(factionButton, profile.Faction.HasFaction() && !profile.Info.HasSwitch(SwitchNames.FactionConfirmed));
         }
 	}
 
 	public void ChangeNameClicked()
 	{
 		NamePlayerDialog.ShowRename();
+	}
+
+	/// <summary>
+	/// Until it is confirmed, the faction the player was given may be kept or swapped for its
+	/// rival.
+	/// </summary>
+	public void FactionClicked()
+	{
+		FactionConfig own = Session.Instance.Profile.Faction.Faction;
+		BasicDialog.Show(new BasicDialog.DialogData
+		{
+			Title = Lang.Tran("faction-confirm-title", "Choose your faction"),
+			Buttons = new System.Collections.Generic.Dictionary<string, Action>
+			{
+				{ Lang.Tran(own.name), () => comms.ConfirmFactionCommand.CreateAndEnqueue(own) },
+				{ Lang.Tran(own.rivalFaction.name), () => comms.ConfirmFactionCommand.CreateAndEnqueue(own.rivalFaction) }
+			}
+		});
 	}
 
     public void HandleNotificationCliked()

@@ -179,11 +179,11 @@ namespace Comms.Tests
 			Assert.Equal(cap, Profile.Resources.Get(ResourceType.STONES));
 
 			Profile.Resources.Spend(ResourceType.STONES, cap);
-			int topups = Profile.profileExtraTo.freeBattleStoneTopups;
+			Assert.Equal(Config.Shared.globals.initialFreeBattleStoneTopups, Profile.profileExtraTo.freeBattleStoneTopups);
 			FreeTopupCommand.CreateAndEnqueue();
 			Assert.Equal(10, Sent(r => r.freeTopup).amount);
 			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
-			Assert.Equal(topups - 1, Profile.profileExtraTo.freeBattleStoneTopups);
+			Assert.Equal(Config.Shared.globals.initialFreeBattleStoneTopups - 1, Profile.profileExtraTo.freeBattleStoneTopups);
 		}
 
 		[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using Xunit;
@@ -5,7 +6,8 @@ using Xunit;
 namespace Comms.Tests
 {
 	/// <summary>
-	/// The player's level: enough XP raises it at home and the level-up dialog shows the new level's reward.
+	/// The player's profile at home: the level-up dialog with the new level's reward, the hub's
+	/// quests, and the faction choice in the settings.
 	/// </summary>
 	[Collection("game")]
 	public class ProfileScreenTests : ScreenTestBase
@@ -31,6 +33,39 @@ namespace Comms.Tests
 			RunUntil(() => dialog == null);
 			Assert.Equal(2, Profile.Info.GetLevel());
 			Assert.Equal(gold + 50, Profile.Resources.Get(ResourceType.GOLD));
+		}
+
+		[Fact]
+		public void TheHubsQuestsOfferTheClaimableQuestWhoseClaimPaysItsReward()
+		{
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+			Click(CanvasHud.Instance, "Hub");
+			HubDialog hub = Current<HubDialog>();
+			Assert.Equal("1", Label(hub, "Frame/Buttons/Quests/Rooster/Count"));
+
+			Click(hub, "Frame/Buttons/Quests");
+			BasicDialog quests = Current<BasicDialog>();
+			Click(quests.GetComponentsInChildren<ButtonSymbol>().Single(b => b.InternalLabels[0].text == Lang.Tran("quest-castle-name")).gameObject);
+
+			Assert.Equal("castle-quest", Sent(r => r.completeQuest).questId);
+			Assert.Equal(gold + 50, Profile.Resources.Get(ResourceType.GOLD));
+			Assert.Equal(0, Profile.Quests.GetNumberOfClaimableQuests());
+		}
+
+		[Fact]
+		public void TheSettingsSwapTheFactionForItsRivalOnceAndTheSwapReachesTheServer()
+		{
+			FactionConfig rival = Profile.Faction.Faction.rivalFaction;
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Settings");
+			SettingsDialog settings = Current<SettingsDialog>();
+
+			Click(settings, "Frame/Pages/Account/Faction");
+			Click(Current<BasicDialog>().GetComponentsInChildren<ButtonSymbol>().Single(b => b.InternalLabels[0].text == Lang.Tran(rival.name)).gameObject);
+
+			Assert.True(Sent(r => r.confirmFaction).swap);
+			Assert.Same(rival, Profile.Faction.Faction);
+			Assert.False(Find(settings, "Frame/Pages/Account").transform.Find("Faction").gameObject.activeSelf);
 		}
 	}
 }

@@ -244,6 +244,9 @@ namespace Comms.Tests
 			Click(lab, "Frame/Rank/Combine/Button");
 			Sent(r => r.unlockCombiner);
 			Click(lab, "Frame/Rank/Combine/Button");
+			DiamondConfirmDialog confirm = Current<DiamondConfirmDialog>();
+			Assert.Equal(Lang.Tran("spend-diamond-confirm", "amount", "20", "Do you really want to spend [amount] Diamonds?"), Label(confirm, "Frame/Text"));
+			Click(confirm, "Frame/Confirm");
 			Assert.Equal(20, Sent(r => r.payToSkipUnlockCombiner).cost.amount);
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
 			Assert.Equal(Lang.Tran("combiner-unlocked", "Unlocked"), Label(Current<CombinerUpgradeDialog>(), "Frame/State"));
