@@ -12,7 +12,10 @@ using com.torvinex.wolf.model;
 public class PlayerTroops : PlayerComponent
 {
 	private readonly List<TroopLevelTO> levels = new List<TroopLevelTO>();
-	private readonly List<WorkshopSlotTO> slots = new List<WorkshopSlotTO>();
+	/// <summary>
+	/// One entry for each workshop slot the config prices; null while the slot is locked.
+	/// </summary>
+	private WorkshopSlotTO[] slots = new WorkshopSlotTO[0];
 	private readonly List<TroopUseTimeTO> useTimes = new List<TroopUseTimeTO>();
 
 	public event Action<TroopLevelTO> OnTroopUnlocked;
@@ -35,11 +38,9 @@ public class PlayerTroops : PlayerComponent
 	public override void PopulateFromTO(PlayerTO to)
 	{
 		PopulateFromTroopsTO(to.troops);
-		slots.Clear();
-		if (to.workshopSlots != null)
-		{
-			slots.AddRange(to.workshopSlots);
-		}
+		WorkshopSlotTO[] unlocked = to.workshopSlots ?? new WorkshopSlotTO[0];
+		slots = new WorkshopSlotTO[Math.Max(unlocked.Length, Config.Shared == null ? 0 : Config.Shared.globals.workshopSlots.Length)];
+		Array.Copy(unlocked, slots, unlocked.Length);
 		useTimes.Clear();
 		if (to.troopUseTimes != null)
 		{
@@ -50,7 +51,7 @@ public class PlayerTroops : PlayerComponent
 	public override void PopulateToTO(PlayerTO to)
 	{
 		to.troops = PopulateToTroopTO();
-		to.workshopSlots = slots.ToArray();
+		to.workshopSlots = Array.FindAll(slots, s => s != null);
 		to.troopUseTimes = useTimes.ToArray();
 	}
 
@@ -320,14 +321,18 @@ public class PlayerTroops : PlayerComponent
 
 	public WorkshopSlotTO[] GetUpgradeSlots()
 	{
-		return slots.ToArray();
+		return slots;
 	}
 
 	public void ApplyUnlockSlot(int slotIndex)
 	{
-		while (slots.Count <= slotIndex)
+		if (slots.Length <= slotIndex)
 		{
-			slots.Add(new WorkshopSlotTO());
+			Array.Resize(ref slots, slotIndex + 1);
+		}
+		if (slots[slotIndex] == null)
+		{
+			slots[slotIndex] = new WorkshopSlotTO();
 		}
 	}
 
@@ -354,9 +359,9 @@ public class PlayerTroops : PlayerComponent
 		TroopLevelTO level = GetTroopLevelByTroopId(troopLevel.troopId, true, true) ?? troopLevel;
 		TroopTemplate next = level.GetTemplate().GetNextLevel();
 		int slotIndex = -1;
-		for (int i = 0; i < slots.Count; i++)
+		for (int i = 0; i < slots.Length; i++)
 		{
-			if (slots[i].troopId == level.troopId)
+			if (slots[i] != null && slots[i].troopId == level.troopId)
 			{
 				slots[i].troopId = string.Empty;
 				slotIndex = i;
@@ -475,7 +480,13 @@ public class PlayerTroops : PlayerComponent
 		if (clearExisting)
 		{
 			levels.Clear();
-			slots.ForEach(s => s.troopId = string.Empty);
+			foreach (WorkshopSlotTO slot in slots)
+			{
+				if (slot != null)
+				{
+					slot.troopId = string.Empty;
+				}
+			}
 		}
 		if (troops != null)
 		{

@@ -65,6 +65,22 @@ public class TroopInfoDialog : BaseDialog
 		return (dialog);
 	}
 
+	/// <summary>
+	/// The troop's workshop upgrade: its next stage, or the one under way.
+	/// </summary>
+	public void WorkshopClicked()
+	{
+		WeaponUpgradeDialog.Show(template.troopUpgradePath);
+	}
+
+	/// <summary>
+	/// The troop in 3D, among the player's troops.
+	/// </summary>
+	public void ViewClicked()
+	{
+		CharacterDetailDialog.Show(template, Session.Instance.Profile.Troops.GetTroopsUnlocked());
+	}
+
 	protected override void Start()
 	{
         SetupTroopProfileImage(headerContent.troopSelector);

@@ -20,6 +20,19 @@ public class UpgradeButton : MonoBehaviour
 		PopulateUtil.Activate(LevelLabel, Lang.Tran("upgrade-to-level", "level", level.ToString(), "Upgrade to level [level]"));
 	}
 
+	/// <summary>
+	/// Work under way: the button finishes it now for the premium cost.
+	/// </summary>
+	public void SetSkip(int cost)
+	{
+		if (MultiButton)
+		{
+			MultiButton.SetupCosts(new[] { ConfigUtils.CreateResource(ResourceType.HARD_CURRENCY, cost) }, MultiCostButton.ButtonUse.Skip);
+			MultiButton.SetButtonEnabled(MultiCostButton.ButtonUse.Skip, true);
+		}
+		PopulateUtil.Activate(LevelLabel, Lang.Tran("upgrade-skip", "Finish now"));
+	}
+
 	public void UpdateForBuilding(EntityBuilding building, bool animated)
 	{
 		if (building == null)
@@ -28,13 +41,7 @@ public class UpgradeButton : MonoBehaviour
 		}
 		if (building.WorkInProgress)
 		{
-			Resource skip = ConfigUtils.CreateResource(ResourceType.HARD_CURRENCY, building.GetSkipWorkCost());
-			if (MultiButton)
-			{
-				MultiButton.SetupCosts(new[] { skip }, MultiCostButton.ButtonUse.Skip);
-				MultiButton.SetButtonEnabled(MultiCostButton.ButtonUse.Skip, true);
-			}
-			PopulateUtil.Activate(LevelLabel, Lang.Tran("upgrade-skip", "Finish now"));
+			SetSkip(building.GetSkipWorkCost());
 			return;
 		}
 		BuildingTemplate next = building.FindNextLevel();

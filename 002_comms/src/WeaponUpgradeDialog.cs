@@ -169,29 +169,90 @@ public class WeaponUpgradeDialog : BaseDialog
 
                 }
             }
+
+            // While its stage runs the button finishes it: for the time left's cost, or for
+            // nothing once the time has run.
+            if (TroopUtils.HasState(state, TroopUtils.TroopState.IsStageUpgrading) && upgradeButton != null)
+            {
+                upgradeButton.SetSkip(TimeCost.GetCostForTime(TroopUtils.GetUpgradingFinishTime(troopLevel) - ServerTime.Instance.GetCurrentTime()));
+            }
         }
     }
 
     /// <summary>
-    /// Checks the requirements of the next level, and only if they pass queues the upgrade command
-    /// and closes every dialog except the bottom one.
+    /// A stage under way is finished. Otherwise checks the requirements of the next level, and
+    /// only if they pass queues the upgrade command and closes every dialog except the bottom one.
     /// </summary>
     public void HandleStartUpgrade()
     {
         var curTroopTemplate = this.troop;
-        // Zero is passed as the troop to cancel, so no other upgrade is cancelled here.
-        var troopToCancel = 0;
+        PlayerTroops troops = Session.Instance.Profile.Troops;
+        TroopLevelTO level = troops.GetTroopLevelByUpgradePathId(curTroopTemplate.troopUpgradePath_id);
+        if (level != null && level.upgradeStageStartTime != 0)
+        {
+            FinishUpgrade(level);
+            return;
+        }
+        // The first free workshop slot takes the upgrade; with none free, the button unlocks the
+        // next locked slot for its cost.
+        WorkshopSlotTO[] slots = troops.GetUpgradeSlots();
+        var slotIndex = System.Array.FindIndex(slots, slot => slot != null && string.IsNullOrEmpty(slot.troopId));
+        if (slotIndex < 0)
+        {
+            UnlockSlot(System.Array.IndexOf(slots, null));
+            return;
+        }
         var calcNextLvlForReqCheck = TroopUtils.GetNextLevel(curTroopTemplate);
         var predicate = Requirements.GetTroopPredicate(calcNextLvlForReqCheck, Session.Instance.Profile, true, true);
         predicate.Act(Requirements.CreateDefaultContext(), delegate(RequirementActionResult result)
         {
             if (result.Success)
             {
-                comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(curTroopTemplate, troopToCancel);
+                comms.StartUpgradeTroopStageCommand.CreateAndEnqueue(curTroopTemplate, slotIndex);
                 RootUI.Instance.CloseAllButBottomDialog();
                 // The command is queued before the dialogs close, so the request is sent even
                 // though this dialog is being destroyed.
                 Close();
+            }
+        });
+    }
+
+    private void UnlockSlot(int slotIndex)
+    {
+        if (slotIndex < 0)
+        {
+            BasicDialog.Show(Lang.Tran("workshop-slots-busy", "Every workshop slot is busy."));
+            return;
+        }
+        Requirements.Act(Config.Globals.workshopSlots[slotIndex], delegate(RequirementActionResult result)
+        {
+            if (result.Success)
+            {
+                comms.UnlockWorkshopSlotCommand.CreateAndEnqueue(slotIndex);
+            }
+        });
+    }
+
+    /// <summary>
+    /// A stage whose time has run is collected; one still running is skipped for the cost of the
+    /// time left.
+    /// </summary>
+    private void FinishUpgrade(TroopLevelTO level)
+    {
+        if (level.IsUpgradeStageFinished())
+        {
+            Close();
+            comms.FinishUpgradeTroopStageCommand.StartSequence(level, ServerTime.Instance.GetCurrentTimeLong());
+            return;
+        }
+        Resource cost = ConfigUtils.CreateResource(ResourceType.HARD_CURRENCY, TimeCost.GetCostForTime(TroopUtils.GetUpgradingFinishTime(level) - ServerTime.Instance.GetCurrentTime()));
+        Requirements.Act(cost, delegate(RequirementActionResult result)
+        {
+            if (result.Success)
+            {
+                // Closed first, as the skip shows the upgraded troop's dialog at once.
+                Close();
+                comms.PayToSkipUpgradeTroopStageCommand.StartSequence(level);
             }
         });
     }

@@ -268,6 +268,64 @@ namespace Comms.Tests
 			Assert.Equal(Combiner.RankUpState.RankingUp, combiner.RankUpStatus);
 		}
 
+		[Fact]
+		public void TheTeamScreensTroopStartsItsWorkshopStageSkipsItForItsTimeCostAndIsViewed()
+		{
+			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
+			Click(TroopInfo("trooper-1"), "Frame/Header/Workshop");
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			Sent(r => r.upgradeTroopStage);
+
+			TroopInfoDialog info = TroopInfo("trooper-1");
+			Click(info, "Frame/Header/Workshop");
+			WeaponUpgradeDialog upgrade = Current<WeaponUpgradeDialog>();
+			Assert.Equal("1", Label(upgrade, "Frame/Upgrade/Skip"));
+			Click(upgrade, "Frame/Upgrade/Button");
+			ReqPayToSkipTroopStage skipped = Sent(r => r.payToSkipTroopStage);
+			Assert.Equal("trooper-2", skipped.troopIdAfter);
+			Assert.Equal(diamonds - 1, Profile.Resources.Get(ResourceType.DIAMONDS));
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedTroopDialog);
+			UpgradedTroopDialog upgraded = Current<UpgradedTroopDialog>();
+			Assert.Equal(Lang.Tran("upgrade-troopupgraded-lvl", new Dictionary<string, string> { { "name", Lang.Tran("troop-trooper-name").ToUpper() }, { "level", "2" } }, "[name] UPGRADED TO LEVEL [level]"), Label(upgraded, "Frame/Desc"));
+			Click(upgraded, "Frame/Close");
+
+			Click(info, "Frame/Header/View");
+			Current<CharacterDetailDialog>();
+			Assert.NotNull(DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance);
+		}
+
+		[Fact]
+		public void ASecondTroopFindsTheWorkshopBusyAndUnlocksTheNextSlotForItsCost()
+		{
+			StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+			Sent(r => r.upgradeTroopStage);
+			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			Click(TroopInfo("sniper-1"), "Frame/Header/Workshop");
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			ReqUnlockWorkshopSlot unlocked = Sent(r => r.unlockWorkshopSlot);
+			Assert.Equal(2, unlocked.slotsAfter);
+			Assert.Equal(gold - 400, Profile.Resources.Get(ResourceType.GOLD));
+
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			RunUntil(() => Me.Received.Any(r => r.upgradeTroopStage != null && r.upgradeTroopStage.troopId == "sniper-1"));
+			Assert.Equal("sniper-1", Profile.Troops.GetUpgradeSlots()[1].troopId);
+		}
+
+		/// <summary>
+		/// The troop's info, opened from the team screen that the hub's spaceship button shows.
+		/// </summary>
+		private TroopInfoDialog TroopInfo(string troopId)
+		{
+			RootUI.Instance.CloseAllDialogs();
+			RunFrames(2);
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Spaceship");
+			Click(Current<TroopSelectorDialog>().GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == troopId).gameObject);
+			return Current<TroopInfoDialog>();
+		}
+
 		private static EntityBuilding Building(string templateId)
 		{
 			return Profile.World.Entities.IterateBuildings().First(b => b.Template.id == templateId);
