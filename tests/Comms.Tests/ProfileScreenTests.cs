@@ -7,7 +7,7 @@ namespace Comms.Tests
 {
 	/// <summary>
 	/// The player's profile at home: the level-up dialog with the new level's reward, the hub's
-	/// quests, and the faction choice in the settings.
+	/// quests, the faction choice in the settings, and the names the shop and inventory show.
 	/// </summary>
 	[Collection("game")]
 	public class ProfileScreenTests : ScreenTestBase
@@ -50,6 +50,22 @@ namespace Comms.Tests
 			Assert.Equal("castle-quest", Sent(r => r.completeQuest).questId);
 			Assert.Equal(gold + 50, Profile.Resources.Get(ResourceType.GOLD));
 			Assert.Equal(0, Profile.Quests.GetNumberOfClaimableQuests());
+		}
+
+		[Fact]
+		public void TheShopsGoldBundlesAndTheInventorysChestShowTheirNames()
+		{
+			Click(CanvasHud.Instance, "Shop");
+			Click(Current<ShopDialog>().GetComponentsInChildren<UnityEngine.Transform>().First(t => t.name == "resources").gameObject);
+			string[] shop = Current<ShopCategoryDialog>().GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+			Assert.Contains("Pouch of Gold", shop);
+			Assert.Contains("Chest of Gold", shop);
+			RootUI.Instance.CloseAllDialogs();
+			RunFrames(2);
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Inventory");
+			Assert.Contains("Common Chest", Current<InventoryDialog>().GetComponentsInChildren<UILabel>().Select(l => l.text));
 		}
 
 		[Fact]

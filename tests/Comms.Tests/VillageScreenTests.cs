@@ -156,6 +156,28 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheOutpostsUpgradePageUpgradesItAndTheDefaultDialogComparesItsStats()
+		{
+			TileWorld.Primary.Editor.Select(Building("outpost-1").Entity);
+			RunFrames(2);
+			CanvasCtxSections panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxSections>();
+
+			Click(panel, "Upgrade/Button");
+			CanvasContextUpgrade page = panel.GetComponentsInChildren<CanvasContextUpgrade>().Single(c => c != panel);
+			Assert.False(Find(panel, "Main").activeSelf);
+			Click(page, "Upgrade/Button");
+			Assert.Equal("outpost-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
+			Click(page, "Upgrade/Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedDefaultDialog);
+
+			UpgradedDefaultDialog upgraded = Current<UpgradedDefaultDialog>();
+			RunFrames(2);
+			Assert.Equal("Health", Label(upgraded, "Frame/Stat1/Title"));
+			Assert.Equal("500", Label(upgraded, "Frame/Stat1/Value"));
+			Assert.Equal("700", Label(upgraded, "Frame/Stat1/Next"));
+		}
+
+		[Fact]
 		public void PickingATroopForTheOutpostAssignsItOnTheServerAndInTheVillage()
 		{
 			TroopAssignableBuilding outpost = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "outpost-1").Entity.FindComponent<TroopAssignableBuilding>();
