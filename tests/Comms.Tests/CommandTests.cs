@@ -170,19 +170,20 @@ namespace Comms.Tests
 		[Fact]
 		public void StonesRechargeUpToTheCapAndTheFreeTopupFillsThem()
 		{
+			int cap = Profile.Resources.GetCap(ResourceType.STONES, true);
 			Profile.Resources.Spend(ResourceType.STONES, 3);
 			Profile.profileExtraTo.stonesHarvestTime = 0;
 
 			HarvestStonesCommand.TryCreateAndEnqueue();
-			Assert.Equal(3, Sent(r => r.harvestStones).harvested);
-			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
+			Assert.Equal(cap - 7, Sent(r => r.harvestStones).harvested);
+			Assert.Equal(cap, Profile.Resources.Get(ResourceType.STONES));
 
-			Profile.Resources.Spend(ResourceType.STONES, 10);
-			int topups = Profile.profileExtraTo.freeBattleStoneTopups;
+			Profile.Resources.Spend(ResourceType.STONES, cap);
+			Assert.Equal(Config.Shared.globals.initialFreeBattleStoneTopups, Profile.profileExtraTo.freeBattleStoneTopups);
 			FreeTopupCommand.CreateAndEnqueue();
 			Assert.Equal(10, Sent(r => r.freeTopup).amount);
 			Assert.Equal(10, Profile.Resources.Get(ResourceType.STONES));
-			Assert.Equal(topups - 1, Profile.profileExtraTo.freeBattleStoneTopups);
+			Assert.Equal(Config.Shared.globals.initialFreeBattleStoneTopups - 1, Profile.profileExtraTo.freeBattleStoneTopups);
 		}
 
 		[Fact]

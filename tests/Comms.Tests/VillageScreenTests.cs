@@ -3,6 +3,7 @@ using System.Linq;
 using Xunit;
 using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using comms;
 
 namespace Comms.Tests
@@ -38,6 +39,142 @@ namespace Comms.Tests
 			UpgradedCastleDialog upgraded = Current<UpgradedCastleDialog>();
 			string level = Lang.Tran("upgraded-buildinglevel", new Dictionary<string, string> { { "name", EntityConfigUtils.GetName(castle.TemplateAsBuilding) }, { "level", "2" } }, "[name] Level [level] upgrade completed").ToUpper();
 			Assert.Equal(level, Label(upgraded, "Frame/SubTitle"));
+		}
+
+		[Fact]
+		public void AMineBoughtInTheShopIsGivenUpOnCancelAndBuiltOnDone()
+		{
+			CastleAtLevel2();
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			EntityBuilding placed = BuyBuilding("goldmine-1");
+			Assert.True(placed.Entity.Selectable.Placeholder);
+			Click(CanvasHud.Instance, "EditMode/Cancel");
+			Assert.True(placed.Entity.IsRemoved);
+			Assert.False(TileWorld.Primary.Editor.EditMode);
+
+			placed = BuyBuilding("goldmine-1");
+			Click(CanvasHud.Instance, "EditMode/Done");
+			ReqStartBuilding sent = Sent(r => r.startBuilding);
+			Assert.Equal("goldmine-1", sent.templateId);
+			Assert.Equal(placed.Entity.Id, sent.buildingId);
+			Assert.Equal(placed.Entity.Position.TopLeft.x, sent.x);
+			Assert.True(placed.BeingBuilt);
+			Assert.False(placed.Entity.Selectable.Placeholder);
+			Assert.Equal(gold - 150, Profile.Resources.Get(ResourceType.GOLD));
+		}
+
+		[Fact]
+		public void AMineDraggedInEditModeMovesAndItsNewPlaceIsSentOnDone()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/EditMode");
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			Assert.False(TileWorld.Primary.Editor.MoveSelection(new TilePosition(11, 11)));
+			Assert.True(TileWorld.Primary.Editor.MoveSelection(new TilePosition(22, 10)));
+			Click(CanvasHud.Instance, "EditMode/Done");
+
+			MoveBuildingTO move = Assert.Single(Sent(r => r.editVillage).moveBuildings);
+			Assert.Equal((uint)mine.Entity.Id, move.id);
+			Assert.Equal(16, move.previousX);
+			Assert.Equal(22f, move.newX);
+			Assert.Equal(22, mine.Entity.Position.TopLeft.x);
+		}
+
+		[Fact]
+		public void TappingTheMineCollectsItsGoldAndTappingTheCastleItsStones()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+			mine.Entity.FindComponent<ResourceHarvestEntity>().lastHarvestTime = ServerTime.Instance.GetCurrentTime().AddHours(-1);
+			Profile.Resources.Spend(ResourceType.STONES, 3);
+			Profile.profileExtraTo.stonesHarvestTime = 0;
+
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			ReqHarvestResource harvested = Sent(r => r.harvestResource);
+			Assert.Equal(mine.Entity.Id, harvested.buildingId);
+			Assert.Equal(mine.TemplateAsBuilding.resourceStorageAmount, harvested.harvested.amount);
+
+			TileWorld.Primary.Editor.Select(Building("castle-1").Entity);
+			Assert.Equal(8, Sent(r => r.harvestStones).harvested);
+			Assert.Equal(Profile.Resources.GetCap(ResourceType.STONES, true), Profile.Resources.Get(ResourceType.STONES));
+		}
+
+		[Fact]
+		public void PressingTheMinesChargeOverlayChargesIt()
+		{
+			EntityBuildingCharges mine = Building("goldmine-1").Entity.FindComponent<EntityBuildingCharges>();
+			ChargeBuildingOverlay overlay = WorldView.Current.OverlayUi.GetComponentsInChildren<ChargeBuildingOverlay>().Single(o => o.TrackingEntity == mine.Entity);
+			Assert.False(Find(overlay, "Display/Time").activeSelf);
+
+			UICamera.Notify(Find(overlay, "Display/Icon"), "OnPress", true);
+			ReqChargeBuilding sent = Sent(r => r.chargeBuilding);
+			Assert.Equal(mine.Entity.Id, sent.buildingId);
+			Assert.Equal(1, mine.Charges);
+			RunFrames(2);
+			Assert.Equal("charge-full", Find(overlay, "Display/Icon").GetComponent<UISprite>().spriteName);
+			Assert.True(Find(overlay, "Display/Time").activeSelf);
+		}
+
+		[Fact]
+		public void TheCastlesPanelSwitchesItToTheVariantPickedInTheSelection()
+		{
+			EntityBuilding castle = Building("castle-1");
+			TileWorld.Primary.Editor.Select(castle.Entity);
+			RunFrames(2);
+			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
+			Assert.Equal("Classic", Label(panel, "Variant/Info/Title"));
+
+			Click(panel, "Variant/Switch");
+			VariantSelectionDialog selection = Current<VariantSelectionDialog>();
+			Click(selection.GetComponentsInChildren<VariantInfo>().Single(v => v.GetComponentInChildren<UILabel>().text == "Winter").gameObject);
+
+			ReqSwitchBuildingVariant sent = Sent(r => r.switchBuildingVariant);
+			Assert.Equal(castle.Entity.Id, sent.buildingId);
+			Assert.Equal("winter", sent.variantId);
+			Assert.Equal("Winter", Label(panel, "Variant/Info/Title"));
+		}
+
+		[Fact]
+		public void TheMinesUpgradeDialogCountsUpToTheNewRateAtItsAnimationsMarker()
+		{
+			EntityBuilding mine = Building("goldmine-1");
+			TileWorld.Primary.Editor.Select(mine.Entity);
+			RunFrames(2);
+			CanvasContextUpgrade panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextUpgrade>();
+
+			Click(panel, "Upgrade/Button");
+			Assert.Equal("goldmine-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
+			Click(panel, "Upgrade/Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedProductionDialog);
+			UpgradedProductionDialog upgraded = Current<UpgradedProductionDialog>();
+			RunFrames(2);
+			Assert.Equal("1,800", Label(upgraded, "Frame/Value"));
+
+			RunUntil(() => Label(upgraded, "Frame/Value") == "3,600");
+		}
+
+		[Fact]
+		public void TheOutpostsUpgradePageUpgradesItAndTheDefaultDialogComparesItsStats()
+		{
+			TileWorld.Primary.Editor.Select(Building("outpost-1").Entity);
+			RunFrames(2);
+			CanvasCtxSections panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxSections>();
+
+			Click(panel, "Upgrade/Button");
+			CanvasContextUpgrade page = panel.GetComponentsInChildren<CanvasContextUpgrade>().Single(c => c != panel);
+			Assert.False(Find(panel, "Main").activeSelf);
+			Click(page, "Upgrade/Button");
+			Assert.Equal("outpost-2", Sent(r => r.upgradeBuilding).upgradeTargetTemplateId);
+			Click(page, "Upgrade/Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedDefaultDialog);
+
+			UpgradedDefaultDialog upgraded = Current<UpgradedDefaultDialog>();
+			RunFrames(2);
+			Assert.Equal("Health", Label(upgraded, "Frame/Stat1/Title"));
+			Assert.Equal("500", Label(upgraded, "Frame/Stat1/Value"));
+			Assert.Equal("700", Label(upgraded, "Frame/Stat1/Next"));
 		}
 
 		[Fact]
@@ -114,6 +251,135 @@ namespace Comms.Tests
 			Assert.Equal(gold - 100, Profile.Resources.Get(ResourceType.GOLD));
 			Assert.Same(combiner, Profile.Combiners.ActiveCombiner);
 			Assert.True(Find(panel, "LabActive").activeSelf);
+		}
+
+		[Fact]
+		public void TheLabOpensFromItsPanelAndUnlocksLevelsUpAndRanksUpTheCombiner()
+		{
+			ICombiner combiner = Profile.Combiners.FirstCombiner;
+			TileWorld.Primary.Editor.Select(Building("combinerlab-1").Entity);
+			RunFrames(2);
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "Open");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
+			CombinerLabDialog lab = Current<CombinerLabDialog>();
+
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.unlockCombiner);
+			Click(lab, "Frame/Rank/Combine/Button");
+			DiamondConfirmDialog confirm = Current<DiamondConfirmDialog>();
+			Assert.Equal(Lang.Tran("spend-diamond-confirm", "amount", "20", "Do you really want to spend [amount] Diamonds?"), Label(confirm, "Frame/Text"));
+			Click(confirm, "Frame/Confirm");
+			Assert.Equal(20, Sent(r => r.payToSkipUnlockCombiner).cost.amount);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Assert.Equal(Lang.Tran("combiner-unlocked", "Unlocked"), Label(Current<CombinerUpgradeDialog>(), "Frame/State"));
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+
+			Click(lab, "Frame/Level/LevelUp/Button");
+			Assert.Equal(2, Sent(r => r.levelUpCombiner).upgradeToLevel);
+			Click(lab, "Frame/Level/LevelUp/Button");
+			Sent(r => r.finishLevelUpCombiner);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Assert.Equal("650", Label(Current<CombinerUpgradeDialog>(), "Frame/UpgradeLevel/NewHealth"));
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+			Assert.Equal(2, combiner.LevelTemplate.level);
+
+			Click(lab, "Frame/View360");
+			Click(Current<CombinerDetailDialog>(), "Frame/Close");
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.rankUpCombiner);
+			Assert.Equal(Combiner.RankUpState.RankingUp, combiner.RankUpStatus);
+		}
+
+		[Fact]
+		public void TheTeamScreensTroopStartsItsWorkshopStageSkipsItForItsTimeCostAndIsViewed()
+		{
+			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
+			Click(TroopInfo("trooper-1"), "Frame/Header/Workshop");
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			Sent(r => r.upgradeTroopStage);
+
+			TroopInfoDialog info = TroopInfo("trooper-1");
+			Click(info, "Frame/Header/Workshop");
+			WeaponUpgradeDialog upgrade = Current<WeaponUpgradeDialog>();
+			Assert.Equal("1", Label(upgrade, "Frame/Upgrade/Skip"));
+			Click(upgrade, "Frame/Upgrade/Button");
+			ReqPayToSkipTroopStage skipped = Sent(r => r.payToSkipTroopStage);
+			Assert.Equal("trooper-2", skipped.troopIdAfter);
+			Assert.Equal(diamonds - 1, Profile.Resources.Get(ResourceType.DIAMONDS));
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedTroopDialog);
+			UpgradedTroopDialog upgraded = Current<UpgradedTroopDialog>();
+			Assert.Equal(Lang.Tran("upgrade-troopupgraded-lvl", new Dictionary<string, string> { { "name", Lang.Tran("troop-trooper-name").ToUpper() }, { "level", "2" } }, "[name] UPGRADED TO LEVEL [level]"), Label(upgraded, "Frame/Desc"));
+			Click(upgraded, "Frame/Close");
+
+			Click(info, "Frame/Header/View");
+			Current<CharacterDetailDialog>();
+			Assert.NotNull(DialogBackgroundSceneView<TroopLeftAndCentralBackgroundView>.Instance);
+		}
+
+		[Fact]
+		public void ASecondTroopFindsTheWorkshopBusyAndUnlocksTheNextSlotForItsCost()
+		{
+			StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+			Sent(r => r.upgradeTroopStage);
+			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			Click(TroopInfo("sniper-1"), "Frame/Header/Workshop");
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			ReqUnlockWorkshopSlot unlocked = Sent(r => r.unlockWorkshopSlot);
+			Assert.Equal(2, unlocked.slotsAfter);
+			Assert.Equal(gold - 400, Profile.Resources.Get(ResourceType.GOLD));
+
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			RunUntil(() => Me.Received.Any(r => r.upgradeTroopStage != null && r.upgradeTroopStage.troopId == "sniper-1"));
+			Assert.Equal("sniper-1", Profile.Troops.GetUpgradeSlots()[1].troopId);
+		}
+
+		/// <summary>
+		/// The troop's info, opened from the team screen that the hub's spaceship button shows.
+		/// </summary>
+		private TroopInfoDialog TroopInfo(string troopId)
+		{
+			RootUI.Instance.CloseAllDialogs();
+			RunFrames(2);
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/Spaceship");
+			Click(Current<TroopSelectorDialog>().GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == troopId).gameObject);
+			return Current<TroopInfoDialog>();
+		}
+
+		private static EntityBuilding Building(string templateId)
+		{
+			return Profile.World.Entities.IterateBuildings().First(b => b.Template.id == templateId);
+		}
+
+		/// <summary>
+		/// The castle upgraded and the work skipped, with the gold it cost given back, so that the
+		/// shop's gold mine may be built.
+		/// </summary>
+		private void CastleAtLevel2()
+		{
+			EntityBuilding castle = Building("castle-1");
+			StartUpgradeBuildingCommand.CreateAndEnqueue(castle, castle.FindNextLevel());
+			new PayToSkipBuildingWorkCommand(castle, null).StartSequence();
+			Sent(r => r.payToSkipBuilding);
+			RunUntil(() => castle.ReplacedBy != null && RootUI.Instance.GetCurrentDialog() != null);
+			RootUI.Instance.CloseAllDialogs();
+			Profile.Resources.Add(ResourceType.GOLD, 1000);
+		}
+
+		/// <summary>
+		/// Picks the building in the shop's building category: the shop closes on the placeholder
+		/// the editor puts in the village.
+		/// </summary>
+		private EntityBuilding BuyBuilding(string templateId)
+		{
+			Click(CanvasHud.Instance, "Shop");
+			Click(Current<ShopDialog>().GetComponentsInChildren<UnityEngine.Transform>().First(t => t.name == "buildings").gameObject);
+			ShopCategoryDialog category = Current<ShopCategoryDialog>();
+			Click(category.GetComponentsInChildren<ShopCategoryDialogItem>().First(i => i.GetComponentsInChildren<UnityEngine.Transform>().Any(t => t.name == templateId)).gameObject);
+			Assert.True(Find(CanvasHud.Instance, "EditMode").activeSelf);
+			return TileWorld.Primary.Editor.Selections[0].Entity.Building;
 		}
 	}
 }
