@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.config;
 
 /// <summary>
 /// The battle menu: a tab of multiplayer battle zones, each with its cost and an attack button that
-/// looks for an opponent there, and a campaign tab.
+/// looks for an opponent there, and a campaign tab of the campaign groups' nodes, each with a button
+/// that starts its battle.
 /// </summary>
 public class BattleSelectDialog : BaseDialog
 {
@@ -14,6 +16,8 @@ public class BattleSelectDialog : BaseDialog
 	public SATabbedUI Tabs;
 	public SAPooledUITable ZoneGrid;
 	public BattleZoneItem ZonePrefab;
+	public SAPooledUITable CampaignGrid;
+	public PortraitPanelSymbol CampaignNodePrefab;
 
 	private int startTab = MultiplayerTab;
 
@@ -42,6 +46,19 @@ public class BattleSelectDialog : BaseDialog
 		{
 			ZoneGrid.Populate(ZonePrefab, Config.Shared.battleZoneConfigs, (cell, zone) => cell.Setup(zone, AttackClicked));
 		}
+		if (CampaignGrid && CampaignNodePrefab)
+		{
+			List<PlayerCampaignNode> nodes = new List<PlayerCampaignNode>();
+			foreach (CampaignGroup group in Config.Shared.campaignGroups)
+			{
+				nodes.AddRange(Session.Instance.Profile.Campaign.FindGroup(group, true).Nodes);
+			}
+			CampaignGrid.Populate(CampaignNodePrefab, nodes, (cell, node) =>
+			{
+				cell.SetTemplate(node.NodeTemplate);
+				cell.Button.ResetOnClick(b => CampaignClicked(node));
+			});
+		}
 		if (Tabs)
 		{
 			Tabs.SetActiveTab(startTab);
@@ -52,5 +69,11 @@ public class BattleSelectDialog : BaseDialog
 	{
 		Close();
 		comms.FindPlayerToAttackPvPCommand.StartCoroutine(zone);
+	}
+
+	private void CampaignClicked(PlayerCampaignNode node)
+	{
+		Close();
+		comms.StartCampaignCommand.StartCoroutine(node);
 	}
 }
