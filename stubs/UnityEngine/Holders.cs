@@ -835,12 +835,40 @@ namespace UnityEngine
 		public float deltaTime;
 	}
 
-	/// <summary>Headless: no pointer, no touches.</summary>
+	/// <summary>
+	/// Headless: no touches, and a pointer that stays up at the screen's corner unless the host
+	/// moves and presses it with <see cref="SetMouse"/>, as a player's mouse would.
+	/// </summary>
 	public static class Input
 	{
+		static Vector3 s_MousePosition;
+		static bool s_MouseHeld;
+		static int s_MouseChangedFrame = -1;
+
 		public static Vector3 mousePosition
 		{
-			get { return Vector3.zero; }
+			get { return s_MousePosition; }
+		}
+
+		/// <summary>
+		/// Puts the pointer at a point of the screen, pressing or releasing its first button; a press
+		/// or release shows in the next frame.
+		/// </summary>
+		public static void SetMouse(Vector3 position, bool pressed)
+		{
+			s_MousePosition = position;
+			if (pressed != s_MouseHeld)
+			{
+				s_MouseHeld = pressed;
+				s_MouseChangedFrame = Time.frameCount + 1;
+			}
+		}
+
+		internal static void Reset()
+		{
+			s_MousePosition = Vector3.zero;
+			s_MouseHeld = false;
+			s_MouseChangedFrame = -1;
 		}
 
 		public static Vector2 mouseScrollDelta
@@ -860,17 +888,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && s_MouseHeld;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && s_MouseHeld && s_MouseChangedFrame == Time.frameCount;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return false;
+			return button == 0 && !s_MouseHeld && s_MouseChangedFrame == Time.frameCount;
 		}
 	}
 

@@ -108,7 +108,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys every object in the scene, stops all coroutines and invokes, and sets time back to zero; for tests.</summary>
+		/// <summary>Destroys every object in the scene, stops all coroutines and invokes, and sets time and the pointer back to the start; for tests.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject root in s_Roots.ToArray())
@@ -123,6 +123,7 @@ namespace UnityEngine
 			SceneLoads.Clear();
 			s_QuitRequested = false;
 			Time.Reset();
+			Input.Reset();
 			s_Clock.Restart();
 		}
 

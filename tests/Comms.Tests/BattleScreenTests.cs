@@ -1,6 +1,7 @@
 using System.Linq;
 using comms;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,48 @@ namespace Comms.Tests
 			Click(node.gameObject);
 			RunUntil(() => Session.Instance.Scenes.AtBattle() && TileWorld.Primary.Setup is CampaignWorldSetup);
 			Assert.Equal("outskirts-1", Sent(r => r.startCampaignBattle).campaignNodeId);
+		}
+
+		[Fact]
+		public void ATroopOfTheBattleHudIsDeployedWhereThePlayerTouchesTheGround()
+		{
+			BattleHud hud = StartPvPBattle();
+			DeployTroopButton trooper = hud.GetComponentsInChildren<DeployTroopButton>().Single();
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(trooper, "Name"));
+			Assert.True(trooper.Selected);
+
+			Touch(24f, 11f);
+			TileEntity deployed = TileWorld.Primary.Entities.Entities.Single(e => e.Template == trooper.TroopTemplate);
+			Assert.True((new Vector2(24f, 11f) - new Vector2(deployed.CenterPosition.x, deployed.CenterPosition.y)).magnitude < 2f);
+			Assert.True(trooper.HaveSpent);
+		}
+
+		/// <summary>
+		/// A PvP battle started from the HUD's battle menu, once its HUD is up.
+		/// </summary>
+		private BattleHud StartPvPBattle()
+		{
+			server.Players.Create(null);
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
+			RunFrames(2);
+			return (BattleHud)WorldView.Current.HudUi;
+		}
+
+		/// <summary>
+		/// Presses and releases the pointer on the screen point over this place of the world.
+		/// </summary>
+		private void Touch(float x, float y)
+		{
+			Vector3 point = WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
+			Input.SetMouse(point, true);
+			RunFrames(1);
+			Input.SetMouse(point, false);
+			RunFrames(2);
 		}
 	}
 }
