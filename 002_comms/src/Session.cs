@@ -265,6 +265,7 @@ public class Session : MonoBehaviour
 		{
 			Profile.Dispose();
 		}
+		TileWorld.Primary = null;
 		if (instance == this)
 		{
 			instance = null;

@@ -97,6 +97,13 @@ public class WorldView : BaseSceneView
 		TileEntity castle = world.DefensiveOwner != null ? world.DefensiveOwner.Castle : null;
 		Vector2 center = castle != null ? new Vector2(castle.CenterPosition.x, castle.CenterPosition.y) : new Vector2(world.Setup.Width * 0.5f, world.Setup.Height * 0.5f);
 		Camera.HardPanToPosition(center.x, center.y, 0f, null);
+		// The primary world's components were promoted before this view showed it, so they are
+		// promoted again to take to its camera.
+		if (TileWorld.Primary == world)
+		{
+			TileWorld.Primary = null;
+			TileWorld.Primary = world;
+		}
 		ready = true;
 	}
 

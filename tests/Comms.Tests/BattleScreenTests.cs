@@ -65,6 +65,24 @@ namespace Comms.Tests
 			Assert.True(trooper.HaveSpent);
 		}
 
+		[Fact]
+		public void TheCameraIsRecordedInTheSavedBattle()
+		{
+			BattleHud hud = StartPvPBattle();
+			WorldView.Current.Camera.HardPanToPosition(20f, 18f, 0f, null);
+			RunFrames(1);
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			RunFrames(5);
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			PlayerInputTO camera = Sent(r => r.reqSaveBattle).battleResult.replay.inputs.First(i => i.type == PlayerInputTO.Type.TRACK_CAMERA);
+			Assert.Equal(20f, camera.camera.x);
+			Assert.Equal(18f, camera.camera.y);
+		}
+
 		/// <summary>
 		/// A PvP battle started from the HUD's battle menu, once its HUD is up.
 		/// </summary>
