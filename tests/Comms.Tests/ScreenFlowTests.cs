@@ -55,6 +55,34 @@ namespace Comms.Tests
 		[Fact]
 		public void TheBattleHistoryReplaysADefenceUntilThePlayerLeaves()
 		{
+			DefendAgainstARaider();
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/BattleHistory");
+			BattleLogDialog history = Current<BattleLogDialog>();
+			Assert.False(Find(history, "Frame/List").activeSelf);
+			Click(history, "Frame/Tabs/Defences");
+			Assert.Single(history.GetComponentsInChildren<BattleLogItem>());
+			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
+
+			Click(history, "Frame/List/Detail/Replay");
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup && WorldView.Current.HudUi != null);
+			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
+			ReplayHud hud = (ReplayHud)WorldView.Current.HudUi;
+			RunFrames(2);
+			Assert.Equal(Lang.Tran("loading-replay-offensive", "Replaying historical archive"), Label(hud, "Title"));
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		/// <summary>
+		/// Another player's attack on the player's base, saved on the server and polled as the
+		/// poller does, so that it is in the battle history.
+		/// </summary>
+		private void DefendAgainstARaider()
+		{
 			Player raider = server.Players.Create(null);
 			BattleResultTO defence = new BattleResultTO
 			{
@@ -81,25 +109,29 @@ namespace Comms.Tests
 			WolfServiceResult poll = new WolfServiceResult();
 			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
 			RunUntil(() => Profile.Records.RecentDefences.Count == 1);
+		}
+
+		[Fact]
+		public void AReplayInTheBattleHistoryIsSharedToTheChat()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+			DefendAgainstARaider();
 
 			Click(CanvasHud.Instance, "Hub");
 			Click(Current<HubDialog>(), "Frame/Buttons/BattleHistory");
 			BattleLogDialog history = Current<BattleLogDialog>();
-			Assert.False(Find(history, "Frame/List").activeSelf);
 			Click(history, "Frame/Tabs/Defences");
-			Assert.Single(history.GetComponentsInChildren<BattleLogItem>());
-			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
+			Click(history, "Frame/List/Detail/Share");
+			MessageEntryDialog share = Current<MessageEntryDialog>();
+			Assert.Equal(Lang.Tran("replay-share-title", "Share replay"), Label(share, "Frame/Title"));
+			Find(share, "Frame/Input").GetComponent<UIInput>().Insert("Look at this");
+			Click(share, "Frame/Submit");
 
-			Click(history, "Frame/List/Detail/Replay");
-			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup && WorldView.Current.HudUi != null);
-			Assert.Equal("battle-1", Sent(r => r.replay).replayId);
-			ReplayHud hud = (ReplayHud)WorldView.Current.HudUi;
-			RunFrames(2);
-			Assert.Equal(Lang.Tran("loading-replay-offensive", "Replaying historical archive"), Label(hud, "Title"));
-
-			Click(hud, "Exit");
-			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
-			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+			ReqSendChat sent = Sent(r => r.sendChat);
+			Assert.Equal("Look at this", sent.message);
+			Assert.Equal(ChatTO.Scope.KINGDOMS, sent.scope);
+			Assert.Equal("battle-1", ((ShowReplayAction)sent.actions.Single()).replayId);
 		}
 
 		[Fact]
