@@ -193,6 +193,63 @@ namespace Comms.Tests
 			Assert.Equal("Hello all", page.GetComponentInChildren<ChatMessageItem>().messageLbl.text.Trim());
 		}
 
+		[Fact]
+		public void TheSenderOfAChatMessageIsVisitedAndLeft()
+		{
+			Player other = server.Players.Create(null);
+			ChatMessageItem message = ChatMessageFrom(other, "Come and see");
+
+			Click(message.gameObject);
+			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Visit");
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is VisitWorldSetup && WorldView.Current.HudUi is VisitHud && Transition.State == TranstionState.FadedOut);
+			Assert.Equal(other.Clide, Sent(r => r.visitPlayer).clide);
+			VisitHud hud = (VisitHud)WorldView.Current.HudUi;
+			RunFrames(2);
+			Assert.Equal(other.State.profile.name, Label(hud, "Name"));
+
+			Click(hud, "Exit");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		[Fact]
+		public void TheSenderOfAChatMessageIsReportedForTheReasonPicked()
+		{
+			Player other = server.Players.Create(null);
+			ChatMessageItem message = ChatMessageFrom(other, "Rude words");
+
+			Click(message.gameObject);
+			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Report");
+			ReportDialog report = Current<ReportDialog>();
+			UIPopupList reasons = Find(report, "Frame/Reason").GetComponent<UIPopupList>();
+			reasons.value = reasons.items[1];
+			Click(report, "Frame/Submit");
+
+			ReqReportOffence sent = Sent(r => r.reportOffence);
+			Assert.Equal(other.Clide, sent.clide);
+			Assert.Equal(ReportReason.CHAT_MESSAGE, sent.reason);
+		}
+
+		/// <summary>
+		/// Another player's message in the global chat, polled as the poller does, and the chat
+		/// opened on it.
+		/// </summary>
+		private ChatMessageItem ChatMessageFrom(Player sender, string text)
+		{
+			lock (server.Players)
+			{
+				ChatTO chat = new ChatTO { id = "chat-1", scope = ChatTO.Scope.GLOBAL, senderClide = sender.Clide, senderName = sender.State.profile.name, message = text };
+				server.Players.Notify(Me, new NotificationTO { type = NotificationType.CHAT, chat = chat });
+			}
+			WolfServiceResult poll = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
+			RunUntil(() => poll.Finished);
+
+			Click(CanvasHud.Instance, "Chat");
+			SideBar sideBar = Current<SideBar>();
+			Click(sideBar.GetComponentsInChildren<SideBarLobbyItem>().Single(i => i.Channel.Scope == ChatTO.Scope.GLOBAL).gameObject);
+			return sideBar.GetComponentsInChildren<ChatMessageItem>().Single(i => i.messageLbl.text.Trim() == text);
+		}
+
 		/// <summary>
 		/// The squad screen a PvP search opens first, once it has set up its slots.
 		/// </summary>
