@@ -26,7 +26,8 @@ public class TileWorld
 
 	/// <summary>
 	/// The world the player looks at and acts in; the components of the world that stops being
-	/// primary and of the new one are told.
+	/// primary and of the new one are told, the new one's once a view is up (a view that comes up
+	/// for the primary world tells them then).
 	/// </summary>
 	public static TileWorld Primary
 	{
@@ -43,7 +44,7 @@ public class TileWorld
 			{
 				previous.ForEachComponent<TileWorldComponent>(c => c.OnDemotedFromPrimaryWorld());
 			}
-			if (value != null)
+			if (value != null && WorldView.Current != null)
 			{
 				value.ForEachComponent<TileWorldComponent>(c => c.OnPromotedToPrimaryWorld());
 			}

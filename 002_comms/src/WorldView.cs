@@ -184,6 +184,14 @@ public class WorldView : BaseSceneView
 	}
 
 	/// <summary>
+	/// Arriving in the view is the world session's to play out.
+	/// </summary>
+	public override IEnumerator OnViewArrival(SceneFlightPlan flightPlan)
+	{
+		return World.WorldSession.OnWorldViewArrival(this, flightPlan);
+	}
+
+	/// <summary>
 	/// The ground point (in world coordinates) at the middle of the screen.
 	/// </summary>
 	public Vector3 GetGroundPointFromScreenCenter()

@@ -158,15 +158,18 @@ namespace gameserver
 				Ongoing(player, request.recordOngoingBattleStart);
 			}
 			PlayerToAttackTO battle;
-			if (request.recordOngoingBattleInput != null && ongoing.TryGetValue(player.Clide, out battle) && battle.battleId == request.recordOngoingBattleInput.battleId)
+			// The first inputs may come before the battle's start; they wait with the battle found.
+			if (request.recordOngoingBattleInput != null && (ongoing.TryGetValue(player.Clide, out battle) || lastFound.TryGetValue(player.Clide, out battle)) && battle.battleId == request.recordOngoingBattleInput.battleId)
 			{
+				battle.progress = battle.progress ?? new BattleReplayTO();
 				battle.progress.inputs = battle.progress.inputs.Concat(request.recordOngoingBattleInput.inputs).ToArray();
 			}
 		}
 
 		/// <summary>
 		/// A battle the client says it started (the one last found or begun for it, when the ids
-		/// or the kind agree) is the player's active attack until its result is saved.
+		/// or the kind agree) is the player's active attack until its result is saved, with the
+		/// inputs recorded for it before the start first.
 		/// </summary>
 		private void Ongoing(Player player, ReqRecordOngoingBattleStart start)
 		{
@@ -176,8 +179,10 @@ namespace gameserver
 			{
 				found = new PlayerToAttackTO { battleType = start.battleType };
 			}
+			PlayerInputTO[] early = found.battleId == start.battleId && found.progress != null ? found.progress.inputs : new PlayerInputTO[0];
 			found.battleId = start.battleId;
 			found.progress = start.battleReplay ?? new BattleReplayTO();
+			found.progress.inputs = early.Concat(found.progress.inputs).ToArray();
 			lastFound.Remove(player.Clide);
 			ongoing[player.Clide] = found;
 		}

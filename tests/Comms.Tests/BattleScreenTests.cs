@@ -83,6 +83,23 @@ namespace Comms.Tests
 			Assert.Equal(18f, camera.camera.y);
 		}
 
+		[Fact]
+		public void ABattleLeftByARestartGoesOnAfterTheResumeDialog()
+		{
+			StartPvPBattle();
+			Touch(24f, 11f);
+			Sent(r => r.recordOngoingBattleInput);
+			Sent(r => r.recordOngoingBattleStart);
+
+			App.Instance.Restart();
+			RunUntil(() => RootUI.Exists && RootUI.Instance.GetCurrentDialog() is ResumeBattleDialog);
+			Assert.True(TileWorld.Primary.Paused);
+			Click(Current<ResumeBattleDialog>(), "Frame/Continue");
+			RunUntil(() => !TileWorld.Primary.Paused);
+			Assert.True(((PVPWorldSetup)TileWorld.Primary.Setup).IsRestoredBattle);
+			Assert.True(TileWorld.Primary.BattleDirector.HasDeployedTroops());
+		}
+
 		/// <summary>
 		/// A PvP battle started from the HUD's battle menu, once its HUD is up.
 		/// </summary>

@@ -282,7 +282,9 @@ namespace Comms.Tests
 			RunFrames(2);
 			// The first win asks about notifications over the result screen.
 			Click(Current<BasicDialog>().GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == Lang.Tran("button-push-later", "Not now")).gameObject);
-			RunFrames(2);
+			// A first win asks to rate the game too, and Not now is kept on the server.
+			Click(Current<RateGameDialog>(), "Frame/NotNow");
+			Assert.True(Sent(r => r.updateRateGame).rateGameDismissedTime > 0);
 
 			Click(Current<PostBattleScreen>(), "Frame/Home");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
