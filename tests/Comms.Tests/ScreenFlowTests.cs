@@ -64,6 +64,8 @@ namespace Comms.Tests
 			Click(history, "Frame/Tabs/Defences");
 			Assert.Single(history.GetComponentsInChildren<BattleLogItem>());
 			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
+			Assert.Equal("Deployed by the Marauders", Label(history, "Frame/List/Detail/Deployed/Label"));
+			Assert.Equal(Lang.Tran("troop-sniper-name"), Find(history, "Frame/List/Detail/Deployed/Grid").GetComponentInChildren<PortraitPanelSymbol>().Title);
 
 			Click(history, "Frame/List/Detail/Replay");
 			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup && WorldView.Current.HudUi != null);
@@ -90,6 +92,7 @@ namespace Comms.Tests
 				type = BattleType.PVP,
 				attackerClide = raider.Clide,
 				attackerName = "Raider",
+				attackerFaction = "marauders",
 				defenderClide = Profile.Clide,
 				attackerWon = true,
 				destruction = 40,
@@ -98,7 +101,11 @@ namespace Comms.Tests
 				{
 					configVersion = Config.WorldConfig.battleConfigVersion,
 					engineVersion = 16,
-					inputs = new[] { new PlayerInputTO { type = PlayerInputTO.Type.TRACK_CAMERA, tickNumber = 1, camera = new PlayerInputCameraTO() } }
+					inputs = new[]
+					{
+						new PlayerInputTO { type = PlayerInputTO.Type.TRACK_CAMERA, tickNumber = 1, camera = new PlayerInputCameraTO() },
+						new PlayerInputTO { type = PlayerInputTO.Type.DEPLOY_TROOP, tickNumber = 2, deployTroop = new PlayerInputDeployTroopTO { troopId = "sniper-1", x = 24f, y = 11f, techniqueLevel = 1 } }
+					}
 				}
 			};
 			lock (server.Players)
