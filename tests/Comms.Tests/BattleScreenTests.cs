@@ -88,8 +88,12 @@ namespace Comms.Tests
 		{
 			StartPvPBattle();
 			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			// The battle stands still while its start and inputs go out, so it is not over first.
+			Time.timeScale = 0f;
 			Sent(r => r.recordOngoingBattleInput);
 			Sent(r => r.recordOngoingBattleStart);
+			Time.timeScale = 1f;
 
 			App.Instance.Restart();
 			RunUntil(() => RootUI.Exists && RootUI.Instance.GetCurrentDialog() is ResumeBattleDialog);
