@@ -97,8 +97,8 @@ public class WorldView : BaseSceneView
 		TileEntity castle = world.DefensiveOwner != null ? world.DefensiveOwner.Castle : null;
 		Vector2 center = castle != null ? new Vector2(castle.CenterPosition.x, castle.CenterPosition.y) : new Vector2(world.Setup.Width * 0.5f, world.Setup.Height * 0.5f);
 		Camera.HardPanToPosition(center.x, center.y, 0f, null);
-		// The primary world's components were promoted before this view showed it, so they are
-		// promoted again to take to its camera.
+		// The primary world's components are promoted again now that this view shows it, so those
+		// that work on the view (the camera tracker) take to this one.
 		if (TileWorld.Primary == world)
 		{
 			TileWorld.Primary = null;
