@@ -97,6 +97,13 @@ public class WorldView : BaseSceneView
 		TileEntity castle = world.DefensiveOwner != null ? world.DefensiveOwner.Castle : null;
 		Vector2 center = castle != null ? new Vector2(castle.CenterPosition.x, castle.CenterPosition.y) : new Vector2(world.Setup.Width * 0.5f, world.Setup.Height * 0.5f);
 		Camera.HardPanToPosition(center.x, center.y, 0f, null);
+		// The primary world's components are promoted again now that this view shows it, so those
+		// that work on the view (the camera tracker) take to this one.
+		if (TileWorld.Primary == world)
+		{
+			TileWorld.Primary = null;
+			TileWorld.Primary = world;
+		}
 		ready = true;
 	}
 
@@ -174,6 +181,14 @@ public class WorldView : BaseSceneView
 		{
 			Destroy(background);
 		}
+	}
+
+	/// <summary>
+	/// Arriving in the view is the world session's to play out.
+	/// </summary>
+	public override IEnumerator OnViewArrival(SceneFlightPlan flightPlan)
+	{
+		return World.WorldSession.OnWorldViewArrival(this, flightPlan);
 	}
 
 	/// <summary>

@@ -55,32 +55,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheBattleHistoryReplaysADefenceUntilThePlayerLeaves()
 		{
-			Player raider = server.Players.Create(null);
-			BattleResultTO defence = new BattleResultTO
-			{
-				battleId = "battle-1",
-				type = BattleType.PVP,
-				attackerClide = raider.Clide,
-				attackerName = "Raider",
-				defenderClide = Profile.Clide,
-				attackerWon = true,
-				destruction = 40,
-				timestamp = (ulong)ServerTime.Instance.GetCurrentTimeLong(),
-				replay = new BattleReplayTO
-				{
-					configVersion = Config.WorldConfig.battleConfigVersion,
-					engineVersion = 16,
-					inputs = new[] { new PlayerInputTO { type = PlayerInputTO.Type.TRACK_CAMERA, tickNumber = 1, camera = new PlayerInputCameraTO() } }
-				}
-			};
-			lock (server.Players)
-			{
-				server.Battles.Save(defence, Me.State);
-				server.Players.Notify(Me, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = defence });
-			}
-			WolfServiceResult poll = new WolfServiceResult();
-			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
-			RunUntil(() => Profile.Records.RecentDefences.Count == 1);
+			DefendAgainstARaider();
 
 			Click(CanvasHud.Instance, "Hub");
 			Click(Current<HubDialog>(), "Frame/Buttons/BattleHistory");
@@ -89,6 +64,8 @@ namespace Comms.Tests
 			Click(history, "Frame/Tabs/Defences");
 			Assert.Single(history.GetComponentsInChildren<BattleLogItem>());
 			Assert.Equal("Raider", Label(history, "Frame/List/Detail/EnemyName"));
+			Assert.Equal("Deployed by the Marauders", Label(history, "Frame/List/Detail/Deployed/Label"));
+			Assert.Equal(Lang.Tran("troop-sniper-name"), Find(history, "Frame/List/Detail/Deployed/Grid").GetComponentInChildren<PortraitPanelSymbol>().Title);
 
 			Click(history, "Frame/List/Detail/Replay");
 			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is ReplayWorldSetup && WorldView.Current.HudUi != null);
@@ -100,6 +77,68 @@ namespace Comms.Tests
 			Click(hud, "Exit");
 			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		/// <summary>
+		/// Another player's attack on the player's base, saved on the server and polled as the
+		/// poller does, so that it is in the battle history.
+		/// </summary>
+		private void DefendAgainstARaider()
+		{
+			Player raider = server.Players.Create(null);
+			BattleResultTO defence = new BattleResultTO
+			{
+				battleId = "battle-1",
+				type = BattleType.PVP,
+				attackerClide = raider.Clide,
+				attackerName = "Raider",
+				attackerFaction = "marauders",
+				defenderClide = Profile.Clide,
+				attackerWon = true,
+				destruction = 40,
+				timestamp = (ulong)ServerTime.Instance.GetCurrentTimeLong(),
+				replay = new BattleReplayTO
+				{
+					configVersion = Config.WorldConfig.battleConfigVersion,
+					engineVersion = 16,
+					inputs = new[]
+					{
+						new PlayerInputTO { type = PlayerInputTO.Type.TRACK_CAMERA, tickNumber = 1, camera = new PlayerInputCameraTO() },
+						new PlayerInputTO { type = PlayerInputTO.Type.DEPLOY_TROOP, tickNumber = 2, deployTroop = new PlayerInputDeployTroopTO { troopId = "sniper-1", x = 24f, y = 11f, techniqueLevel = 1 } }
+					}
+				}
+			};
+			lock (server.Players)
+			{
+				server.Battles.Save(defence, Me.State);
+				server.Players.Notify(Me, new NotificationTO { type = NotificationType.BATTLE_RESULT, battleResult = defence });
+			}
+			WolfServiceResult poll = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
+			RunUntil(() => Profile.Records.RecentDefences.Count == 1);
+		}
+
+		[Fact]
+		public void AReplayInTheBattleHistoryIsSharedToTheChat()
+		{
+			CreateAllianceCommand.StartCoroutine("Wolves", "", "", AllianceTO.AllianceType.OPEN, ConfigUtils.RandomAllianceFlag(1));
+			RunUntil(() => Session.Instance.MyAlliance != null);
+			DefendAgainstARaider();
+
+			Click(CanvasHud.Instance, "Hub");
+			Click(Current<HubDialog>(), "Frame/Buttons/BattleHistory");
+			BattleLogDialog history = Current<BattleLogDialog>();
+			Click(history, "Frame/Tabs/Defences");
+			Click(history, "Frame/List/Detail/Share");
+			MessageEntryDialog share = Current<MessageEntryDialog>();
+			Assert.Equal(Lang.Tran("replay-share-title", "Share replay"), Label(share, "Frame/Title"));
+			Find(share, "Frame/Input").GetComponent<UIInput>().Insert("Look at this");
+			Click(share, "Frame/Submit");
+
+			ReqSendChat sent = Sent(r => r.sendChat);
+			Assert.Equal("Look at this", sent.message);
+			Assert.Equal(ChatTO.Scope.KINGDOMS, sent.scope);
+			Assert.Equal("battle-1", ((ShowReplayAction)sent.actions.Single()).replayId);
 		}
 
 		[Fact]
@@ -161,6 +200,63 @@ namespace Comms.Tests
 			Assert.Equal("Hello all", page.GetComponentInChildren<ChatMessageItem>().messageLbl.text.Trim());
 		}
 
+		[Fact]
+		public void TheSenderOfAChatMessageIsVisitedAndLeft()
+		{
+			Player other = server.Players.Create(null);
+			ChatMessageItem message = ChatMessageFrom(other, "Come and see");
+
+			Click(message.gameObject);
+			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Visit");
+			RunUntil(() => WorldView.Current != null && WorldView.Current.World.Setup is VisitWorldSetup && WorldView.Current.HudUi is VisitHud && Transition.State == TranstionState.FadedOut);
+			Assert.Equal(other.Clide, Sent(r => r.visitPlayer).clide);
+			VisitHud hud = (VisitHud)WorldView.Current.HudUi;
+			RunFrames(2);
+			Assert.Equal(other.State.profile.name, Label(hud, "Name"));
+
+			Click(hud, "Exit");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		[Fact]
+		public void TheSenderOfAChatMessageIsReportedForTheReasonPicked()
+		{
+			Player other = server.Players.Create(null);
+			ChatMessageItem message = ChatMessageFrom(other, "Rude words");
+
+			Click(message.gameObject);
+			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Report");
+			ReportDialog report = Current<ReportDialog>();
+			UIPopupList reasons = Find(report, "Frame/Reason").GetComponent<UIPopupList>();
+			reasons.value = reasons.items[1];
+			Click(report, "Frame/Submit");
+
+			ReqReportOffence sent = Sent(r => r.reportOffence);
+			Assert.Equal(other.Clide, sent.clide);
+			Assert.Equal(ReportReason.CHAT_MESSAGE, sent.reason);
+		}
+
+		/// <summary>
+		/// Another player's message in the global chat, polled as the poller does, and the chat
+		/// opened on it.
+		/// </summary>
+		private ChatMessageItem ChatMessageFrom(Player sender, string text)
+		{
+			lock (server.Players)
+			{
+				ChatTO chat = new ChatTO { id = "chat-1", scope = ChatTO.Scope.GLOBAL, senderClide = sender.Clide, senderName = sender.State.profile.name, message = text };
+				server.Players.Notify(Me, new NotificationTO { type = NotificationType.CHAT, chat = chat });
+			}
+			WolfServiceResult poll = new WolfServiceResult();
+			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
+			RunUntil(() => poll.Finished);
+
+			Click(CanvasHud.Instance, "Chat");
+			SideBar sideBar = Current<SideBar>();
+			Click(sideBar.GetComponentsInChildren<SideBarLobbyItem>().Single(i => i.Channel.Scope == ChatTO.Scope.GLOBAL).gameObject);
+			return sideBar.GetComponentsInChildren<ChatMessageItem>().Single(i => i.messageLbl.text.Trim() == text);
+		}
+
 		/// <summary>
 		/// The squad screen a PvP search opens first, once it has set up its slots.
 		/// </summary>
@@ -193,7 +289,9 @@ namespace Comms.Tests
 			RunFrames(2);
 			// The first win asks about notifications over the result screen.
 			Click(Current<BasicDialog>().GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == Lang.Tran("button-push-later", "Not now")).gameObject);
-			RunFrames(2);
+			// A first win asks to rate the game too, and Not now is kept on the server.
+			Click(Current<RateGameDialog>(), "Frame/NotNow");
+			Assert.True(Sent(r => r.updateRateGame).rateGameDismissedTime > 0);
 
 			Click(Current<PostBattleScreen>(), "Frame/Home");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);

@@ -1,0 +1,135 @@
+using System.Linq;
+using comms;
+using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
+using UnityEngine;
+using Xunit;
+
+namespace Comms.Tests
+{
+	/// <summary>
+	/// Battles reached from the home world's Battle button and played from the battle HUD: a zone
+	/// of the battle menu, a campaign node, deploying a troop, the camera recorded in the saved
+	/// battle, and the screens around a battle.
+	/// </summary>
+	[Collection("game")]
+	public class BattleScreenTests : ScreenTestBase
+	{
+		[Fact]
+		public void AZoneOfTheBattleMenuIsAttackedForItsStoneCost()
+		{
+			server.Players.Create(null);
+			int stones = Profile.Resources.Get(ResourceType.STONES);
+
+			Click(CanvasHud.Instance, "Battle");
+			BattleSelectDialog menu = Current<BattleSelectDialog>();
+			BattleZoneItem warlands = menu.GetComponentsInChildren<BattleZoneItem>()[1];
+			Assert.Equal("Warlands", warlands.NameLabel.text);
+			Assert.Equal("2", Label(warlands, "Cost/Amount"));
+			Click(warlands, "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
+			Assert.Equal("warlands", Sent(r => r.findPlayerToAttack).battleZoneId);
+			Assert.Equal(2, Sent(r => r.payForBattle).spendResource.Single().amount);
+			Assert.Equal(stones - 2, Profile.Resources.Get(ResourceType.STONES));
+		}
+
+		[Fact]
+		public void ACampaignNodeOfTheBattleMenuStartsItsBattle()
+		{
+			Click(CanvasHud.Instance, "Battle");
+			BattleSelectDialog menu = Current<BattleSelectDialog>();
+			Click(menu, "Frame/Tabs/Campaign");
+			PortraitPanelSymbol node = Find(menu, "Frame/Pages/Campaign/Nodes").GetComponentInChildren<PortraitPanelSymbol>();
+			Assert.Equal(Lang.Tran("campaign-outskirts-1-name"), node.Title);
+
+			Click(node.gameObject);
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && TileWorld.Primary.Setup is CampaignWorldSetup);
+			Assert.Equal("outskirts-1", Sent(r => r.startCampaignBattle).campaignNodeId);
+		}
+
+		[Fact]
+		public void ATroopOfTheBattleHudIsDeployedWhereThePlayerTouchesTheGround()
+		{
+			BattleHud hud = StartPvPBattle();
+			DeployTroopButton trooper = hud.GetComponentsInChildren<DeployTroopButton>().Single();
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(trooper, "Name"));
+			Assert.True(trooper.Selected);
+
+			Touch(24f, 11f);
+			TileEntity deployed = TileWorld.Primary.Entities.Entities.Single(e => e.Template == trooper.TroopTemplate);
+			Assert.True((new Vector2(24f, 11f) - new Vector2(deployed.CenterPosition.x, deployed.CenterPosition.y)).magnitude < 2f);
+			Assert.True(trooper.HaveSpent);
+		}
+
+		[Fact]
+		public void TheCameraIsRecordedInTheSavedBattle()
+		{
+			BattleHud hud = StartPvPBattle();
+			WorldView.Current.Camera.HardPanToPosition(20f, 18f, 0f, null);
+			RunFrames(1);
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			RunFrames(5);
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			PlayerInputTO camera = Sent(r => r.reqSaveBattle).battleResult.replay.inputs.First(i => i.type == PlayerInputTO.Type.TRACK_CAMERA);
+			Assert.Equal(20f, camera.camera.x);
+			Assert.Equal(18f, camera.camera.y);
+		}
+
+		[Fact]
+		public void ABattleLeftByARestartGoesOnAfterTheResumeDialog()
+		{
+			StartPvPBattle();
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			// The battle stands still while its start and inputs go out, so it is not over first.
+			Time.timeScale = 0f;
+			Sent(r => r.recordOngoingBattleInput);
+			Sent(r => r.recordOngoingBattleStart);
+			Time.timeScale = 1f;
+
+			App.Instance.Restart();
+			RunUntil(() => RootUI.Exists && RootUI.Instance.GetCurrentDialog() is ResumeBattleDialog);
+			Assert.True(TileWorld.Primary.Paused);
+			Click(Current<ResumeBattleDialog>(), "Frame/Continue");
+			RunUntil(() => !TileWorld.Primary.Paused);
+			Assert.True(((PVPWorldSetup)TileWorld.Primary.Setup).IsRestoredBattle);
+			Assert.True(TileWorld.Primary.BattleDirector.HasDeployedTroops());
+		}
+
+		/// <summary>
+		/// A PvP battle started from the HUD's battle menu, once its HUD is up.
+		/// </summary>
+		private BattleHud StartPvPBattle()
+		{
+			server.Players.Create(null);
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
+			RunFrames(2);
+			return (BattleHud)WorldView.Current.HudUi;
+		}
+
+		/// <summary>
+		/// Presses and releases the pointer on the screen point over this place of the world.
+		/// </summary>
+		private void Touch(float x, float y)
+		{
+			Vector3 point = WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
+			Input.SetMouse(point, true);
+			RunFrames(1);
+			Input.SetMouse(point, false);
+			RunFrames(2);
+		}
+	}
+}
