@@ -240,6 +240,7 @@ public class App : MonoBehaviour
 		}
 		WorldView.ClearCurrent();
 		yield return null;
+		TileWorld.Primary = null;
 		Session.Create().StartPlaying();
 		yield return null;
 		if (transition != null)

@@ -269,7 +269,6 @@ public class Session : MonoBehaviour
 		{
 			Profile.Dispose();
 		}
-		TileWorld.Primary = null;
 		if (instance == this)
 		{
 			instance = null;

@@ -44,6 +44,7 @@ namespace Comms.Tests
 				Session.Instance.Destroy();
 			}
 			PlayerLoop.Reset();
+			TileWorld.Primary = null;
 			Session.IsHeadless = false;
 			if (server != null)
 			{
