@@ -232,6 +232,7 @@ namespace Comms.Tests
 			Click(war, "Frame/Nudge");
 			Assert.Equal("kingdom-league-in-progress", Sent(r => r.nudgeContest).stageId);
 			Click(war, "Frame/Skip");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
 			ReqPayToSkipContest skipped = Sent(r => r.payToSkipContest);
 			Assert.InRange(skipped.spent.amount, 1, gems);
 			Assert.Equal(gems - skipped.spent.amount, Profile.Resources.Get(ResourceType.DIAMONDS));

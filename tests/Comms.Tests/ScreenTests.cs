@@ -156,6 +156,7 @@ namespace Comms.Tests
 			Assert.Equal("100", Label(pack, "Cost/Amount"));
 
 			Click(pack, "Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
 
 			ReqBuyChest sent = Sent(r => r.buyChest);
 			Assert.Equal("shop-rare-chest-pack", sent.shopChestId);
@@ -244,6 +245,7 @@ namespace Comms.Tests
 		{
 			ShopCategoryDialog category = OpenShopCategory("crystals");
 			Click(category.GetComponentsInChildren<ShopCategoryDialogGroupButton>()[0], "Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
 			SpaceBridgeDialog bridge = Current<SpaceBridgeDialog>();
 			DraggableChestContainer rare = bridge.GetComponentsInChildren<DraggableChestContainer>()[1];
