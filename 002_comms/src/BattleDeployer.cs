@@ -522,7 +522,10 @@ public class BattleDeployer : WorldDependent
 				SelectBoostContainer.SetActive(false);
 
 			if (this.DeployBoostButton != null)
+			{
 				this.DeployBoostButton.OnClick = OnDeployButtonClick;
+				this.DeployBoostButton.OnPress = OnDeployButtonPress;
+			}
 
 			Session.Instance.Profile.Squads.UpdateBattleSetups();
 
@@ -605,6 +608,7 @@ public class BattleDeployer : WorldDependent
 				btn.gameObject.SetActive(true);
 				btn.SetTroop(opts[i].Key.Key, i, opts[i].Value, opts[i].Key.Value);
 				btn.OnClick = OnDeployButtonClick;
+				btn.OnPress = OnDeployButtonPress;
 			}
 			else
 			{
@@ -638,6 +642,7 @@ public class BattleDeployer : WorldDependent
 					techniqueButton.gameObject.SetActive(true);
 					techniqueButton.SetTroop(opts[i].Key.Key, i, opts[i].Key.Value);
 					techniqueButton.OnClick = OnDeployButtonClick;
+					techniqueButton.OnPress = OnDeployButtonPress;
 					techniqueButton.TechniquePressChanged = UpdateSelectedTroopTechnique;
 				}
 				else
@@ -718,6 +723,7 @@ public class BattleDeployer : WorldDependent
 				{	
 					this.DeployCombinerButton.SetCombiner(World, combinerTemplate);
 					this.DeployCombinerButton.OnClick = OnDeployButtonClick;
+					this.DeployCombinerButton.OnPress = OnDeployButtonPress;
 					active = true;
 				}
 			}
@@ -828,6 +834,51 @@ public class BattleDeployer : WorldDependent
 		if (combinerCam) {
 			combinerCam.OnTechniqueButton(btn as DeployTechniqueButton);
 		}
+	}
+
+	/// <summary>
+	/// A press on a deploy button starts a drag: its preview follows the pointer (a technique's
+	/// marks its unit), and the release deploys at the pointer, unless it ends over the HUD, which
+	/// cancels it.
+	/// </summary>
+	void OnDeployButtonPress(BattleDeployButton btn, bool pressed)
+	{
+		if (pressed)
+		{
+			RemoveDeployVFX(btn, false);
+			deployVFX[btn] = CreateDeployVFX(btn);
+		}
+		else if (!CanSelectButton(btn) || btn.DeployBlockedByUI(false))
+		{
+			RemoveDeployVFX(btn, false);
+		}
+		else
+		{
+			DeployFromButton(btn, true);
+		}
+	}
+
+	DeployRadiusView CreateDeployVFX(BattleDeployButton btn)
+	{
+		if (!WorldView.Current || btn.HaveSpent || !btn.CanDeploy() || !CanSelectButton(btn))
+		{
+			return null;
+		}
+
+		var techniqueButton = btn as DeployTechniqueButton;
+		if (techniqueButton != null)
+		{
+			return techniqueButton.TroopEntity == null ? null : DeployTroopTargetView.Create(techniqueButton.TroopEntity.CenterPosition);
+		}
+		if (btn == this.DeployBoostButton)
+		{
+			return DeployBoostRadiusView.Create(this.DeployBoostButton.Boost);
+		}
+		if (btn == this.DeployCombinerButton)
+		{
+			return DeployTroopRadiusView.Create(this.DeployCombinerButton.Combiner);
+		}
+		return DeployTroopRadiusView.Create(btn.TroopTemplate);
 	}
 
 	bool DeployFromButton(BattleDeployButton btn, bool withOffset)

@@ -1,5 +1,6 @@
 using System.Linq;
 using comms;
+using com.torvinex.wolf.commands;
 using com.torvinex.wolf.config;
 using com.torvinex.wolf.model;
 using UnityEngine;
@@ -66,6 +67,38 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ATroopDraggedOutOfTheBattleHudShowsItsRingUnderThePointerAndIsDeployedWhereItIsLetGo()
+		{
+			// A second troop in the squad, since the selected troop's button takes no press.
+			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
+			BattleHud hud = StartPvPBattle();
+			DeployTroopButton dragged = hud.GetComponentsInChildren<DeployTroopButton>().Single(b => !b.Selected);
+
+			UICamera.hoveredObject = dragged.gameObject;
+			Input.SetMouse(Vector3.zero, true);
+			RunFrames(1);
+			UICamera.Notify(dragged.gameObject, "OnPress", true);
+			UICamera.hoveredObject = null;
+			DeployTroopRadiusView ring = WorldView.Current.GetComponentInChildren<DeployTroopRadiusView>();
+			foreach (Vector2 point in new[] { new Vector2(24f, 11f), new Vector2(20f, 11f) })
+			{
+				Input.SetMouse(UnderFinger(point.x, point.y), true);
+				RunFrames(1);
+				Vector3 shown = TileViewUtils.ViewToModel(ring.transform.position);
+				Assert.True((point - new Vector2(shown.x, shown.y)).magnitude < 2f, "the ring is at " + shown);
+			}
+
+			Input.SetMouse(UnderFinger(20f, 11f), false);
+			UICamera.Notify(dragged.gameObject, "OnPress", false);
+			RunFrames(2);
+			Assert.True(ring == null);
+			TileEntity deployed = null;
+			RunUntil(() => (deployed = TileWorld.Primary.Entities.Entities.FirstOrDefault(e => e.Template == dragged.TroopTemplate)) != null);
+			Assert.True((new Vector2(20f, 11f) - new Vector2(deployed.CenterPosition.x, deployed.CenterPosition.y)).magnitude < 2f);
+			Assert.True(dragged.HaveSpent);
+		}
+
+		[Fact]
 		public void TheCameraIsRecordedInTheSavedBattle()
 		{
 			BattleHud hud = StartPvPBattle();
@@ -125,11 +158,25 @@ namespace Comms.Tests
 		/// </summary>
 		private void Touch(float x, float y)
 		{
-			Vector3 point = WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
+			Vector3 point = ScreenPoint(x, y);
 			Input.SetMouse(point, true);
 			RunFrames(1);
 			Input.SetMouse(point, false);
 			RunFrames(2);
+		}
+
+		private static Vector3 ScreenPoint(float x, float y)
+		{
+			return WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
+		}
+
+		/// <summary>
+		/// The screen point a finger dragging a troop holds to put it at this place: a dragged troop
+		/// goes a little above the finger, so the finger does not hide it.
+		/// </summary>
+		private static Vector3 UnderFinger(float x, float y)
+		{
+			return ScreenPoint(x, y) - new Vector3(0f, Screen.height * 0.05f, 0f);
 		}
 	}
 }
