@@ -65,6 +65,11 @@ public class PostBattleScreen : BaseDialog
                 rewardArea.SetUpWon(director, showProgress: false);
             }
 
+            foreach (BattleResultInfo info in GetComponentsInChildren<BattleResultInfo>(true))
+            {
+                info.Setup(director);
+            }
+
             // This line is inside the World check but outside the director and profile checks, so
             // it expects both a profile and a BattleDirector.
             Session.Instance.Profile.Records.LastBattleWonInCurrentSession = director.UserWon;

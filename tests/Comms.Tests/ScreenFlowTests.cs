@@ -83,12 +83,12 @@ namespace Comms.Tests
 		/// Another player's attack on the player's base, saved on the server and polled as the
 		/// poller does, so that it is in the battle history.
 		/// </summary>
-		private void DefendAgainstARaider()
+		private void DefendAgainstARaider(string battleId = "battle-1")
 		{
 			Player raider = server.Players.Create(null);
 			BattleResultTO defence = new BattleResultTO
 			{
-				battleId = "battle-1",
+				battleId = battleId,
 				type = BattleType.PVP,
 				attackerClide = raider.Clide,
 				attackerName = "Raider",
@@ -115,7 +115,7 @@ namespace Comms.Tests
 			}
 			WolfServiceResult poll = new WolfServiceResult();
 			Session.Instance.StartCoroutine(new PollCommand().Execute(poll));
-			RunUntil(() => Profile.Records.RecentDefences.Count == 1);
+			RunUntil(() => Profile.Records.RecentDefences.Exists(d => d.battleId == battleId));
 		}
 
 		[Fact]
@@ -160,9 +160,10 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheResultScreenAfterARetreatGoesHome()
+		public void TheResultScreenAfterARetreatShowsEarlierDefencesAndGoesHome()
 		{
-			server.Players.Create(null);
+			DefendAgainstARaider("battle-1");
+			DefendAgainstARaider("battle-2");
 			Click(OpenSquadSelection(), "Frame/Footer/Launch");
 			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut);
 			RunUntil(() => WorldView.Current.HudUi is BattleHud);
@@ -176,6 +177,9 @@ namespace Comms.Tests
 			PostBattleScreen screen = Current<PostBattleScreen>();
 			Assert.Equal(Lang.Tran("battle-rewards-lost", "Rewards"), Label(screen, "Frame/Rewards/Title"));
 			Assert.False(Find(screen, "Frame/Restart").activeSelf);
+			// The newest defence is left out of the list.
+			BattleLogItem defence = Find(screen, "Frame/RecentDefences/Holder").GetComponentsInChildren<BattleLogItem>().Single();
+			Assert.Equal("Raider", Label(defence, "AttackerName"));
 
 			Click(screen, "Frame/Home");
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
