@@ -297,10 +297,15 @@ namespace Comms.Tests
 			Click(Current<RateGameDialog>(), "Frame/NotNow");
 			Assert.True(Sent(r => r.updateRateGame).rateGameDismissedTime > 0);
 
-			Click(Current<PostBattleScreen>(), "Frame/Home");
+			PostBattleScreen result = Current<PostBattleScreen>();
+			int earned = Sent(r => r.reqSaveBattle).battleResult.troopsExperienceEarned.Single().xpEarned;
+			TroopXPRewardItem row = Find(result, "Frame/Rewards/Rows").GetComponentsInChildren<TroopXPRewardItem>().Single();
+			Assert.Equal("+" + earned, Label(row, "Amount"));
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(row, "Troop/Name"));
+
+			Click(result, "Frame/Home");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
 			PostBattleXPDialog dialog = Current<PostBattleXPDialog>();
-			int earned = Sent(r => r.reqSaveBattle).battleResult.troopsExperienceEarned.Single().xpEarned;
 			RunUntil(() => Label(dialog, "Frame/XPRecieved") != "");
 			Assert.Equal("+" + earned + " Experience Recieved", Label(dialog, "Frame/XPRecieved"));
 
