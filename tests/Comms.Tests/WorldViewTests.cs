@@ -62,6 +62,31 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheWorkshopsOverlayCountsDownATroopStageAndFinishesItOnceReady()
+		{
+			TileEntity workshop = Building(TileWorld.Primary, "workshop-1");
+			StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+			Sent(r => r.upgradeTroopStage);
+			ProgressOverlay overlay = WorldView.Current.OverlayUi.GetComponentsInChildren<ProgressOverlay>(true).Single(o => o.TrackingEntity == workshop);
+			Assert.True(Find(overlay, "Holder/InProgress").activeSelf);
+			Assert.StartsWith("Upgrading: ", Label(overlay, "Holder/InProgress/Countdown"));
+
+			long minute = 61 * 1000L;
+			ServerTime.Instance.serverTimeMsOffset += minute;
+			try
+			{
+				RunUntil(() => Find(overlay, "Holder/Ready").activeSelf);
+				Click(overlay, "Holder/Ready");
+				Assert.Equal("trooper-2", Sent(r => r.finishTroopStage).troopIdAfter);
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedTroopDialog);
+			}
+			finally
+			{
+				ServerTime.Instance.serverTimeMsOffset -= minute;
+			}
+		}
+
+		[Fact]
 		public void AChatMessagesReplayActionStartsTheReplay()
 		{
 			Player raider = server.Players.Create(null);
