@@ -5,8 +5,8 @@ using com.torvinex.wolf.config;
 
 /// <summary>
 /// A grid of the player's troops, strongest first. As the team screen a troop opens its info; to
-/// fill a battle slot or an outpost the chosen troop (or none, from the empty cell) goes to the
-/// caller and the dialog closes.
+/// fill a battle slot the chosen troop (or none, from the empty cell) goes to the caller and the
+/// dialog closes.
 /// </summary>
 public class TroopSelectorDialog : BaseDialog
 {
@@ -48,20 +48,13 @@ public class TroopSelectorDialog : BaseDialog
 		return dialog;
 	}
 
-	public static TroopSelectorDialog ShowForTroopOutpost(Action<TroopTemplate> onChosen, TroopTemplate current, TroopAssignableBuilding building)
+	/// <summary>
+	/// An outpost's guard is picked in the outpost's own selector, among the troops free to guard
+	/// it (the one guarding it now too).
+	/// </summary>
+	public static OutpostTroopSelectorDialog ShowForTroopOutpost(Action<TroopTemplate> onChosen, TroopTemplate current, TroopAssignableBuilding building)
 	{
-		TroopSelectorDialog dialog = Open();
-		if (dialog)
-		{
-			dialog.troops = Session.Instance.Profile.Troops.GetTroopsAvailable();
-			if (current != null && !dialog.troops.Contains(current))
-			{
-				dialog.troops.Add(current);
-			}
-			dialog.current = current;
-			dialog.onChosen = onChosen;
-		}
-		return dialog;
+		return OutpostTroopSelectorDialog.Show(building, onChosen);
 	}
 
 	/// <summary>

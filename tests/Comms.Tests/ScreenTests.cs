@@ -34,6 +34,7 @@ namespace Comms.Tests
 			Click(hub, "Frame/Buttons/Settings");
 			SettingsDialog settings = Current<SettingsDialog>();
 			Assert.Equal(Profile.Name, Label(settings, "Frame/Pages/Account/PlayerName"));
+			Assert.Equal(Profile.UniqueName, Label(settings, "Frame/Pages/Account/Username"));
 
 			Click(settings, "Frame/Tabs/Language");
 			RunFrames(2);

@@ -42,6 +42,18 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheCastlesPanelsStatsTooltipComparesItsHealthWithTheNextLevels()
+		{
+			TileWorld.Primary.Editor.Select(Building("castle-1").Entity);
+			RunFrames(2);
+			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
+
+			Click(panel, "Stats");
+			Assert.Equal("Stats", Label(panel.StatsTooltip.DisplayedTooltip, "Title"));
+			Assert.Equal("Health: 2,000 (+1,000)\nDamage per second: 4\nDamage: 4\nRange: 6.0", Label(panel.StatsTooltip.DisplayedTooltip, "Desc"));
+		}
+
+		[Fact]
 		public void AMineBoughtInTheShopIsGivenUpOnCancelAndBuiltOnDone()
 		{
 			CastleAtLevel2();
@@ -189,14 +201,27 @@ namespace Comms.Tests
 			Assert.True(Find(panel, "None").activeSelf);
 
 			Click(panel, "Change");
-			TroopSelectorDialog selector = Current<TroopSelectorDialog>();
-			TroopSelectorGridItem trooper = selector.GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == "trooper-1");
-			Click(trooper.gameObject);
+			OutpostTroopSelectorDialog selector = Current<OutpostTroopSelectorDialog>();
+			Click(selector.GetComponentsInChildren<OutpostTroopSelectorItem>().Single().gameObject);
 
 			ReqAssignTroopToBuilding sent = Sent(r => r.assignTroopToBuilding);
 			Assert.Equal(outpost.Entity.Id, sent.buildingId);
 			Assert.Equal("trooper-1", sent.troopId);
 			Assert.Equal("trooper-1", outpost.GetAssignedTroop().id);
+		}
+
+		[Fact]
+		public void TheTroopShipsPanelShowsItsShuttlesSeatsAndOpensTheSquadScreen()
+		{
+			TileWorld.Primary.Editor.Select(Building("troopship-1").Entity);
+			RunFrames(2);
+			CanvasCtxShuttle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxShuttle>();
+			Assert.Equal("Holds 3 Transformers", Label(panel, "Capacity"));
+			Assert.Equal("1 Squads", Label(panel, "Squads"));
+			Assert.Equal("3", Label(panel, "SquadSize/Value"));
+
+			Click(panel, "Change");
+			Current<BattleSetupTroopSelector>();
 		}
 
 		[Fact]

@@ -29,6 +29,8 @@ namespace Comms.Tests
 			TroopViewComponent troopView = View(troop).FindViewComponent<TroopViewComponent>();
 			Assert.Equal("Main", troopView.activeSubView.name);
 			Assert.NotNull(View(troop).FindViewComponent<AttachmentViewComponent>());
+			// The defender's trap stays hidden until it fires.
+			Assert.False(View(Building(TileWorld.Primary, "trap-1")).FindViewComponent<BuildingViewComponent>().ActiveSubView.gameObject.activeSelf);
 		}
 
 		[Fact]
