@@ -29,8 +29,6 @@ namespace Comms.Tests
 			TroopViewComponent troopView = View(troop).FindViewComponent<TroopViewComponent>();
 			Assert.Equal("Main", troopView.activeSubView.name);
 			Assert.NotNull(View(troop).FindViewComponent<AttachmentViewComponent>());
-			// The defender's trap stays hidden until it fires.
-			Assert.False(View(Building(TileWorld.Primary, "trap-1")).FindViewComponent<BuildingViewComponent>().ActiveSubView.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -86,6 +84,23 @@ namespace Comms.Tests
 			{
 				ServerTime.Instance.serverTimeMsOffset -= minute;
 			}
+		}
+
+		[Fact]
+		public void ACampaignLevelsTrapStaysHiddenUntilATroopComesNearAndItFires()
+		{
+			PlayerCampaignNode node = Profile.Campaign.FindGroup(Config.Shared.GetCampaignGroupById("outskirts"), true).GetCurrentNode();
+			StartCampaignCommand.StartCoroutine(node);
+			RunUntil(() => TileWorld.Primary.Setup is CampaignWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
+			TileWorld battle = TileWorld.Primary;
+			RunFrames(2);
+			GameObject trap = View(Building(battle, "trap-1")).FindViewComponent<BuildingViewComponent>().ActiveSubView.gameObject;
+			Assert.False(trap.activeSelf);
+
+			TroopTemplate troop = battle.Setup.GetOffensiveTroops()[0];
+			Vector2 position = battle.Inputs.GetDeployablePositionNear(28f, 15f, troop).Value;
+			battle.InputProvider.AddTroopDeploy(position.x, position.y, troop, 1);
+			RunUntil(() => trap.activeSelf);
 		}
 
 		[Fact]
