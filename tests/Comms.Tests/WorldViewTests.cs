@@ -62,6 +62,48 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheWorkshopsOverlayCountsDownATroopStageAndFinishesItOnceReady()
+		{
+			TileEntity workshop = Building(TileWorld.Primary, "workshop-1");
+			StartUpgradeTroopStageCommand.CreateAndEnqueue(Config.Shared.GetTroopById("trooper-1"), 0);
+			Sent(r => r.upgradeTroopStage);
+			ProgressOverlay overlay = WorldView.Current.OverlayUi.GetComponentsInChildren<ProgressOverlay>(true).Single(o => o.TrackingEntity == workshop);
+			Assert.True(Find(overlay, "Holder/InProgress").activeSelf);
+			Assert.StartsWith("Upgrading: ", Label(overlay, "Holder/InProgress/Countdown"));
+
+			long minute = 61 * 1000L;
+			ServerTime.Instance.serverTimeMsOffset += minute;
+			try
+			{
+				RunUntil(() => Find(overlay, "Holder/Ready").activeSelf);
+				Click(overlay, "Holder/Ready");
+				Assert.Equal("trooper-2", Sent(r => r.finishTroopStage).troopIdAfter);
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedTroopDialog);
+			}
+			finally
+			{
+				ServerTime.Instance.serverTimeMsOffset -= minute;
+			}
+		}
+
+		[Fact]
+		public void ACampaignLevelsTrapStaysHiddenUntilATroopComesNearAndItFires()
+		{
+			PlayerCampaignNode node = Profile.Campaign.FindGroup(Config.Shared.GetCampaignGroupById("outskirts"), true).GetCurrentNode();
+			StartCampaignCommand.StartCoroutine(node);
+			RunUntil(() => TileWorld.Primary.Setup is CampaignWorldSetup && WorldView.IsReady() && WorldView.Current.World == TileWorld.Primary);
+			TileWorld battle = TileWorld.Primary;
+			RunFrames(2);
+			GameObject trap = View(Building(battle, "trap-1")).FindViewComponent<BuildingViewComponent>().ActiveSubView.gameObject;
+			Assert.False(trap.activeSelf);
+
+			TroopTemplate troop = battle.Setup.GetOffensiveTroops()[0];
+			Vector2 position = battle.Inputs.GetDeployablePositionNear(28f, 15f, troop).Value;
+			battle.InputProvider.AddTroopDeploy(position.x, position.y, troop, 1);
+			RunUntil(() => trap.activeSelf);
+		}
+
+		[Fact]
 		public void AChatMessagesReplayActionStartsTheReplay()
 		{
 			Player raider = server.Players.Create(null);
