@@ -38,6 +38,30 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void APlayerOutOfStonesIsOfferedTheFreeTopUpWhenAttackingAZone()
+		{
+			server.Players.Create(null);
+			Profile.Resources.Spend(ResourceType.STONES, Profile.Resources.Get(ResourceType.STONES));
+
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RequirementDialog offer = Current<RequirementDialog>();
+			Assert.Equal(Lang.Tran("battlestonesreqs-status-lastfree", "This is your LAST FREE REFILL, go forth and destroy your enemies!"), offer.DescLabel.text);
+			Assert.Equal("Refill " + Profile.Resources.GetCap(ResourceType.STONES, true) + " stones", Label(offer, "Frame/FreeTopup/Label"));
+			Assert.False(Find(offer, "Frame/PaidTopup").activeSelf);
+
+			Click(offer, "Frame/FreeTopup");
+			Assert.Equal(10, Sent(r => r.freeTopup).amount);
+			Assert.Equal(0, Profile.profileExtraTo.freeBattleStoneTopups);
+			RunUntil(() => Session.Instance.Scenes.AtBattle());
+			Assert.Equal(1, Sent(r => r.payForBattle).spendResource.Single().amount);
+			Assert.Equal(9, Profile.Resources.Get(ResourceType.STONES));
+		}
+
+		[Fact]
 		public void ACampaignNodeOfTheBattleMenuStartsItsBattle()
 		{
 			Click(CanvasHud.Instance, "Battle");

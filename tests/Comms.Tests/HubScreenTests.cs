@@ -75,8 +75,10 @@ namespace Comms.Tests
 
 			Click(Current<HubDialog>(), "Frame/Buttons/PersonalTournament");
 			BasicDialog running = Current<BasicDialog>();
+			TimeSpan left = Profile.Contests.PersonalTournament.GetTimeToExpire();
+			Assert.InRange(left.TotalHours, 23.9, 24.01);
 			Assert.Equal(Lang.Tran("contest-perstour"), Label(running, "Frame/Title"));
-			Assert.Equal(Lang.Tran("contest-perstour-inprogress"), Label(running, "Frame/Body"));
+			Assert.Equal(Lang.Tran("contest-perstour-inprogress") + "\nEnds in " + DateUtils.CreateFriendlyTimeSpanString(left, string.Empty, false), Label(running, "Frame/Body"));
 		}
 
 		[Fact]
@@ -93,7 +95,9 @@ namespace Comms.Tests
 			Assert.False(Profile.Contests.EliteMode.ShouldCapHonor());
 
 			Click(Current<HubDialog>(), "Frame/Buttons/Elite");
-			Assert.Equal(Lang.Tran("contest-elitemode-inprogress"), Label(Current<BasicDialog>(), "Frame/Body"));
+			TimeSpan left = Profile.Contests.EliteMode.GetTimeToExpire();
+			Assert.InRange(left.TotalHours, 23.9, 24.01);
+			Assert.Equal(Lang.Tran("contest-elitemode-inprogress") + "\nEnds in " + DateUtils.CreateFriendlyTimeSpanString(left, string.Empty, false), Label(Current<BasicDialog>(), "Frame/Body"));
 		}
 
 		[Fact]
