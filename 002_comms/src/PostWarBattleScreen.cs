@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The result of an alliance war battle: won or lost against the node's defender, the leader
-/// defeated, or the raid over for lack of strikes; closing it goes home (or on to what the caller
-/// waits for).
+/// defeated, or the raid over for lack of strikes; closing it goes on to the troops' XP or home
+/// (or on to what the caller waits for).
 /// </summary>
 public class PostWarBattleScreen : BaseDialog
 {
@@ -51,7 +51,7 @@ public class PostWarBattleScreen : BaseDialog
 		base.Close();
 		if (wasOpen && goHome)
 		{
-			Session.Instance.Scenes.GoToHomeWorld();
+			PostBattleManager.ShowPostBattleXpSequenceOrGoHome(world);
 		}
 	}
 }

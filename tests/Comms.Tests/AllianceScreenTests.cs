@@ -274,6 +274,35 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ALostRaidOnTheRivalsNodeShowsTheWarResultTheTroopsXPAndTheRaidOver()
+		{
+			Found();
+			server.Players.Create(null);
+			StartKingdomLeagueCommand.Start(Config.Shared.contests[0]);
+			Sent(r => r.startKingdomLeague);
+			Click(OpenWar(), "Frame/Node/Raid");
+			BattleSetupTroopSelector selector = null;
+			RunUntil(() => (selector = RootUI.Instance.GetCurrentDialog() as BattleSetupTroopSelector) != null);
+			RunUntil(() => { selector.ConfirmSelectionIfLegal(); return selector.Confirmed; });
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && WorldView.Current != null && WorldView.Current.HudUi is BattleHud);
+			TileWorld battle = TileWorld.Primary;
+			TroopTemplate troop = battle.Setup.GetOffensiveTroops()[0];
+			Vector2 position = battle.Inputs.GetDeployablePositionNear(24f, 11f, troop).Value;
+			battle.InputProvider.AddTroopDeploy(position.x, position.y, troop, 1);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostWarBattleScreen);
+
+			PostWarBattleScreen result = Current<PostWarBattleScreen>();
+			Assert.Equal("Node held", Label(result, "Frame/Headline"));
+			Assert.Equal("node-1", Sent(r => r.reqSaveBattle).battleResult.contestNodeId);
+			Click(result, "Frame/Continue");
+			Assert.IsType<PostBattleXPDialog>(RootUI.Instance.GetCurrentDialog());
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostWarBattleScreen);
+			Assert.Equal("Out of strikes", Label(Current<PostWarBattleScreen>(), "Frame/Headline"));
+			Click(Current<PostWarBattleScreen>(), "Frame/Continue");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		[Fact]
 		public void TheRankingsOpenThePlayersBoardAProfileAndTheAllianceSearch()
 		{
 			Found();
