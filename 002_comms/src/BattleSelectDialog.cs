@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using com.torvinex.wolf.config;
+using raksha;
 
 /// <summary>
-/// The battle menu: a tab of multiplayer battle zones, each with its cost and an attack button that
-/// looks for an opponent there, and a campaign tab of the campaign groups' nodes, each with a button
-/// that starts its battle.
+/// The battle menu: a tab of multiplayer battle zones (and the points event's zones while one
+/// runs), each with its cost and an attack button that looks for an opponent there, and a campaign
+/// tab of the campaign groups' nodes, each with a button that starts its battle.
 /// </summary>
 public class BattleSelectDialog : BaseDialog
 {
@@ -44,7 +45,23 @@ public class BattleSelectDialog : BaseDialog
 		base.Start();
 		if (ZoneGrid && ZonePrefab)
 		{
-			ZoneGrid.Populate(ZonePrefab, Config.Shared.battleZoneConfigs, (cell, zone) => cell.Setup(zone, AttackClicked));
+			List<RakshaItem> zones = new List<RakshaItem>(Config.Shared.battleZoneConfigs);
+			if (LiveConfigHandle.PointsEventsEnabled && Config.LiveHandle.GetCurrentRunningPointsEvent() != null)
+			{
+				zones.AddRange(Config.Shared.eventBattleZoneConfigs);
+			}
+			ZoneGrid.Populate(ZonePrefab, zones, (cell, zone) =>
+			{
+				EventBattleZoneTemplate eventZone = zone as EventBattleZoneTemplate;
+				if (eventZone != null)
+				{
+					cell.Setup(eventZone.battleZoneConfig, z => EventAttackClicked(eventZone));
+				}
+				else
+				{
+					cell.Setup((BattleZoneTemplate)zone, AttackClicked);
+				}
+			});
 		}
 		if (CampaignGrid && CampaignNodePrefab)
 		{
@@ -66,6 +83,12 @@ public class BattleSelectDialog : BaseDialog
 	}
 
 	private void AttackClicked(BattleZoneTemplate zone)
+	{
+		Close();
+		comms.FindPlayerToAttackPvPCommand.StartCoroutine(zone);
+	}
+
+	private void EventAttackClicked(EventBattleZoneTemplate zone)
 	{
 		Close();
 		comms.FindPlayerToAttackPvPCommand.StartCoroutine(zone);

@@ -62,6 +62,34 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ThePointsEventsZoneOfTheBattleMenuStartsAnEventBattleEndingInTheEventResult()
+		{
+			server.Players.Create(null);
+			Click(CanvasHud.Instance, "Battle");
+			BattleZoneItem zone = Current<BattleSelectDialog>().GetComponentsInChildren<BattleZoneItem>()[2];
+			Assert.Equal("Event Raid", zone.NameLabel.text);
+			Click(zone, "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
+			RunFrames(2);
+			Assert.Equal(BattleType.POINTS_EVENT, Sent(r => r.findPlayerToAttack).battleType);
+			Assert.Equal("event-raid", Sent(r => r.findPlayerToAttack).battleZoneId);
+
+			BattleHud hud = (BattleHud)WorldView.Current.HudUi;
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostEventBattleScreen);
+			PostEventBattleScreen result = Current<PostEventBattleScreen>();
+			Assert.Equal(BattleType.POINTS_EVENT, Sent(r => r.reqSaveBattle).battleResult.type);
+			RunUntil(() => Find(result, "Frame/Pages/Points").activeSelf);
+			Assert.Equal("+0", Label(result, "Frame/Pages/Points/Amount"));
+			Click(result, "Frame/Home");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		[Fact]
 		public void ACampaignNodeOfTheBattleMenuStartsItsBattle()
 		{
 			Click(CanvasHud.Instance, "Battle");
