@@ -1,15 +1,30 @@
 using System.Collections.Generic;
 using com.torvinex.wolf.config;
+using com.torvinex.wolf.model;
 
 /// <summary>
-/// The battle boosts the player owns: one entry per boost, added by rewards and spent when a
-/// battle that used it is saved.
+/// The battle boosts the player owns: one entry per boost, kept with the player, added by rewards
+/// and spent when a battle that used it is saved.
 /// </summary>
 public class UserBoosts : PlayerComponent
 {
 	private readonly List<OwnedBoost> owned = new List<OwnedBoost>();
 
 	private BattleBoost lastUsed;
+
+	public override void PopulateFromTO(PlayerTO to)
+	{
+		owned.Clear();
+		if (to.boosts != null)
+		{
+			owned.AddRange(to.boosts);
+		}
+	}
+
+	public override void PopulateToTO(PlayerTO to)
+	{
+		to.boosts = owned.ToArray();
+	}
 
 	public void AddBoost(string boostId)
 	{

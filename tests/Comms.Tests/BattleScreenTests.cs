@@ -118,6 +118,33 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ABoostPickedInTheSelectorBeforeTheBattleIsCastWhereThePlayerTouchesAndSpent()
+		{
+			BattleHud hud = StartPvPBattle();
+			Assert.Equal(Lang.Tran("boost-strike-name"), Label(hud, "Deployer/Boost/Button/Name"));
+			Click(hud, "Deployer/Boost/Button");
+			BoostSelectorDialog selector = Current<BoostSelectorDialog>();
+			PortraitPanelSymbol frost = selector.GetComponentsInChildren<PortraitPanelSymbol>().Single(b => b.Title == Lang.Tran("boost-frost-name"));
+			Click(frost.gameObject);
+			Assert.True(selector.IsClosed);
+			Assert.Equal(Lang.Tran("boost-frost-name"), Label(hud, "Deployer/Boost/Button/Name"));
+
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			Click(hud, "Deployer/Boost/Button");
+			Touch(20f, 12f);
+			RunUntil(() => TileWorld.Primary.AttackerState.GetBoostUsed() != null);
+			Assert.Equal("boost-frost", TileWorld.Primary.AttackerState.GetBoostUsed().id);
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			PlayerInputTO cast = Sent(r => r.reqSaveBattle).battleResult.replay.inputs.Single(i => i.type == PlayerInputTO.Type.DEPLOY_BATTLE_BOOST);
+			Assert.Equal("boost-frost", cast.deployBoost.boostId);
+			Assert.Equal("boost-strike", Profile.Boosts.GetOwnedBoosts().Single().boost_id);
+		}
+
+		[Fact]
 		public void TheCameraIsRecordedInTheSavedBattle()
 		{
 			BattleHud hud = StartPvPBattle();

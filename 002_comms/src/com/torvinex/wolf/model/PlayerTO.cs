@@ -20,6 +20,7 @@ namespace com.torvinex.wolf.model
 		public TroopLevelsTO troops;
 		public WorkshopSlotTO[] workshopSlots = new WorkshopSlotTO[0];
 		public TroopUseTimeTO[] troopUseTimes = new TroopUseTimeTO[0];
+		public OwnedBoost[] boosts = new OwnedBoost[0];
 
 		public PlayerTO()
 		{
@@ -92,6 +93,11 @@ namespace com.torvinex.wolf.model
 					this.troopUseTimes = (TroopUseTimeTO[])_input.ReadObjects(typeof(TroopUseTimeTO));
 					break;
 				}
+				// field: boosts
+				case 14: {
+					this.boosts = (OwnedBoost[])_input.ReadObjects(typeof(OwnedBoost));
+					break;
+				}
 				default: {
 					// Read the value and do nothing with it.
 					_input.Skip();
@@ -140,6 +146,9 @@ namespace com.torvinex.wolf.model
 			}
 			if (this.troopUseTimes != null && this.troopUseTimes.Length > 0) {
 				_output.Write(13, this.troopUseTimes);
+			}
+			if (this.boosts != null && this.boosts.Length > 0) {
+				_output.Write(14, this.boosts);
 			}
 		}
 	}
