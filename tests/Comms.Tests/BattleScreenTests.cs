@@ -39,6 +39,58 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void APlayerOutOfStonesIsOfferedTheFreeTopUpWhenAttackingAZone()
+		{
+			server.Players.Create(null);
+			Profile.Resources.Spend(ResourceType.STONES, Profile.Resources.Get(ResourceType.STONES));
+
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RequirementDialog offer = Current<RequirementDialog>();
+			Assert.Equal(Lang.Tran("battlestonesreqs-status-lastfree", "This is your LAST FREE REFILL, go forth and destroy your enemies!"), offer.DescLabel.text);
+			Assert.Equal("Refill " + Profile.Resources.GetCap(ResourceType.STONES, true) + " stones", Label(offer, "Frame/FreeTopup/Label"));
+			Assert.False(Find(offer, "Frame/PaidTopup").activeSelf);
+
+			Click(offer, "Frame/FreeTopup");
+			Assert.Equal(10, Sent(r => r.freeTopup).amount);
+			Assert.Equal(0, Profile.profileExtraTo.freeBattleStoneTopups);
+			RunUntil(() => Session.Instance.Scenes.AtBattle());
+			Assert.Equal(1, Sent(r => r.payForBattle).spendResource.Single().amount);
+			Assert.Equal(9, Profile.Resources.Get(ResourceType.STONES));
+		}
+
+		[Fact]
+		public void ThePointsEventsZoneOfTheBattleMenuStartsAnEventBattleEndingInTheEventResult()
+		{
+			server.Players.Create(null);
+			Click(CanvasHud.Instance, "Battle");
+			BattleZoneItem zone = Current<BattleSelectDialog>().GetComponentsInChildren<BattleZoneItem>()[2];
+			Assert.Equal("Event Raid", zone.NameLabel.text);
+			Click(zone, "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
+			RunFrames(2);
+			Assert.Equal(BattleType.POINTS_EVENT, Sent(r => r.findPlayerToAttack).battleType);
+			Assert.Equal("event-raid", Sent(r => r.findPlayerToAttack).battleZoneId);
+
+			BattleHud hud = (BattleHud)WorldView.Current.HudUi;
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostEventBattleScreen);
+			PostEventBattleScreen result = Current<PostEventBattleScreen>();
+			Assert.Equal(BattleType.POINTS_EVENT, Sent(r => r.reqSaveBattle).battleResult.type);
+			RunUntil(() => Find(result, "Frame/Pages/Points").activeSelf);
+			Assert.Equal("+0", Label(result, "Frame/Pages/Points/Amount"));
+			Click(result, "Frame/Home");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+		}
+
+		[Fact]
 		public void ACampaignNodeOfTheBattleMenuStartsItsBattle()
 		{
 			Click(CanvasHud.Instance, "Battle");
@@ -96,6 +148,33 @@ namespace Comms.Tests
 			RunUntil(() => (deployed = TileWorld.Primary.Entities.Entities.FirstOrDefault(e => e.Template == dragged.TroopTemplate)) != null);
 			Assert.True((new Vector2(20f, 11f) - new Vector2(deployed.CenterPosition.x, deployed.CenterPosition.y)).magnitude < 2f);
 			Assert.True(dragged.HaveSpent);
+		}
+
+		[Fact]
+		public void ABoostPickedInTheSelectorBeforeTheBattleIsCastWhereThePlayerTouchesAndSpent()
+		{
+			BattleHud hud = StartPvPBattle();
+			Assert.Equal(Lang.Tran("boost-strike-name"), Label(hud, "Deployer/Boost/Button/Name"));
+			Click(hud, "Deployer/Boost/Button");
+			BoostSelectorDialog selector = Current<BoostSelectorDialog>();
+			PortraitPanelSymbol frost = selector.GetComponentsInChildren<PortraitPanelSymbol>().Single(b => b.Title == Lang.Tran("boost-frost-name"));
+			Click(frost.gameObject);
+			Assert.True(selector.IsClosed);
+			Assert.Equal(Lang.Tran("boost-frost-name"), Label(hud, "Deployer/Boost/Button/Name"));
+
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			Click(hud, "Deployer/Boost/Button");
+			Touch(20f, 12f);
+			RunUntil(() => TileWorld.Primary.AttackerState.GetBoostUsed() != null);
+			Assert.Equal("boost-frost", TileWorld.Primary.AttackerState.GetBoostUsed().id);
+
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			PlayerInputTO cast = Sent(r => r.reqSaveBattle).battleResult.replay.inputs.Single(i => i.type == PlayerInputTO.Type.DEPLOY_BATTLE_BOOST);
+			Assert.Equal("boost-frost", cast.deployBoost.boostId);
+			Assert.Equal("boost-strike", Profile.Boosts.GetOwnedBoosts().Single().boost_id);
 		}
 
 		[Fact]
