@@ -18,6 +18,8 @@ public class WorldView : BaseSceneView
 	private readonly Dictionary<TileEntity, EntityView> views = new Dictionary<TileEntity, EntityView>();
 	private readonly Dictionary<TickRateModifier, float> tickRateMultipliers = new Dictionary<TickRateModifier, float>();
 	private GameObject background;
+	private Vector3? pressedAt;
+	private TilePosition grab;
 
 	public TileWorld World { get; private set; }
 
@@ -253,6 +255,48 @@ public class WorldView : BaseSceneView
 		if (World != null)
 		{
 			World.Tick(Time.deltaTime * TickRate);
+			if (World.Editor != null)
+			{
+				UpdateTouch(World.Editor);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The player's touch on the home world, unless it lands on the interface or a dialog: a tap
+	/// selects the building under it, or clears the selection on bare ground; in edit mode a drag
+	/// that starts on the selected building moves it with the pointer, where it fits.
+	/// </summary>
+	private void UpdateTouch(WorldEditor editor)
+	{
+		Vector3 point = World.Inputs.GetDeployPositionFromView(this, Input.mousePosition);
+		TilePosition tile = new TilePosition(Mathf.FloorToInt(point.x), Mathf.FloorToInt(point.y));
+		TileContainer container = World.Tiles.Get(tile.x, tile.y);
+		TileEntity touched = container == null ? null : container.GetContainedBuilding();
+		if (Input.GetMouseButtonDown(0) && !RootUI.IsTouchBlockedByUI())
+		{
+			pressedAt = Input.mousePosition;
+			bool grabbed = touched != null && editor.EditMode && editor.Selections.Count > 0 && editor.Selections[0].Entity == touched;
+			grab = grabbed ? new TilePosition(touched.Position.TopLeft.x - tile.x, touched.Position.TopLeft.y - tile.y) : null;
+		}
+		else if (pressedAt.HasValue && Input.GetMouseButton(0) && grab != null)
+		{
+			editor.MoveSelection(new TilePosition(tile.x + grab.x, tile.y + grab.y));
+		}
+		else if (pressedAt.HasValue && Input.GetMouseButtonUp(0))
+		{
+			if ((Input.mousePosition - pressedAt.Value).magnitude < GameFeatures.Instance.Deploy_ThresholdDist)
+			{
+				if (touched == null)
+				{
+					editor.ClearSelection();
+				}
+				else
+				{
+					editor.Select(touched);
+				}
+			}
+			pressedAt = null;
 		}
 	}
 

@@ -233,23 +233,6 @@ namespace Comms.Tests
 		}
 
 		/// <summary>
-		/// Presses and releases the pointer on the screen point over this place of the world.
-		/// </summary>
-		private void Touch(float x, float y)
-		{
-			Vector3 point = ScreenPoint(x, y);
-			Input.SetMouse(point, true);
-			RunFrames(1);
-			Input.SetMouse(point, false);
-			RunFrames(2);
-		}
-
-		private static Vector3 ScreenPoint(float x, float y)
-		{
-			return WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
-		}
-
-		/// <summary>
 		/// The screen point a finger dragging a troop holds to put it at this place: a dragged troop
 		/// goes a little above the finger, so the finger does not hide it.
 		/// </summary>

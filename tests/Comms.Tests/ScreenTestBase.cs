@@ -91,6 +91,28 @@ namespace Comms.Tests
 			return (T)current;
 		}
 
+		/// <summary>
+		/// Presses and releases the pointer on the screen point over this place of the world.
+		/// </summary>
+		protected void Touch(float x, float y)
+		{
+			Vector3 point = ScreenPoint(x, y);
+			Input.SetMouse(point, true);
+			RunFrames(1);
+			Input.SetMouse(point, false);
+			RunFrames(2);
+		}
+
+		protected void Tap(TileEntity entity)
+		{
+			Touch(entity.CenterPosition.x, entity.CenterPosition.y);
+		}
+
+		protected static Vector3 ScreenPoint(float x, float y)
+		{
+			return WorldView.Current.Camera.theCamera.WorldToScreenPoint(TileViewUtils.ModelToView(new Vector3(x, y, 0f)));
+		}
+
 		protected void RunFrames(int count)
 		{
 			for (int i = 0; i < count; i++)

@@ -207,8 +207,7 @@ namespace Comms.Tests
 			SpaceBridgeOverlay overlay = WorldView.Current.OverlayUi.GetComponentInChildren<SpaceBridgeOverlay>();
 			Assert.Equal("1 x CRYSTAL AVAILABLE", Label(overlay, "Button/Text"));
 
-			TileWorld.Primary.Editor.Select(building.Entity);
-			RunFrames(2);
+			Tap(building.Entity);
 			CanvasContextSpaceBridge panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextSpaceBridge>();
 			Assert.Equal(Lang.Tran("buttonSpaceBridge-OpenCrystals"), Label(panel, "Top/Button/Label"));
 			Click(panel, "Top/Button");

@@ -20,8 +20,7 @@ namespace Comms.Tests
 		{
 			EntityBuilding castle = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "castle-1");
 
-			TileWorld.Primary.Editor.Select(castle.Entity);
-			RunFrames(2);
+			Tap(castle.Entity);
 			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
 			Assert.Same(castle.Entity, panel.CurrentEntity);
 			Assert.Equal(EntityConfigUtils.GetLevelString(2), Label(panel, "NextLevel"));
@@ -44,8 +43,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheCastlesPanelsStatsTooltipComparesItsHealthWithTheNextLevels()
 		{
-			TileWorld.Primary.Editor.Select(Building("castle-1").Entity);
-			RunFrames(2);
+			Tap(Building("castle-1").Entity);
 			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
 
 			Click(panel, "Stats");
@@ -66,11 +64,13 @@ namespace Comms.Tests
 			Assert.False(TileWorld.Primary.Editor.EditMode);
 
 			placed = BuyBuilding("goldmine-1");
+			TilePosition bought = placed.Entity.Position.TopLeft;
+			Drag(bought.x + 0.5f, bought.y + 0.5f, 22.5f, 10.5f);
 			Click(CanvasHud.Instance, "EditMode/Done");
 			ReqStartBuilding sent = Sent(r => r.startBuilding);
 			Assert.Equal("goldmine-1", sent.templateId);
 			Assert.Equal(placed.Entity.Id, sent.buildingId);
-			Assert.Equal(placed.Entity.Position.TopLeft.x, sent.x);
+			Assert.Equal(22, sent.x);
 			Assert.True(placed.BeingBuilt);
 			Assert.False(placed.Entity.Selectable.Placeholder);
 			Assert.Equal(gold - 150, Profile.Resources.Get(ResourceType.GOLD));
@@ -83,9 +83,10 @@ namespace Comms.Tests
 
 			Click(CanvasHud.Instance, "Hub");
 			Click(Current<HubDialog>(), "Frame/Buttons/EditMode");
-			TileWorld.Primary.Editor.Select(mine.Entity);
-			Assert.False(TileWorld.Primary.Editor.MoveSelection(new TilePosition(11, 11)));
-			Assert.True(TileWorld.Primary.Editor.MoveSelection(new TilePosition(22, 10)));
+			Tap(mine.Entity);
+			Drag(16.5f, 10.5f, 11.5f, 11.5f);
+			Assert.Equal(16, mine.Entity.Position.TopLeft.x);
+			Drag(16.5f, 10.5f, 22.5f, 10.5f);
 			Click(CanvasHud.Instance, "EditMode/Done");
 
 			MoveBuildingTO move = Assert.Single(Sent(r => r.editVillage).moveBuildings);
@@ -96,21 +97,28 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TappingTheMineCollectsItsGoldAndTappingTheCastleItsStones()
+		public void TappingTheMineCollectsItsGoldAndTappingTheCastleItsStonesButAPressOnTheHudSelectsNothing()
 		{
 			EntityBuilding mine = Building("goldmine-1");
 			mine.Entity.FindComponent<ResourceHarvestEntity>().lastHarvestTime = ServerTime.Instance.GetCurrentTime().AddHours(-1);
 			Profile.Resources.Spend(ResourceType.STONES, 3);
 			Profile.profileExtraTo.stonesHarvestTime = 0;
 
-			TileWorld.Primary.Editor.Select(mine.Entity);
+			UICamera.hoveredObject = Find(CanvasHud.Instance, "Shop");
+			Tap(mine.Entity);
+			UICamera.hoveredObject = null;
+			Assert.Empty(TileWorld.Primary.Editor.Selections);
+
+			Tap(mine.Entity);
 			ReqHarvestResource harvested = Sent(r => r.harvestResource);
 			Assert.Equal(mine.Entity.Id, harvested.buildingId);
 			Assert.Equal(mine.TemplateAsBuilding.resourceStorageAmount, harvested.harvested.amount);
 
-			TileWorld.Primary.Editor.Select(Building("castle-1").Entity);
+			Tap(Building("castle-1").Entity);
 			Assert.Equal(8, Sent(r => r.harvestStones).harvested);
 			Assert.Equal(Profile.Resources.GetCap(ResourceType.STONES, true), Profile.Resources.Get(ResourceType.STONES));
+			Touch(22.5f, 11.5f);
+			Assert.Empty(TileWorld.Primary.Editor.Selections);
 		}
 
 		[Fact]
@@ -133,8 +141,7 @@ namespace Comms.Tests
 		public void TheCastlesPanelSwitchesItToTheVariantPickedInTheSelection()
 		{
 			EntityBuilding castle = Building("castle-1");
-			TileWorld.Primary.Editor.Select(castle.Entity);
-			RunFrames(2);
+			Tap(castle.Entity);
 			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
 			Assert.Equal("Classic", Label(panel, "Variant/Info/Title"));
 
@@ -152,8 +159,7 @@ namespace Comms.Tests
 		public void TheMinesUpgradeDialogCountsUpToTheNewRateAtItsAnimationsMarker()
 		{
 			EntityBuilding mine = Building("goldmine-1");
-			TileWorld.Primary.Editor.Select(mine.Entity);
-			RunFrames(2);
+			Tap(mine.Entity);
 			CanvasContextUpgrade panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextUpgrade>();
 
 			Click(panel, "Upgrade/Button");
@@ -170,8 +176,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheOutpostsUpgradePageUpgradesItAndTheDefaultDialogComparesItsStats()
 		{
-			TileWorld.Primary.Editor.Select(Building("outpost-1").Entity);
-			RunFrames(2);
+			Tap(Building("outpost-1").Entity);
 			CanvasCtxSections panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxSections>();
 
 			Click(panel, "Upgrade/Button");
@@ -194,8 +199,7 @@ namespace Comms.Tests
 		{
 			TroopAssignableBuilding outpost = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "outpost-1").Entity.FindComponent<TroopAssignableBuilding>();
 
-			TileWorld.Primary.Editor.Select(outpost.Entity);
-			RunFrames(2);
+			Tap(outpost.Entity);
 			CanvasCtxAssignTroop panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxAssignTroop>();
 			Assert.Same(outpost.Entity, panel.CurrentEntity);
 			Assert.True(Find(panel, "None").activeSelf);
@@ -213,8 +217,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheTroopShipsPanelShowsItsShuttlesSeatsAndOpensTheSquadScreen()
 		{
-			TileWorld.Primary.Editor.Select(Building("troopship-1").Entity);
-			RunFrames(2);
+			Tap(Building("troopship-1").Entity);
 			CanvasCtxShuttle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxShuttle>();
 			Assert.Equal("Holds 3 Transformers", Label(panel, "Capacity"));
 			Assert.Equal("1 Squads", Label(panel, "Squads"));
@@ -259,8 +262,7 @@ namespace Comms.Tests
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
 
 			EntityBuilding lab = Profile.World.Entities.IterateBuildings().First(b => b.Template.id == "combinerlab-1");
-			TileWorld.Primary.Editor.Select(lab.Entity);
-			RunFrames(2);
+			Tap(lab.Entity);
 			CanvasContextCombinerLab panel = CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>();
 			Assert.Same(lab.Entity, panel.CurrentEntity);
 			Assert.Equal(gold + " / 100", Label(panel, "NotInUse/Activate/Cost/Amount"));
@@ -282,8 +284,7 @@ namespace Comms.Tests
 		public void TheLabOpensFromItsPanelAndUnlocksLevelsUpAndRanksUpTheCombiner()
 		{
 			ICombiner combiner = Profile.Combiners.FirstCombiner;
-			TileWorld.Primary.Editor.Select(Building("combinerlab-1").Entity);
-			RunFrames(2);
+			Tap(Building("combinerlab-1").Entity);
 			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "Open");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
 			CombinerLabDialog lab = Current<CombinerLabDialog>();
@@ -371,6 +372,19 @@ namespace Comms.Tests
 			Click(Current<HubDialog>(), "Frame/Buttons/Spaceship");
 			Click(Current<TroopSelectorDialog>().GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == troopId).gameObject);
 			return Current<TroopInfoDialog>();
+		}
+
+		/// <summary>
+		/// Presses the pointer over one place of the world, moves it to another and lets it go there.
+		/// </summary>
+		private void Drag(float fromX, float fromY, float toX, float toY)
+		{
+			UnityEngine.Input.SetMouse(ScreenPoint(fromX, fromY), true);
+			RunFrames(1);
+			UnityEngine.Input.SetMouse(ScreenPoint(toX, toY), true);
+			RunFrames(1);
+			UnityEngine.Input.SetMouse(ScreenPoint(toX, toY), false);
+			RunFrames(1);
 		}
 
 		private static EntityBuilding Building(string templateId)

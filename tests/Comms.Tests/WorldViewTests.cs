@@ -47,8 +47,7 @@ namespace Comms.Tests
 		public void AnUpgradingBuildingShowsItsWorkUntilItIsDone()
 		{
 			EntityBuilding castle = Building(TileWorld.Primary, "castle-1").Building;
-			TileWorld.Primary.Editor.Select(castle.Entity);
-			RunFrames(2);
+			Tap(castle.Entity);
 			CanvasCtxCastle panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>();
 
 			Click(panel, "Upgrade/Button");
