@@ -23,7 +23,7 @@ public class ReportDialog : BaseDialog
     {
         base.Start();
 
-        // The reason order matters: SubmitClicked maps index 0 to a player-name report.
+        // The reason order matters: SubmitClicked maps index 1 to a player-name report.
         var reasons = new List<string>();
 
         // Any type other than Player gets the alliance reason list.
@@ -53,9 +53,9 @@ public class ReportDialog : BaseDialog
 
         if (reportType == ReportType.Player)
         {
-            // Index 0 is the first item added in Start, which reads "Offensive Chat" yet is sent
-            // as PLAYER_NAME; other indices are sent as CHAT_MESSAGE.
-            var isPlayerName = reasonList.items.IndexOf(reasonList.value) == 0;
+            // Index 1 is the second item added in Start, "Offensive Player Name", sent as
+            // PLAYER_NAME; other indices are sent as CHAT_MESSAGE.
+            var isPlayerName = reasonList.items.IndexOf(reasonList.value) == 1;
             com.torvinex.wolf.commands.ReportReason reason = isPlayerName ? com.torvinex.wolf.commands.ReportReason.PLAYER_NAME : com.torvinex.wolf.commands.ReportReason.CHAT_MESSAGE;
             comms.ReportOffenceCommand.ReportPlayer(targetId, reason, srcNotification);
         }

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Shows what stands between the player and an action: while the requirement is not met, its
-/// short message and the locked look of the action's button (still clickable, so the requirement
-/// can explain itself). With recheck it follows changes the requirement watches for itself.
+/// short message and the locked look of the action's button, whose click then explains the
+/// requirement (or offers what is missing) in place of the action. With recheck it follows changes
+/// the requirement watches for itself.
 /// </summary>
 public class RequirementSymbol : MonoBehaviour, Symbolic
 {
@@ -19,6 +20,15 @@ public class RequirementSymbol : MonoBehaviour, Symbolic
 	private BasePredicate predicate;
 	private bool showMessage;
 	private bool recheck;
+
+	void Awake()
+	{
+		ButtonSymbol button = InternalButton ? InternalButton : GetComponent<ButtonSymbol>();
+		if (button)
+		{
+			UIEventListener.Get(button.gameObject).onClick += Explain;
+		}
+	}
 
 	public void SetRequirements(BasePredicate predicate, bool showMessage, bool recheck)
 	{
@@ -48,6 +58,16 @@ public class RequirementSymbol : MonoBehaviour, Symbolic
 		ResetRequirements();
 	}
 
+	private void Explain(GameObject go)
+	{
+		Requirements.EvalResult result = Requirements.Eval(predicate);
+		if (!result.Passed)
+		{
+			result.Act(done => Refresh());
+		}
+		Refresh();
+	}
+
 	private void Refresh()
 	{
 		if (!this)
@@ -60,7 +80,7 @@ public class RequirementSymbol : MonoBehaviour, Symbolic
 		ButtonSymbol button = InternalButton ? InternalButton : GetComponent<ButtonSymbol>();
 		if (button)
 		{
-			button.SetState(met ? ButtonSymbol.ButtonState.Normal : ButtonSymbol.ButtonState.Disabled);
+			button.Enabled = met;
 		}
 	}
 }

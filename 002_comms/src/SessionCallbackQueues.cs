@@ -4,9 +4,9 @@ using System.Collections.Generic;
 /// <summary>
 /// Things to do later, when the player can take them in: the canvas queue runs its actions on
 /// the home world's HUD while it is shown; the non-battle queue
-/// runs its actions one at a time (a dialog that does not block pops the next one); player XP
-/// actions (level-up dialogs) go first. Higher priority runs first; equal priorities run in the
-/// order queued.
+/// runs its actions one at a time, none while a scene loads or a blocking dialog is up (a dialog
+/// that does not block pops the next one); player XP actions (level-up dialogs) go first. Higher
+/// priority runs first; equal priorities run in the order queued.
 /// </summary>
 public class SessionCallbackQueues : ISessionManaged
 {
@@ -80,7 +80,10 @@ public class SessionCallbackQueues : ISessionManaged
 	public void Update()
 	{
 		PopCanvasQueue();
-		PopNonBattleQueue();
+		if (!Session.Instance.Scenes.TravellingOrTransitioning && (!RootUI.Exists || !RootUI.Instance.HasBlockingDialog()))
+		{
+			PopNonBattleQueue();
+		}
 	}
 
 	public void Dispose()

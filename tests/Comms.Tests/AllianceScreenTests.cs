@@ -158,6 +158,7 @@ namespace Comms.Tests
 			Assert.Equal("leader", mine.Roles[other.Clide]);
 			Assert.Equal("member", mine.Roles[Profile.Clide]);
 			Poll();
+			Click(hub, "Frame/Close");
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is AllianceRoleChangeDialog);
 			Assert.Equal(Lang.Tran("alliance-role-changed-title", "New Role"), Label(Current<AllianceRoleChangeDialog>(), "Frame/Headline"));
 		}

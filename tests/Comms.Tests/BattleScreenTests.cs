@@ -105,6 +105,21 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ACampaignNodeIsNotStartedByAPlayerWhoRefusesItsStoneCost()
+		{
+			Profile.Resources.Spend(ResourceType.STONES, Profile.Resources.Get(ResourceType.STONES));
+			Click(CanvasHud.Instance, "Battle");
+			BattleSelectDialog menu = Current<BattleSelectDialog>();
+			Click(menu, "Frame/Tabs/Campaign");
+			Click(Find(menu, "Frame/Pages/Campaign/Nodes").GetComponentInChildren<PortraitPanelSymbol>().gameObject);
+
+			Click(Current<RequirementDialog>(), "Frame/Close");
+			RunFrames(5);
+			Assert.True(Session.Instance.Scenes.AtHomeLand());
+			Assert.DoesNotContain(Me.Received, r => r.startCampaignBattle != null);
+		}
+
+		[Fact]
 		public void ATroopOfTheBattleHudIsDeployedWhereThePlayerTouchesTheGround()
 		{
 			BattleHud hud = StartPvPBattle();

@@ -105,6 +105,9 @@ namespace Comms.Tests
 		public void LevellingUpSpendsTheXpAndRecordsTheLevel()
 		{
 			PlayerLevel[] levels = Config.Shared.playerLevels;
+			// The level-up waits until the news popup that the home world shows on arrival is closed.
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is NewsFeed);
+			RootUI.Instance.CloseAllDialogs();
 			Profile.Resources.Add(ResourceType.XP, levels[1].xpRequired);
 
 			Sent(r => r.playerLevelUp);

@@ -232,7 +232,7 @@ namespace Comms.Tests
 			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Report");
 			ReportDialog report = Current<ReportDialog>();
 			UIPopupList reasons = Find(report, "Frame/Reason").GetComponent<UIPopupList>();
-			reasons.value = reasons.items[1];
+			reasons.value = Lang.Tran("report-playerchat", "Offensive Chat");
 			Click(report, "Frame/Submit");
 
 			ReqReportOffence sent = Sent(r => r.reportOffence);
@@ -276,9 +276,43 @@ namespace Comms.Tests
 		[Fact]
 		public void ATroopThatGainedXPInABattleIsShownAndUpgradedOnTheWayHome()
 		{
+			TroopLevelTO trooper = Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true);
+			PostBattleScreen result = WinWithATrooperOneShortOfItsNextLevel();
+			int earned = Sent(r => r.reqSaveBattle).battleResult.troopsExperienceEarned.Single().xpEarned;
+			TroopXPRewardItem row = Find(result, "Frame/Rewards/Rows").GetComponentsInChildren<TroopXPRewardItem>().Single();
+			Assert.Equal("+" + earned, Label(row, "Amount"));
+			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(row, "Troop/Name"));
+
+			Click(result, "Frame/Home");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
+			PostBattleXPDialog dialog = Current<PostBattleXPDialog>();
+			RunUntil(() => Label(dialog, "Frame/XPRecieved") != "");
+			Assert.Equal("+" + earned + " Experience Recieved", Label(dialog, "Frame/XPRecieved"));
+
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+			Assert.Equal("trooper-2", Sent(r => r.upgradeTroop).troopIdBefore);
+			Assert.Equal("trooper-3", trooper.troopId);
+		}
+
+		[Fact]
+		public void AnUpgradeThePlayerCannotAffordWaitsUntilTheXPScreenIsDone()
+		{
+			PostBattleScreen result = WinWithATrooperOneShortOfItsNextLevel();
+			Profile.Resources.Spend(ResourceType.GOLD, Profile.Resources.Get(ResourceType.GOLD));
+
+			Click(result, "Frame/Home");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is RequirementDialog);
+		}
+
+		/// <summary>
+		/// A PvP battle won by a trooper upgraded before, with XP from earlier battles one short of
+		/// its next level (which needs no workshop stage), up to its result screen.
+		/// </summary>
+		private PostBattleScreen WinWithATrooperOneShortOfItsNextLevel()
+		{
 			server.Players.Create(null);
-			// A trooper upgraded before, with XP from earlier battles one short of its next level,
-			// which needs no workshop stage.
 			TroopLevelTO trooper = Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true);
 			trooper.troopId = "trooper-2";
 			trooper.xp = Config.Shared.GetTroopById("trooper-3").xpRequired - 1;
@@ -296,22 +330,7 @@ namespace Comms.Tests
 			// A first win asks to rate the game too, and Not now is kept on the server.
 			Click(Current<RateGameDialog>(), "Frame/NotNow");
 			Assert.True(Sent(r => r.updateRateGame).rateGameDismissedTime > 0);
-
-			PostBattleScreen result = Current<PostBattleScreen>();
-			int earned = Sent(r => r.reqSaveBattle).battleResult.troopsExperienceEarned.Single().xpEarned;
-			TroopXPRewardItem row = Find(result, "Frame/Rewards/Rows").GetComponentsInChildren<TroopXPRewardItem>().Single();
-			Assert.Equal("+" + earned, Label(row, "Amount"));
-			Assert.Equal(Lang.Tran("troop-trooper-name"), Label(row, "Troop/Name"));
-
-			Click(result, "Frame/Home");
-			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleXPDialog);
-			PostBattleXPDialog dialog = Current<PostBattleXPDialog>();
-			RunUntil(() => Label(dialog, "Frame/XPRecieved") != "");
-			Assert.Equal("+" + earned + " Experience Recieved", Label(dialog, "Frame/XPRecieved"));
-
-			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
-			Assert.Equal("trooper-2", Sent(r => r.upgradeTroop).troopIdBefore);
-			Assert.Equal("trooper-3", trooper.troopId);
+			return Current<PostBattleScreen>();
 		}
 	}
 }

@@ -279,6 +279,21 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheCombinerLabsPanelOffersTheGoldMissingToActivate()
+		{
+			Profile.Resources.Spend(ResourceType.GOLD, Profile.Resources.Get(ResourceType.GOLD) - 40);
+			TileWorld.Primary.Editor.Select(Building("combinerlab-1").Entity);
+			RunFrames(2);
+
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "NotInUse/Activate/Button");
+			RequirementDialog offer = Current<RequirementDialog>();
+			Assert.Equal(Lang.Tran("not-enough-resource", "ResourceName", WolfLang.GetName(ResourceType.GOLD), "Not Enough [ResourceName]"), offer.Dialog.Title);
+			Click(offer, "Frame/Close");
+			RunFrames(5);
+			Assert.DoesNotContain(Me.Received, r => r.activateCombinerLab != null);
+		}
+
+		[Fact]
 		public void TheLabOpensFromItsPanelAndUnlocksLevelsUpAndRanksUpTheCombiner()
 		{
 			ICombiner combiner = Profile.Combiners.FirstCombiner;

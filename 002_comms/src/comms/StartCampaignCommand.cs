@@ -47,8 +47,8 @@ namespace comms
         }
 
         /// <summary>
-        /// Order is troop selector, battle setup, stone dialog, then load. If the selector is
-        /// cancelled, nothing is sent.
+        /// Order is troop selector, stone cost, battle setup, stone dialog, then load. If the
+        /// selector is cancelled or the cost refused, nothing is sent.
         /// </summary>
         private static IEnumerator StartCampaignTask(PlayerCampaignNode campaignNode)
         {
@@ -65,20 +65,20 @@ namespace comms
                 showTroopSelection = false;
             }
             
+            WolfConfig wolfConfig = Config.Shared;
+            com.torvinex.wolf.config.Resource resource = null;
+            // A missing featureFlags object counts as battle stones enabled. Otherwise no cost
+            // is passed to the selector or asked.
+            if ((wolfConfig.featureFlags == null || wolfConfig.featureFlags.battleStones) && campaignNode != null && campaignNode.Group != null && campaignNode.Group.GroupTemplate != null)
+            {
+                resource = campaignNode.Group.GroupTemplate.battleCost;
+            }
             if (showTroopSelection)
             {
                 int power = 0;
                 if (campaignNode != null && campaignNode.NodeTemplate != null)
                 {
                     power = campaignNode.NodeTemplate.difficultyPower;
-                }
-                WolfConfig wolfConfig = Config.Shared;
-                com.torvinex.wolf.config.Resource resource = null;
-                // A missing featureFlags object counts as battle stones enabled. Otherwise no cost
-                // is passed to the selector.
-                if ((wolfConfig.featureFlags == null || wolfConfig.featureFlags.battleStones) && campaignNode != null && campaignNode.Group != null && campaignNode.Group.GroupTemplate != null)
-                {
-                    resource = campaignNode.Group.GroupTemplate.battleCost;
                 }
                 selector = BattleSetupTroopSelector.Show(null, null, resource, power, null);
             }
@@ -90,6 +90,19 @@ namespace comms
                     yield return null;
                 }
                 if (!selector.Confirmed)
+                {
+                    yield break;
+                }
+            }
+            if (ConfigUtils.HasCost(resource))
+            {
+                var paid = BooleanOrDontCare.IDontCare;
+                Requirements.Act(resource, result => paid = result.Success ? BooleanOrDontCare.True : BooleanOrDontCare.False);
+                while (paid == BooleanOrDontCare.IDontCare)
+                {
+                    yield return null;
+                }
+                if (paid == BooleanOrDontCare.False)
                 {
                     yield break;
                 }
