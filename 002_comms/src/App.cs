@@ -206,11 +206,12 @@ public class App : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The start scene's start: a session nothing has started yet loads into the game.
+	/// The start scene's start: a session nothing has started or given a profile yet loads into
+	/// the game.
 	/// </summary>
 	private void Start()
 	{
-		if (Session.Exists && !Session.Instance.Started)
+		if (Session.Exists && !Session.Instance.Started && !Session.HasProfile)
 		{
 			Session.Instance.StartPlaying();
 		}
@@ -223,7 +224,6 @@ public class App : MonoBehaviour
 	public void Restart(Transition.Lock transition = null)
 	{
 		Logger.InfoCh(LogChannels.Loading, "Restarting");
-		Errors = new ErrorHandler();
 		StartCoroutine(RestartTask(transition));
 	}
 
@@ -239,8 +239,9 @@ public class App : MonoBehaviour
 			Session.Instance.Destroy();
 		}
 		WorldView.ClearCurrent();
-		yield return null;
+		yield return new WaitForEndOfFrame();
 		TileWorld.Primary = null;
+		Errors = new ErrorHandler();
 		Session.Create().StartPlaying();
 		yield return null;
 		if (transition != null)

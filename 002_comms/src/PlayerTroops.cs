@@ -186,7 +186,7 @@ public class PlayerTroops : PlayerComponent
 	/// </summary>
 	public List<TroopTemplate> GetTroopsAvailable()
 	{
-		return GetTroopsUnlocked().FindAll(t => IsAvailableForBattle(t, false, true));
+		return GetTroopsUnlocked().FindAll(t => IsAvailableForBattle(t, true, false));
 	}
 
 	public List<TroopTemplate> GetTroopsAvailableForBattle()
@@ -194,7 +194,7 @@ public class PlayerTroops : PlayerComponent
 		return GetTroopsUnlocked().FindAll(t => IsAvailableForBattle(t));
 	}
 
-	public bool IsAvailableForBattle(TroopTemplate troop, bool checkReturnTime = true, bool checkAssigned = true)
+	public bool IsAvailableForBattle(TroopTemplate troop, bool checkAssigned = true, bool checkReturnTime = true)
 	{
 		TroopLevelTO level = troop == null ? null : GetTroopLevelByUpgradePathId(troop.troopUpgradePath_id);
 		if (level == null || level.IsLocked() || level.IsUpgrading())

@@ -332,6 +332,10 @@ namespace gameserver
 			{
 				contests.Remove((mine == null ? player.Clide : mine.Info.id) + "/" + request.payToSkipContest.contestId);
 				contests.Remove(player.Clide + "/" + request.payToSkipContest.contestId);
+				foreach (Player each in players.All())
+				{
+					each.Notifications.RemoveAll(n => n.warProgress != null && !contests.ContainsValue(n.warProgress));
+				}
 			}
 			if (request.getWarProgress != null && mine != null)
 			{

@@ -240,6 +240,26 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ALeagueSkippedOnTheWarScreenStaysEndedAfterTheNextPoll()
+		{
+			Found();
+			StartKingdomLeagueCommand.Start(Config.Shared.contests[0]);
+			Sent(r => r.startKingdomLeague);
+			// The next poll comes after the skip, as for a player who skips at once.
+			Session.Instance.GetComponentInChildren<Poller>().StopPoll();
+
+			AllianceLeagueRaidDialog war = OpenWar();
+			Sent(r => r.getWarProgress);
+			Click(war, "Frame/Skip");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+			Sent(r => r.payToSkipContest);
+			RunUntil(() => Find(war, "Frame/Start").activeSelf);
+			Poll();
+			RunFrames(2);
+			Assert.True(Find(war, "Frame/Start").activeSelf);
+		}
+
+		[Fact]
 		public void TheWarScreenScoutsTheRivalsNode()
 		{
 			Found();

@@ -196,6 +196,31 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheSquadsTroopsReturnAfterABattleAndTheSquadScreenPaysToSkipIt()
+		{
+			BattleHud hud = StartPvPBattle();
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			Click(Current<PostBattleScreen>(), "Frame/Home");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand() && Transition.State == TranstionState.FadedOut);
+			int gold = Profile.Resources.Get(ResourceType.GOLD);
+
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Footer/PayToSkip").activeSelf);
+			Click(selector, "Frame/Footer/PayToSkip");
+
+			ReqPayToSkipTroopReturnTime skipped = Sent(r => r.payToSkipTroopReturnTime);
+			Assert.Equal("trooper-1", skipped.troopId);
+			Assert.Equal(gold - skipped.cost.amount, Profile.Resources.Get(ResourceType.GOLD));
+			RunUntil(() => !Find(selector, "Frame/Footer/PayToSkip").activeSelf);
+		}
+
+		[Fact]
 		public void ABattleLeftByARestartGoesOnAfterTheResumeDialog()
 		{
 			StartPvPBattle();

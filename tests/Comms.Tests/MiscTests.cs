@@ -73,6 +73,21 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AfterAnErrorAndItsRestartTheUpgradeRequiredAnswerShowsItsDialog()
+		{
+			StartGame();
+			Debug.LogError("save failed");
+			BasicDialog error = (BasicDialog)RootUI.Instance.GetCurrentDialog();
+			UICamera.Notify(error.GetComponentsInChildren<ButtonSymbol>().First(b => b.InternalLabels[0].text == "Restart").gameObject, "OnClick", null);
+			RunUntil(() => Session.Exists && Session.Instance.CommsLoginFinished && Session.Instance.Scenes.AtHomeLand());
+
+			server.RequiredClientVersion = "1.0.0.21";
+			new PromoCode.PromoCodes().Redeem("WELCOME", r => { });
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is BasicDialog);
+			Assert.Contains(RootUI.Instance.GetCurrentDialog().GetComponentsInChildren<ButtonSymbol>(), b => b.InternalLabels[0].text == "Continue");
+		}
+
+		[Fact]
 		public void ADeepLinkRedeemsItsPromoCode()
 		{
 			List<string> redeemed = new List<string>();

@@ -169,6 +169,22 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheCrystalShopsScheduledPackStaysLockedOnceBought()
+		{
+			ShopCategoryDialog category = OpenShopCategory("crystals");
+			ShopCategoryDialogGroupButton pack = category.GetComponentsInChildren<ShopCategoryDialogGroupButton>()[1];
+			Assert.False(Find(pack, "Locked").activeSelf);
+
+			Click(pack, "Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+			Sent(r => r.buyChest);
+
+			Assert.True(Find(pack, "Locked").activeSelf);
+			Assert.StartsWith("Next Available in ", Label(pack, "Requirement"));
+			Assert.False(pack.IsAvailable);
+		}
+
+		[Fact]
 		public void ABuildingThePlayerCannotHaveYetExplainsItsRequirement()
 		{
 			ShopCategoryDialog category = OpenShopCategory("buildings");
