@@ -182,6 +182,9 @@ namespace Comms.Tests
 			Assert.True(Find(pack, "Locked").activeSelf);
 			Assert.StartsWith("Next Available in ", Label(pack, "Requirement"));
 			Assert.False(pack.IsAvailable);
+			Click(Current<SpaceBridgeDialog>(), "Frame/Carousel/GetMore");
+			Click(Current<ShopCategoryDialog>().GetComponentsInChildren<ShopCategoryDialogGroupButton>()[1], "Button");
+			Assert.StartsWith("Next Available in ", Current<RequirementDialog>().Dialog.Title);
 		}
 
 		[Fact]
