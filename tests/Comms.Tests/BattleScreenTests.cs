@@ -213,26 +213,24 @@ namespace Comms.Tests
 		[Fact]
 		public void TheSquadsTroopsReturnAfterABattleAndTheSquadScreenPaysToSkipIt()
 		{
-			BattleHud hud = StartPvPBattle();
-			Touch(24f, 11f);
-			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
-			Click(hud, "Exit");
-			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
-			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
-			Click(Current<PostBattleScreen>(), "Frame/Home");
-			RunUntil(() => Session.Instance.Scenes.AtHomeLand() && Transition.State == TranstionState.FadedOut);
+			BattleSetupTroopSelector selector = SquadScreenAfterABattle();
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
-
-			Click(CanvasHud.Instance, "Battle");
-			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
-			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
-			RunUntil(() => Find(selector, "Frame/Footer/PayToSkip").activeSelf);
 			Click(selector, "Frame/Footer/PayToSkip");
 
 			ReqPayToSkipTroopReturnTime skipped = Sent(r => r.payToSkipTroopReturnTime);
 			Assert.Equal("trooper-1", skipped.troopId);
 			Assert.Equal(gold - skipped.cost.amount, Profile.Resources.Get(ResourceType.GOLD));
 			RunUntil(() => !Find(selector, "Frame/Footer/PayToSkip").activeSelf);
+		}
+
+		[Fact]
+		public void ATroopTappedOnTheSquadScreenWhileItReturnsOffersToPayToSkipItsReturn()
+		{
+			SquadScreenAfterABattle();
+			Click(DialogBackgroundSceneView<TroopSelectView>.Instance.TroopContainers[0].gameObject);
+			Click(Current<TroopSelectorDialog>().GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == "trooper-1").gameObject);
+			Click(Current<SkipTroopReturnTimeDialog>(), "Frame/Skip");
+			Assert.Equal("trooper-1", Sent(r => r.payToSkipTroopReturnTime).troopId);
 		}
 
 		[Fact]
@@ -254,6 +252,28 @@ namespace Comms.Tests
 			RunUntil(() => !TileWorld.Primary.Paused);
 			Assert.True(((PVPWorldSetup)TileWorld.Primary.Setup).IsRestoredBattle);
 			Assert.True(TileWorld.Primary.BattleDirector.HasDeployedTroops());
+		}
+
+		/// <summary>
+		/// The squad screen of the battle menu's first zone, opened at home after a battle whose
+		/// troops are returning.
+		/// </summary>
+		private BattleSetupTroopSelector SquadScreenAfterABattle()
+		{
+			BattleHud hud = StartPvPBattle();
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			Click(hud, "Exit");
+			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is PostBattleScreen);
+			Click(Current<PostBattleScreen>(), "Frame/Home");
+			RunUntil(() => Session.Instance.Scenes.AtHomeLand() && Transition.State == TranstionState.FadedOut);
+
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentInChildren<BattleZoneItem>(), "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Footer/PayToSkip").activeSelf);
+			return selector;
 		}
 
 		/// <summary>
