@@ -37,11 +37,12 @@ public static class FactionUtils
 	}
 
 	/// <summary>
-	/// The chest's overrides for the player's faction; null when it has none.
+	/// The chest's overrides for the player's faction; the chest's own details when it has none.
 	/// </summary>
 	public static ChestFactionOverrides CreateChestDetailsForFaction(ClientChestTemplate chest)
 	{
-		return chest == null ? null : Find(chest.factionOverrides, null, o => o.faction_id);
+		return chest == null ? null : Find(chest.factionOverrides, null, o => o.faction_id)
+			?? (ChestFactionOverrides)new ChestFactionOverrides { name = chest.name, descr = chest.descr, icon_id = chest.icon_id, uiImage_id = chest.uiImage_id }.SetRoot(chest.Root);
 	}
 
 	/// <summary>

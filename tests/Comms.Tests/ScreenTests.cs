@@ -148,7 +148,7 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheCrystalShopsGroupedPackBuysThreeChestsAndOpensTheSpaceBridge()
+		public void TheCrystalShopsGroupedPackBuysThreeChestsAndOpensTheSpaceBridgeWhereASlotsInfoNamesItsChest()
 		{
 			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
 			ShopCategoryDialog category = OpenShopCategory("crystals");
@@ -166,6 +166,8 @@ namespace Comms.Tests
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
 			DraggableChestContainer[] slots = Current<SpaceBridgeDialog>().GetComponentsInChildren<DraggableChestContainer>();
 			Assert.Equal(new[] { "1", "3" }, slots.Select(slot => Label(slot, "Quantity")));
+			Click(slots[1], "Full/Info");
+			Assert.Equal(Lang.Tran("chest-rare-name") + "\n\n" + Lang.Tran("chest-rare-desc"), Label(Current<BasicDialog>(), "Frame/Body"));
 		}
 
 		[Fact]

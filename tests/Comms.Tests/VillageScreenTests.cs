@@ -325,6 +325,8 @@ namespace Comms.Tests
 			Assert.Equal(2, combiner.LevelTemplate.level);
 
 			Click(lab, "Frame/View360");
+			Click(Current<CombinerDetailDialog>(), "Frame/Troop");
+			Assert.False(CombinerLabView.InstanceAsCombinerView.Combined);
 			Click(Current<CombinerDetailDialog>(), "Frame/Close");
 			Click(lab, "Frame/Rank/Combine/Button");
 			Sent(r => r.rankUpCombiner);
