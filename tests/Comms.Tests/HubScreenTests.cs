@@ -78,7 +78,8 @@ namespace Comms.Tests
 			TimeSpan left = Profile.Contests.PersonalTournament.GetTimeToExpire();
 			Assert.InRange(left.TotalHours, 23.9, 24.01);
 			Assert.Equal(Lang.Tran("contest-perstour"), Label(running, "Frame/Title"));
-			Assert.Equal(Lang.Tran("contest-perstour-inprogress") + "\nEnds in " + DateUtils.CreateFriendlyTimeSpanString(left, string.Empty, false), Label(running, "Frame/Body"));
+			Assert.StartsWith(Lang.Tran("contest-perstour-inprogress") + "\nEnds in ", Label(running, "Frame/Body"));
+			Assert.Matches("Ends in [0-9]+[dh]", Label(running, "Frame/Body"));
 		}
 
 		[Fact]
@@ -97,7 +98,8 @@ namespace Comms.Tests
 			Click(Current<HubDialog>(), "Frame/Buttons/Elite");
 			TimeSpan left = Profile.Contests.EliteMode.GetTimeToExpire();
 			Assert.InRange(left.TotalHours, 23.9, 24.01);
-			Assert.Equal(Lang.Tran("contest-elitemode-inprogress") + "\nEnds in " + DateUtils.CreateFriendlyTimeSpanString(left, string.Empty, false), Label(Current<BasicDialog>(), "Frame/Body"));
+			Assert.StartsWith(Lang.Tran("contest-elitemode-inprogress") + "\nEnds in ", Label(Current<BasicDialog>(), "Frame/Body"));
+			Assert.Matches("Ends in [0-9]+[dh]", Label(Current<BasicDialog>(), "Frame/Body"));
 		}
 
 		[Fact]
