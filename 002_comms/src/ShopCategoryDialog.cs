@@ -94,7 +94,7 @@ public class ShopCategoryDialog : BaseDialog {
         Analytics.TrackEvent("app.view", new Dictionary<string, string> { { "app_funnel_page", "shop_category_" + category.id } } );
 
         if (Dialog) {
-            Dialog.Title = category.name ?? category.id;
+            Dialog.Title = Lang.Tran(category.name ?? category.id);
         }
 
         var groupItems = new List<ShopCategoryGroupItem>();
@@ -155,7 +155,7 @@ public class ShopCategoryDialog : BaseDialog {
                     timeLimitedBundles = Config.LiveHandle.GetBundlesToShow (Config.Shared, true);
                     if (timeLimitedBundles != null) {
                         foreach (var bundle in timeLimitedBundles) {
-                            if (!string.IsNullOrEmpty (bundle.id) && groupItems.Find (b => ArrayUtils.Find (b.items, c => c.timeLimitedBundleId == bundle.id) == null) == null) {
+                            if (!string.IsNullOrEmpty (bundle.id) && groupItems.Find (b => ArrayUtils.Find (b.items, c => c.timeLimitedBundleId == bundle.id) != null) == null) {
                                 groupItems.Add (CreateSCGIForTimeLimitedBundle (bundle.id, true));
                             }
                         }

@@ -148,6 +148,14 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheOffersCategoryShowsTheRunningOfferOnce()
+		{
+			ShopCategoryDialog category = OpenShopCategory("offers");
+
+			Assert.Equal("offer-gems-small", category.GetComponentsInChildren<ShopCategoryDialogItem>().Single().Portrait.TimeLimitedBundle.id);
+		}
+
+		[Fact]
 		public void TheCrystalShopsGroupedPackBuysThreeChestsAndOpensTheSpaceBridgeWhereASlotsInfoNamesItsChest()
 		{
 			int premium = Profile.Resources.Get(ResourceType.DIAMONDS);
