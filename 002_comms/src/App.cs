@@ -19,6 +19,10 @@ public class App : MonoBehaviour
 	{
 		private ErrorIncident shown;
 
+		private BasicDialog nonCritical;
+
+		private string nonCriticalKey;
+
 		public void Throw(ErrorIncident incident)
 		{
 			if (incident.LogAsError)
@@ -39,25 +43,32 @@ public class App : MonoBehaviour
 
 		/// <summary>
 		/// buttonText names the button that reloads the game; without it the message only informs.
+		/// While the same message is still shown, it is not shown again.
 		/// </summary>
 		public void ThrowNonCritical(string message, string buttonText)
 		{
 			Logger.WarnCh(LogChannels.Error, message);
-			ShowNonCritical(message, buttonText);
+			string key = message + "\n" + buttonText;
+			if (nonCritical && !nonCritical.IsClosed && nonCriticalKey == key)
+			{
+				return;
+			}
+			nonCriticalKey = key;
+			nonCritical = ShowNonCritical(message, buttonText);
 		}
 
 		/// <summary>
 		/// With a button, the player reloads the game; without, the dialog's own OK closes it.
 		/// </summary>
-		private void ShowNonCritical(string message, string buttonText)
+		private BasicDialog ShowNonCritical(string message, string buttonText)
 		{
 			if (buttonText == null)
 			{
-				BasicDialog.Show(message);
+				return BasicDialog.Show(message);
 			}
 			else
 			{
-				BasicDialog.Show(message, new Dictionary<string, Action> { { buttonText, () => Instance.RestartWithTransition() } });
+				return BasicDialog.Show(message, new Dictionary<string, Action> { { buttonText, () => Instance.RestartWithTransition() } });
 			}
 		}
 	}

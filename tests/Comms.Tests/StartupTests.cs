@@ -55,6 +55,16 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ALostServerIsToldOnceWhileTheGameTriesToReconnect()
+		{
+			StartGame();
+			server.Stop();
+			RunUntil(() => log.FindAll(l => l.Contains("Could not connect to server")).Count >= 3);
+
+			Assert.Single(RootUI.Instance.GetComponentsInChildren<BasicDialog>(true));
+		}
+
+		[Fact]
 		public void TheConfigTheServerSentLoadsFromTheCacheOnTheNextStart()
 		{
 			string folder = Directory.CreateTempSubdirectory("comms-configs").FullName;
