@@ -43,7 +43,9 @@ public class CrystalContentsDialog : BaseDialog
 		PopulateUtil.Activate(DescriptionLabel, Lang.Tran(description));
 		if (Portrait)
 		{
-			Portrait.SetTemplate(new ChestReward { chestId_id = chest.id, quantity = 1 }, 1, false);
+			ChestReward reward = new ChestReward { chestId_id = chest.id, quantity = 1 };
+			reward.SetRoot(Config.Root);
+			Portrait.SetTemplate(reward, 1, false);
 		}
 		if (Grid && TroopPrefab)
 		{

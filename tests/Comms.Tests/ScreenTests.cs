@@ -174,8 +174,20 @@ namespace Comms.Tests
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is SpaceBridgeDialog);
 			DraggableChestContainer[] slots = Current<SpaceBridgeDialog>().GetComponentsInChildren<DraggableChestContainer>();
 			Assert.Equal(new[] { "1", "3" }, slots.Select(slot => Label(slot, "Quantity")));
-			Click(slots[1], "Full/Info");
-			Assert.Equal(Lang.Tran("chest-rare-name") + "\n\n" + Lang.Tran("chest-rare-desc"), Label(Current<BasicDialog>(), "Frame/Body"));
+			Click(slots[0], "Full/Info");
+			Assert.Equal(Lang.Tran("chest-common-name") + "\n\n" + Lang.Tran("chest-common-desc"), Label(Current<BasicDialog>(), "Frame/Body"));
+		}
+
+		[Fact]
+		public void TheCrystalShopsRareChestInfoShowsTheTroopItMayHold()
+		{
+			ShopCategoryDialog category = OpenShopCategory("crystals");
+
+			Click(category.GetComponentInChildren<ShopCategoryDialogGroupButton>().GetComponentInParent<ShopCategoryDialogItem>(), "Info");
+
+			CrystalContentsDialog contents = Current<CrystalContentsDialog>();
+			Assert.Equal(Lang.Tran("chest-rare-name"), contents.Dialog.Title);
+			Assert.Equal("trooper", contents.GetComponentsInChildren<TroopSelectorGridItem>().Single().Troop.troopUpgradePath.id);
 		}
 
 		[Fact]
