@@ -66,6 +66,11 @@ public class EntityBuilding : EntityComponent
 	private const float REPAIR_SECONDS = 60f;
 
 	/// <summary>
+	/// The finish of the work that is done is on its way.
+	/// </summary>
+	private bool autoFinishing;
+
+	/// <summary>
 	/// At home, damage from an attack is repaired over time.
 	/// </summary>
 	public override void Tick(float deltaTime)
@@ -140,6 +145,7 @@ public class EntityBuilding : EntityComponent
 
 	private void StartWork(BuildingTemplate target, bool removing, int seconds)
 	{
+		autoFinishing = false;
 		UpgradeTarget = target;
 		BeingRemoved = removing;
 		WorkStartTime = ServerTime.Instance.GetCurrentTime();
@@ -152,9 +158,9 @@ public class EntityBuilding : EntityComponent
 	/// </summary>
 	public void TryAutoFinishWork()
 	{
-		if (CanFinishWork() && UserProfile.Current == Owner.PlayerInfo.Profile)
+		if (!autoFinishing && CanFinishWork() && UserProfile.Current == Owner.PlayerInfo.Profile)
 		{
-			new comms.FinishBuildingWorkCommand(this).Enqueue();
+			autoFinishing = new comms.FinishBuildingWorkCommand(this).Enqueue();
 		}
 	}
 
@@ -186,6 +192,11 @@ public class EntityBuilding : EntityComponent
 			ReplacedBy.Position.SetCenterPosition(topLeft.x + target.width * 0.5f, topLeft.y + target.height * 0.5f);
 			ReplacedBy.VariantName = Entity.VariantName;
 			World.Entities.Add(ReplacedBy);
+			TroopAssignableBuilding outpost = Entity.FindComponent<TroopAssignableBuilding>();
+			if (outpost != null)
+			{
+				ReplacedBy.FindComponent<TroopAssignableBuilding>().SetAssignedTroop(outpost.GetAssignedTroop());
+			}
 			Owner.OnOwnedBuildingFinishedUpgrade(this);
 		}
 		if (WorkFinished != null)

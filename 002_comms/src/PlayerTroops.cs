@@ -296,9 +296,17 @@ public class PlayerTroops : PlayerComponent
 		}
 	}
 
+	/// <summary>
+	/// The troop (any level of its upgrade path) is back from battle.
+	/// </summary>
 	public void ClearTroopReturnTime(string troopId)
 	{
-		useTimes.RemoveAll(u => u.troopId == troopId);
+		TroopTemplate troop = Config.Shared.GetTroopById(troopId);
+		useTimes.RemoveAll(u =>
+		{
+			TroopTemplate used = Config.Shared.GetTroopById(u.troopId);
+			return u.troopId == troopId || (troop != null && used != null && used.troopUpgradePath_id == troop.troopUpgradePath_id);
+		});
 	}
 
 	/// <summary>
@@ -370,6 +378,7 @@ public class PlayerTroops : PlayerComponent
 		if (next != null)
 		{
 			level.troopId = next.id;
+			Profile.Squads.ApplyUpgradeTroop(next, level);
 		}
 		level.upgradeStageStartTime = 0;
 		if (UpgradeFinished != null)
@@ -545,6 +554,7 @@ public class PlayerTroops : PlayerComponent
 		level.xp = Math.Max(0, level.xp - next.xpRequired);
 		level.troopId = next.id;
 		level.upgradeStageStartTime = 0;
+		Profile.Squads.ApplyUpgradeTroop(next, level);
 	}
 
 	private void SetUseTime(string troopId, long time)

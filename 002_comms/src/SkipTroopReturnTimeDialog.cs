@@ -57,7 +57,7 @@ public class SkipTroopReturnTimeDialog : BaseDialog
 		{
 			if (result.Success)
 			{
-				comms.PayToSkipTroopReturnTimeCommand.CreateAndEnqueue(troop.id, cost, (long)left.TotalSeconds);
+				comms.PayToSkipTroopReturnTimeCommand.CreateAndEnqueue(troop.id, cost, (long)left.TotalMilliseconds);
 				Close();
 			}
 		});

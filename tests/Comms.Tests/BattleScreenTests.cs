@@ -230,7 +230,9 @@ namespace Comms.Tests
 			Click(DialogBackgroundSceneView<TroopSelectView>.Instance.TroopContainers[0].gameObject);
 			Click(Current<TroopSelectorDialog>().GetComponentsInChildren<TroopSelectorGridItem>().Single(i => i.Troop.id == "trooper-1").gameObject);
 			Click(Current<SkipTroopReturnTimeDialog>(), "Frame/Skip");
-			Assert.Equal("trooper-1", Sent(r => r.payToSkipTroopReturnTime).troopId);
+			ReqPayToSkipTroopReturnTime skipped = Sent(r => r.payToSkipTroopReturnTime);
+			Assert.Equal("trooper-1", skipped.troopId);
+			Assert.InRange(skipped.timeSkipped, 60 * 1000L, 300 * 1000L);
 		}
 
 		[Fact]

@@ -292,6 +292,13 @@ namespace Comms.Tests
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
 			Assert.Equal("trooper-2", Sent(r => r.upgradeTroop).troopIdBefore);
 			Assert.Equal("trooper-3", trooper.troopId);
+
+			// The squad takes the new level, which is still on its way back.
+			BattleSetupTroopSelector squad = OpenSquadSelection();
+			Assert.Equal("trooper-3", squad.GetComponentsInChildren<ShuttleTroopSlot>()[0].TroopTemplate.id);
+			RunUntil(() => Find(squad, "Frame/Footer/PayToSkip").activeSelf);
+			Click(squad, "Frame/Footer/PayToSkip");
+			RunUntil(() => !Find(squad, "Frame/Footer/PayToSkip").activeSelf);
 		}
 
 		[Fact]

@@ -215,6 +215,26 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AnUpgradedOutpostKeepsItsGuard()
+		{
+			EntityBuilding outpost = Building("outpost-1");
+			Tap(outpost.Entity);
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasCtxAssignTroop>(), "Change");
+			Click(Current<OutpostTroopSelectorDialog>().GetComponentsInChildren<OutpostTroopSelectorItem>().Single().gameObject);
+			Sent(r => r.assignTroopToBuilding);
+
+			Tap(outpost.Entity);
+			CanvasCtxSections panel = CanvasHud.Instance.GetComponentInChildren<CanvasCtxSections>();
+			Click(panel, "Upgrade/Button");
+			CanvasContextUpgrade page = panel.GetComponentsInChildren<CanvasContextUpgrade>().Single(c => c != panel);
+			Click(page, "Upgrade/Button");
+			Sent(r => r.upgradeBuilding);
+			Click(page, "Upgrade/Button");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedDefaultDialog);
+			Assert.Equal("trooper-1", outpost.ReplacedBy.FindComponent<TroopAssignableBuilding>().GetAssignedTroop().id);
+		}
+
+		[Fact]
 		public void TheTroopShipsPanelShowsItsShuttlesSeatsAndOpensTheSquadScreen()
 		{
 			Tap(Building("troopship-1").Entity);
@@ -299,10 +319,7 @@ namespace Comms.Tests
 		public void TheLabOpensFromItsPanelAndUnlocksLevelsUpAndRanksUpTheCombiner()
 		{
 			ICombiner combiner = Profile.Combiners.FirstCombiner;
-			Tap(Building("combinerlab-1").Entity);
-			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "Open");
-			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
-			CombinerLabDialog lab = Current<CombinerLabDialog>();
+			CombinerLabDialog lab = OpenLab();
 
 			Click(lab, "Frame/Rank/Combine/Button");
 			Sent(r => r.unlockCombiner);
@@ -334,6 +351,26 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ACombinerRankedUpBeforeItsFirstLevelUpTakesItsNewRanksFirstLevel()
+		{
+			CombinerLabDialog lab = OpenLab();
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.unlockCombiner);
+			Click(lab, "Frame/Rank/Combine/Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+
+			Click(lab, "Frame/Rank/Combine/Button");
+			Sent(r => r.rankUpCombiner);
+			Click(lab, "Frame/Rank/Combine/Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+			Assert.Equal("600", Label(lab, "Frame/Level/Health/Value"));
+		}
+
+		[Fact]
 		public void TheTeamScreensTroopStartsItsWorkshopStageSkipsItForItsTimeCostAndIsViewed()
 		{
 			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
@@ -353,6 +390,10 @@ namespace Comms.Tests
 			UpgradedTroopDialog upgraded = Current<UpgradedTroopDialog>();
 			Assert.Equal(Lang.Tran("upgrade-troopupgraded-lvl", new Dictionary<string, string> { { "name", Lang.Tran("troop-trooper-name").ToUpper() }, { "level", "2" } }, "[name] UPGRADED TO LEVEL [level]"), Label(upgraded, "Frame/Desc"));
 			Click(upgraded, "Frame/Close");
+			Click(info, "Frame/Header/Workshop");
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
+			Assert.Empty(Profile.Troops.GetUpgradeSlots()[0].troopId);
+			Click(Current<WeaponUpgradeDialog>(), "Frame/Close");
 
 			Click(info, "Frame/Header/View");
 			Current<CharacterDetailDialog>();
@@ -376,6 +417,17 @@ namespace Comms.Tests
 			Click(Current<WeaponUpgradeDialog>(), "Frame/Upgrade/Button");
 			RunUntil(() => Me.Received.Any(r => r.upgradeTroopStage != null && r.upgradeTroopStage.troopId == "sniper-1"));
 			Assert.Equal("sniper-1", Profile.Troops.GetUpgradeSlots()[1].troopId);
+		}
+
+		/// <summary>
+		/// The combiner lab, opened from its building's panel.
+		/// </summary>
+		private CombinerLabDialog OpenLab()
+		{
+			Tap(Building("combinerlab-1").Entity);
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "Open");
+			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerLabDialog);
+			return Current<CombinerLabDialog>();
 		}
 
 		/// <summary>

@@ -61,6 +61,29 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AnUpgradeWhoseTimeHasRunIsFinishedOnceByItsOverlay()
+		{
+			EntityBuilding castle = Building(TileWorld.Primary, "castle-1").Building;
+			Tap(castle.Entity);
+			Click(CanvasHud.Instance.GetComponentInChildren<CanvasCtxCastle>(), "Upgrade/Button");
+			Sent(r => r.upgradeBuilding);
+
+			long minute = 61 * 1000L;
+			ServerTime.Instance.serverTimeMsOffset += minute;
+			try
+			{
+				Assert.Equal("castle-2", Sent(r => r.finishBuilding).upgradeTargetTemplateId);
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is UpgradedCastleDialog);
+				RunFrames(10);
+				Assert.Single(RootUI.Instance.GetComponentsInChildren<UpgradedCastleDialog>(true));
+			}
+			finally
+			{
+				ServerTime.Instance.serverTimeMsOffset -= minute;
+			}
+		}
+
+		[Fact]
 		public void TheWorkshopsOverlayCountsDownATroopStageAndFinishesItOnceReady()
 		{
 			TileEntity workshop = Building(TileWorld.Primary, "workshop-1");

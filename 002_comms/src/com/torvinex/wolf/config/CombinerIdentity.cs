@@ -122,10 +122,13 @@ namespace com.torvinex.wolf.config
 		{
 		}
 
+		/// <summary>
+		/// A combiner never levelled up (level 0) is at the first level of its star rank.
+		/// </summary>
 		public CombinerLevelTemplate GetLevelTemplate(int stars, int level)
 		{
 			foreach (var template in GetDb<GameConfig>().combinerLevelTemplates) {
-				if (template != null && template.combiner_id == id && template.stars == stars && template.level == level) {
+				if (template != null && template.combiner_id == id && template.stars == stars && template.level == Math.Max(1, level)) {
 					return template;
 				}
 			}
