@@ -54,7 +54,7 @@ public class MessageEntryDialog : BaseDialog
     public void SubmitKick()
     {
         // Despite its name this flag ends up true when the text has a non-space character or is
-        // empty, and then holds the name-check result.
+        // empty, and then holds the name-check result; an empty text is left to the length check.
         bool didInputSpaceOnly = false;
         if (!string.IsNullOrEmpty(inputLabel.value))
         {
@@ -73,7 +73,7 @@ public class MessageEntryDialog : BaseDialog
         if (didInputSpaceOnly)
         {
             // A failed name check is stored so TextChange shows the illegal-content message once.
-            didInputSpaceOnly = PlayerInfo.IsYodo1NameValid(inputLabel.value);
+            didInputSpaceOnly = inputLabel.value.Length == 0 || PlayerInfo.IsYodo1NameValid(inputLabel.value);
             isPassYodo1ValidName = didInputSpaceOnly;
             if (!isPassYodo1ValidName)
             {

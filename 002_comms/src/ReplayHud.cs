@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The HUD over a replayed battle: the battle's time and loot as it was fought, and a button that
-/// leaves the replay for home.
+/// The HUD over a replayed battle: the battle's time and loot as it was fought, the camera as it
+/// was recorded, and a button that leaves the replay for home (or the results of a battle replayed
+/// straight after it).
 /// </summary>
 public class ReplayHud : BaseBattleHud
 {
@@ -24,6 +25,7 @@ public class ReplayHud : BaseBattleHud
 	protected override void Start()
 	{
 		base.Start();
+		World.InputProcessor.TrackCamera = true;
 		ReplayWorldSetup setup = World.Setup as ReplayWorldSetup;
 		PopulateUtil.Activate(titleLabel, setup == null ? null : setup.GetLoadingString());
 	}
@@ -39,7 +41,8 @@ public class ReplayHud : BaseBattleHud
 	}
 
 	/// <summary>
-	/// Leaving a replay ends its session (no retreat is recorded).
+	/// Leaving a replay stops it and goes where its setup sends a cancelled replay, else ends its
+	/// session (no retreat is recorded).
 	/// </summary>
 	public override void RetreatBattle()
 	{
@@ -48,7 +51,13 @@ public class ReplayHud : BaseBattleHud
 
 	public void LeaveReplay()
 	{
-		if (World != null && World.WorldSession != null)
+		ReplayWorldSetup setup = World == null ? null : World.Setup as ReplayWorldSetup;
+		if (setup != null && setup.CancelledReplayOverride != null)
+		{
+			World.Paused = true;
+			setup.CancelledReplayOverride();
+		}
+		else if (World != null && World.WorldSession != null)
 		{
 			World.WorldSession.OnEndOfSession();
 		}

@@ -1,15 +1,23 @@
 using UnityEngine;
 
 /// <summary>
-/// The share-replay button of a post-battle screen: shown when sharing replays is on and this
-/// battle can be shared; it shares the battle's replay to the kingdom chat, once.
+/// The replay buttons of a post-battle screen: one plays the battle again at once; the share button
+/// is shown when sharing replays is on and this battle can be shared, and shares the battle's
+/// replay to the kingdom chat, once.
 /// </summary>
 public class ShareReplayHandler : MonoBehaviour
 {
 	public ButtonSymbol ShareButton;
 
+	public ButtonSymbol ReplayButton;
+
 	public void SetUpReplayButton(TileWorld world)
 	{
+		if (ReplayButton)
+		{
+			ReplayButton.gameObject.SetActive(world.FindComponent<InputRecorder>() != null);
+			ReplayButton.ResetOnClick(b => PostBattleManager.Replay(world));
+		}
 		if (!ShareButton)
 		{
 			return;

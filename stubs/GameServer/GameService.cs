@@ -599,7 +599,7 @@ namespace gameserver
 		/// <summary>
 		/// The account attacked least so far out of every other account outside the attacker's
 		/// alliance; with none, a new account starting as the data file's player. It is kept as
-		/// found for the battle's replay.
+		/// found for the battle's replay; a points-event battle is worth the data's event points.
 		/// </summary>
 		private PlayerToAttackTO Opponent(Player attacker, Alliance mine, BattleType type, string battleZoneId, BattleSetupTO setup)
 		{
@@ -614,6 +614,7 @@ namespace gameserver
 				battleId = battleId,
 				battleType = type,
 				battleZoneId = battleZoneId ?? string.Empty,
+				eventPointsOnWin = type == BattleType.POINTS_EVENT ? data.eventPointsOnWin : 0,
 				player = battles.Found(battleId, defender.State),
 				villageSnapshotTimestamp = Players.Now(),
 				initialBattleSetup = setup

@@ -8,8 +8,8 @@ namespace gameserver
 {
 	/// <summary>
 	/// The role ids the server gives an alliance's founder and the players who join it, the
-	/// promo codes it takes (each once per player), and what each chest holds, by chest id: resources
-	/// and troops (by upgrade path id).
+	/// promo codes it takes (each once per player), what each chest holds, by chest id: resources
+	/// and troops (by upgrade path id), and the event points a points-event battle is worth when won.
 	/// </summary>
 	public class ServerData
 	{
@@ -18,6 +18,7 @@ namespace gameserver
 		public string[] promoCodes = new string[0];
 		public Dictionary<string, Resource[]> chestRewards = new Dictionary<string, Resource[]>();
 		public Dictionary<string, string[]> chestTroops = new Dictionary<string, string[]>();
+		public int eventPointsOnWin;
 
 		public static ServerData Load(string file)
 		{

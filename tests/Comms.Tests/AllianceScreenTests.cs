@@ -164,7 +164,7 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheLeaderKicksAMemberAndLeavesTheCrownToAnother()
+		public void TheLeaderKicksAMemberWithNoReasonGivenAndLeavesTheCrownToAnother()
 		{
 			gameserver.Alliance mine = Found();
 			AllianceMember kicked = Member(mine), heir = Member(mine);
@@ -175,10 +175,8 @@ namespace Comms.Tests
 			AllianceProfileLeaderboardDialog members = Current<AllianceProfileLeaderboardDialog>();
 			RunUntil(() => members.GetComponentsInChildren<LeaderboardItem>().Length == 3);
 			Click(members.GetComponentsInChildren<LeaderboardItem>().Single(i => i.allianceMember == kicked).gameObject);
-			MessageEntryDialog reason = Current<MessageEntryDialog>();
-			Find(reason, "Frame/Input").GetComponent<UIInput>().Insert("Inactive");
-			Click(reason, "Frame/Submit");
-			Assert.Equal("Inactive", Sent(r => r.kickMember).comment);
+			Click(Current<MessageEntryDialog>(), "Frame/Submit");
+			Assert.Equal(string.Empty, Sent(r => r.kickMember).comment);
 			Assert.DoesNotContain(kicked.Clide, mine.Members);
 			Click(members, "Frame/Close");
 

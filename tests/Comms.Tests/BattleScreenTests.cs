@@ -10,8 +10,8 @@ namespace Comms.Tests
 {
 	/// <summary>
 	/// Battles reached from the home world's Battle button and played from the battle HUD: a zone
-	/// of the battle menu, a campaign node, deploying a troop, the camera recorded in the saved
-	/// battle, and the screens around a battle.
+	/// of the battle menu, a campaign node, deploying a troop and casting its technique, the camera
+	/// recorded in the saved battle and followed by its replay, and the screens around a battle.
 	/// </summary>
 	[Collection("game")]
 	public class BattleScreenTests : ScreenTestBase
@@ -91,6 +91,25 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void APointsEventBattleWonEarnsThePointsItsHudOffers()
+		{
+			server.Players.Create(null);
+			Profile.Troops.GetTroopLevelByTroopId("trooper-1", true, true).troopId = "trooper-3";
+			Click(CanvasHud.Instance, "Battle");
+			Click(Current<BattleSelectDialog>().GetComponentsInChildren<BattleZoneItem>()[2], "Attack");
+			BattleSetupTroopSelector selector = Current<BattleSetupTroopSelector>();
+			RunUntil(() => Find(selector, "Frame/Shuttle").activeSelf);
+			Click(selector, "Frame/Footer/Launch");
+			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
+			RunFrames(2);
+			Assert.Equal("50", Label(WorldView.Current.HudUi, "EventPoints/Amount"));
+
+			Touch(24f, 11f);
+			Assert.Equal(50, Sent(r => r.reqSaveBattle).battleResult.deltaEventPoints);
+			Assert.Equal(50, Profile.EventPoints.eventPoints);
+		}
+
+		[Fact]
 		public void ACampaignNodeOfTheBattleMenuStartsItsBattle()
 		{
 			Click(CanvasHud.Instance, "Battle");
@@ -166,6 +185,27 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ADeployedTroopsTechniqueIsCastOnTheBuildingThePlayerTapsForItsMana()
+		{
+			BattleHud hud = StartPvPBattle();
+			Touch(24f, 11f);
+			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
+			DeployTechniqueButton charge = null;
+			RunUntil(() => (charge = hud.GetComponentsInChildren<DeployTechniqueButton>().FirstOrDefault(b => b.TroopEntity != null && b.CanDoAbility(null))) != null);
+			RunFrames(2);
+			Assert.Equal("trooper-charge", charge.Technique.id);
+			Assert.Equal("4", Label(charge, "Mana"));
+			TileEntity trooper = charge.TroopEntity;
+			TileEntity building = TileWorld.Primary.Entities.Entities.Where(e => e.Owner == TileWorld.Primary.DefensiveOwner && e.Targetable).OrderBy(e => (e.CenterPosition - trooper.CenterPosition).sqrMagnitude).First();
+			int mana = TileWorld.Primary.AttackerState.Mana;
+
+			Click(charge.gameObject);
+			Tap(building);
+			RunUntil(() => trooper.Technique.NumTimesTechniqueDone == 1);
+			Assert.Equal(mana - 4, TileWorld.Primary.AttackerState.Mana);
+		}
+
+		[Fact]
 		public void ABoostPickedInTheSelectorBeforeTheBattleIsCastWhereThePlayerTouchesAndSpent()
 		{
 			BattleHud hud = StartPvPBattle();
@@ -180,7 +220,7 @@ namespace Comms.Tests
 			Touch(24f, 11f);
 			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
 			Click(hud, "Deployer/Boost/Button");
-			Touch(20f, 12f);
+			Touch(20f, 16f);
 			RunUntil(() => TileWorld.Primary.AttackerState.GetBoostUsed() != null);
 			Assert.Equal("boost-frost", TileWorld.Primary.AttackerState.GetBoostUsed().id);
 
@@ -193,14 +233,18 @@ namespace Comms.Tests
 		}
 
 		[Fact]
-		public void TheCameraIsRecordedInTheSavedBattle()
+		public void TheCameraIsRecordedInTheSavedBattleAndFollowedByItsReplay()
 		{
 			BattleHud hud = StartPvPBattle();
 			WorldView.Current.Camera.HardPanToPosition(20f, 18f, 0f, null);
 			RunFrames(1);
 			Touch(24f, 11f);
 			RunUntil(() => TileWorld.Primary.BattleDirector.Stage == BattleDirectorStage.BATTLING);
-			RunFrames(5);
+			TileWorld battle = TileWorld.Primary;
+			uint panned = battle.TickNumber + 12;
+			RunUntil(() => battle.TickNumber > panned);
+			WorldView.Current.Camera.HardPanToPosition(8f, 30f, 0f, null);
+			RunUntil(() => battle.TickNumber > panned + 2);
 
 			Click(hud, "Exit");
 			Click(hud.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
@@ -208,6 +252,15 @@ namespace Comms.Tests
 			PlayerInputTO camera = Sent(r => r.reqSaveBattle).battleResult.replay.inputs.First(i => i.type == PlayerInputTO.Type.TRACK_CAMERA);
 			Assert.Equal(20f, camera.camera.x);
 			Assert.Equal(18f, camera.camera.y);
+
+			Click(Current<PostBattleScreen>(), "Frame/Replay");
+			RunUntil(() => WorldView.Current != null && WorldView.Current.HudUi is ReplayHud);
+			RunUntil(() => (WorldView.Current.Camera.GetCurrentPan() - new Vector2(8f, 30f)).magnitude < 0.1f);
+			ReplayHud replay = (ReplayHud)WorldView.Current.HudUi;
+			Click(replay, "Exit");
+			Click(replay.ExitButton.TooltipAnchor.DisplayedTooltip.CtaButton.gameObject);
+			Assert.Same(battle, TileWorld.Primary);
+			Current<PostBattleScreen>();
 		}
 
 		[Fact]
