@@ -485,6 +485,7 @@ namespace gameserver
 		private void Leave(Player player, Alliance alliance, string successor, AllianceMembershipRequestTO.AllianceMembershipStatus status, Player by)
 		{
 			AllianceMembershipRequestTO departure = Membership(status, alliance, player, by, null);
+			player.Notifications.RemoveAll(n => n.membership != null && n.membership.allianceId == alliance.Info.id);
 			string role = alliance.Roles[player.Clide];
 			alliance.Members.Remove(player.Clide);
 			alliance.Roles.Remove(player.Clide);

@@ -38,12 +38,18 @@ namespace Comms.Tests
 			{
 				File.WriteAllLines(Path.Combine(Path.GetTempPath(), "screen-test-log.txt"), log);
 			}
-			if (RootUI.HasInstance())
+			try
 			{
-				RootUI.Instance.CloseAllDialogs();
-				RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+				if (RootUI.HasInstance())
+				{
+					RootUI.Instance.CloseAllDialogs();
+					RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+				}
 			}
-			base.Dispose();
+			finally
+			{
+				base.Dispose();
+			}
 		}
 
 		protected override void OnLog(string condition, string stackTrace, LogType type)
