@@ -231,8 +231,8 @@ namespace Comms.Tests
 			Click(message.gameObject);
 			Click(RootUI.Instance.GetComponentInChildren<ChatMessageContextOverlay>(), "Report");
 			ReportDialog report = Current<ReportDialog>();
-			UIPopupList reasons = Find(report, "Frame/Reason").GetComponent<UIPopupList>();
-			reasons.value = Lang.Tran("report-playerchat", "Offensive Chat");
+			Click(report, "Frame/Reason");
+			Click(report, "Frame/Reason/" + Lang.Tran("report-playerchat", "Offensive Chat"));
 			Click(report, "Frame/Submit");
 
 			ReqReportOffence sent = Sent(r => r.reportOffence);
