@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
@@ -304,9 +305,7 @@ namespace Comms.Tests
 		public void TheCombinerLabsPanelOffersTheGoldMissingToActivate()
 		{
 			Profile.Resources.Spend(ResourceType.GOLD, Profile.Resources.Get(ResourceType.GOLD) - 40);
-			TileWorld.Primary.Editor.Select(Building("combinerlab-1").Entity);
-			RunFrames(2);
-
+			Tap(Building("combinerlab-1").Entity);
 			Click(CanvasHud.Instance.GetComponentInChildren<CanvasContextCombinerLab>(), "NotInUse/Activate/Button");
 			RequirementDialog offer = Current<RequirementDialog>();
 			Assert.Equal(Lang.Tran("not-enough-resource", "ResourceName", WolfLang.GetName(ResourceType.GOLD), "Not Enough [ResourceName]"), offer.Dialog.Title);
@@ -354,19 +353,15 @@ namespace Comms.Tests
 		public void ACombinerRankedUpBeforeItsFirstLevelUpTakesItsNewRanksFirstLevel()
 		{
 			CombinerLabDialog lab = OpenLab();
-			Click(lab, "Frame/Rank/Combine/Button");
-			Sent(r => r.unlockCombiner);
-			Click(lab, "Frame/Rank/Combine/Button");
-			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
-			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
-			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
-
-			Click(lab, "Frame/Rank/Combine/Button");
-			Sent(r => r.rankUpCombiner);
-			Click(lab, "Frame/Rank/Combine/Button");
-			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
-			RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
-			Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+			foreach (Func<WolfServiceReq, object> started in new Func<WolfServiceReq, object>[] { r => r.unlockCombiner, r => r.rankUpCombiner })
+			{
+				Click(lab, "Frame/Rank/Combine/Button");
+				Sent(started);
+				Click(lab, "Frame/Rank/Combine/Button");
+				Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+				RunUntil(() => RootUI.Instance.GetCurrentDialog() is CombinerUpgradeDialog);
+				Click(Current<CombinerUpgradeDialog>(), "Frame/Close");
+			}
 			Assert.Equal("600", Label(lab, "Frame/Level/Health/Value"));
 		}
 
