@@ -517,9 +517,7 @@ public class ProtoInput {
 					throw new InvalidOperationException();
 				}
 				if (len > this.available) {
-					len -= this.available;
-					this.position = available = 0;
-					break;
+					throw EoF(len);
 				}
 				else {
 					this.available -= len;

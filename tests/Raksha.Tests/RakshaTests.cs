@@ -59,6 +59,14 @@ namespace Raksha.Tests
 		}
 
 		[Fact]
+		public void TruncatedUnknownFieldRaises()
+		{
+			var bytes = new Sample { name = "castle", tags = new[] { "tower" } }.ToBytes();
+			Array.Resize(ref bytes, bytes.Length - 1);
+			Assert.Throws<System.IO.EndOfStreamException>(() => ProtoItem.FromBytes<NameOnly>(bytes));
+		}
+
+		[Fact]
 		public void WrongWireTypeRaises()
 		{
 			var bytes = new NameOnly { name = "castle" }.ToBytes();
