@@ -175,10 +175,9 @@ public class AbilityCaster : TileWorldComponent
 			Vector3 pos = GenerateSpawnPosition(castData, ability, World);
 
 			BuildingTemplate buildingToSpawn = ability.spawnBuilding;
-			if( castData.Modifier != null )
+			if( castData.Modifier != null && castData.Modifier.overrideSpawnBuilding != null )
 			{
-				// When a Modifier exists it always replaces the spawned building, even if
-				// overrideSpawnBuilding is null.
+				// When a Modifier sets overrideSpawnBuilding it replaces the spawned building.
 				buildingToSpawn = castData.Modifier.overrideSpawnBuilding;
 			}
 
