@@ -257,6 +257,7 @@ public class AbilityState : EntityComponent, ManaDisplayable
         }
         else if(postCastingLeft <= 0) // the ability was totally processed immediately in its CastFinished
         {
+            finishedPostCast = true;
             FinishPostCast();
         }
         
