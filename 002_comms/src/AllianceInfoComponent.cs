@@ -10,7 +10,15 @@ public class AllianceInfoComponent : MonoBehaviour {
 	
 	private void Start() {
 		Populate();
-		Session.Instance.Profile.AllianceMembershipChanged += Populate;
+		if(Session.HasProfile) {
+			Session.Instance.Profile.AllianceMembershipChanged += Populate;
+		}
+	}
+
+	private void OnDestroy() {
+		if(Session.HasProfile) {
+			Session.Instance.Profile.AllianceMembershipChanged -= Populate;
+		}
 	}
 
 	private void Populate() {
