@@ -348,7 +348,7 @@ public class AllianceMembershipNotification : NotificationBase, IChatItem
         {
             // An approval with no approver name is treated as a system join rather than a join
             // approved by a member.
-            if (langDict.ContainsKey("alliancePlayerName") && langDict["alliancePlayerName"].Trim().Length > 0)
+            if (langDict.ContainsKey("alliancePlayerName") && langDict["alliancePlayerName"] != null && langDict["alliancePlayerName"].Trim().Length > 0)
             {
                 // was approved
                 displayString = Lang.Tran("chat-alliance-approved", langDict, "[playerName] was approved to join by [alliancePlayerName].");
