@@ -22,6 +22,7 @@ public class AnimationEventHook : MonoBehaviour
     public static AnimationEventHook GetOrCreate(GameObject go)
     {
         // Reuse an existing hook so earlier subscribers keep receiving events.
-        return go.GetComponent<AnimationEventHook>() ?? go.AddComponent<AnimationEventHook>();
+        var hook = go.GetComponent<AnimationEventHook>();
+        return hook != null ? hook : go.AddComponent<AnimationEventHook>();
     }
 }

@@ -113,7 +113,8 @@ public class CombinerViewRotater : MonoBehaviour
 
         // Focus point first, then skinned mesh bounds, then mesh filter bounds, then the root
         // raised by one unit.
-        var focus = viewTarget.GetComponent<ViewRotaterFocusPoint>() ?? viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
+        var focus = viewTarget.GetComponent<ViewRotaterFocusPoint>();
+        if (!focus) focus = viewTarget.GetComponentInChildren<ViewRotaterFocusPoint>();
         if (focus)
         {
             activeViewTarget = focus.Focus.transform;

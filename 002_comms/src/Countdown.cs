@@ -32,8 +32,9 @@ public class Countdown : MonoBehaviour, Symbolic
         {
             // Falls back to a UILabel on this object, then to the first one in its children,
             // including inactive ones.
-            countdownLabel = GetComponent<UILabel>() ??
-                             GetComponentsInChildren<UILabel>(true).FirstOrDefault();
+            countdownLabel = GetComponent<UILabel>();
+            if (countdownLabel == null)
+                countdownLabel = GetComponentsInChildren<UILabel>(true).FirstOrDefault();
         }
     }
 

@@ -59,7 +59,8 @@ public class EntityModelFactory : MonoBehaviour
 				return null;
 			}
 			GameObject instance = (GameObject)Object.Instantiate(prefab);
-			model = instance.GetComponent<Model>() ?? instance.AddComponent<Model>();
+			model = instance.GetComponent<Model>();
+			if (!model) model = instance.AddComponent<Model>();
 			model.Asset = asset;
 		}
 		model.transform.parent = WorldView.Current != null ? WorldView.Current.transform : transform;

@@ -292,7 +292,8 @@ public class UIScalingSprite : UISprite, ISerializationCallbackReceiver
 			}
 			
 			if (m) {
-				AutoReleaseTextureSprite textureSprite = GetComponent<AutoReleaseTextureSprite>() ?? gameObject.AddComponent<AutoReleaseTextureSprite>();
+				AutoReleaseTextureSprite textureSprite = GetComponent<AutoReleaseTextureSprite>();
+				if (!textureSprite) textureSprite = gameObject.AddComponent<AutoReleaseTextureSprite>();
 				Texture2D mainTexture = (Texture2D) atlas.texture;
 				
 				// dirty trick to view the verts without doing verts calculation ourselves
