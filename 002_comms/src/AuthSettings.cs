@@ -55,9 +55,10 @@ public class AuthSettings
 	public static AuthSettings SystemAccount()
 	{
 		AuthSettings settings = new AuthSettings();
-		// Clear also calls Save, so the stored cinta, clide, username and lastid are overwritten
-		// with this account's empty values.
-		settings.Clear();
+		// Fields are cleared without calling Save, so the stored cinta, clide, username and lastid
+		// stay as they are.
+		settings.Cinta = null;
+		settings.Clide = null;
 		settings.Username = "system";
 		return settings;
 	}
@@ -86,6 +87,7 @@ public class AuthSettings
 		// the stored cinta.
 		instance.Username = EnvironmentPrefs.GetString(USERNAME_KEY, null);
         instance.Cinta = EnvironmentPrefs.GetString("cinta", string.Empty);
+        instance.Clide = EnvironmentPrefs.GetString("clide", string.Empty);
 		instance.GooglePlayId = EnvironmentPrefs.GetString("lastid", string.Empty);
 	}
 
