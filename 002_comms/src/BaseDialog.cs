@@ -159,6 +159,7 @@ public class BaseDialog : SABaseDialog, IUIActionHandler {
       var fadeIn = rootUI.DialogFadeIn;
 
       if (fadeIn <= 0) {
+        ApplyContext();
         return;
       }
 
