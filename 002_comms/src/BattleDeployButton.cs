@@ -143,9 +143,12 @@ public abstract class BattleDeployButton : MonoBehaviour, Symbolic {
 				if (hoverObject != null) {
 					// if allowing self blocks then false if blocking deploy button is this instance
 					if (!allowSelf || hoverObject != this) {
-						// Other UI that is neither a deploy nor cancel button does not block here.
+						// Another deploy button, or this one when self is not allowed, blocks here.
 						return true;
 					}
+				}
+				else {
+					return true;
 				}
 			}
 		}

@@ -185,6 +185,26 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ATroopDraggedOutOfTheBattleHudAndLetGoOverTheExitButtonIsNotDeployed()
+		{
+			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
+			BattleHud hud = StartPvPBattle();
+			DeployTroopButton dragged = hud.GetComponentsInChildren<DeployTroopButton>().Single(b => !b.Selected);
+
+			UICamera.hoveredObject = dragged.gameObject;
+			Input.SetMouse(Vector3.zero, true);
+			RunFrames(1);
+			UICamera.Notify(dragged.gameObject, "OnPress", true);
+			UICamera.hoveredObject = Find(hud, "Exit");
+			Input.SetMouse(UnderFinger(20f, 11f), false);
+			UICamera.Notify(dragged.gameObject, "OnPress", false);
+			UICamera.hoveredObject = null;
+			RunFrames(2);
+			Assert.False(dragged.HaveSpent);
+			Assert.DoesNotContain(TileWorld.Primary.Entities.Entities, e => e.Template == dragged.TroopTemplate);
+		}
+
+		[Fact]
 		public void ADeployedTroopsTechniqueIsCastOnTheBuildingThePlayerTapsForItsMana()
 		{
 			BattleHud hud = StartPvPBattle();
