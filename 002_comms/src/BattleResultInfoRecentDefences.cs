@@ -17,10 +17,10 @@ public class BattleResultInfoRecentDefences : BattleResultInfo {
             List<com.torvinex.wolf.model.BattleResultTO> recentDefencesShortlist = new List<com.torvinex.wolf.model.BattleResultTO>();
             int allRecentHigherIndex = allRecentDefences.Count - 1;
             // Clamped at 0 so a short record list never yields a negative index.
-            int allRecentLowerIndex = Mathf.Max(allRecentHigherIndex - MaxRecentDefencesToShow, 0);
-            // With 10 records and a maximum of 3, indices 8, 7 and 6 are copied, newest first, and
-            // the final entry is not included. With zero or one record the loop never runs.
-            for (int i = allRecentHigherIndex - 1; i >= allRecentLowerIndex; i--) {
+            int allRecentLowerIndex = Mathf.Max(allRecentHigherIndex - MaxRecentDefencesToShow + 1, 0);
+            // With 10 records and a maximum of 3, indices 9, 8 and 7 are copied, newest first.
+            // With zero records the loop never runs.
+            for (int i = allRecentHigherIndex; i >= allRecentLowerIndex; i--) {
                 recentDefencesShortlist.Add(allRecentDefences[i]);
             }
 

@@ -177,9 +177,10 @@ namespace Comms.Tests
 			PostBattleScreen screen = Current<PostBattleScreen>();
 			Assert.Equal(Lang.Tran("battle-rewards-lost", "Rewards"), Label(screen, "Frame/Rewards/Title"));
 			Assert.False(Find(screen, "Frame/Restart").activeSelf);
-			// The newest defence is left out of the list.
-			BattleLogItem defence = Find(screen, "Frame/RecentDefences/Holder").GetComponentsInChildren<BattleLogItem>().Single();
-			Assert.Equal("Raider", Label(defence, "AttackerName"));
+			// Both defences are listed, the newest among them.
+			BattleLogItem[] defences = Find(screen, "Frame/RecentDefences/Holder").GetComponentsInChildren<BattleLogItem>();
+			Assert.Equal(2, defences.Length);
+			Assert.All(defences, defence => Assert.Equal("Raider", Label(defence, "AttackerName")));
 
 			Click(screen, "Frame/Home");
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
