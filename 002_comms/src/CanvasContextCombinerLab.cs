@@ -271,8 +271,10 @@ public class CanvasContextCombinerLab : CanvasContextBase
     var requirements = ActivateButton.GetComponent<RequirementSymbol>();
     if (requirements != null) {
       requirements.ResetRequirements();
-      var requirementCost = Requirements.GetCostsPredicate(activationCost.costs, Session.Instance.Profile, 1);
-      requirements.SetRequirements(requirementCost, true, true);
+      if (activationCost != null) {
+        var requirementCost = Requirements.GetCostsPredicate(activationCost.costs, Session.Instance.Profile, 1);
+        requirements.SetRequirements(requirementCost, true, true);
+      }
     }
   }
 
