@@ -32,8 +32,7 @@ public class CanvasCtxSections : CanvasContextUpgrade
                 // logic.
                 if (mainSection is CanvasCtxShuttle && ClientFeatureFlags.IsFeatureEnabled(ClientFeatureFlags.ClientFeatureType.EmptyShuttleOnTroopSelect))
                 {
-                    if (upgradePage == null)
-                        PopulateUpgradePage();
+                    PopulateUpgradePage();
 
                     mainSection = upgradePage;
                     upgradePage = null;
