@@ -5,6 +5,9 @@ public class CombinerPredicate : Predicate<CombinerRequirement>
 {
     public CombinerPredicate(CombinerRequirement requirement) : base(requirement) { }
 
+    // Whether the rival identity is the target for the profile being evaluated.
+    private bool rivalIsTarget;
+
     public override bool Evaluate(RequirementContext context)
     {
         var playerProfile = context.Profile;
@@ -13,6 +16,9 @@ public class CombinerPredicate : Predicate<CombinerRequirement>
         if (playerProfile != null && playerProfile.Combiners.Combiners != null)
         {
             var combiners = playerProfile.Combiners.Combiners;
+            var required = template != null ? template.CombinerIdentityRequired : null;
+            rivalIsTarget = required != null && required.rivalCombinerIdentity != null &&
+                required.faction != playerProfile.Faction.Faction;
             ret = GetNumPassed(combiners) > 0;
         }
         return ret;
@@ -56,13 +62,14 @@ public class CombinerPredicate : Predicate<CombinerRequirement>
             var requireId = template.CombinerIdentityRequired_id;
             var combinerId = combiner.IdentityTemplate.id;
 
-            // The identity matches directly or through the rival identity. Factions counts only an
-            // exact identity match. Otherwise the rival identity also matches. A null required
+            // The identity matches directly or through the rival identity. Factions counts only the
+            // identity of the player's side. Otherwise the rival identity also matches. A null required
             // identity matches any combiner.
             var combinerIdIsRequiredId = requireId == combinerId;
             var combinerIdIsRequiredIdsRival = requireId == combiner.IdentityTemplate.rivalCombinerIdentity_id;
 
-            var doesntMatchFaction = template.factionSpecific && combinerIdIsRequiredId;
+            var doesntMatchFaction = template.factionSpecific &&
+                (rivalIsTarget ? combinerIdIsRequiredIdsRival : combinerIdIsRequiredId);
             var matchesFaction = !template.factionSpecific && (combinerIdIsRequiredId || combinerIdIsRequiredIdsRival);
 
             matchFaction = (template.CombinerIdentityRequired == null) || doesntMatchFaction || matchesFaction;
