@@ -103,7 +103,7 @@ public class CombinerSelectorItem : MonoBehaviour
 
             // The three states exclude each other: ready shows Unlocked, locked and not ready
             // shows Locked, unlocked and not ready shows Upgrading.
-            GameObjectUtils.SetActiveIfExists(UnlockedState, !locked);
+            GameObjectUtils.SetActiveIfExists(UnlockedState, readyToUse);
             GameObjectUtils.SetActiveIfExists(LockedState, readyToUse ? false : locked);
             GameObjectUtils.SetActiveIfExists(UpgradingState, !readyToUse && !locked);
 

@@ -302,6 +302,26 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TheCombinerSelectorShowsAnUpgradingCombinerAsUpgradingOnly()
+		{
+			ICombiner combiner = Profile.Combiners.FirstCombiner;
+			StartUnlockCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate);
+			Sent(r => r.unlockCombiner);
+			PayToSkipUnlockCombinerCommand.CreateAndEnqueue(combiner.LevelTO);
+			Sent(r => r.payToSkipUnlockCombiner);
+			RunUntil(() => combiner.ReadyToUse());
+			LevelUpCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate, combiner.GetNextLevelTemplate());
+			Sent(r => r.levelUpCombiner);
+			RootUI.Instance.CloseAllDialogs();
+
+			ActivateCombinerSelectorDialog.Show(c => { }, null);
+			RunFrames(2);
+			CombinerSelectorItem item = Current<ActivateCombinerSelectorDialog>().GetComponentsInChildren<CombinerSelectorItem>().Single();
+			Assert.True(Find(item, "Upgrading").activeSelf);
+			Assert.False(Find(item, "Unlocked").activeSelf);
+		}
+
+		[Fact]
 		public void TheCombinerLabsPanelOffersTheGoldMissingToActivate()
 		{
 			Profile.Resources.Spend(ResourceType.GOLD, Profile.Resources.Get(ResourceType.GOLD) - 40);
