@@ -39,7 +39,7 @@ public class CustomTextTooltipAnchor : TooltipAnchor
 		TooltipOverlay overlay = TooltipOverlay.Show();
 		GameObject tooltipGameObject = NGUITools.AddChild(overlay.gameObject, ToolTipPrefab.gameObject);      
 		if (DisplayedTooltip)
-			GameObject.Destroy(DisplayedTooltip);
+			GameObject.Destroy(DisplayedTooltip.gameObject);
 
 		DisplayedTooltip = tooltipGameObject.GetComponent<Tooltip>();
 
