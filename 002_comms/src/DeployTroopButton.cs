@@ -82,6 +82,13 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
         {
             HaveSpent = false;
             Button.Enable();
+            gameObject.SetActive(true);
+            TweenScale.Begin(gameObject, 0f, Vector3.one);
+            TweenPosition.Begin(gameObject, 0f, new Vector3(deployedPos.x, deployedPos.y - GameFeatures.Instance.Hud_DeployedTroopButtonPositionVertical, deployedPos.z), false);
+            if (TroopSprite != null)
+            {
+                TroopSprite.color = Color.white;
+            }
         }
 
         SetText(string.Empty, 0);
@@ -180,7 +187,7 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
                 {
                     // Faction ids compare case-insensitively; an overlay is shown when the faction
                     // seeds a troop on the same upgrade path, so any level matches.
-                    if (String.Compare(factionConfig.id, faction.FactionName, true) == 0 && ArrayUtils.Find(factionConfig.seededTroops, (t) => { return t.troopUpgradePath == TroopTemplate.troopUpgradePath; }) != null)
+                    if (TroopTemplate != null && String.Compare(factionConfig.id, faction.FactionName, true) == 0 && ArrayUtils.Find(factionConfig.seededTroops, (t) => { return t.troopUpgradePath == TroopTemplate.troopUpgradePath; }) != null)
                     {
                         found = true;
                         break;
@@ -293,7 +300,8 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
     /// </summary>
     protected override void WasPressed(bool pressed)
     {
-        ShowTooltip();
+        if (pressed)
+            ShowTooltip();
     }
 
     public override void SetSelection(bool selected)

@@ -205,6 +205,27 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void ATroopsTooltipOpenedByAPressClosesWhenThePressEnds()
+		{
+			BattleHud hud = StartPvPBattle();
+			DeployTroopButton trooper = hud.GetComponentsInChildren<DeployTroopButton>().Single();
+			GameObject info = Find(trooper, "Info");
+			UICamera.hoveredObject = info;
+			Input.SetMouse(Vector3.zero, true);
+			RunFrames(1);
+			UICamera.Notify(info, "OnPress", true);
+			Assert.True(Find(trooper, "Tooltip").activeSelf);
+
+			// The release reaches the button after the frame's own check for it.
+			Input.SetMouse(Vector3.zero, false);
+			RunFrames(1);
+			UICamera.Notify(info, "OnPress", false);
+			UICamera.hoveredObject = null;
+			RunFrames(2);
+			Assert.False(Find(trooper, "Tooltip").activeSelf);
+		}
+
+		[Fact]
 		public void ADeployedTroopsTechniqueIsCastOnTheBuildingThePlayerTapsForItsMana()
 		{
 			BattleHud hud = StartPvPBattle();
