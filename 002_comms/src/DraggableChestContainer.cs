@@ -119,9 +119,9 @@ public class DraggableChestContainer : MonoBehaviour
 
             SetAvailable(false);
 
-            // Together with the decrement at drag start, a confirmed drag lowers the shown count
-            // by two, e.g. 3 becomes 1.
-            PopulateUtil.Populate(quantityLabel, quantity -= 1);
+            // The decrement at drag start already lowered the shown count, so a confirmed drag
+            // lowers it by one, e.g. 3 becomes 2.
+            PopulateUtil.Populate(quantityLabel, quantity);
         }
         else
         {
@@ -178,9 +178,8 @@ public class DraggableChestContainer : MonoBehaviour
     {
         PopulateUtil.Populate(quantityLabel, quantity += 1);
         DraggableItem.gameObject.SetActive(true);
-        // Reparents to this container rather than fullContainer, so the next Setup will not
-        // destroy this item.
-        DraggableItem.transform.parent = transform;
+        // Reparents to fullContainer, so the next Setup will destroy this item.
+        DraggableItem.transform.parent = fullContainer.transform;
         TweenPosition.Begin(DraggableItem.gameObject, 0.25f, Vector3.zero);
 
     }

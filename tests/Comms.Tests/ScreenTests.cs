@@ -264,6 +264,7 @@ namespace Comms.Tests
 			UICamera.Notify(chest, "OnDragEnd", null);
 			UICamera.hoveredObject = null;
 
+			Assert.Equal("0", Label(slot, "Quantity"));
 			Assert.Equal("common-chest", Sent(r => r.consumeChest).chestId);
 			RunUntil(() => RootUI.Instance.GetCurrentDialog() is RewardDialog);
 			RewardDialog reward = Current<RewardDialog>();
