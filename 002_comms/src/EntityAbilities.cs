@@ -344,9 +344,12 @@ public partial class EntityAbilities : EntityComponent
         AbilityState abilityState = this.AddAbilityState(ability);
         this.PrimaryAbility = ability;
         // Cooldown and recovery carry over, so swapping the primary cannot be used to skip a wait.
-        abilityState.cooldownLeft = originalAbilityState.cooldownLeft;
-        abilityState.postCastingLeft = originalAbilityState.postCastingLeft;
-        abilityState.takeTurnsPostCast = originalAbilityState.takeTurnsPostCast;
+        if (originalAbilityState != null)
+        {
+            abilityState.cooldownLeft = originalAbilityState.cooldownLeft;
+            abilityState.postCastingLeft = originalAbilityState.postCastingLeft;
+            abilityState.takeTurnsPostCast = originalAbilityState.takeTurnsPostCast;
+        }
     }
 
     // can I use an ability right now?
