@@ -90,6 +90,10 @@ public abstract class EntityFactory : TileWorldComponent
 	{
 		GameConfig root = Config.Shared;
         uint max = 1;
+        foreach (LayoutEntity layoutEntity in layout.entities)
+        {
+            if (max < layoutEntity.id) max = layoutEntity.id;
+        }
 
         // Prevent duplicated IDs from the layout (eg due to PVP replay corruption) from corrupting world state
         HashSet<uint> layoutIds = new HashSet<uint>();
@@ -101,9 +105,10 @@ public abstract class EntityFactory : TileWorldComponent
             if (max < property.id) max = property.id;
             if (!layoutIds.Add(property.id))
             {
-                // The reassigned id comes from the unique counter before it is reset below, so it
-                // can clash with ids later in the same layout.
-                uint newId = (uint)GenerateId();
+                // The reassigned id is taken above the highest id in the layout, so it cannot clash
+                // with ids later in the same layout.
+                uint newId = ++max;
+                layoutIds.Add(newId);
                 Logger.ErrorCh(LogChannel.TILE_WORLD, "Conflicting entity index " + property.id + " reassigned to -> " + newId + " for a " + property.entityId);
                 property.id = newId;
             }

@@ -96,6 +96,25 @@ namespace Comms.Tests
 			Assert.True(map.CanDeployAt((int)near.Value.x, (int)near.Value.y));
 		}
 
+		[Fact]
+		public void ADuplicatedLayoutIdIsReassignedToAFreeOne()
+		{
+			VillageLayout layout = new VillageLayout { entities = new[] {
+				new LayoutEntity { id = 1, entityId = "castle-1", type = LayoutEntityType.BUILDING, x = 10, y = 10 },
+				new LayoutEntity { id = 2, entityId = "goldmine-1", type = LayoutEntityType.BUILDING, x = 16, y = 10 },
+				new LayoutEntity { id = 2, entityId = "goldmine-1", type = LayoutEntityType.BUILDING, x = 22, y = 14 },
+			} };
+			TileWorld battle = new TileWorld(PVPWorldSetup.Create(new PlayerToAttackTO
+			{
+				battleId = "rules",
+				player = new PlayerTO { villageLayout = layout, profile = new ProfileTO { name = "Rival", level = 1 } }
+			}));
+
+			var ids = battle.Entities.Entities.Where(e => e.TemplateAsBuilding != null).Select(e => e.Id).ToList();
+			Assert.Equal(3, ids.Count);
+			Assert.Equal(3, ids.Distinct().Count());
+		}
+
 		private static TileWorld NewBattle(out PVPWorldSetup setup)
 		{
 			CampaignLevel village = Config.Shared.GetCampaignLevelById(Config.GetDefaultVillageId());
