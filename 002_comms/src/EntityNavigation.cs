@@ -356,9 +356,9 @@ public class EntityNavigation : EntityComponent
                 // This is for abilities that want to target the most damaged entities
                 if (ability.damagedTargetBias > 0)
                 {
-                    // The root of a value made negative by threat or preference is NaN; such a
-                    // candidate then never beats the current best.
-                    dist = Mathf.Sqrt(dist);
+                    // A value made negative by threat or preference keeps its sign through the
+                    // root, so such a candidate still ranks ahead of the others.
+                    dist = Mathf.Sign(dist) * Mathf.Sqrt(Mathf.Abs(dist));
                     float healthRatio = current.Status.HealthRatio;
                     // Health is squared, so half health gives 0.75 of the full bias and 90% health
                     // only 0.19.
