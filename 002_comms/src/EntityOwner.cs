@@ -71,7 +71,7 @@ public class EntityOwner : EntityComponent {
   private void DeriveFaction() {
     // The faction from the player info wins. Otherwise the user player takes the profile's faction
     // and any other player takes the opposite one.
-    if (PlayerInfo.Faction != null) {
+    if (PlayerInfo != null && PlayerInfo.Faction != null) {
       _faction = PlayerInfo.Faction.Faction;
     }
     else if (IsUserPlayer()) {
@@ -415,12 +415,17 @@ public class EntityOwner : EntityComponent {
   }
 
   /// <summary>
-  /// Only buildings that store resources mark their type stale. Adding, removing and finishing a
+  /// Buildings that store resources mark their type stale, and buildings with extra stone cap mark
+  /// the spark cap stale. Adding, removing and finishing a
   /// building each go through here.
   /// </summary>
   private void CheckBuildingCaps(BuildingTemplate building) {
     if (building.resourceStorageAmount > 0) {
       InvalidateCap(building.resourceStorageType);
+    }
+
+    if (building.extraStoneCap > 0) {
+      InvalidateCap(ResourceType.spark);
     }
   }
 
