@@ -24,9 +24,16 @@ public class EntityPreferenceEffect : EntityEffect
         base.OnRemoved();
         if (Navigation != null)
         {
-            // Clears the override outright, so an earlier preference effect that is still active
-            // loses its override too.
-            Navigation.OverridePreferences = null;
+            // Falls back to the latest preference effect still active, or clears the override.
+            string[] preferences = null;
+            foreach (EntityEffect effect in Effects.List)
+            {
+                if (effect != this && effect is EntityPreferenceEffect && effect.EffectTemplate.preferenceEffect != null)
+                {
+                    preferences = effect.EffectTemplate.preferenceEffect.preferences;
+                }
+            }
+            Navigation.OverridePreferences = preferences;
         }
     }
 
