@@ -192,6 +192,7 @@ public class EntityProjectile : EntityNavigation
     {
         haveTrackedOnce = true;
         startPosition = CenterPosition;
+        offset = Vector3.zero;
         float r = projTemplate.targetOffset;
         float offsetDeg = projTemplate.targetOffsetDegrees;
         if (offsetDeg != 0.0f)
