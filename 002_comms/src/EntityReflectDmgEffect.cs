@@ -24,7 +24,7 @@ public class EntityReflectDmgEffect : EntityEffect
 
                 #region projectile exception
                 // A projectile's damage is returned to the entity that owns the projectile.
-                if (attacker.Template is ProjectileTemplate && attacker.ParentEntity != null)
+                if (attacker != null && attacker.Template is ProjectileTemplate && attacker.ParentEntity != null)
                 {
                     attacker = attacker.ParentEntity;
                 }
