@@ -28,7 +28,7 @@ public class EntitySleepingGuardEffect : EntityEffect
       base.Tick(deltaTime);
 
       // Setup happens on the first tick rather than in SetParent.
-      if (!started)
+      if (!started && !isawake)
       {
          // start the sleeping
          started = true;
