@@ -56,13 +56,13 @@ public class EntitySpeedEffect : EntityEffect
     {
         base.ApplyToEntityStatSetting(settings);
 
-        // speedEffect is used here without the null check that SetParent has.
-        if (speedEffect.castSpeedMulti != 0f)
+        // speedEffect may be null, so it is checked here as in SetParent.
+        if (speedEffect != null && speedEffect.castSpeedMulti != 0f)
         {
             settings.EffCastSpeedMulti *= speedEffect.castSpeedMulti;
         }
 
-        if (speedEffect.walkSpeedMulti != 0f)
+        if (speedEffect != null && speedEffect.walkSpeedMulti != 0f)
         {
             settings.EffWalkSpeedMulti *= speedEffect.walkSpeedMulti;
         }
