@@ -110,8 +110,8 @@ public class EntityTimedAbilityEffect : EntityEffect
         base.OnRemoved();
 
         // activeTiming is null both before any timing is reached and after one has fired; the
-        // fallback runs only in the first case because stopped is false there.
-        if (activeTiming == null)
+        // fallback runs only in the first case, where no timing has been taken from the list.
+        if (activeTiming == null && timings.Count == template.timings.Length)
         {
             // Didn't reach any timings - trigger the fallback
             TriggerAbilities(template.fallbackAbility);
