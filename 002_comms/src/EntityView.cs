@@ -196,7 +196,9 @@ public class EntityView : MonoBehaviour {
 
 		if (model != null) {
 			model.Release();
+			model = null;
 		}
+		viewComponents = null;
 	}
 	
 	// for Buildings/Projectiles/etc
