@@ -16,13 +16,12 @@ public class EventPointsDetail : MonoBehaviour
 
     void Start()
     {
-        // pointsVisual is still null here, so this call leaves the label as it is.
-        SetText(InternalLabel);
         var resourceEvent = Config.LiveHandle.GetCurrentRunningPointsEvent();
         if (resourceEvent != null)
         {
             pointsVisual = resourceEvent.pointsVisual;
             LiveConfigUtils.LoadIcon(pointsVisual, InternalSprite, false);
+            SetText(InternalLabel);
         }
     }
 

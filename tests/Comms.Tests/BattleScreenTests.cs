@@ -86,6 +86,8 @@ namespace Comms.Tests
 			Assert.Equal(BattleType.POINTS_EVENT, Sent(r => r.reqSaveBattle).battleResult.type);
 			RunUntil(() => Find(result, "Frame/Pages/Points").activeSelf);
 			Assert.Equal("+0", Label(result, "Frame/Pages/Points/Amount"));
+			RunFrames(1);
+			Assert.Equal(Lang.Tran("points-event-1-name"), Label(result, "Frame/Pages/Points/Event/Name"));
 			Click(result, "Frame/Home");
 			RunUntil(() => Session.Instance.Scenes.AtHomeLand());
 		}
