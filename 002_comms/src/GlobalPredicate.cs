@@ -30,7 +30,7 @@ internal class GlobalPredicate : Predicate<GlobalRequirement>
         if (value != null)
         {
             string actual = value.ToString().Trim().ToLower();
-            string required = template.requiredValue.Trim().ToLower();
+            string required = (template.requiredValue ?? "").Trim().ToLower();
 
             // Tag mode: the required value must be one of the whitespace-separated words of the actual value.
             if (template.containsAsTag)
