@@ -301,6 +301,21 @@ public class LogstashLogger : Loggable
                 yield return new WaitForSeconds(globals.logstashSendErrorWaitTime);
             }
         }
+        // Everything queued has been handed to the server, so the saved report is no longer needed.
+        try
+        {
+            lock (fileLock)
+            {
+                if (!AnyMessagesToSend())
+                {
+                    System.IO.File.Delete(GetCrashLogFilename());
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.LogWarning("Failed to delete crashlog: " + e);
+        }
         // Cleared only after the queue is seen empty, so TrySend can start a fresh loop.
         task = null;
     }

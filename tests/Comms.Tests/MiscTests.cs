@@ -143,6 +143,28 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void AReportTheLogServiceTookIsNotKeptToBeSentAgain()
+		{
+			typeof(LogstashLogger).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			int port = AppConfig.Selected().logPort;
+			LogService logService = new LogService(0);
+			logService.Start();
+			AppConfig.Selected().logPort = logService.Port;
+			try
+			{
+				StartGame();
+				Logger.Error(98, "chest contents missing");
+				RunUntil(() => { lock (logService.Reports) { return logService.Reports.Exists(r => r.Contains("chest contents missing")); } });
+				RunUntil(() => !System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "crashlog/crashlog.bytes")));
+			}
+			finally
+			{
+				AppConfig.Selected().logPort = port;
+				logService.Stop();
+			}
+		}
+
+		[Fact]
 		public void ThePrivacyButtonOpensThePolicyPage()
 		{
 			StartGame();
