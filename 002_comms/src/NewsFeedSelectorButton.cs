@@ -32,7 +32,7 @@ public class NewsFeedSelectorButton : MonoBehaviour
             );
             // The label only shows when there is a thumbnail URL.
             PopulateUtil.Activate(Label, storyItem.thumbnailText);
-        } else {
+        } else if (Image) {
             Image.mainTexture = null;
         }
         if(Button) {
