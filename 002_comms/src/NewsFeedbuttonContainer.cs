@@ -136,6 +136,10 @@ public class NewsFeedButtonContainer : MonoBehaviour
                 long msInFuture = earliestStoryExpiry - ServerTime.Instance.GetCurrentTimeLong();
                 if(msInFuture > 0L) {
                     yield return new WaitForSeconds(msInFuture / 1000f);
+                    if (loopingCoroutine != null) {
+                        StopCoroutine(loopingCoroutine);
+                        loopingCoroutine = null;
+                    }
                     StartNewsfeedButton();
                 }
             }
@@ -150,7 +154,7 @@ public class NewsFeedButtonContainer : MonoBehaviour
     {
         if (story != null && NewsFeedButton != null)
         {
-            if (!string.IsNullOrEmpty(story.GetItem().thumbnailImageUrl))
+            if (story.GetItem() != null && !string.IsNullOrEmpty(story.GetItem().thumbnailImageUrl))
             {
                 yield return CachedURLImageLoader.Instance.LoadCoroutine(story.GetItem().thumbnailImageUrl);
                 NewsFeedButton.Thumbnail.mainTexture = CachedURLImageLoader.Instance.GetTexture(story.GetItem().thumbnailImageUrl);
