@@ -21,7 +21,7 @@ public class PerkModifierPredicate : Predicate<PerkModifierRequirement>
 
     public override string GetShortMessage(RequirementContext context)
     {
-        return Lang.Tran("perk-" + template.perkModifier.ToString().ToLower() + "-required", "min", StringUtils.AddCommasToNumber(template.valueRange.min));
+        return Lang.Tran("perk-" + template.perkModifier.ToString().ToLower() + "-required", "min", StringUtils.AddCommasToNumber((template.valueRange == null) ? 0 : template.valueRange.min));
     }
 
     public override int GetGoalProgress()
