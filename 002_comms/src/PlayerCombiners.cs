@@ -476,14 +476,14 @@ public class PlayerCombiners : PlayerComponent, IPlayerCombiners
 	public void Activate(long endTime, string combinerId)
 	{
 		ICombiner foundCombiner = FindCombiner(combinerId);
-		// The found combiner is stored even when it is not ready or is null, which replaces the
-		// previous active combiner.
-		_activeCombiner = foundCombiner;
+		// The found combiner is stored only when it is ready to use; otherwise the previous active
+		// combiner is kept.
 
-		if (_activeCombiner != null)
+		if (foundCombiner != null)
 		{
-			if (_activeCombiner.ReadyToUse())
+			if (foundCombiner.ReadyToUse())
 			{
+				_activeCombiner = foundCombiner;
 				// The end time is written into the combiner's level data so it is saved with it.
 				_activeCombiner.LevelTO.activationEndTime = endTime;
 
@@ -492,7 +492,7 @@ public class PlayerCombiners : PlayerComponent, IPlayerCombiners
 			}
 			else
 			{
-				Logger.WarnCh("combiners", "Tried activating a combiner that was not ready to use ", _activeCombiner.IdentityTemplate.id);
+				Logger.WarnCh("combiners", "Tried activating a combiner that was not ready to use ", foundCombiner.IdentityTemplate.id);
 			}
 		}
 		else
