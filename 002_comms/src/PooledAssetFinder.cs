@@ -163,9 +163,9 @@ public static class PooledAssetFinder
             var combinerStarLevelTemplate = CombinerUtils.GetStarLevelTemplate(combinerLevelTemplate);
             if (combinerStarLevelTemplate != null)
             {
-                // A separate set: abilities already in processedObjects are walked again here, and
-                // what is found here is not recorded there. techniques must be non-null.
-                var processedTechniques = new HashSet<object>();
+                // The same set: abilities already in processedObjects are not walked again here, and
+                // what is found here is recorded there. techniques must be non-null.
+                var processedTechniques = processedObjects;
                 for (int i = 0; i < combinerStarLevelTemplate.techniques.Length; i++)
                 {
                     FindNestedTechniquePooledAssets(combinerStarLevelTemplate.techniques[i], poolsByAsset, processedTechniques);
