@@ -474,7 +474,7 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
 			descriptionId = descriptionTran,
 			level = level,
 			powerLevel = powerLevel,
-			spriteId = sprite.id
+			spriteId = sprite == null ? null : sprite.id
 		} );
 	}
 
