@@ -10,7 +10,7 @@ public class BattleResultInfoRecentDefences : BattleResultInfo {
     [SerializeField] private int MaxRecentDefencesToShow;
 
     public override void Setup(BattleDirector director) {
-        if (RecentDefencesGrid != null && RecentDefenceItem != null) {
+        if (RecentDefencesGrid != null && RecentDefenceItem != null && Session.HasProfile) {
             List<com.torvinex.wolf.model.BattleResultTO> allRecentDefences = Session.Instance.Profile.Records.RecentDefences;
             // Cache in shortlists...
 

@@ -70,9 +70,12 @@ public class PostBattleScreen : BaseDialog
                 info.Setup(director);
             }
 
-            // This line is inside the World check but outside the director and profile checks, so
-            // it expects both a profile and a BattleDirector.
-            Session.Instance.Profile.Records.LastBattleWonInCurrentSession = director.UserWon;
+            // This line is inside the World check and only runs when there is both a profile and a
+            // BattleDirector.
+            if (director != null && Session.Exists && Session.Instance.Profile != null)
+            {
+                Session.Instance.Profile.Records.LastBattleWonInCurrentSession = director.UserWon;
+            }
         }
 
         if (ReplayHandler != null)
