@@ -96,9 +96,10 @@ public class PostBattleTroopXPGain: MonoBehaviour
         xpLeft = xpEarned;
         xpBarSkip = false;
         speedMultiplier = 1.0f;
+        readyTime = null;
 
         // This runs after the templates are cleared, so it sees a null template and sets no ready
-        // time. It only clears the label.
+        // time here. It clears the label; the ready time is set once the template is known.
         SetReturnTime();
 
         GameObjectUtils.SetActiveIfExists(ProgressPanel, true);
@@ -112,6 +113,7 @@ public class PostBattleTroopXPGain: MonoBehaviour
 
             if (currentTroopTemplate != null)
             {
+                SetReturnTime();
                 nextTroopTemplate = TroopUtils.GetNextLevel(currentTroopTemplate);
                 var initialXp = EnsureXPIsResolved(troopLevel);
                 
@@ -319,6 +321,10 @@ public class PostBattleTroopXPGain: MonoBehaviour
                     }
 
                     xpCurrent += frame;
+                    if (xpCurrent > nextTroopTemplate.xpRequired)
+                    {
+                        xpLeft += xpCurrent - nextTroopTemplate.xpRequired;
+                    }
                     // The bar is clamped to the requirement so that CheckLevelUp sees exactly a
                     // full bar.
                     xpCurrent = xpCurrent <= nextTroopTemplate.xpRequired ? xpCurrent : nextTroopTemplate.xpRequired;
@@ -533,6 +539,7 @@ public class PostBattleTroopXPGain: MonoBehaviour
             currentPanel.SetNewXP(nextUpgradeAmount, nextTroopTemplate.xpRequired, nextUpgradeAmount);
         }
 
+        xpCurrent = nextUpgradeAmount;
         xpLeft = 0;
         showXPDetails = false;
         StopSFX();
