@@ -75,7 +75,7 @@ public class PostBattleXPDialog : BaseDialog
 
 			TroopExperienceEarnedTO[] xpEarned = battleResult.troopsExperienceEarned;
 
-			// With no earned entries SetupTroops never runs and finished stays false.
+			// With no earned entries SetupTroops never runs, so finished is set once setup completes.
 			if (xpEarned.Length > 0)
 			{
 				xp = xpEarned[0].xpEarned;
@@ -101,6 +101,11 @@ public class PostBattleXPDialog : BaseDialog
 
 		transition.Release();
 		
+		if (XPQueue == null)
+		{
+			finished = true;
+		}
+
 		// Update and ConfirmSelectionIfLegal do nothing until this is set, so taps during loading
 		// are ignored.
 		finishedSetup = true;
@@ -189,8 +194,6 @@ public class PostBattleXPDialog : BaseDialog
 		{
 			GameObjectUtils.SetActiveIfExists(Footer, false);
 			StartCoroutine(WaitAndClose());
-			
-			hasFinishedSequence = true;
 		}
     }
 
@@ -212,6 +215,7 @@ public class PostBattleXPDialog : BaseDialog
 	{
 		yield return StartCoroutine(WaitLogic(trackedTroopContainer, GameFeatures.Instance.PostBattle_DelayAfterLastTroop));
 
+		hasFinishedSequence = true;
 		finished = true;
 	}
 
@@ -426,6 +430,7 @@ public class PostBattleXPDialog : BaseDialog
 		// Stops pending troop and close coroutines so nothing dequeues after the end starts.
 		StopAllCoroutines();
 
+		if (world != null)
 		{
 			// result screens for battles
 			BattleDirector director = world.BattleDirector;
