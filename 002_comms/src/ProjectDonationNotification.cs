@@ -52,7 +52,9 @@ public class ProjectDonationNotification : NotificationBase
     public AllianceMember GetMember()
     {
         var alliance = Session.Instance.Profile.Alliance;
-        // This assumes the profile has an alliance and will throw when it does not.
+        // Returns null when the profile has no alliance.
+        if (alliance == null)
+            return null;
         return alliance.Members.Find(donation.clide);
     }
 
