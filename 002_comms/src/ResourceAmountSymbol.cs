@@ -256,7 +256,7 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 			}
 
 			ResourceTemplate resourceTemplate = ConfigUtils.GetResourceTemplateByType(Type);
-			if (resourceTemplate != null && resourceTemplate.factionPortrait != null
+			if (resourceTemplate != null && Session.HasProfile && resourceTemplate.factionPortrait != null
 			                             && resourceTemplate.factionPortrait.Length > 0
 			                             && resourceTemplate.factionResourceIcon != null
 			                             && resourceTemplate.factionResourceIcon.Length > 0)
@@ -920,11 +920,13 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 		if (InternalLabel)
 		{
 			// Marks the label as non-numeric, so later amount updates do not overwrite the chest
-			// name. This reads chest.chestId_id even when chest is null.
+			// name. A null chest shows the "No chest" text.
 			SetType(ResourceType.SHARD);
 			displayedAmount = 0;
 			dontShowAmount = true;
-			PopulateUtil.Activate(InternalLabel, ConfigUtils.GetChestName(chest.chestId_id));
+			PopulateUtil.Activate(InternalLabel, chest == null
+				? Lang.Tran("chest-none", "No chest")
+				: ConfigUtils.GetChestName(chest.chestId_id));
 		}
 
 		GameObjectUtils.SetActiveIfExists(InternalFullLabel, false);
