@@ -204,7 +204,7 @@ public class RewardInfo : MonoBehaviour
         }
         else
         {
-            TroopUpgradePath troopUpgradePath = troopTemplate.troopUpgradePath;
+            TroopUpgradePath troopUpgradePath = troopTemplate == null ? null : troopTemplate.troopUpgradePath;
             if (troopUpgradePath != null)
             {
                 troopUnlock.troopStarComponent.SetStars(troopUpgradePath.troopStars);
