@@ -138,6 +138,7 @@ public class SceneTransitions : MonoBehaviour {
             } else
                 break;
         }
+        RootUI.Instance.TouchControlsEnabled = false;
         Session.Instance.Context.RemoveContext(context);
 
         if (actions) {
@@ -196,7 +197,7 @@ public class SceneTransitions : MonoBehaviour {
             var canvasConfig = world.Setup.GetCanvasConfig();
             var setup = world.Setup;
             var worldFaction = setup.GetWorldFaction();
-            var sceneBundle = canvasConfig.sceneBundle.Resolve(worldFaction);
+            var sceneBundle = canvasConfig != null ? canvasConfig.sceneBundle.Resolve(worldFaction) : null;
             Logger.InfoCh("asset", "Using canvas config " + (canvasConfig != null ? canvasConfig.id : "NULL") + " world faction " + (worldFaction != null ? worldFaction.id : "NULL") + " sceneBundle.scene " + (sceneBundle != null ? sceneBundle.scene : "NULL"));
             if (sceneBundle != null) {
                 yield return ResourceLoader.Instance.LoadSceneAsync(sceneBundle.scene);

@@ -44,6 +44,15 @@ namespace Comms.Tests
 		}
 
 		[Fact]
+		public void TouchStaysOffWhileTheHomeWorldLoads()
+		{
+			new GameObject("App").AddComponent<App>();
+			RunUntil(() => log.Exists(l => l.Contains("Using canvas config")));
+
+			Assert.False(RootUI.Instance.TouchControlsEnabled);
+		}
+
+		[Fact]
 		public void ASyncWithoutAServerTakesTheOfflinePath()
 		{
 			new GameObject("App").AddComponent<App>();
