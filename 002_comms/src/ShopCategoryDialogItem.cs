@@ -582,8 +582,8 @@ public class ShopCategoryDialogItem : MonoBehaviour
             LabelSymbol labelSymbol = Portrait.GetComponent<LabelSymbol>();
             if (labelSymbol && Config.Shared.GetYodo1ConfigById("shopLimit").AllEnable)
             {
-                var timeLimitedshopChest = Config.Shared.GetShopChestById("chest-arcee_nightbird");
-                if (timeLimitedshopChest.showDescCN)
+                var timeLimitedshopChest = timeLimitedChest.shopChest;
+                if (timeLimitedshopChest != null && timeLimitedshopChest.showDescCN)
                 {
                     string text = Lang.Tran(timeLimitedshopChest.descCN);
                     if (!Yodo1.Utils.IsEmptyStringOrNull(text))
