@@ -62,7 +62,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 		this.shuttle = shuttle;
 		index = slotIndex;
 		// The overlay is created once per slot; later Setup calls reuse it.
-		if (infoOverlay == null && infoOverlayPrefab != null)
+		if (infoOverlay == null && infoOverlayPrefab != null && shuttle != null)
 		{
 			infoOverlay = (ResourceLoader.Instantiate(infoOverlayPrefab) as BattleSelectedTroopOverlay);
 			if (infoOverlay != null)
