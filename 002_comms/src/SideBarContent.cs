@@ -33,6 +33,7 @@ public class SideBarContent : MonoBehaviour
   private bool parentInteractable;
   private bool shown;
   private bool tweening;
+  private SideBarPage poppedPage;
 
   private List<SideBarPage> pages = new List<SideBarPage>();
 
@@ -138,7 +139,7 @@ public class SideBarContent : MonoBehaviour
       if(page)
       {
         // Any running slide is cancelled and the scroll jumps straight to the top page.
-        HOTween.Kill(this);
+        KillTween();
         ContentPanelPageScroll = pages.Count - 1;
         page.gameObject.SetActive(true);
       }
@@ -152,7 +153,7 @@ public class SideBarContent : MonoBehaviour
       return;
     }
     shown = false;
-    HOTween.Kill (this);
+    KillTween();
     HideAllPages();
   }
 
@@ -165,7 +166,7 @@ public class SideBarContent : MonoBehaviour
 
     // Cancels a running push or pop before adding, otherwise two tweens would drive the same
     // scroll property.
-    HOTween.Kill (this);
+    KillTween();
 
     int height = RootUI.Instance.Height;
     SideBarPage page = NGUITools.AddChild(contentPanel.gameObject, prefab.gameObject).GetComponent<SideBarPage>();
@@ -254,10 +255,11 @@ public class SideBarContent : MonoBehaviour
     // The bottom page is never popped.
     if(pages.Count > 1)
     {
-      HOTween.Kill (this);
+      KillTween();
 
       SideBarPage poppingPage = TopPage;
       pages.Remove(poppingPage);
+      poppedPage = poppingPage;
 
       SideBarPage topPage = TopPage;
       if(topPage != null) 
@@ -281,6 +283,7 @@ public class SideBarContent : MonoBehaviour
           // The popped page is destroyed only after it has slid out of view.
           Destroy(poppingPage.gameObject);
         }
+        poppedPage = null;
         HideAllPagesBelowTop();
         tweening = false;
       });
@@ -345,6 +348,17 @@ public class SideBarContent : MonoBehaviour
         pages[i].gameObject.SetActive(false);
       }
     }
+  }
+
+  private void KillTween()
+  {
+    HOTween.Kill (this);
+    tweening = false;
+    if (poppedPage)
+    {
+      Destroy(poppedPage.gameObject);
+    }
+    poppedPage = null;
   }
 
   void OnDestroy()
