@@ -437,7 +437,7 @@ public class Troop3DContainer : MonoBehaviour, PrefabSymbolic
             //Mostly used as base controller for character creator
             anim.runtimeAnimatorController = controllerAlts.GetController(TroopSubViewComponent.AnimatorControllerType.UI);
         }
-		else if (baseController != null && anim.runtimeAnimatorController != null)
+		else if (baseController != null && anim.runtimeAnimatorController is AnimatorOverrideController)
 		{
 			AnimatorOverrideController controllerSource = anim.runtimeAnimatorController as AnimatorOverrideController;
 			// Works on a copy so the shared override asset is left unchanged. Its overrides are
