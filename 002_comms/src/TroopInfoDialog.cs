@@ -126,7 +126,8 @@ public class TroopInfoDialog : BaseDialog
 
 		if (infoTab.abilityTitle != null)
 		{
-			infoTab.abilityTitle.text = Lang.Tran(EntityConfigUtils.GetTechnique(this.template).name);
+			TechniqueTemplate titleTechnique = EntityConfigUtils.GetTechnique(this.template);
+			infoTab.abilityTitle.text = titleTechnique != null ? Lang.Tran(titleTechnique.name) : string.Empty;
 		}
 		
 		//	Set the ability description
@@ -241,7 +242,12 @@ public class TroopInfoDialog : BaseDialog
 
 	private string GetRangeDescriptionText()
 	{
-		string key = TroopUtils.GetTroopClass(template).rangeDescription.ToString();
+		TroopClass troopClass = TroopUtils.GetTroopClass(template);
+		if (troopClass == null)
+		{
+			return string.Empty;
+		}
+		string key = troopClass.rangeDescription.ToString();
 		// The range enum text forms the key, e.g. "troop-range-description-" plus the key, and the
 		// key itself is the fallback.
 		return Lang.Tran("troop-range-description-" + key, key);
