@@ -159,10 +159,12 @@ public class TroopSubViewComponent : MonoBehaviour {
 				SetAnimationBoolOrTrigger(oldParamName, false);
 			}
 
-			// Starting from -1 on the first call, a full lap cannot come back to -1, so the loop
-			// ends either on a matching trigger or after wrapping through every index.
+			// Starting from -1 on the first call, a full lap cannot come back to -1, so the step
+			// count ends the loop after every index has been tried if no trigger matches.
 			int startIndex = lastDebugAnimationTriggered;
 			string enteredParamName = null;
+			bool found = false;
+			int steps = 0;
 			do {
 				// The modulo keeps advancing within range, but stepping back from index 0 gives
 				// -1, which is passed to ElementAtClamped as it stands.
@@ -172,12 +174,13 @@ public class TroopSubViewComponent : MonoBehaviour {
 				if (!enteredParamName.StartsWith("transform") &&
 					!enteredParamName.StartsWith("random") && 
 					type == AnimatorControllerParameterType.Trigger) {
+					found = true;
 					break;
 				}
-			} while (startIndex != lastDebugAnimationTriggered);
+			} while (startIndex != lastDebugAnimationTriggered && ++steps < modelAnimatorParameters.Keys.Count);
 			
 			// Back where we started!
-			if (startIndex == lastDebugAnimationTriggered) {
+			if (!found || startIndex == lastDebugAnimationTriggered) {
 				Logger.DebugCh("asset", new object[] { this.entity + " couldn't find valid animation trigger" });
 				return;
 			}
