@@ -755,7 +755,13 @@ public static class TroopUtils
 
 				if (maxTechLevelNumber == techLevel)
 				{
-					return true;
+					return false;
+				}
+				else if (Session.HasProfile && Session.Instance.Profile.Troops != null)
+				{
+					var profile = Session.Instance.Profile;
+					var cost = profile.Troops.GetCostApplyUpgradeTechnique(troopLevel);
+					return profile.Resources.CanAfford(cost);
 				}
 			}
 		}
@@ -775,14 +781,11 @@ public static class TroopUtils
 			{
 				var maxTechLevelNumber = techniqueTemplate.GetMaxLevelNumber();
 				var techniqueLevel = troopLevel.techniqueLevel;
-				if ( maxTechLevelNumber > techniqueLevel && Session.HasProfile && Session.Instance.Profile.Troops != null)
+				if (techniqueLevel == 0)
+					techniqueLevel = 1;
+				if (maxTechLevelNumber == techniqueLevel)
 				{
-					var profile = Session.Instance.Profile;
-					var cost = profile.Troops.GetCostApplyUpgradeTechnique(troopLevel);
-					if (profile.Resources.CanAfford(cost))
-					{
-						return true;
-					}
+					return true;
 				}
 			}
 		}
