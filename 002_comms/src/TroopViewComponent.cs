@@ -190,7 +190,7 @@ public sealed class TroopViewComponent : ViewComponent {
 
 		// Enable subview gameobject, disable other one
 		// so now default is main, be careful its not confusingly named still.
-		MainSubView.SetActiveIfExists(main);
+		MainSubView.SetActiveIfExists(activeSubView == MainSubView);
 		AltSubView.SetActiveIfExists(!main);
 
 		if (activeSubView != null) {
