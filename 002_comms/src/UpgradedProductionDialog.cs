@@ -23,12 +23,12 @@ public class UpgradedProductionDialog : UpgradedBuildingDialog
 				PlayerFaction faction = Session.Instance.Profile.Faction;
 				FactionConfig obj = null;
 				FactionConfig[] factionConfigs = Config.Shared.factionConfigs;
-				// Keeps the last faction config that is not the player's own, so with several
-				// others only the final one names the faction in the text.
+				// Keeps the faction config that is the player's own, so the text names the
+				// player's faction.
 				for (int i = 0; i < factionConfigs.Length; i++)
 				{
 					FactionConfig factionConfig = factionConfigs[i];
-					if ((object)factionConfig != (object)faction.Faction)
+					if ((object)factionConfig == (object)faction.Faction)
 					{
 						obj = factionConfig;
 					}
