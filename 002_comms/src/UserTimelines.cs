@@ -267,8 +267,12 @@ public class UserTimeline {
                 break;
             case TimelineStatusTO.Status.Claimed:
                 // FindIndex returns -1 when the step is absent, so the +1 restarts at the first
-                // step. StepTemplate must not be null in Claimed, which also holds after a
-                // non-repeatable timeline ends.
+                // step. StepTemplate is null in Claimed once a non-repeatable timeline has ended,
+                // and then there is nothing further to advance to.
+                if (StepTemplate == null) {
+                    exit = true;
+                    break;
+                }
                 int ix = Array.FindIndex(Template.steps, step => step.id == StepTemplate.id) + 1;
                 if (ix < Template.steps.Length) {
                     StepTemplate = Template.steps[ix];

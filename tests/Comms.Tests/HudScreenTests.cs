@@ -95,5 +95,28 @@ namespace Comms.Tests
 				ServerTime.Instance.serverTimeMsOffset -= hour;
 			}
 		}
+
+		[Fact]
+		public void TheStarterOfferStaysEndedOnceItsHourIsUp()
+		{
+			long hour = 3600 * 1000L;
+			UserTimeline starter = Profile.Timelines.GetTimelineById("starter-timeline");
+			try
+			{
+				// Started, ended, then looked at again.
+				for (int i = 0; i < 3; i++)
+				{
+					ServerTime.Instance.serverTimeMsOffset += hour;
+					Profile.Timelines.Update();
+				}
+
+				Assert.Equal(TimelineStatusTO.Status.Claimed, starter.StepStatus);
+				Assert.Null(starter.StepTemplate);
+			}
+			finally
+			{
+				ServerTime.Instance.serverTimeMsOffset -= 3 * hour;
+			}
+		}
 	}
 }
