@@ -78,9 +78,8 @@ public static class ViewFactory
             view = SetUpDialog(presentation, dialogPrefab);
         }
 
-        // Ignores autoDispose: any view that is a MonoBehaviour gets a disposer. The cast requires
-        // the presentation to implement IDisposable.
-        if (view is MonoBehaviour)
+        // When autoDispose is set, a view that is a MonoBehaviour gets a disposer.
+        if (autoDispose && view is MonoBehaviour)
         {
             IDisposable disposable = (IDisposable)presentation;
             var viewObj = (view as MonoBehaviour).gameObject;
