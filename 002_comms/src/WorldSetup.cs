@@ -422,9 +422,9 @@ public abstract class WorldSetup
         }
 
         var defender = Defender;
-        // Defender is read before its null check on the next lines, so a missing defender throws
-        // here.
-        string defenderClide = defender.Clide;
+        // A missing defender gives an empty clide here, as it does for the name on the next
+        // lines.
+        string defenderClide = defender == null ? string.Empty : defender.Clide;
         BattleResultTO resultModel = new BattleResultTO()
         {
             raidable = raidedRaidable,
