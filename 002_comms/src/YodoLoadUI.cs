@@ -14,6 +14,7 @@ public class YodoLoadUI : MonoBehaviour
     {
         currentSpriteID = 0;
         loadSpriteLength = loadSprite.atlas.spriteList.Count;
+        CancelInvoke("UpdateLoadSprite");
         InvokeRepeating("UpdateLoadSprite", 0, 0.03f);
     }
 

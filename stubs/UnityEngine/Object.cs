@@ -804,6 +804,11 @@ namespace UnityEngine
 		{
 			PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
 		}
+
+		public void CancelInvoke(string methodName)
+		{
+			PlayerLoop.CancelInvoke(this, methodName);
+		}
 	}
 
 	/// <summary>Finds and calls the Unity messages of scripts by name.</summary>
