@@ -58,6 +58,8 @@ namespace comms
 				// Cost comes from the alliance league config and is queued for the war node's
 				// battle id, separately from the cost paid before the search.
 				var allianceConfig = Session.Instance.MyAlliance.Info.GetLeagueLevelConfig();
+				if (allianceConfig == null)
+					return;
 				var battleCost = allianceConfig.battleCost;
 
 				// queue up the cost of the war battle
@@ -70,7 +72,7 @@ namespace comms
 			var resp = result.Response;
 			// Any status other than None means the node cannot be attacked; it is stored so
 			// OnFailed can pick the matching message key.
-			if (resp.attackContestNode != null && resp.attackContestNode.status != RespAttackContestNode.AttackContestNodeStatus.None)
+			if (resp != null && resp.attackContestNode != null && resp.attackContestNode.status != RespAttackContestNode.AttackContestNodeStatus.None)
 			{
 				respStatus = resp.attackContestNode.status;
 				return null; // war ended
