@@ -47,6 +47,9 @@ namespace comms
 			// from the one checked when queued.
 			var charge = buildingCharges.GetNextChargable();
 			
+			if (charge == null)
+				return;
+			
 			// spend needed
 			UserProfile profile = Session.Instance.Profile;
 			foreach (var cost in charge.costs)
