@@ -37,8 +37,8 @@ namespace comms {
 				var newAmount = user.Resources.Add(resourceType, harvestAmount);
 				var resTempl = ConfigUtils.GetResourceTemplateByType(resourceType);
 				if (resTempl != null && resTempl.harvestedStatId != null) {
-					// Records the new total returned by Add, not the harvested amount.
-					user.Stats.AddStat(resTempl.harvestedStatId.id, newAmount);
+					// Records the harvested amount, not the new total returned by Add.
+					user.Stats.AddStat(resTempl.harvestedStatId.id, harvestAmount);
 				}
 			} else {
 				Logger.ErrorCh("comms", 17, "Harvest resource command... entity owner's profile is null: " + harvestable);
