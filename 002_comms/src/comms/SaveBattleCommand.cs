@@ -113,7 +113,7 @@ namespace comms
             }
             else
             {
-                PTProgressItemTO progressItem = profile.Contests.PersonalTournament.FindPlayerProgress(profile.Clide);
+                PTProgressItemTO progressItem = profile.Contests.PersonalTournament == null ? null : profile.Contests.PersonalTournament.FindPlayerProgress(profile.Clide);
                 if (progressItem != null && progressItem.fightsRemaining > 0)
                 {
                     contestType = "PersonalTournament";
@@ -237,8 +237,8 @@ namespace comms
             eventParameters.Add("pv_defender_hq_level", castleLevel.ToString());
             eventParameters.Add("pv_defender_honor", "" + defenderHonor);
             // A missing alliance or role is logged as a null value rather than omitted.
-            eventParameters.Add("pv_defender_alliance_id", pvpSetup.Defender.Alliance == null ? null : pvpSetup.Defender.Alliance.Id);
-            eventParameters.Add("pv_defender_role", (pvpSetup.Defender.Profile.AllianceMembership == null || pvpSetup.Defender.Profile.AllianceMembership.Role == null ? null : pvpSetup.Defender.Profile.AllianceMembership.Role.id));
+            eventParameters.Add("pv_defender_alliance_id", pvpSetup.Defender == null || pvpSetup.Defender.Alliance == null ? null : pvpSetup.Defender.Alliance.Id);
+            eventParameters.Add("pv_defender_role", (pvpSetup.Defender == null || pvpSetup.Defender.Profile == null || pvpSetup.Defender.Profile.AllianceMembership == null || pvpSetup.Defender.Profile.AllianceMembership.Role == null ? null : pvpSetup.Defender.Profile.AllianceMembership.Role.id));
             eventParameters.Add("ig_item_group", "battle");
             eventParameters.Add("pv_contest_type", contestType);
             eventParameters.Add("pv_max_squad_power", director.MaxSquadPower.ToString());
