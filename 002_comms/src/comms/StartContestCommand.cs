@@ -57,7 +57,7 @@ namespace comms
                 StartStatus status = getStatus(resp);
 
 
-                if (contest != null)
+                if (contestTO != null)
                 {
                     Session.Instance.Contests.UpdateState(contestTO, ContestStateUpdatePeriod.Live);
                 }
