@@ -74,6 +74,43 @@ namespace Comms.Tests
 			Assert.False(sync.Finished);
 		}
 
+		[Fact]
+		public void AfterARefusedLoginTheNetworkStaysDownUntilTheNextCommandSignsIn()
+		{
+			server.RequiredAccessCode = "early";
+			DeviceSettings.EarlyAccessCode = "late";
+			WolfNetwork network = session.Network;
+			network.GoOnline();
+			RunUntil(() => network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
+			network.Auth();
+			RunUntil(() => network.Status != WolfNetwork.WolfNetworkStatus.Authenticating);
+			PlayerLoop.Run(10);
+			Assert.Equal(WolfNetwork.WolfNetworkStatus.Shutdown, network.Status);
+
+			DeviceSettings.EarlyAccessCode = "early";
+			WolfServiceResult sync = new WolfServiceResult();
+			session.StartCoroutine(new SyncCommand().Execute(sync));
+			RunUntil(() => sync.Finished);
+
+			Assert.NotNull(sync.Response.respSync.player);
+		}
+
+		[Fact]
+		public void AfterARefusedBatchTheNextCommandSignsInAgain()
+		{
+			SignIn();
+			Player player = server.Players.FindByCinta(session.Network.AuthSettings.Cinta);
+			server.Players.IssueTicket(player);
+			session.StartCoroutine(new SyncCommand().Execute(new WolfServiceResult()));
+			RunUntil(() => session.Network.Status == WolfNetwork.WolfNetworkStatus.Shutdown);
+
+			WolfServiceResult sync = new WolfServiceResult();
+			session.StartCoroutine(new SyncCommand().Execute(sync));
+			RunUntil(() => sync.Finished);
+
+			Assert.NotNull(sync.Response.respSync.player);
+		}
+
 		private void SignIn()
 		{
 			WolfNetwork network = session.Network;

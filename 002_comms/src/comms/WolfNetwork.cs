@@ -364,6 +364,11 @@ namespace comms
 			// check.
 			status = WolfNetworkStatus.Disconnected;
 
+			if (authenticator == null)
+			{
+				authenticator = new Authenticator();
+			}
+
 			network = SANetwork.Create(AppConfig.Selected().networkConfig);
 			network.NetworkListener = this;
 			network.OnPushMessageReceived += NetworkOnOnPushMessageReceived;
@@ -502,9 +507,11 @@ namespace comms
 				else
 				{
 					Status = WolfNetworkStatus.Shutdown;
-					// On auth failure the status is Shutdown before Disconnect is called, so Loop
-					// ends and no reconnect is scheduled.
-					network.Disconnect();
+					// On auth failure the status is Shutdown and the network is disposed, so Loop
+					// ends and no reconnect is scheduled until GoOnline recreates it; waiting RPCs
+					// are answered offline, as on a disconnect.
+					Dispose();
+					queue.HandleDisconnect();
 				}
 			});
 		}
