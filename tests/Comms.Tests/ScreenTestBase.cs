@@ -42,8 +42,12 @@ namespace Comms.Tests
 			{
 				if (RootUI.HasInstance())
 				{
-					RootUI.Instance.CloseAllDialogs();
-					RunUntil(() => RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0);
+					// A dialog that a queue opens once the others close is closed too.
+					RunUntil(() =>
+					{
+						RootUI.Instance.CloseAllDialogs();
+						return RootUI.Instance.GetComponentsInChildren<SABaseDialog>(true).Length == 0;
+					});
 				}
 			}
 			finally
