@@ -49,7 +49,7 @@ public abstract class BaseHudUi : MonoBehaviour {
 		set {
 			_visibiltyAni = value;
 			if (panel == null) {
-				// Issue #00001; VisibilityAnimation was nuking the Root UI because we didn't properly account for the fact that this HUD may be underneath the RootUI, or may be a RootUI itself.
+				// VisibilityAnimation was nuking the Root UI because we didn't properly account for the fact that this HUD may be underneath the RootUI, or may be a RootUI itself.
 				panel = UIPanel.Find(transform, false);
 				// Never fade the root UI panel; the HUD may sit under it or be it, and fading it
 				// would hide the whole interface.
