@@ -57,59 +57,59 @@ public class EntityFlyerNavigation : EntityNavigation
 	{
 		// With no target, aims just behind the current position.
 		Vector3 target = base.Entity.CenterPosition - base.Entity.Position.Facing;
-		float num;
+		float targetRadius;
 		if (base.TargetEntity != null)
 		{
 			target = base.TargetEntity.CenterPosition;
-			num = EntityTemplateCommonUtils.GetPhysicalRadius(base.TargetEntity.Template);
-			if (num > 0f)
+			targetRadius = EntityTemplateCommonUtils.GetPhysicalRadius(base.TargetEntity.Template);
+			if (targetRadius > 0f)
 			{
 				// Aim point jittered by up to half the target's physical radius so flyers don't
 				// all pass over the same spot; uses the world's random source.
-				target.x += (float)base.Entity.World.Random.Range(num * -0.5f, num * 0.5f);
-				target.y += (float)base.Entity.World.Random.Range(num * -0.5f, num * 0.5f);
+				target.x += (float)base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
+				target.y += (float)base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
 			}
 		}
-		List<Vector3> list = new List<Vector3>();
-		Vector3 vector = base.Entity.CenterPosition + base.Entity.Position.Facing * 0.5f;
-		list.Add(vector);
-		Vector3 from = vector;
-		vector += base.Entity.Position.Facing * 3f;
-		list.Add(vector);
+		List<Vector3> path = new List<Vector3>();
+		Vector3 point = base.Entity.CenterPosition + base.Entity.Position.Facing * 0.5f;
+		path.Add(point);
+		Vector3 from = point;
+		point += base.Entity.Position.Facing * 3f;
+		path.Add(point);
 		Vector3 to = target - from;
-		float num2 = Vector3.Angle(vector - from, to);
-		Vector3 vector2 = Vector3.Cross(vector - from, to);
-		int num3 = 1;
-		if (vector2.z > 0f)
+		float angleToTarget = Vector3.Angle(point - from, to);
+		Vector3 turnAxis = Vector3.Cross(point - from, to);
+		int turnSign = 1;
+		if (turnAxis.z > 0f)
 		{
-			num3 = -1;
+			turnSign = -1;
 		}
 		// Turns in small steps (at most 11) until the heading is within 60 degrees of the target,
 		// turning towards the side the cross product gives.
-		for (int i = 10; num2 > 60f && i >= 0; i--)
+		for (int i = 10; angleToTarget > 60f && i >= 0; i--)
 		{
-			Vector3 normalized = Vector3.Cross(vector - from, new Vector3(0f, 0f, num3)).normalized;
-			Vector3 vector3 = vector + (vector - from) * 0.25f + normalized;
-			from = vector;
-			vector = vector3;
+			Vector3 sideStep = Vector3.Cross(point - from, new Vector3(0f, 0f, turnSign)).normalized;
+			Vector3 nextPoint = point + (point - from) * 0.25f + sideStep;
+			from = point;
+			point = nextPoint;
 			to = target - from;
-			num2 = Vector3.Angle(vector - from, to);
-			list.Add(vector);
+			angleToTarget = Vector3.Angle(point - from, to);
+			path.Add(point);
 		}
-		Vector3 vector4 = target - vector;
-		Vector3 normalized2 = vector4.normalized;
-		float magnitude = vector4.magnitude;
+		Vector3 toTarget = target - point;
+		Vector3 direction = toTarget.normalized;
+		float magnitude = toTarget.magnitude;
 		// Straight run to the target with points every 3 units.
 		for (int j = 1; (float)j < magnitude; j += 3)
 		{
-			list.Add(vector + normalized2 * j);
+			path.Add(point + direction * j);
 		}
-		list.Add(target);
+		path.Add(target);
 		airNavigation.ClearPath();
-		airNavigation.SetTargetPosition(list[0]);
-		for (int k = 1; k < list.Count; k++)
+		airNavigation.SetTargetPosition(path[0]);
+		for (int k = 1; k < path.Count; k++)
 		{
-			airNavigation.AppendTargetPosition(list[k]);
+			airNavigation.AppendTargetPosition(path[k]);
 		}
 	}
 
@@ -133,19 +133,19 @@ public class EntityFlyerNavigation : EntityNavigation
 	{
 		if (base.Entity.Position.LastFacing != Vector3.zero)
 		{
-			Vector3 vector = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
-			Vector3 vector2 = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
+			Vector3 forward = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
+			Vector3 right = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
 			Vector2 lhs = new Vector2(base.Entity.Position.LastFacing.x, base.Entity.Position.LastFacing.y);
 			Vector2 rhs = new Vector2(base.Entity.Position.Facing.x, base.Entity.Position.Facing.y);
-			float num = Vector3.Angle(rhs, lhs);
-			Vector3 vector3 = Vector3.Cross(rhs, lhs);
-			if (vector3.z < 0f)
+			float turnAngle = Vector3.Angle(rhs, lhs);
+			Vector3 turnAxis = Vector3.Cross(rhs, lhs);
+			if (turnAxis.z < 0f)
 			{
-				num = 0f - num;
+				turnAngle = 0f - turnAngle;
 			}
-			Vector3 vector4 = Vector3.RotateTowards(Vector3.up, vector2, num * 0.1f, 0f);
-			prevUp = Vector3.RotateTowards(prevUp, vector4, Time.deltaTime * 6f, 0f);
-			return Quaternion.LookRotation(vector, prevUp);
+			Vector3 bankedUp = Vector3.RotateTowards(Vector3.up, right, turnAngle * 0.1f, 0f);
+			prevUp = Vector3.RotateTowards(prevUp, bankedUp, Time.deltaTime * 6f, 0f);
+			return Quaternion.LookRotation(forward, prevUp);
 		}
 		return base.GetProjectedViewOrientationInternal(deltaTime);
 	}
