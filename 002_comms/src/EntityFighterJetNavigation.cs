@@ -123,36 +123,36 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 		{
 			return;
 		}
-		Vector3 vector = TargetEntity.CenterPosition - CenterPosition;
-		Vector3 normalized = Vector3.Cross(vector, new Vector3(0f, 0f, 1f)).normalized;
-		Vector3 normalized2 = vector.normalized;
-		float num = 10f;
+		Vector3 toTarget = TargetEntity.CenterPosition - CenterPosition;
+		Vector3 side = Vector3.Cross(toTarget, new Vector3(0f, 0f, 1f)).normalized;
+		Vector3 direction = toTarget.normalized;
+		float radius = 10f;
 		if (technique != null && technique is TechniqueAir)
 		{
-			num = technique.flightPathRadius;
+			radius = technique.flightPathRadius;
 		}
-		List<Vector3> list = new List<Vector3>();
-		list.Add(Entity.CenterPosition);
+		List<Vector3> path = new List<Vector3>();
+		path.Add(Entity.CenterPosition);
 		// Both distances use the same expression, so the side never flips here.
-		float sqrMagnitude = (TargetEntity.CenterPosition + normalized - (Entity.CenterPosition + Entity.Position.Facing * 2f)).sqrMagnitude;
-		float sqrMagnitude2 = (TargetEntity.CenterPosition + normalized - (Entity.CenterPosition + Entity.Position.Facing * 2f)).sqrMagnitude;
+		float sqrMagnitude = (TargetEntity.CenterPosition + side - (Entity.CenterPosition + Entity.Position.Facing * 2f)).sqrMagnitude;
+		float sqrMagnitude2 = (TargetEntity.CenterPosition + side - (Entity.CenterPosition + Entity.Position.Facing * 2f)).sqrMagnitude;
 		if (sqrMagnitude2 < sqrMagnitude)
 		{
-			normalized *= -1f;
+			side *= -1f;
 		}
 		// Two full circles of radius flightPathRadius around the target, in steps of about 10
 		// degrees (36 points each), starting from the current position.
 		for (int i = 0; i < 2; i++)
 		{
-			for (float num2 = 6.28319f; num2 > 0f; num2 -= 0.174533f)
+			for (float angle = 6.28319f; angle > 0f; angle -= 0.174533f)
 			{
-				list.Add(TargetEntity.CenterPosition + normalized * num * Mathf.Cos(num2) - normalized2 * num * Mathf.Sin(num2));
+				path.Add(TargetEntity.CenterPosition + side * radius * Mathf.Cos(angle) - direction * radius * Mathf.Sin(angle));
 			}
 		}
 		airNavigation.CutPathAtCurrent();
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < path.Count; j++)
 		{
-			airNavigation.AppendTargetPosition(list[j]);
+			airNavigation.AppendTargetPosition(path[j]);
 		}
 	}
 
@@ -192,22 +192,22 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 		airNavigation.CutPathAtCurrent();
 		// Flies straight ahead one radius first, then, unless noFinalTurn, a half-circle turn in
 		// about 5-degree steps near the start, then back to startPos.
-		Vector3 vector = Entity.CenterPosition + Entity.Position.Facing * technique.flightPathRadius;
-		airNavigation.AppendTargetPosition(vector);
+		Vector3 aheadPoint = Entity.CenterPosition + Entity.Position.Facing * technique.flightPathRadius;
+		airNavigation.AppendTargetPosition(aheadPoint);
 		if (technique == null || !technique.noFinalTurn)
 		{
-			Vector3 vector2 = startPos - CenterPosition;
-			Vector3 normalized = Vector3.Cross(vector2, new Vector3(0f, 0f, 1f)).normalized;
-			Vector3 normalized2 = vector2.normalized;
-			if ((CenterPosition + normalized - vector).sqrMagnitude > technique.flightPathRadius * technique.flightPathRadius)
+			Vector3 toStart = startPos - CenterPosition;
+			Vector3 side = Vector3.Cross(toStart, new Vector3(0f, 0f, 1f)).normalized;
+			Vector3 direction = toStart.normalized;
+			if ((CenterPosition + side - aheadPoint).sqrMagnitude > technique.flightPathRadius * technique.flightPathRadius)
 			{
-				normalized *= -1f;
+				side *= -1f;
 			}
-			float num = technique.flightPathRadius;
-			Vector3 vector3 = startPos + normalized * num + normalized2 * num;
-			for (float num2 = 3.14159f; num2 > 0f; num2 -= 0.0872f)
+			float radius = technique.flightPathRadius;
+			Vector3 turnCenter = startPos + side * radius + direction * radius;
+			for (float angle = 3.14159f; angle > 0f; angle -= 0.0872f)
 			{
-				airNavigation.AppendTargetPosition(vector3 - normalized * num * Mathf.Cos(num2) + normalized2 * num * Mathf.Sin(num2));
+				airNavigation.AppendTargetPosition(turnCenter - side * radius * Mathf.Cos(angle) + direction * radius * Mathf.Sin(angle));
 			}
 		}
 		airNavigation.AppendTargetPosition(startPos);
@@ -245,9 +245,9 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 
 	public override bool ReachedTargetPosition()
 	{
-		Vector3 vector = targetPosition;
-		vector.z = Position.CenterPosition.z;
-		return Position.IsInRange(vector, 0.75f);
+		Vector3 targetAtHeight = targetPosition;
+		targetAtHeight.z = Position.CenterPosition.z;
+		return Position.IsInRange(targetAtHeight, 0.75f);
 	}
 
 	protected override Quaternion GetProjectedViewOrientationInternal(float deltaTime)
@@ -255,19 +255,19 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 		// Banking waits 0.5 s of flight so the starting orientation is not tilted.
 		if (!disableBanking && Entity.Position.LastFacing != Vector3.zero && flightTime >= 0.5f)
 		{
-			Vector3 vector = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
-			Vector3 vector2 = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
+			Vector3 forward = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
+			Vector3 right = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
 			Vector2 lhs = new Vector2(Entity.Position.LastFacing.x, Entity.Position.LastFacing.y);
 			Vector2 rhs = new Vector2(Entity.Position.Facing.x, Entity.Position.Facing.y);
-			float num = Vector3.Angle(rhs, lhs);
-			Vector3 vector3 = Vector3.Cross(rhs, lhs);
-			if (vector3.z < 0f)
+			float turnAngle = Vector3.Angle(rhs, lhs);
+			Vector3 turnAxis = Vector3.Cross(rhs, lhs);
+			if (turnAxis.z < 0f)
 			{
-				num = 0f - num;
+				turnAngle = 0f - turnAngle;
 			}
-			Vector3 vector4 = Vector3.RotateTowards(Vector3.up, vector2, num * 0.1f, 0f);
-			prevUp = Vector3.RotateTowards(prevUp, vector4, Time.deltaTime * 6f, 0f);
-			return Quaternion.LookRotation(vector, prevUp);
+			Vector3 bankedUp = Vector3.RotateTowards(Vector3.up, right, turnAngle * 0.1f, 0f);
+			prevUp = Vector3.RotateTowards(prevUp, bankedUp, Time.deltaTime * 6f, 0f);
+			return Quaternion.LookRotation(forward, prevUp);
 		}
 		return base.GetProjectedViewOrientationInternal(deltaTime);
 	}
