@@ -126,12 +126,12 @@ public class CanvasChangedFormNav : EntityNavigation
 
 	public override bool ReachedTargetPosition()
 	{
-		Vector3 vector = targetPosition;
+		Vector3 targetAtHeight = targetPosition;
 		Vector3 centerPosition = base.Position.CenterPosition;
-		vector.z = centerPosition.z;
+		targetAtHeight.z = centerPosition.z;
 		// Also counts as reached once the entity has passed the target towards smaller x and
 		// larger y, so overshooting still ends the approach.
-		if (!(base.Position.IsInRange(vector, 0.75f) || (base.Position.CenterPosition.x < vector.x && base.Position.CenterPosition.y > vector.y)))
+		if (!(base.Position.IsInRange(targetAtHeight, 0.75f) || (base.Position.CenterPosition.x < targetAtHeight.x && base.Position.CenterPosition.y > targetAtHeight.y)))
 		{
 			return false;
 		}
@@ -168,23 +168,23 @@ public class CanvasChangedFormNav : EntityNavigation
 
 	protected override Quaternion GetProjectedViewOrientationInternal(float deltaTime)
 	{
-		// Banking: the signed turn between last and current facing tilts the up vector by a tenth
+		// Banking: the signed turn between last and current facing tilts the up forward by a tenth
 		// of that angle, and prevUp eases towards it at 1 radian per second to avoid snapping.
 		if (isFlying && base.Entity.Position.LastFacing != Vector3.zero)
 		{
-			Vector3 vector = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
-			Vector3 vector2 = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
+			Vector3 forward = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
+			Vector3 right = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;
 			Vector2 lhs = new Vector2(base.Entity.Position.LastFacing.x, base.Entity.Position.LastFacing.y);
 			Vector2 rhs = new Vector2(base.Entity.Position.Facing.x, base.Entity.Position.Facing.y);
-			float num = Vector3.Angle(rhs, lhs);
-			Vector3 vector3 = Vector3.Cross(rhs, lhs);
-			if (vector3.z < 0f)
+			float turnAngle = Vector3.Angle(rhs, lhs);
+			Vector3 turnAxis = Vector3.Cross(rhs, lhs);
+			if (turnAxis.z < 0f)
 			{
-				num = 0f - num;
+				turnAngle = 0f - turnAngle;
 			}
-			Vector3 vector4 = Vector3.RotateTowards(Vector3.up, vector2, num * 0.1f, 0f);
-			prevUp = Vector3.RotateTowards(prevUp, vector4, Time.deltaTime * 1f, 0f);
-			return Quaternion.LookRotation(vector, prevUp);
+			Vector3 bankedUp = Vector3.RotateTowards(Vector3.up, right, turnAngle * 0.1f, 0f);
+			prevUp = Vector3.RotateTowards(prevUp, bankedUp, Time.deltaTime * 1f, 0f);
+			return Quaternion.LookRotation(forward, prevUp);
 		}
 		return base.GetProjectedViewOrientationInternal(deltaTime);
 	}

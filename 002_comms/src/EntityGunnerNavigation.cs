@@ -92,9 +92,9 @@ public class EntityGunnerNavigation : TechniqueNavigation
 	private void TickIdleTime(float deltaTime)
 	{
 		Vector3 center = base.Position.Center;
-		float num = Config.WorldConfig.gunnerTechniquieStuckMaxDistance;
+		float stuckDistance = Config.WorldConfig.gunnerTechniquieStuckMaxDistance;
 		float sqrMagnitude = (center - lastPosition).sqrMagnitude;
-		if (sqrMagnitude < num * num)
+		if (sqrMagnitude < stuckDistance * stuckDistance)
 		{
 			idleTime += deltaTime;
 		}
@@ -142,11 +142,11 @@ public class EntityGunnerNavigation : TechniqueNavigation
 		if (TargetEntity != null)
 		{
 			Vector3 target = TargetEntity.CenterPosition + targetOffset;
-			bool flag = Entity.Abilities.IsTargetPositionInRangeForAbility(target, technique.abilityToCast, true);
+			bool inRange = Entity.Abilities.IsTargetPositionInRangeForAbility(target, technique.abilityToCast, true);
 			bool acceptRetarget = Entity.Abilities.CanCastToTarget(TargetEntity, technique.abilityToCast);
-			float num = Config.WorldConfig.gunnerTechniquieStuckTimeout;
+			float stuckTimeout = Config.WorldConfig.gunnerTechniquieStuckTimeout;
 			// Casts when in range and castable, or anyway once stuck longer than the timeout.
-			if ((!flag || !acceptRetarget) && !(idleTime > num))
+			if ((!inRange || !acceptRetarget) && !(idleTime > stuckTimeout))
 			{
 				return false;
 			}
@@ -168,25 +168,25 @@ public class EntityGunnerNavigation : TechniqueNavigation
 		{
 			return;
 		}
-		Vector3 vector = base.Entity.CenterPosition - TargetEntity.CenterPosition;
-		float magnitude = vector.magnitude;
-		float num = 0f;
+		Vector3 fromTarget = base.Entity.CenterPosition - TargetEntity.CenterPosition;
+		float magnitude = fromTarget.magnitude;
+		float radii = 0f;
 		if (Entity != null && Entity.Template != null)
 		{
-			num += EntityTemplateCommonUtils.GetPhysicalRadius(Entity.Template);
+			radii += EntityTemplateCommonUtils.GetPhysicalRadius(Entity.Template);
 		}
 		if (TargetEntity.Template != null)
 		{
-			num += EntityTemplateCommonUtils.GetPhysicalRadius(TargetEntity.Template);
+			radii += EntityTemplateCommonUtils.GetPhysicalRadius(TargetEntity.Template);
 		}
-		float num2 = magnitude - num;
+		float gap = magnitude - radii;
 		// If too close for the minimum range (after both physical radii), drives back to the
 		// middle of the range and shows the unit turned 180 degrees.
-		if (technique.abilityToCast != null && technique.abilityToCast.range != null && technique.abilityToCast.range.min > num2)
+		if (technique.abilityToCast != null && technique.abilityToCast.range != null && technique.abilityToCast.range.min > gap)
 		{
-			float d = (technique.abilityToCast.range.min + technique.abilityToCast.range.max) * 0.5f + num;
-			vector = vector / magnitude * d;
-			targetPosition = TargetEntity.CenterPosition + vector;
+			float d = (technique.abilityToCast.range.min + technique.abilityToCast.range.max) * 0.5f + radii;
+			fromTarget = fromTarget / magnitude * d;
+			targetPosition = TargetEntity.CenterPosition + fromTarget;
 			reversing = true;
 		}
 		else
