@@ -35,7 +35,7 @@ public class CanvasTroopPathFinderControls : PathFinderControls
 			// float.MaxValue marks the tile as impassable.
 			return 3.40282347E+38f;
 		}
-		float num = 0f;
+		float crowdCost = 0f;
 		if (tile.GetBuildingIfBlocking() == null)
 		{
 			List<TileEntity> entitiesByBlock = tile.EntitiesByBlock;
@@ -49,16 +49,16 @@ public class CanvasTroopPathFinderControls : PathFinderControls
 					tileEntity = entitiesByBlock[i];
 					if (tileEntity != null && tileEntity.Position.PhysicalRadius > 0f && tileEntity != this.self && tileEntity.Status.Busy)
 					{
-						num += tileEntity.Position.PhysicalRadius * 0.5f;
+						crowdCost += tileEntity.Position.PhysicalRadius * 0.5f;
 					}
 				}
-				if (num > 1f)
+				if (crowdCost > 1f)
 				{
-					num = 1f;
+					crowdCost = 1f;
 				}
 			}
 		}
-		return num;
+		return crowdCost;
 	}
 
 	public override float GetPassingCost(TileContainer from, TileContainer to)
@@ -108,12 +108,12 @@ public class CanvasTroopPathFinderControls : PathFinderControls
 		{
 			return 0f;
 		}
-		float num = this.baseBuildingCrossCost;
+		float cost = this.baseBuildingCrossCost;
 		if (entity.IsWall())
 		{
-			num += this.wallCrossCost;
+			cost += this.wallCrossCost;
 		}
-		return num;
+		return cost;
 	}
 
 	public override Vector2 GetPosition(TileContainer tile)

@@ -26,7 +26,7 @@ public class CarPathFinderControls : PathFinderControls
 			// float.MaxValue marks the tile as impassable.
 			return 3.40282347E+38f;
 		}
-		float num = 0f;
+		float crowdCost = 0f;
 		if (tile.GetBuildingIfBlocking() == null && tile.GetWallSegment() == null)
 		{
 			List<TileEntity> entitiesByBlock = tile.EntitiesByBlock;
@@ -35,15 +35,15 @@ public class CarPathFinderControls : PathFinderControls
 				TileEntity tileEntity = entitiesByBlock[i];
 				if (tileEntity.Position.PhysicalRadius > 0f && tileEntity != this.self && tileEntity.Status.Busy)
 				{
-					num += tileEntity.Position.PhysicalRadius * 0.5f;
+					crowdCost += tileEntity.Position.PhysicalRadius * 0.5f;
 				}
 			}
-			if (num > 1f)
+			if (crowdCost > 1f)
 			{
-				num = 1f;
+				crowdCost = 1f;
 			}
 		}
-		return num;
+		return crowdCost;
 	}
 
 	public override float GetPassingCost(TileContainer from, TileContainer to)
@@ -51,17 +51,17 @@ public class CarPathFinderControls : PathFinderControls
 		// Every step costs at least 1, and a diagonal step at least 15, so cars favour straight
 		// moves. A wall (10000) or blocking building (100) on the target or either side tile
 		// dominates.
-		float num = this.baseCost;
-		num = Mathf.Max(num, this.GetBuildingCost(to));
+		float cost = this.baseCost;
+		cost = Mathf.Max(cost, this.GetBuildingCost(to));
 		if (from.X != to.X && from.Y != to.Y)
 		{
-			TileContainer to2 = this.self.Tiles.Get(from.X, to.Y);
-			num = Mathf.Max(num, this.GetBuildingCost(to2));
-			to2 = this.self.Tiles.Get(to.X, from.Y);
-			num = Mathf.Max(num, this.GetBuildingCost(to2));
-			num = Mathf.Max(num, 15f);
+			TileContainer sideTile = this.self.Tiles.Get(from.X, to.Y);
+			cost = Mathf.Max(cost, this.GetBuildingCost(sideTile));
+			sideTile = this.self.Tiles.Get(to.X, from.Y);
+			cost = Mathf.Max(cost, this.GetBuildingCost(sideTile));
+			cost = Mathf.Max(cost, 15f);
 		}
-		return num;
+		return cost;
 	}
 
 	/// <summary>

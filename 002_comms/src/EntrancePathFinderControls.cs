@@ -26,7 +26,7 @@ public class EntrancePathFinderControls : PathFinderControls
 		{
 			return 3.40282347E+38f;
 		}
-		float num = 0f;
+		float cost = 0f;
 		if (tile.GetBuildingIfBlocking() == null && tile.GetWallSegment() == null)
 		{
 			List<TileEntity> entitiesByBlock = tile.EntitiesByBlock;
@@ -35,52 +35,52 @@ public class EntrancePathFinderControls : PathFinderControls
 				TileEntity tileEntity = entitiesByBlock[i];
 				if (tileEntity.Position.PhysicalRadius > 0f && tileEntity != this.self && tileEntity.Status.Busy)
 				{
-					num += tileEntity.Position.PhysicalRadius * 0.5f;
+					cost += tileEntity.Position.PhysicalRadius * 0.5f;
 				}
 			}
-			if (num > 1f)
+			if (cost > 1f)
 			{
-				num = 1f;
+				cost = 1f;
 			}
 		}
 		// Adds a cost proportional to the distance from the nearest map edge, so entrance paths
 		// stay near the border. For example, tile x=2 on a 40-wide map adds 2 times edgeBias.
-		float num2 = 3.40282347E+38f;
+		float edgeDistance = 3.40282347E+38f;
 		if ((float)tile.X < (float)this.self.World.Setup.Width * 0.5f)
 		{
-			num2 = Mathf.Min(num2, (float)tile.X);
+			edgeDistance = Mathf.Min(edgeDistance, (float)tile.X);
 		}
 		else
 		{
-			num2 = Mathf.Min(num2, (float)(this.self.World.Setup.Width - tile.X));
+			edgeDistance = Mathf.Min(edgeDistance, (float)(this.self.World.Setup.Width - tile.X));
 		}
 		if ((float)tile.Y < (float)this.self.World.Setup.Height * 0.5f)
 		{
-			num2 = Mathf.Min(num2, (float)tile.Y);
+			edgeDistance = Mathf.Min(edgeDistance, (float)tile.Y);
 		}
 		else
 		{
-			num2 = Mathf.Min(num2, (float)(this.self.World.Setup.Height - tile.Y));
+			edgeDistance = Mathf.Min(edgeDistance, (float)(this.self.World.Setup.Height - tile.Y));
 		}
 		// Distances of 1000 or more tiles add no edge bias.
-		if (num2 < 1000f)
+		if (edgeDistance < 1000f)
 		{
-			num += num2 * this.edgeBias;
+			cost += edgeDistance * this.edgeBias;
 		}
-		return num;
+		return cost;
 	}
 
 	public override float GetPassingCost(TileContainer from, TileContainer to)
 	{
-		float num = this.GetBuildingCost(to);
+		float cost = this.GetBuildingCost(to);
 		if (from.X != to.X && from.Y != to.Y)
 		{
-			TileContainer to2 = this.self.Tiles.Get(from.X, to.Y);
-			num = Mathf.Max(num, this.GetBuildingCost(to2));
-			to2 = this.self.Tiles.Get(to.X, from.Y);
-			num = Mathf.Max(num, this.GetBuildingCost(to2));
+			TileContainer sideTile = this.self.Tiles.Get(from.X, to.Y);
+			cost = Mathf.Max(cost, this.GetBuildingCost(sideTile));
+			sideTile = this.self.Tiles.Get(to.X, from.Y);
+			cost = Mathf.Max(cost, this.GetBuildingCost(sideTile));
 		}
-		return num;
+		return cost;
 	}
 
 	private float GetBuildingCost(TileContainer to)
