@@ -33,7 +33,7 @@ public class CanvasTroopPathFinderControls : PathFinderControls
 		if (!this.self.Tiles.IsTileWalkable(tile.X, tile.Y))
 		{
 			// float.MaxValue marks the tile as impassable.
-			return 3.40282347E+38f;
+			return float.MaxValue;
 		}
 		float crowdCost = 0f;
 		if (tile.GetBuildingIfBlocking() == null)

@@ -24,7 +24,7 @@ public class EntrancePathFinderControls : PathFinderControls
 	{
 		if (!this.self.Tiles.IsTileWalkable(tile.X, tile.Y))
 		{
-			return 3.40282347E+38f;
+			return float.MaxValue;
 		}
 		float cost = 0f;
 		if (tile.GetBuildingIfBlocking() == null && tile.GetWallSegment() == null)
@@ -45,7 +45,7 @@ public class EntrancePathFinderControls : PathFinderControls
 		}
 		// Adds a cost proportional to the distance from the nearest map edge, so entrance paths
 		// stay near the border. For example, tile x=2 on a 40-wide map adds 2 times edgeBias.
-		float edgeDistance = 3.40282347E+38f;
+		float edgeDistance = float.MaxValue;
 		if ((float)tile.X < (float)this.self.World.Setup.Width * 0.5f)
 		{
 			edgeDistance = Mathf.Min(edgeDistance, (float)tile.X);
