@@ -111,26 +111,26 @@ public static class EntityConfigUtils
 		{
 			return ConfigUtils.GetId(template);
 		}
-		string text = EntityTemplateCommonUtils.GetName(template);
-		string text2 = null;
+		string key = EntityTemplateCommonUtils.GetName(template);
+		string factionSuffix = null;
 		if (factionOverride != null)
 		{
 			// Any faction other than "autobot" gets the "_D" suffix. A suffixed key is used only
 			// when a translation for it exists; otherwise the plain key is translated.
 			if (factionOverride.id == "autobot")
 			{
-				text2 = "_A";
+				factionSuffix = "_A";
 			}
 			else
 			{
-				text2 = "_D";
+				factionSuffix = "_D";
 			}
 		}
-		if (!string.IsNullOrEmpty(text2) && Lang.HasTran(text + text2))
+		if (!string.IsNullOrEmpty(factionSuffix) && Lang.HasTran(key + factionSuffix))
 		{
-			text += text2;
+			key += factionSuffix;
 		}
-		return Lang.Tran(text, (string)null);
+		return Lang.Tran(key, (string)null);
 	}
 
 	public static string GetDesc(EntityTemplate template, string selectedVariant = null, FactionConfig factionOverride = null)
@@ -139,7 +139,7 @@ public static class EntityConfigUtils
 		{
 			return null;
 		}
-		string text;
+		string key;
 		// A matching variant's lowercased name replaces the template name as the key base. With no
 		// name at all the key becomes just "_desc".
 		EntityVariantTemplate variant = template.GetVariant(selectedVariant);
@@ -147,49 +147,49 @@ public static class EntityConfigUtils
 		{
 			if (EntityTemplateCommonUtils.GetName(template) == null)
 			{
-				text = string.Empty;
+				key = string.Empty;
 			}
 			else
 			{
-				text = EntityTemplateCommonUtils.GetName(template);
+				key = EntityTemplateCommonUtils.GetName(template);
 			}
 		}
 		else
 		{
-			text = variant.name.ToLower();
+			key = variant.name.ToLower();
 		}
-		text += "_desc";
-		string text2 = null;
+		key += "_desc";
+		string factionSuffix = null;
 		if (factionOverride != null)
 		{
 			if (factionOverride.id == "autobot")
 			{
-				text2 = "_A";
+				factionSuffix = "_A";
 			}
 			else
 			{
-				text2 = "_D";
+				factionSuffix = "_D";
 			}
 		}
-		if (!string.IsNullOrEmpty(text2) && Lang.HasTran(text + text2))
+		if (!string.IsNullOrEmpty(factionSuffix) && Lang.HasTran(key + factionSuffix))
 		{
-			text += text2;
+			key += factionSuffix;
 		}
-		return Lang.Tran(text, (string)null);
+		return Lang.Tran(key, (string)null);
 	}
 
 	public static string GetLevelString(int level)
 	{
-		string text = level.ToString();
+		string levelText = level.ToString();
 		// The level number is passed as the "Level" substitution and as the fallback text if
 		// "level-n" has no translation.
 		return Lang.Tran("level-n", new Dictionary<string, string>
 		{
 			{
 				"Level",
-				text
+				levelText
 			}
-		}, text);
+		}, levelText);
 	}
 
 	public static bool IsWall(EntityTemplate entityTemplate)
@@ -415,18 +415,18 @@ public static class EntityConfigUtils
 	public static int GetMaxLevelNumber(this TechniqueTemplate template)
 	{
 		// Gives 0 for a null template or for one with no levels.
-		int num = 0;
+		int maxLevel = 0;
 		if (template != null)
 		{
 			foreach (TechniqueLevelTemplate techniqueLevelTemplate in template.techniqueLevels)
 			{
-				if ((long)((ulong)techniqueLevelTemplate.level) > (long)num)
+				if ((long)((ulong)techniqueLevelTemplate.level) > (long)maxLevel)
 				{
-					num = (int)techniqueLevelTemplate.level;
+					maxLevel = (int)techniqueLevelTemplate.level;
 				}
 			}
 		}
-		return num;
+		return maxLevel;
 	}
 
 	public static TechniqueTemplate GetTechnique(this TroopTemplate template)
@@ -451,12 +451,12 @@ public static class EntityConfigUtils
 	{
 		if (template != null && template.troopUpgradePath != null && template.troopUpgradePath.technique != null)
 		{
-			int num = template.troopUpgradePath.technique.addedCost;
+			int addedCost = template.troopUpgradePath.technique.addedCost;
 			// A zero addedCost means the technique sets no cost of its own, so the global
 			// Technique_CostRise is used.
-			if (num != 0)
+			if (addedCost != 0)
 			{
-				return num;
+				return addedCost;
 			}
 		}
 		return GameFeatures.Instance.Technique_CostRise;
