@@ -136,9 +136,9 @@ public class CombinerLabLevelPresentation : BasePresentation
     {
         get
         {
-            bool flag = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.None;
-            flag &= CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocked;
-            return flag;
+            bool canLevelUp = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.None;
+            canLevelUp &= CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocked;
+            return canLevelUp;
         }
     }
 
@@ -152,10 +152,10 @@ public class CombinerLabLevelPresentation : BasePresentation
         {
             if (HaveTimerOperation)
             {
-                TimeSpan? num = this.CombinerLabPresentation.TimeLeft(TimerOperationFinishAt);
-                if (num.HasValue)
+                TimeSpan? timeLeft = this.CombinerLabPresentation.TimeLeft(TimerOperationFinishAt);
+                if (timeLeft.HasValue)
                 {
-                    return this.CombinerLabPresentation.SkipTimeCost(num.Value);
+                    return this.CombinerLabPresentation.SkipTimeCost(timeLeft.Value);
                 }
             }
             CombinerLevelTemplate nextLevelTemplate = CurrentCombiner.GetNextLevelTemplate();
@@ -189,9 +189,9 @@ public class CombinerLabLevelPresentation : BasePresentation
                 };
                 return new FalseDummyPredicate(Lang.Tran("button-other-combiner-upgrading", args, "[combiner] UPGRADING"));
             }
-            bool flag = CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocked;
-            bool flag2 = CurrentCombiner.RankUpStatus == Combiner.RankUpState.RankingUp;
-            if (!flag || flag2)
+            bool unlocked = CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocked;
+            bool rankingUp = CurrentCombiner.RankUpStatus == Combiner.RankUpState.RankingUp;
+            if (!unlocked || rankingUp)
             {
                 return new FalseDummyPredicate(Lang.Tran("button-upgrade", "UPGRADE"));
             }
@@ -247,10 +247,10 @@ public class CombinerLabLevelPresentation : BasePresentation
 
     private void SkipButtonClick()
     {
-        TimeSpan? num = this.CombinerLabPresentation.TimeLeft(TimerOperationFinishAt);
-        if (num.HasValue)
+        TimeSpan? timeLeft = this.CombinerLabPresentation.TimeLeft(TimerOperationFinishAt);
+        if (timeLeft.HasValue)
         {
-            Resource[] cost = this.CombinerLabPresentation.SkipTimeCost(num.Value);
+            Resource[] cost = this.CombinerLabPresentation.SkipTimeCost(timeLeft.Value);
             Requirements.Act(cost, delegate(RequirementActionResult result)
             {
                 if (result.Success)
@@ -278,9 +278,9 @@ public class CombinerLabLevelPresentation : BasePresentation
     {
         get
         {
-            bool flag = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.LevelingUp;
-            bool flag2 = CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocking;
-            return flag || flag2;
+            bool levelingUp = CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.LevelingUp;
+            bool unlocking = CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocking;
+            return levelingUp || unlocking;
         }
     }
 
@@ -309,20 +309,20 @@ public class CombinerLabLevelPresentation : BasePresentation
                 }
                 // Defaults to a single null entry so the check below falls through to false at max
                 // level.
-                Resource[] array = new Resource[1];
+                Resource[] costs = new Resource[1];
                 CombinerLevelTemplate nextLevelTemplate = CurrentCombiner.GetNextLevelTemplate();
                 if (nextLevelTemplate != null)
                 {
-                    array = nextLevelTemplate.costs;
+                    costs = nextLevelTemplate.costs;
                 }
                 // Only the first cost is compared against the profile's stored amount; further
                 // costs do not disable the button.
-                if (array.Length > 0 && array[0] != null)
+                if (costs.Length > 0 && costs[0] != null)
                 {
-                    Resource resource = array[0];
+                    Resource resource = costs[0];
                     int amount = resource.amount;
-                    int amount2 = Session.Instance.Profile.Resources.Get(resource.type);
-                    return amount2 < amount;
+                    int owned = Session.Instance.Profile.Resources.Get(resource.type);
+                    return owned < amount;
                 }
             }
             return false;
