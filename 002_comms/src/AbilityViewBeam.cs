@@ -136,16 +136,16 @@ public class AbilityViewBeam
 			}
 			// Falls back to the raw target position when there is no target entity; otherwise aims
 			// at its center plus its projectile target height.
-			Vector3 vector = castData.TargetPosition;
+			Vector3 endPos = castData.TargetPosition;
 			if (castData.Target != null)
 			{
-				vector = TileViewUtils.ModelToView(castData.Target.CenterPosition);
+				endPos = TileViewUtils.ModelToView(castData.Target.CenterPosition);
 				if (castData.Target.Template != null)
 				{
-					vector.y += EntityTemplateCommonUtils.GetProjectileTargetHeight(castData.Target.Template);
+					endPos.y += EntityTemplateCommonUtils.GetProjectileTargetHeight(castData.Target.Template);
 				}
 			}
-			beam.SetEndPos(vector);
+			beam.SetEndPos(endPos);
 		}
 	}
 

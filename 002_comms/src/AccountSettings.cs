@@ -27,22 +27,22 @@ public class AccountSettings : MonoBehaviour
 		cdKeyObj.SetActive(Config.Shared.GetYodo1ConfigById("CDKeyConfig").AllEnable);
         foreach (AccountSettingsLogin loginRow in this.LoginRows)
         {
-            bool flag = true;
+            bool showRow = true;
             switch (loginRow.LoginType)
             {
                 case com.torvinex.rpc.userservice.LoginBy.GOOGLEPLAY:
-                    flag = Config.Shared.feature.googlePlayLoginAndroid.Resolve(false);
+                    showRow = Config.Shared.feature.googlePlayLoginAndroid.Resolve(false);
                     break;
                 case com.torvinex.rpc.userservice.LoginBy.FACEBOOKSDK:
-                    flag = Config.Shared.feature.facebookLoginAndroid.Resolve(false);
+                    showRow = Config.Shared.feature.facebookLoginAndroid.Resolve(false);
                     break;
                 case com.torvinex.rpc.userservice.LoginBy.APPLE_GAMECENTER:
-                    flag = false;
+                    showRow = false;
                     break;
             }
             // This overrides the switch result, so every login row ends up hidden whatever the
             // feature flags say.
-            flag = false;
+            showRow = false;
             
             // The logout button is only shown when the SDK reports a login and the channel allows
             // logout; it is re-evaluated on every loop pass.
@@ -55,7 +55,7 @@ public class AccountSettings : MonoBehaviour
                 AndroidCNLogout.gameObject.SetActive(false);
             }
             
-            loginRow.gameObject.SetActive(flag);
+            loginRow.gameObject.SetActive(showRow);
         }
         // 恢复码 提交number解绑及接收礼品功能   屏蔽
         if (RecoveryCode != null)

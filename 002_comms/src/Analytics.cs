@@ -31,20 +31,20 @@ public static class Analytics
 
 	public static void TrackEvent(string eventName, Dictionary<string, string> parameters = null)
 	{
-		string text = eventName;
+		string entry = eventName;
 		if (parameters != null && parameters.Count > 0)
 		{
-			text += " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value).ToArray());
+			entry += " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value).ToArray());
 		}
 		lock (events)
 		{
-			events.Add(text);
+			events.Add(entry);
 			if (events.Count > KeptEvents)
 			{
 				events.RemoveAt(0);
 			}
 		}
-		Logger.DebugCh(LogChannels.Analytics, "Event " + text);
+		Logger.DebugCh(LogChannels.Analytics, "Event " + entry);
 	}
 
 	public static void TrackEvent(string eventName, string parameterName, string parameterValue)

@@ -19,20 +19,20 @@ public class AndroidIdentity : MonoBehaviour
 		if (instance == null)
 		{
 			// The leading slash restricts the search to a root-level object with this name.
-			GameObject gameObject = GameObject.Find("/AndroidIdentity");
-			if (gameObject == null)
+			GameObject identityObject = GameObject.Find("/AndroidIdentity");
+			if (identityObject == null)
 			{
 				Logger.InfoCh("analytics", "Creating instance of android identity.");
-				gameObject = new GameObject("AndroidIdentity");
-				Object.DontDestroyOnLoad(gameObject);
-				instance = gameObject.AddComponent<AndroidIdentity>();
+				identityObject = new GameObject("AndroidIdentity");
+				Object.DontDestroyOnLoad(identityObject);
+				instance = identityObject.AddComponent<AndroidIdentity>();
 			}
 			else
 			{
 				Logger.InfoCh("analytics", "Finding instance of android identity.");
 				// If the found object lacks the component, instance stays null, the error below is
 				// logged, and the next call searches again.
-				instance = gameObject.GetComponent<AndroidIdentity>();
+				instance = identityObject.GetComponent<AndroidIdentity>();
 			}
 		}
 		if (instance == null)

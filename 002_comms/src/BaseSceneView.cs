@@ -21,12 +21,12 @@ public abstract class BaseSceneView : MonoBehaviour
 		{
 			if (!_overlayUi)
 			{
-				GameObject gameObject = NGUITools.AddChild(RootUI.Instance.gameObject);
-				gameObject.name = GetType().Name + "Overlay";
-				_overlayUi = gameObject.AddComponent<UIPanel>();
+				GameObject overlayObject = NGUITools.AddChild(RootUI.Instance.gameObject);
+				overlayObject.name = GetType().Name + "Overlay";
+				_overlayUi = overlayObject.AddComponent<UIPanel>();
 				_overlayUi.depth = -20;
-				gameObject.AddComponent<HideOnDialog>();
-				ChannelHidden channelHidden = gameObject.AddComponent<ChannelHidden>();
+				overlayObject.AddComponent<HideOnDialog>();
+				ChannelHidden channelHidden = overlayObject.AddComponent<ChannelHidden>();
 				channelHidden.SetChannel("bottom_hud");
 			}
 			return _overlayUi;
@@ -46,8 +46,8 @@ public abstract class BaseSceneView : MonoBehaviour
 
 	public virtual T AddOverlayUiPrefab<T>(UnityEngine.Object prefab) where T : Component
 	{
-		GameObject gameObject = AddOverlayUiPrefab(prefab);
-		return (!gameObject) ? ((T)null) : gameObject.GetComponent<T>();
+		GameObject added = AddOverlayUiPrefab(prefab);
+		return (!added) ? ((T)null) : added.GetComponent<T>();
 	}
 
 	public bool Visible => this && base.gameObject.activeInHierarchy;

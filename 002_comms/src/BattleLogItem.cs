@@ -34,17 +34,17 @@ public class BattleLogItem : MonoBehaviour
 		PopulateUtil.Populate(attackTime, Lang.Tran(tag, dictionary, "[Time] ago"));
 		// True when the viewer lost: attacking and losing, or defending against an attacker who
 		// won.
-		bool flag = attackLog ^ battleResult.attackerWon;
-		PopulateUtil.Populate(StatusName, (!flag) ? Lang.Tran("battle-log-victory", "VICTORY!") : Lang.Tran("battle-log-defeat", "DEFEAT"));
+		bool viewerLost = attackLog ^ battleResult.attackerWon;
+		PopulateUtil.Populate(StatusName, (!viewerLost) ? Lang.Tran("battle-log-victory", "VICTORY!") : Lang.Tran("battle-log-defeat", "DEFEAT"));
 		PopulateUtil.Populate(AttackerName, battleResult.attackerName);
 		if ((bool)VictorySwitch)
 		{
-			VictorySwitch.SetSwitch(!flag);
+			VictorySwitch.SetSwitch(!viewerLost);
 		}
 		UIWidget[] recolouredWidgets = RecolouredWidgets;
 		foreach (UIWidget uIWidget in recolouredWidgets)
 		{
-			uIWidget.color = ((!flag) ? VictoryColour : DefeatColour);
+			uIWidget.color = ((!viewerLost) ? VictoryColour : DefeatColour);
 		}
 		if ((bool)StatusIcon)
 		{

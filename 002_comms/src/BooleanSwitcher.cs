@@ -49,24 +49,24 @@ public class BooleanSwitcher : MonoBehaviour
 	public void SetSwitch(bool enabled)
 	{
 		this.Enabled = enabled;
-		GameObject[] gameObjectArray = this.enabledWhenTrue;
-		for (int i = 0; i < (int)gameObjectArray.Length; i++)
+		GameObject[] trueObjects = this.enabledWhenTrue;
+		for (int i = 0; i < (int)trueObjects.Length; i++)
 		{
-			GameObject gameObject = gameObjectArray[i];
+			GameObject trueObject = trueObjects[i];
 			// Unity's bool check also skips destroyed objects and empty slots.
-			if (gameObject)
+			if (trueObject)
 			{
-				gameObject.SetActive(enabled);
+				trueObject.SetActive(enabled);
 			}
 		}
 		// An object listed in both arrays ends up following this loop, since it runs last.
-		GameObject[] gameObjectArray1 = this.enabledWhenFalse;
-		for (int j = 0; j < (int)gameObjectArray1.Length; j++)
+		GameObject[] falseObjects = this.enabledWhenFalse;
+		for (int j = 0; j < (int)falseObjects.Length; j++)
 		{
-			GameObject gameObject1 = gameObjectArray1[j];
-			if (gameObject1)
+			GameObject falseObject = falseObjects[j];
+			if (falseObject)
 			{
-				gameObject1.SetActive(!enabled);
+				falseObject.SetActive(!enabled);
 			}
 		}
 		// Fires on every call, even when the state is unchanged.
