@@ -47,12 +47,12 @@ public class BattleInfoReplay : BaseBattleLogInfo
 			yield return ReplayAttackCommand.StartCoroutine(battleReplayId, null, true);
 			yield break;
 		}
-		BasicDialog.DialogData obj = new BasicDialog.DialogData("title-headline-2")
+		BasicDialog.DialogData dialogData = new BasicDialog.DialogData("title-headline-2")
 		{
 			Title = Lang.Tran("replay-not-available-title", "Replay"),
 			Headline = Lang.Tran("replay-not-available-headline", "Sorry!"),
 			Body = Lang.Tran("replay-not-available", "Replay not available.")
 		};
-		BasicDialog.Show(obj);
+		BasicDialog.Show(dialogData);
 	}
 }

@@ -96,10 +96,10 @@ public class CombinerLabRankPanel : MonoBehaviour, IPresentationView<CombinerLab
             CombineButton.SetupCosts(presentation.ShowOperationCosts, presentation.ButtonState);
             CombineButton.ResetOnClick(presentation.ButtonClick);
             
-            string text = presentation.ButtonText;
-            if (text != null)
+            string buttonText = presentation.ButtonText;
+            if (buttonText != null)
             {
-                CombineButton.SetText(text);
+                CombineButton.SetText(buttonText);
             }
         }
 

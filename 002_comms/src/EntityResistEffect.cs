@@ -25,16 +25,16 @@ public class EntityResistEffect : EntityEffect
                 // modifier is used here as a chance, rolled once for each key.
                 if (World.Random.Chance(resistEffect.modifier))
                 {
-                    var list = Effects.List;
+                    var effects = Effects.List;
                     // The loop runs backwards because RemoveEffect shrinks the list. The bounds
                     // check covers removals that take more than one entry.
-                    for (int k = list.Count - 1;  k >= 0;  --k)
+                    for (int k = effects.Count - 1;  k >= 0;  --k)
                     {
-                        if (k >= list.Count)
+                        if (k >= effects.Count)
                             continue;
-                        var j = list[k];
-                        if (j.StackKey == key)
-                            Effects.RemoveEffect(j);
+                        var effect = effects[k];
+                        if (effect.StackKey == key)
+                            Effects.RemoveEffect(effect);
                     }
                 }
             }

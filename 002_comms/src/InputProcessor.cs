@@ -116,13 +116,13 @@ public class InputProcessor : TileWorldComponent
 	{
 		if (this.TrackCamera && camera != null && camera.tickCount != 0u)
 		{
-			float num = base.World.TickDeltaTime * camera.tickCount;
+			float duration = base.World.TickDeltaTime * camera.tickCount;
 			if (camera.tickCount == 1u)
 			{
-				num = 0f;
+				duration = 0f;
 			}
-			WorldView.Current.Camera.SoftPanToPosition(camera.x, camera.y, num, null);
-			WorldView.Current.Camera.AnimateCameraHeight(camera.fov, num, null);
+			WorldView.Current.Camera.SoftPanToPosition(camera.x, camera.y, duration, null);
+			WorldView.Current.Camera.AnimateCameraHeight(camera.fov, duration, null);
 		}
 	}
 
@@ -147,9 +147,9 @@ public class InputProcessor : TileWorldComponent
                 LandingPadTemplate lp;
 				// The unit starts at the shuttle landing spot and faces the tapped point, then its
 				// entrance walks it from there to x,y.
-				Vector3 vector = TileWorldUtils.CalculateLandingPositionForShuttle(deployTroop.x, deployTroop.y, base.World, out lp);
-				unitEntity.Position.SetCenterPosition(vector);
-				unitEntity.Position.FaceVector(new Vector3(deployTroop.x, deployTroop.y, 0f) - vector, false);
+				Vector3 landingPosition = TileWorldUtils.CalculateLandingPositionForShuttle(deployTroop.x, deployTroop.y, base.World, out lp);
+				unitEntity.Position.SetCenterPosition(landingPosition);
+				unitEntity.Position.FaceVector(new Vector3(deployTroop.x, deployTroop.y, 0f) - landingPosition, false);
 				base.World.Entities.Add(unitEntity);
 				EntityTechnique technique = unitEntity.Technique;
 				if (technique != null)

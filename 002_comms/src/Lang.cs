@@ -42,13 +42,13 @@ public static class Lang
 
 	public static string Tran(string id, Dictionary<string, string> replacements, string fallback = null)
 	{
-		string text = Lookup(id);
-		if (text == null)
+		string translation = Lookup(id);
+		if (translation == null)
 		{
 			Logger.DebugCh(LogChannels.LocalisationAudit, "No translation for " + id);
-			text = fallback ?? id;
+			translation = fallback ?? id;
 		}
-		return Replace(text, replacements);
+		return Replace(translation, replacements);
 	}
 
 	/// <summary>

@@ -151,18 +151,18 @@ public static class Logger
 		{
 			if (outputs == null)
 			{
-				string text = (prefix == null ? string.Empty : "[" + prefix + "] ") + Join(objects);
+				string line = (prefix == null ? string.Empty : "[" + prefix + "] ") + Join(objects);
 				if (type == LogType.Error)
 				{
-					UnityEngine.Debug.LogError(text);
+					UnityEngine.Debug.LogError(line);
 				}
 				else if (type == LogType.Warning)
 				{
-					UnityEngine.Debug.LogWarning(text);
+					UnityEngine.Debug.LogWarning(line);
 				}
 				else
 				{
-					UnityEngine.Debug.Log(text);
+					UnityEngine.Debug.Log(line);
 				}
 				return;
 			}
