@@ -35,9 +35,8 @@ public class BattleLogDetail : MonoBehaviour
 				return Lang.Tran(tag2, dictionary2, "[Amount]% Destruction");
 			});
 			PopulateUtil.Populate(TimeTakenLabel, DateUtils.CreateFriendlyTimeSpanString(ConfigUtils.GetTimeTaken(resultTo, true), string.Empty, false));
-			BaseBattleLogInfo[] array = battleLogInfos;
 			// Null entries in the info array are skipped.
-			foreach (BaseBattleLogInfo baseBattleLogInfo in array)
+			foreach (BaseBattleLogInfo baseBattleLogInfo in battleLogInfos)
 			{
 				if (baseBattleLogInfo != null)
 				{

@@ -55,8 +55,7 @@ public class BundleLoadingTask : LoadingTask
 		}
 		if (BundleLoader.GetBundleStates(BundleNames).Any((BundleLoader.AssetBundleStatus bs) => !bs.IsCached()))
 		{
-			string text = Lang.Tran("loading-bundles", "Downloading additional content... ");
-			SetText(text);
+			SetText(Lang.Tran("loading-bundles", "Downloading additional content... "));
 		}
 		Logger.InfoCh("load", "Loading bundles: ", string.Join(",", BundleNames));
 		yield return ResourceLoader.Instance.LoadBundlesAsync(BundleNames, delegate(float totalProgress, float bundleProgress, string bundleName)

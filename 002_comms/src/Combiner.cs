@@ -398,8 +398,7 @@ public class Combiner : ICombiner
         }
         // Falls back to the lowest level template when there is no record or no exact match for
         // the rank and level.
-        var result = template ?? IdentityTemplate.GetLowestLevelTemplate();
-        return result;
+        return template ?? IdentityTemplate.GetLowestLevelTemplate();
     }
 
     public CombinerLevelTemplate GetNextLevelTemplate()

@@ -196,8 +196,7 @@ public class CombinerLabLevelPresentation : BasePresentation
                 return new FalseDummyPredicate(Lang.Tran("button-upgrade", "UPGRADE"));
             }
             IEnumerable<BasePredicate> collection = ButtonCosts.Select((Resource cost) => ResourcePredicate.Create(cost));
-            PredicateCombinator predicateCombinator = PredicateCombinator.CreateAnd(collection);
-            return predicateCombinator;
+            return PredicateCombinator.CreateAnd(collection);
         }
     }
 

@@ -54,8 +54,7 @@ public class DateTimePredicate : Predicate<DateTimeRequirement>
         var dateTime = DateUtils.UnixTimeStampToDateTime((long)timeStamp);
         var serverTime = ServerTime.Instance.ServerToLocalTime(dateTime);
         // Uses the "g" pattern, general short date and time, in the device's current culture.
-        var sTime = serverTime.ToString("g", CultureInfo.CurrentCulture);
-        return sTime;
+        return serverTime.ToString("g", CultureInfo.CurrentCulture);
     }
 
     public override void AttachUserRecheck(System.Action recheck)

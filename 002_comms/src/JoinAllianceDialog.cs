@@ -37,7 +37,6 @@ public class JoinAllianceDialog : BaseDialog
     {
         // The cast yields null if the loaded asset is not a GameObject.
         var prefab = ResourceLoader.Instance.LoadWithFallback(config => config.uiConfig.joinAllianceDialog) as GameObject;
-        var d = RootUI.AddDialogPrefab<JoinAllianceDialog>(prefab);
-        return d;
+        return RootUI.AddDialogPrefab<JoinAllianceDialog>(prefab);
     }
 }
