@@ -39,9 +39,9 @@ public abstract class BaseSceneView : MonoBehaviour
 		{
 			// A component reference is swapped for its GameObject so the whole object is
 			// instantiated.
-			prefab = ((Component)(object)prefab).gameObject;
+			prefab = ((Component)prefab).gameObject;
 		}
-		return NGUITools.AddChild(OverlayUi.gameObject, (GameObject)(object)prefab);
+		return NGUITools.AddChild(OverlayUi.gameObject, (GameObject)prefab);
 	}
 
 	public virtual T AddOverlayUiPrefab<T>(UnityEngine.Object prefab) where T : Component

@@ -76,7 +76,7 @@ public class BattleLogDialog : BaseDialog
 		List<BattleResultTO> battles = (!showAttacks) ? profile.Records.RecentDefences : profile.Records.RecentAttacks;
 		// Only battles with recorded replay inputs that are neither simulated nor campaign battles
 		// are listed.
-		battles = battles.FindAll((BattleResultTO b) => ((object)b.replay != null && b.replay.inputs != null && b.replay.inputs.Length > 0 && b.type != BattleType.SIMULATED && string.IsNullOrEmpty(b.campaignId)));
+		battles = battles.FindAll((BattleResultTO b) => (b.replay != null && b.replay.inputs != null && b.replay.inputs.Length > 0 && b.type != BattleType.SIMULATED && string.IsNullOrEmpty(b.campaignId)));
 		// Newest first; the difference is cast to int, so gaps larger than the int range would
 		// wrap.
 		battles.Sort((BattleResultTO left, BattleResultTO right) => (int)(right.timestamp - left.timestamp));

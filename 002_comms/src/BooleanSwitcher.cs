@@ -50,7 +50,7 @@ public class BooleanSwitcher : MonoBehaviour
 	{
 		this.Enabled = enabled;
 		GameObject[] trueObjects = this.enabledWhenTrue;
-		for (int i = 0; i < (int)trueObjects.Length; i++)
+		for (int i = 0; i < trueObjects.Length; i++)
 		{
 			GameObject trueObject = trueObjects[i];
 			// Unity's bool check also skips destroyed objects and empty slots.
@@ -61,7 +61,7 @@ public class BooleanSwitcher : MonoBehaviour
 		}
 		// An object listed in both arrays ends up following this loop, since it runs last.
 		GameObject[] falseObjects = this.enabledWhenFalse;
-		for (int j = 0; j < (int)falseObjects.Length; j++)
+		for (int j = 0; j < falseObjects.Length; j++)
 		{
 			GameObject falseObject = falseObjects[j];
 			if (falseObject)
@@ -80,7 +80,7 @@ public class BooleanSwitcher : MonoBehaviour
 	{
 		// Includes root's own switcher; switchers on inactive objects are skipped by default.
 		BooleanSwitcher[] componentsInChildren = root.GetComponentsInChildren<BooleanSwitcher>();
-		for (int i = 0; i < (int)componentsInChildren.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
 			BooleanSwitcher booleanSwitcher = componentsInChildren[i];
 			if (booleanSwitcher)

@@ -66,8 +66,8 @@ public class EntityFlyerNavigation : EntityNavigation
 			{
 				// Aim point jittered by up to half the target's physical radius so flyers don't
 				// all pass over the same spot; uses the world's random source.
-				target.x += (float)base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
-				target.y += (float)base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
+				target.x += base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
+				target.y += base.Entity.World.Random.Range(targetRadius * -0.5f, targetRadius * 0.5f);
 			}
 		}
 		List<Vector3> path = new List<Vector3>();
