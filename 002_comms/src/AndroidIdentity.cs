@@ -37,7 +37,7 @@ public class AndroidIdentity : MonoBehaviour
 		}
 		if (instance == null)
 		{
-			Logger.ErrorCh("analytics", 37, "Instance of android identity not available.");
+			Logger.ErrorCh("analytics", ErrorCodes.UserFingerprintError, "Instance of android identity not available.");
 		}
 		return instance;
 	}
@@ -56,7 +56,7 @@ public class AndroidIdentity : MonoBehaviour
 			}
 			catch (AndroidJavaException exception)
 			{
-				Logger.ErrorCh("analytics", 37, "Couldn't get the AndroidJNI interface for Android-Identity. Exception was: " + exception.Message);
+				Logger.ErrorCh("analytics", ErrorCodes.UserFingerprintError, "Couldn't get the AndroidJNI interface for Android-Identity. Exception was: " + exception.Message);
 			}
 		}
 		if (nativeInterface != null)
@@ -67,7 +67,7 @@ public class AndroidIdentity : MonoBehaviour
 			}
 			catch (AndroidJavaException exception2)
 			{
-				Logger.ErrorCh("analytics", 37, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + exception2.Message);
+				Logger.ErrorCh("analytics", ErrorCodes.UserFingerprintError, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + exception2.Message);
 			}
 		}
 	}

@@ -161,7 +161,7 @@ public class ChargeBuildingOverlay : CanvasBuildingOverlayUI
 			}
 			else
 			{
-				Logger.Error(13, "Not ChargeBuildingOverlay.");
+				Logger.Error(ErrorCodes.ResourceMissing, "Not ChargeBuildingOverlay.");
 			}
 
 			return chargeUI;

@@ -176,7 +176,7 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 		{
 			InitStrafeRun();
 		}
-		else if (flyingHome && flyingHomeTime >= 0.1f)
+		else if (flyingHome && flyingHomeTime >= TIME_FLYING_HOME)
 		{
 			doneSpecialAttack = true;
 		}
@@ -253,7 +253,7 @@ public class EntityFighterJetNavigation : TechniqueNavigation
 	protected override Quaternion GetProjectedViewOrientationInternal(float deltaTime)
 	{
 		// Banking waits 0.5 s of flight so the starting orientation is not tilted.
-		if (!disableBanking && Entity.Position.LastFacing != Vector3.zero && flightTime >= 0.5f)
+		if (!disableBanking && Entity.Position.LastFacing != Vector3.zero && flightTime >= TIME_BEFORE_BANK)
 		{
 			Vector3 forward = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.forward;
 			Vector3 right = base.GetProjectedViewOrientationInternal(deltaTime) * Vector3.right;

@@ -91,7 +91,7 @@ public class InputProcessor : TileWorldComponent
 		{
 			if (!offensiveUnitById.Technique.SetCurrentTechnique(techId))
 			{
-				Logger.ErrorCh("tileworld", 20, new object[]
+				Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, new object[]
 				{
 					"Technique " + techId + " for troop id: " + unitId + " is not valid."
 				});
@@ -164,7 +164,7 @@ public class InputProcessor : TileWorldComponent
 			}
 			else
 			{
-				Logger.ErrorCh("tileworld", 20, new object[]
+				Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, new object[]
 				{
 					"Tried to deploy troop: " + deployTroop.troopId + " more than once."
 				});
@@ -172,7 +172,7 @@ public class InputProcessor : TileWorldComponent
 		}
 		else
 		{
-			Logger.ErrorCh("tileworld", 20, new object[]
+			Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, new object[]
 			{
 				"Input for troop id: " + deployTroop.troopId + " can not be found."
 			});
@@ -240,7 +240,7 @@ public class InputProcessor : TileWorldComponent
 			}
 			else
 			{
-				Logger.ErrorCh("tileworld", 20, new object[]
+				Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, new object[]
 				{
 					"Tried to deploy combiner: " + deployCombiner.combinerId + " more than once."
 				});
@@ -248,7 +248,7 @@ public class InputProcessor : TileWorldComponent
 		}
 		else
 		{
-			Logger.ErrorCh("tileworld", 20, new object[]
+			Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, new object[]
 			{
 				"Input for combiner id: " + deployCombiner.combinerId + " can not be found."
 			});
