@@ -335,7 +335,7 @@ namespace comms
 				while (world.TickNumber <= maxtick && !world.Paused)
 				{
 					// Fixed step so replayed ticks advance the same way each time.
-					world.Tick(0.099609375f);
+					world.Tick(Constants.WORLD_DELTA_TIME);
 				}
 
 				world.BattleDirector.IsRestoring = false;
