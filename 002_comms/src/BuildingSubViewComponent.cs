@@ -128,7 +128,7 @@ public class BuildingSubViewComponent : MonoBehaviour {
         }
 	}
 
-	private void BuildingAttacked(EntityStatus obj, AttackData data){
+	private void BuildingAttacked(EntityStatus status, AttackData data){
 		
 		// "this" is tested because the attack event can arrive after the component has been
 		// destroyed.

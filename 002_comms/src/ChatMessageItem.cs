@@ -121,7 +121,7 @@ public class ChatMessageItem : MonoBehaviour {
     }
   }
 
-  void HandleCtaOnClick(ButtonSymbol obj) {
+  void HandleCtaOnClick(ButtonSymbol button) {
     Debug.Log("CTA");
     if (chatNotification != null && chatNotification.Actions != null) {
       Debug.Log("Actions " + chatNotification.Actions.Length);

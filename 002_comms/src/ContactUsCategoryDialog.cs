@@ -51,7 +51,7 @@ public class ContactUsCategoryDialog : BaseDialog
         }
     }
 
-    private void HandleContactClicked(ButtonSymbol obj)
+    private void HandleContactClicked(ButtonSymbol clicked)
     {
         ContactUsCommand.StartSendTask(this.category == null ? null : this.category.id);
     }

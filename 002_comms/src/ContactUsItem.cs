@@ -43,7 +43,7 @@ public class ContactUsItem : MonoBehaviour, SATablePopulatable<FaqCategory>
         this.CheckServerDeskData();
     }
 
-    private void HandleOnClick(ButtonSymbol obj)
+    private void HandleOnClick(ButtonSymbol clicked)
     {
         if (this.category != null)
         {

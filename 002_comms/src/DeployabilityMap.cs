@@ -42,12 +42,12 @@ public class DeployabilityMap : TileWorldComponent
         }
     }
 
-    private void HandleEntityRemoved(TileEntity obj)
+    private void HandleEntityRemoved(TileEntity entity)
     {
         this.Regenerate();
     }
 
-    private void HandleMovingChanged(bool obj)
+    private void HandleMovingChanged(bool moving)
     {
         this.Regenerate();
     }

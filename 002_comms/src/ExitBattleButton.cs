@@ -25,7 +25,7 @@ public class ExitBattleButton : MonoBehaviour, Symbolic {
 		btn.Enable();
 	}
 
-	void HandleExit (ButtonSymbol obj) {
+	void HandleExit (ButtonSymbol button) {
 		// Without listeners the button stays enabled and nothing happens; with listeners it
 		// disables first so a repeated tap cannot fire twice.
 		if (Confirmed != null) {
@@ -34,7 +34,7 @@ public class ExitBattleButton : MonoBehaviour, Symbolic {
 		}
 	}
 
-	private void HandleOnClick (ButtonSymbol obj) {
+	private void HandleOnClick (ButtonSymbol button) {
 		if (TooltipAnchor != null) {
 			TooltipAnchor.ShowTooltip();
 
