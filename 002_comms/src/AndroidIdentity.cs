@@ -65,9 +65,9 @@ public class AndroidIdentity : MonoBehaviour
 			{
 				nativeInterface.CallStatic("getAdvertisingId");
 			}
-			catch (AndroidJavaException exception2)
+			catch (AndroidJavaException exception)
 			{
-				Logger.ErrorCh("analytics", ErrorCodes.UserFingerprintError, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + exception2.Message);
+				Logger.ErrorCh("analytics", ErrorCodes.UserFingerprintError, "Couldn't call the Identity.getAdvertisingId() method. Exception was: " + exception.Message);
 			}
 		}
 	}

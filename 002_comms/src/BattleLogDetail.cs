@@ -29,10 +29,10 @@ public class BattleLogDetail : MonoBehaviour
 			PopulateUtil.Activate(EnemyAllianceLabel, (allianceTO != null) ? allianceTO.name : string.Empty);
 			PopulateUtil.Populate(DestructionLabel, delegate
 			{
-				string tag2 = "percent-destruction";
-				Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-				dictionary2.Add("Amount", resultTo.destruction.ToString());
-				return Lang.Tran(tag2, dictionary2, "[Amount]% Destruction");
+				string tag = "percent-destruction";
+				Dictionary<string, string> replacements = new Dictionary<string, string>();
+				replacements.Add("Amount", resultTo.destruction.ToString());
+				return Lang.Tran(tag, replacements, "[Amount]% Destruction");
 			});
 			PopulateUtil.Populate(TimeTakenLabel, DateUtils.CreateFriendlyTimeSpanString(ConfigUtils.GetTimeTaken(resultTo, true), string.Empty, false));
 			// Null entries in the info array are skipped.

@@ -42,9 +42,9 @@ public class BattleLogItem : MonoBehaviour
 			VictorySwitch.SetSwitch(!viewerLost);
 		}
 		UIWidget[] recolouredWidgets = RecolouredWidgets;
-		foreach (UIWidget uIWidget in recolouredWidgets)
+		foreach (UIWidget widget in recolouredWidgets)
 		{
-			uIWidget.color = ((!viewerLost) ? VictoryColour : DefeatColour);
+			widget.color = ((!viewerLost) ? VictoryColour : DefeatColour);
 		}
 		if ((bool)StatusIcon)
 		{

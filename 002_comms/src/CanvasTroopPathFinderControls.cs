@@ -73,15 +73,15 @@ public class CanvasTroopPathFinderControls : PathFinderControls
 		}
 		else if (from.X != to.X && from.Y != to.Y)
 		{
-			TileContainer tileContainer = this.self.Tiles.Get(from.X, to.Y);
-			wallOrBlockingBuilding = tileContainer.GetWallOrBlockingBuilding();
+			TileContainer sideTile = this.self.Tiles.Get(from.X, to.Y);
+			wallOrBlockingBuilding = sideTile.GetWallOrBlockingBuilding();
 			if (wallOrBlockingBuilding != null && !wallOrBlockingBuilding.IsRemoved)
 			{
-				TileContainer tileContainer2 = this.self.Tiles.Get(to.X, from.Y);
-				TileEntity wallOrBlockingBuilding2 = tileContainer2.GetWallOrBlockingBuilding();
-				if (wallOrBlockingBuilding2 != null && !wallOrBlockingBuilding2.IsRemoved)
+				TileContainer otherSideTile = this.self.Tiles.Get(to.X, from.Y);
+				TileEntity otherSideBlocker = otherSideTile.GetWallOrBlockingBuilding();
+				if (otherSideBlocker != null && !otherSideBlocker.IsRemoved)
 				{
-					return Mathf.Min(this.GetCost(wallOrBlockingBuilding), this.GetCost(wallOrBlockingBuilding2));
+					return Mathf.Min(this.GetCost(wallOrBlockingBuilding), this.GetCost(otherSideBlocker));
 				}
 			}
 		}

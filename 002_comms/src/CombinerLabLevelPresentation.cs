@@ -65,8 +65,8 @@ public class CombinerLabLevelPresentation : BasePresentation
             DateTime dateTime = default(DateTime);
             if (CurrentCombiner.GetNextLevelTemplate() != null)
             {
-                DateTime dateTime2 = dateTime.AddSeconds(CurrentCombiner.GetNextLevelTemplate().upgradeSecs);
-                TimeSpan time = TimeSpan.FromTicks(dateTime2.Ticks);
+                DateTime finishTime = dateTime.AddSeconds(CurrentCombiner.GetNextLevelTemplate().upgradeSecs);
+                TimeSpan time = TimeSpan.FromTicks(finishTime.Ticks);
                 return DateUtils.CreateFriendlyTimeSpanString(time, string.Empty);
             }
             return string.Empty;

@@ -26,20 +26,20 @@ public static class EntityConfigUtils
 		{
 			return null;
 		}
-		BuildingTemplate buildingTemplate = null;
-		foreach (BuildingTemplate buildingTemplate2 in Config.Shared.buildings)
+		BuildingTemplate nextLevel = null;
+		foreach (BuildingTemplate candidate in Config.Shared.buildings)
 		{
 			// Upgrade paths are compared by reference, so the next level must share the same path
 			// object, not just an equal one.
-			if (buildingTemplate2.buildingUpgradePath == entityTemplate.buildingUpgradePath && buildingTemplate2.level == entityTemplate.level + 1)
+			if (candidate.buildingUpgradePath == entityTemplate.buildingUpgradePath && candidate.level == entityTemplate.level + 1)
 			{
-				buildingTemplate = buildingTemplate2;
+				nextLevel = candidate;
 				break;
 			}
 		}
 		// A hidden next level is reported as no next level unless showHidden is set, so callers
 		// see the chain end early.
-		return (buildingTemplate == null || (!showHidden && HasTag(buildingTemplate, "hidden"))) ? null : buildingTemplate;
+		return (nextLevel == null || (!showHidden && HasTag(nextLevel, "hidden"))) ? null : nextLevel;
 	}
 
 	public static TroopTemplate FindNextTroopLevel(TroopTemplate entityTemplate, bool showHidden = false)
@@ -48,20 +48,20 @@ public static class EntityConfigUtils
 		{
 			return null;
 		}
-		TroopTemplate troopTemplate = null;
+		TroopTemplate nextLevel = null;
 		// Only templates on the same troop upgrade path are searched, and the first one whose
 		// level is exactly one higher wins.
 		List<TroopTemplate> troopTemplatesByUpgradePathId = TroopUtils.GetTroopTemplatesByUpgradePathId(entityTemplate.troopUpgradePath_id);
 		for (int i = 0; i < troopTemplatesByUpgradePathId.Count; i++)
 		{
-			TroopTemplate troopTemplate2 = troopTemplatesByUpgradePathId[i];
-			if (troopTemplate2.level == entityTemplate.level + 1)
+			TroopTemplate candidate = troopTemplatesByUpgradePathId[i];
+			if (candidate.level == entityTemplate.level + 1)
 			{
-				troopTemplate = troopTemplate2;
+				nextLevel = candidate;
 				break;
 			}
 		}
-		return (troopTemplate == null || (!showHidden && HasTag(troopTemplate, "hidden"))) ? null : troopTemplate;
+		return (nextLevel == null || (!showHidden && HasTag(nextLevel, "hidden"))) ? null : nextLevel;
 	}
 
 	/// <summary>
@@ -260,10 +260,10 @@ public static class EntityConfigUtils
 		// entry is used, but only when that entry has a prefab.
 		if (buildingInfoTemplate == null || buildingInfoTemplate.infoPrefab == null)
 		{
-			BuildingInfoTemplate buildingInfoTemplate2 = Enumerable.FirstOrDefault<BuildingInfoTemplate>(Config.SharedBaked.buildingInfoTemplates, (BuildingInfoTemplate t) => t.type == type);
-			if (buildingInfoTemplate2 != null && buildingInfoTemplate2.infoPrefab != null)
+			BuildingInfoTemplate bakedTemplate = Enumerable.FirstOrDefault<BuildingInfoTemplate>(Config.SharedBaked.buildingInfoTemplates, (BuildingInfoTemplate t) => t.type == type);
+			if (bakedTemplate != null && bakedTemplate.infoPrefab != null)
 			{
-				buildingInfoTemplate = buildingInfoTemplate2;
+				buildingInfoTemplate = bakedTemplate;
 			}
 		}
 		// When no entry is found for a type, the Defence entry is used; the check on type stops

@@ -26,35 +26,35 @@ public class InputRecorder : BaseInputRecorder
 		// The timestamp is the server time at the current tick minus the battle duration, which
 		// approximates when the battle started.
 		result.timestamp = (ulong)DateUtils.DateTimeToUnixMSTimestamp(base.World.ServerTimeAtTick.Subtract(ConfigUtils.GetTimeTaken(result, false)));
-		WorldPlayerInfo playerInfo = base.World.OffensiveOwner.PlayerInfo;
-		WorldPlayerInfo playerInfo2 = base.World.DefensiveOwner.PlayerInfo;
-		result.attackerName = LangLocaliseTest.PostProcessUILabel(null, playerInfo.Name, false);
-		result.attackerClide = playerInfo.Clide;
-		if (playerInfo.Faction != null && playerInfo.Faction.HasFaction())
+		WorldPlayerInfo attackerInfo = base.World.OffensiveOwner.PlayerInfo;
+		WorldPlayerInfo defenderInfo = base.World.DefensiveOwner.PlayerInfo;
+		result.attackerName = LangLocaliseTest.PostProcessUILabel(null, attackerInfo.Name, false);
+		result.attackerClide = attackerInfo.Clide;
+		if (attackerInfo.Faction != null && attackerInfo.Faction.HasFaction())
 		{
-			result.attackerFaction = playerInfo.Faction.Faction.id;
+			result.attackerFaction = attackerInfo.Faction.Faction.id;
 		}
-		if (playerInfo.Alliance != null)
+		if (attackerInfo.Alliance != null)
 		{
-			result.attackerAlliance = playerInfo.Alliance.PopulateToTO();
+			result.attackerAlliance = attackerInfo.Alliance.PopulateToTO();
 		}
-		result.defenderName = LangLocaliseTest.PostProcessUILabel(null, playerInfo2.Name, false);
-		result.defenderClide = playerInfo2.Clide;
-		if (playerInfo2.Faction != null && playerInfo2.Faction.HasFaction())
+		result.defenderName = LangLocaliseTest.PostProcessUILabel(null, defenderInfo.Name, false);
+		result.defenderClide = defenderInfo.Clide;
+		if (defenderInfo.Faction != null && defenderInfo.Faction.HasFaction())
 		{
-			result.defenderFaction = playerInfo2.Faction.Faction.id;
+			result.defenderFaction = defenderInfo.Faction.Faction.id;
 		}
-		if (playerInfo2.Alliance != null)
+		if (defenderInfo.Alliance != null)
 		{
-			result.defenderAlliance = playerInfo2.Alliance.PopulateToTO();
+			result.defenderAlliance = defenderInfo.Alliance.PopulateToTO();
 		}
-		if (playerInfo.Perks != null)
+		if (attackerInfo.Perks != null)
 		{
-			ArrayUtils.AddToArray<string>(ref result.attackerPerkIds, playerInfo.Perks.GetIds());
+			ArrayUtils.AddToArray<string>(ref result.attackerPerkIds, attackerInfo.Perks.GetIds());
 		}
-		if (playerInfo2.Perks != null)
+		if (defenderInfo.Perks != null)
 		{
-			ArrayUtils.AddToArray<string>(ref result.defenderPerkIds, playerInfo2.Perks.GetIds());
+			ArrayUtils.AddToArray<string>(ref result.defenderPerkIds, defenderInfo.Perks.GetIds());
 		}
 		if (setup is PVPWorldSetup)
 		{
@@ -67,9 +67,9 @@ public class InputRecorder : BaseInputRecorder
 		// Sums stolen resources per type across raided buildings, keeping mine and storage amounts
 		// separate. For example, two mines giving 100 and 50 gold yield mineAmount 150. Amounts
 		// from other building types only create the type entry.
-		foreach (RaidableBuildingTO current in result.raidable.buildings)
+		foreach (RaidableBuildingTO building in result.raidable.buildings)
 		{
-			foreach (com.torvinex.wolf.config.Resource current2 in current.stolen)
+			foreach (com.torvinex.wolf.config.Resource stolenResource in building.stolen)
 			{
 				// raided is created lazily, so it stays null when nothing was stolen. The loop
 				// below still relies on resources being an enumerable array.
@@ -78,30 +78,30 @@ public class InputRecorder : BaseInputRecorder
 					result.raided = new RaidedTO();
 				}
 				RaidedResourceTO raidedResourceTO = null;
-				foreach (RaidedResourceTO current3 in result.raided.resources)
+				foreach (RaidedResourceTO existing in result.raided.resources)
 				{
-					if (current2.type == current3.type)
+					if (stolenResource.type == existing.type)
 					{
-						raidedResourceTO = current3;
+						raidedResourceTO = existing;
 						break;
 					}
 				}
 				if (raidedResourceTO == null)
 				{
-					RaidedResourceTO raidedResourceTO2 = new RaidedResourceTO();
-					raidedResourceTO2.type = current2.type;
-					raidedResourceTO = raidedResourceTO2;
+					RaidedResourceTO newEntry = new RaidedResourceTO();
+					newEntry.type = stolenResource.type;
+					raidedResourceTO = newEntry;
 					ArrayUtils.AddToArray<RaidedResourceTO>(ref result.raided.resources, raidedResourceTO);
 				}
-				if (current.type == RaidableBuildingTO.RaidableBuildingType.MINE)
+				if (building.type == RaidableBuildingTO.RaidableBuildingType.MINE)
 				{
 					// The sum is done as uint and cast back to int, so totals above int.MaxValue
 					// wrap to negative.
-					raidedResourceTO.mineAmount = (int)((uint)raidedResourceTO.mineAmount + current2.amount);
+					raidedResourceTO.mineAmount = (int)((uint)raidedResourceTO.mineAmount + stolenResource.amount);
 				}
-				else if (current.type == RaidableBuildingTO.RaidableBuildingType.STORAGE)
+				else if (building.type == RaidableBuildingTO.RaidableBuildingType.STORAGE)
 				{
-					raidedResourceTO.storageAmount = (int)((uint)raidedResourceTO.storageAmount + current2.amount);
+					raidedResourceTO.storageAmount = (int)((uint)raidedResourceTO.storageAmount + stolenResource.amount);
 				}
 			}
 		}
