@@ -87,11 +87,11 @@ public abstract class BaseSceneView : MonoBehaviour
 	{
 		// The overlay lives under RootUI, not under this view, so it would outlive it unless
 		// destroyed here.
-		if ((bool)_overlayUi)
+		if (_overlayUi)
 		{
 			UnityEngine.Object.Destroy(_overlayUi.gameObject);
 		}
-		if ((bool)HudUi)
+		if (HudUi)
 		{
 			UnityEngine.Object.Destroy(HudUi.gameObject);
 		}

@@ -15,7 +15,7 @@ public class BattleInfoRevenge : BaseBattleLogInfo
 	/// </summary>
 	public override void Populate(BattleResultTO result, bool isAttack)
 	{
-		if ((bool)Cost)
+		if (Cost)
 		{
 			Cost.SetAmount(0, false);
 		}

@@ -31,7 +31,7 @@ public class BattleLogDialog : BaseDialog
 	{
 		GameObject original = ResourceLoader.Instance.LoadWithFallback((GameConfig config) => config.uiConfig.battleLogDialog) as GameObject;
 		BattleLogDialog battleLogDialog = RootUI.AddDialogPrefab<BattleLogDialog>(original);
-		if ((bool)battleLogDialog && startWithDefence)
+		if (battleLogDialog && startWithDefence)
 		{
 			battleLogDialog.initialTabIndex = 1;
 		}
@@ -50,7 +50,7 @@ public class BattleLogDialog : BaseDialog
 		{
 			TileWorld.Primary.Paused = true;
 		}
-		if ((bool)Tabs)
+		if (Tabs)
 		{
 			Tabs.TabChanged += HandleTabChanged;
 			// SetActiveTab is expected to raise TabChanged, which drives Refresh; without tabs
@@ -89,16 +89,16 @@ public class BattleLogDialog : BaseDialog
 	/// </summary>
 	public void SetSelected(BattleResultTO result, BattleLogItem ui)
 	{
-		if ((bool)Detail)
+		if (Detail)
 		{
 			Detail.Populate(result, showAttacks);
 		}
-		if ((bool)previousLogItemClicked)
+		if (previousLogItemClicked)
 		{
 			previousLogItemClicked.Enabled = true;
 		}
 		ButtonSymbol component = ui.GetComponent<ButtonSymbol>();
-		if ((bool)component)
+		if (component)
 		{
 			component.Enabled = false;
 		}
@@ -109,7 +109,7 @@ public class BattleLogDialog : BaseDialog
 	{
 		bool @switch = battles != null && battles.Count > 0;
 		BattleLogPanel.SetSwitch(@switch);
-		if ((bool)previousLogItemClicked)
+		if (previousLogItemClicked)
 		{
 			previousLogItemClicked.Enabled = true;
 			previousLogItemClicked = null;

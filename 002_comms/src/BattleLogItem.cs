@@ -37,7 +37,7 @@ public class BattleLogItem : MonoBehaviour
 		bool viewerLost = attackLog ^ battleResult.attackerWon;
 		PopulateUtil.Populate(StatusName, (!viewerLost) ? Lang.Tran("battle-log-victory", "VICTORY!") : Lang.Tran("battle-log-defeat", "DEFEAT"));
 		PopulateUtil.Populate(AttackerName, battleResult.attackerName);
-		if ((bool)VictorySwitch)
+		if (VictorySwitch)
 		{
 			VictorySwitch.SetSwitch(!viewerLost);
 		}
@@ -46,7 +46,7 @@ public class BattleLogItem : MonoBehaviour
 		{
 			widget.color = ((!viewerLost) ? VictoryColour : DefeatColour);
 		}
-		if ((bool)StatusIcon)
+		if (StatusIcon)
 		{
 			// The icon follows the attack outcome only, not the viewer's side.
 			StatusIcon.spriteName = ((!battleResult.attackerWon) ? "PVP_Castle_ready" : "PVP_Castle_defeated");
