@@ -23,19 +23,19 @@ public class BattleResultRewards : MonoBehaviour
 	public void SetUpWon(BattleDirector director, bool showProgress)
 	{
 		GameObjectUtils.SetActiveIfExists(progressArea, showProgress);
-		List<Resource> list = new List<Resource>();
+		List<Resource> stolenResources = new List<Resource>();
 		if (director != null && director.StolenResources != null)
 		{
 			foreach (KeyValuePair<ResourceType, int> stolen in director.StolenResources.ResourcesByType)
 			{
 				if (stolen.Value != 0)
 				{
-					list.Add(ConfigUtils.CreateResource(stolen.Key, stolen.Value));
+					stolenResources.Add(ConfigUtils.CreateResource(stolen.Key, stolen.Value));
 				}
 			}
 		}
 		PopulateUtil.Activate(title, Lang.Tran(director != null && director.UserWon ? "battle-rewards-won" : "battle-rewards-lost", "Rewards"));
-		ContentFiller.ContentActivate(resourceSymbols, list, (symbol, resource) => symbol.SetCost(resource, false));
+		ContentFiller.ContentActivate(resourceSymbols, stolenResources, (symbol, resource) => symbol.SetCost(resource, false));
 
 		List<RewardData> rewards = director == null ? new List<RewardData>() : GetRewards(director);
 		if (rewardRows != null && rewardRow != null && troopXPRow != null)

@@ -79,10 +79,10 @@ public class BooleanSwitcher : MonoBehaviour
 	public static void SetSwitch(GameObject root, bool enabled)
 	{
 		// Includes root's own switcher; switchers on inactive objects are skipped by default.
-		BooleanSwitcher[] componentsInChildren = root.GetComponentsInChildren<BooleanSwitcher>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		BooleanSwitcher[] switchers = root.GetComponentsInChildren<BooleanSwitcher>();
+		for (int i = 0; i < switchers.Length; i++)
 		{
-			BooleanSwitcher booleanSwitcher = componentsInChildren[i];
+			BooleanSwitcher booleanSwitcher = switchers[i];
 			if (booleanSwitcher)
 			{
 				booleanSwitcher.SetSwitch(enabled);

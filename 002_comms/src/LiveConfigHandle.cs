@@ -419,10 +419,10 @@ public PointsEvent GetRunningPointsEventAt(System.DateTime timestamp)
 
 PointsEvent GetCurrentPointsEvent(bool mustBeRunning, bool debugMode = false)
 {
-	List<PointsEvent> list = GetPointsEventsToShow(mustBeRunning, debugMode);
-	if(list != null && list.Count > 0)
+	List<PointsEvent> shown = GetPointsEventsToShow(mustBeRunning, debugMode);
+	if(shown != null && shown.Count > 0)
 	{
-		return list[0];
+		return shown[0];
 	}
 
 	return null;
