@@ -207,12 +207,12 @@ public class EntityGunnerNavigation : TechniqueNavigation
 
 	protected override Quaternion GetProjectedViewOrientationInternal(float deltaTime)
 	{
-		Quaternion projectedViewOrientationInternal = base.GetProjectedViewOrientationInternal(deltaTime);
+		Quaternion orientation = base.GetProjectedViewOrientationInternal(deltaTime);
 		if (reversing)
 		{
-			projectedViewOrientationInternal *= Quaternion.Euler(0f, 180f, 0f);
+			orientation *= Quaternion.Euler(0f, 180f, 0f);
 		}
-		return projectedViewOrientationInternal;
+		return orientation;
 	}
 
 	public override Vector3? GetTechniqueTarget()
