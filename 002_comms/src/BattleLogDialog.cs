@@ -97,24 +97,24 @@ public class BattleLogDialog : BaseDialog
 		{
 			previousLogItemClicked.Enabled = true;
 		}
-		ButtonSymbol component = ui.GetComponent<ButtonSymbol>();
-		if (component)
+		ButtonSymbol itemButton = ui.GetComponent<ButtonSymbol>();
+		if (itemButton)
 		{
-			component.Enabled = false;
+			itemButton.Enabled = false;
 		}
-		previousLogItemClicked = component;
+		previousLogItemClicked = itemButton;
 	}
 
 	public void Populate(List<BattleResultTO> battles)
 	{
-		bool @switch = battles != null && battles.Count > 0;
-		BattleLogPanel.SetSwitch(@switch);
+		bool hasBattles = battles != null && battles.Count > 0;
+		BattleLogPanel.SetSwitch(hasBattles);
 		if (previousLogItemClicked)
 		{
 			previousLogItemClicked.Enabled = true;
 			previousLogItemClicked = null;
 		}
-		if (@switch)
+		if (hasBattles)
 		{
 			Grid.Populate(LogItemPrefab, battles, delegate(BattleLogItem ui, BattleResultTO battleResult)
 			{
