@@ -147,11 +147,11 @@ public class PlayerSquads : PlayerComponent
 		_squads = new List<TroopShuttle>();
 		for (int i = 0; i < GetSquadCount(); i++)
 		{
-			TroopShuttle item = new TroopShuttle(ActiveShuttleTemplate, i);
-			_squads.Add(item);
+			TroopShuttle shuttle = new TroopShuttle(ActiveShuttleTemplate, i);
+			_squads.Add(shuttle);
 		}
 		RecreateSquadsFromPreviousBattleSetup();
-		bool flag = false;
+		bool troopAdded = false;
 		if (shouldAutofillShuttles || TroopShuttle.ShouldFillShuttles())
 		{
 			shouldAutofillShuttles = false;
@@ -168,12 +168,12 @@ public class PlayerSquads : PlayerComponent
 						break;
 					}
 					activeShuttle.AddTroop(troopTemplate, Profile.Troops.GetTechniqueLevelForTemplate(troopTemplate));
-					flag = true;
+					troopAdded = true;
 				}
 			}
 		}
 		// Only writes back to the profile when autofill actually added a troop.
-		if (_squads.Count > 0 && flag)
+		if (_squads.Count > 0 && troopAdded)
 		{
 			UpdateBattleSetups();
 		}
@@ -203,12 +203,12 @@ public class PlayerSquads : PlayerComponent
 
 	private void PopulateDebugSquads()
 	{
-		List<TroopTemplate> list = new List<TroopTemplate>();
-		list.AddRange(Profile.Troops.GetTroopsAvailable());
+		List<TroopTemplate> availableTroops = new List<TroopTemplate>();
+		availableTroops.AddRange(Profile.Troops.GetTroopsAvailable());
 		_squads = new List<TroopShuttle>();
 		if (Config.Shared.shuttleTemplates.Length > 0)
 		{
-			_squads.Add(CreateDebugShuttle(list, Config.Shared.shuttleTemplates[0], 0));
+			_squads.Add(CreateDebugShuttle(availableTroops, Config.Shared.shuttleTemplates[0], 0));
 		}
 	}
 
@@ -254,38 +254,38 @@ public class PlayerSquads : PlayerComponent
 		{
 			squad.ClearTroops();
 		}
-		List<BattleSetupTO> list = new List<BattleSetupTO>();
+		List<BattleSetupTO> savedSetups = new List<BattleSetupTO>();
 		if (profileExtraTo.squadSelections.Length > 0)
 		{
-			int num = GetSquadCount();
+			int slotCount = GetSquadCount();
 			// Caps the count at the number of saved selections, e.g. 3 slots but 2 selections
 			// gives 2, so indexing squadSelections stays in range.
-			squadCount = ((num <= profileExtraTo.squadSelections.Length) ? num : profileExtraTo.squadSelections.Length);
+			squadCount = ((slotCount <= profileExtraTo.squadSelections.Length) ? slotCount : profileExtraTo.squadSelections.Length);
 			for (int i = 0; i < squadCount; i++)
 			{
 				BattleSetupTO battleSetupTO = profileExtraTo.squadSelections[i];
 				if (battleSetupTO != null)
 				{
-					list.Add(battleSetupTO);
+					savedSetups.Add(battleSetupTO);
 				}
 			}
 		}
 		else if (profileExtraTo.previousBattleSetup != null)
 		{
-			list.Add(profileExtraTo.previousBattleSetup);
+			savedSetups.Add(profileExtraTo.previousBattleSetup);
 		}
-		if (list.Count > 0)
+		if (savedSetups.Count > 0)
 		{
 			// Each shuttle takes the next setup in order; shuttles beyond the last setup stay
 			// empty.
-			foreach (TroopShuttle squad2 in _squads)
+			foreach (TroopShuttle shuttle in _squads)
 			{
-				if (list.Count <= 0)
+				if (savedSetups.Count <= 0)
 				{
 					continue;
 				}
-				BattleSetupTO battleSetupTO2 = list[0];
-				BattleTroopTO[] troops = battleSetupTO2.troops;
+				BattleSetupTO nextSetup = savedSetups[0];
+				BattleTroopTO[] troops = nextSetup.troops;
 				foreach (BattleTroopTO battleTroopTO in troops)
 				{
 					TroopTemplate troopById = Config.Shared.GetTroopById(battleTroopTO.troopConfigId);
@@ -297,7 +297,7 @@ public class PlayerSquads : PlayerComponent
 						troopById = Profile.Troops.GetTemplateByUpgradePath(troopById.troopUpgradePath);
 						if (troopById != null && troopById.level > 0)
 						{
-							squad2.AddTroop(troopById, battleTroopTO.techniqueLevel);
+							shuttle.AddTroop(troopById, battleTroopTO.techniqueLevel);
 						}
 						else
 						{
@@ -309,7 +309,7 @@ public class PlayerSquads : PlayerComponent
 						Logger.Warn("Troop template not found: " + battleTroopTO.troopConfigId);
 					}
 				}
-				list.RemoveAt(0);
+				savedSetups.RemoveAt(0);
 			}
 			return;
 		}
@@ -396,10 +396,10 @@ public class PlayerSquads : PlayerComponent
 		}
 		TroopShuttle troopShuttle = GetAndValidateShuttle(index);
 		troopShuttle.ClearTroops();
-		foreach (TroopTemplate item in squad)
+		foreach (TroopTemplate troop in squad)
 		{
-			int techniqueLevelForTemplate = Profile.Troops.GetTechniqueLevelForTemplate(item);
-			troopShuttle.AddTroop(item, techniqueLevelForTemplate);
+			int techniqueLevelForTemplate = Profile.Troops.GetTechniqueLevelForTemplate(troop);
+			troopShuttle.AddTroop(troop, techniqueLevelForTemplate);
 		}
 	}
 
@@ -513,21 +513,21 @@ public class PlayerSquads : PlayerComponent
 
 	private void CheckShuttles()
 	{
-		bool flag = false;
-		int num = GetSquadCount();
+		bool changed = false;
+		int slotCount = GetSquadCount();
 		// Grows the list to the slot count, then trims any extra from the end, keeping lower
 		// indexes intact.
 		while (squadCount.HasValue && _squads.Count < squadCount)
 		{
 			_squads.Add(new TroopShuttle(ActiveShuttleTemplate, _squads.Count));
-			flag = true;
+			changed = true;
 		}
-		while (_squads.Count > num)
+		while (_squads.Count > slotCount)
 		{
 			_squads.RemoveAt(_squads.Count - 1);
-			flag = true;
+			changed = true;
 		}
-		if (flag)
+		if (changed)
 		{
 			UpdateBattleSetups();
 		}
@@ -539,30 +539,30 @@ public class PlayerSquads : PlayerComponent
 	/// </summary>
 	private void CheckTroopsForSquad(TroopShuttle shuttle, bool updateIfChanged = true)
 	{
-		bool flag = false;
+		bool changed = false;
 		if (shuttle != null && shuttle.ClearUnavailableTroops())
 		{
-			flag = true;
+			changed = true;
 		}
 		if (shuttle != null && Profile != null)
 		{
 			List<TroopTemplate> troops = shuttle.GetTroops();
-			List<TroopTemplate> list = new List<TroopTemplate>();
-			foreach (TroopTemplate item in troops)
+			List<TroopTemplate> unavailableTroops = new List<TroopTemplate>();
+			foreach (TroopTemplate troop in troops)
 			{
-				if (!Profile.Troops.IsAvailableForBattle(item, true, false))
+				if (!Profile.Troops.IsAvailableForBattle(troop, true, false))
 				{
-					list.Add(item);
+					unavailableTroops.Add(troop);
 				}
 			}
-			foreach (TroopTemplate item2 in list)
+			foreach (TroopTemplate unavailableTroop in unavailableTroops)
 			{
-				Logger.InfoCh("troops", "Swapping out unavailable troop " + item2.id + " from shuttle " + shuttle.GetIndex());
-				shuttle.SwapOutUnavailableTroop(item2, Profile.Troops);
-				flag = true;
+				Logger.InfoCh("troops", "Swapping out unavailable troop " + unavailableTroop.id + " from shuttle " + shuttle.GetIndex());
+				shuttle.SwapOutUnavailableTroop(unavailableTroop, Profile.Troops);
+				changed = true;
 			}
 		}
-		if (updateIfChanged && flag)
+		if (updateIfChanged && changed)
 		{
 			UpdateBattleSetups();
 		}
@@ -570,7 +570,7 @@ public class PlayerSquads : PlayerComponent
 
 	public bool MaybeFillShuttle(TroopShuttle shuttle)
 	{
-		bool flag = false;
+		bool filled = false;
 		if (TroopShuttle.ShouldFillShuttles())
 		{
 			PlayerTroops troops = Profile.Troops;
@@ -584,29 +584,29 @@ public class PlayerSquads : PlayerComponent
 						break;
 					}
 					shuttle.AddTroop(troopTemplate, troops.GetTechniqueLevelForTemplate(troopTemplate));
-					flag = true;
+					filled = true;
 				}
 			}
 		}
-		if (flag)
+		if (filled)
 		{
 			Logger.InfoCh("troops", "Filled shuttle " + shuttle.GetIndex());
 			UpdateBattleSetups();
 		}
-		return flag;
+		return filled;
 	}
 
 	public bool MaybeClearShuttle(TroopShuttle shuttle)
 	{
-		bool flag = false;
+		bool cleared = false;
 		if (TroopShuttle.ShouldEmptyShuttles())
 		{
 			Logger.InfoCh("troops", "Clearing shuttle " + shuttle.GetIndex());
 			shuttle.ClearTroops();
-			flag = true;
+			cleared = true;
 			UpdateBattleSetups();
 		}
-		return flag;
+		return cleared;
 	}
 
 	public bool MaybeEmptyOrFillShuttle(TroopShuttle shuttle)
