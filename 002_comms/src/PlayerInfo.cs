@@ -267,11 +267,11 @@ public class PlayerInfo : PlayerComponent {
 			NextLevel = GetNextPlayerLevel(CurrentLevel);
 		}
 		if(NextLevel != null) {
-			int num = Profile.Resources.Get(ResourceType.XP);
+			int xp = Profile.Resources.Get(ResourceType.XP);
 			int denom = NextLevel.xpRequired;
 			// xpRequired is the amount for the next level alone, so 150 XP toward a 300
 			// requirement gives 0.5.
-			return (float)num / (float)denom;
+			return (float)xp / (float)denom;
 		}
 		return 0;
 	}

@@ -31,10 +31,10 @@ public class PlayerLevelIncreasedDialog : BasicDialog
 	{
 		if (oldLevel != null && newLevel != null)
 		{
-			GameObject gameObject = (GameObject)ResourceLoader.Instance.Load(Config.Shared.uiConfig.playerLevelUpDialog);
-			PlayerLevelIncreasedDialog component = RootUI.AddDialogPrefab(gameObject).GetComponent<PlayerLevelIncreasedDialog>();
-			component.Setup(oldLevel, newLevel);
-			return component;
+			GameObject prefab = (GameObject)ResourceLoader.Instance.Load(Config.Shared.uiConfig.playerLevelUpDialog);
+			PlayerLevelIncreasedDialog dialog = RootUI.AddDialogPrefab(prefab).GetComponent<PlayerLevelIncreasedDialog>();
+			dialog.Setup(oldLevel, newLevel);
+			return dialog;
 		}
 		Session.Instance.Context.InvalidateContext();
 		return null;

@@ -174,8 +174,8 @@ public sealed class Pool : MonoBehaviour
 
     public static Pool Create(GameObject template, Transform parent = null)
     {
-        GameObject gameObject = new GameObject("pool_" + (template ? template.name : string.Empty));
-        Pool pool = gameObject.AddComponent<Pool>();
+        GameObject poolObject = new GameObject("pool_" + (template ? template.name : string.Empty));
+        Pool pool = poolObject.AddComponent<Pool>();
         pool.transform.parent = parent;
         pool.Init(template);
         return pool;

@@ -18,8 +18,8 @@ public class PoolTicker : MonoBehaviour
         {
             if (instance == null)
             {
-                GameObject gameObject = new GameObject("PoolTicker");
-                instance = gameObject.AddComponent<PoolTicker>();
+                GameObject tickerObject = new GameObject("PoolTicker");
+                instance = tickerObject.AddComponent<PoolTicker>();
             }
             return instance;
         }

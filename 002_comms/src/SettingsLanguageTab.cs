@@ -26,13 +26,13 @@ public class SettingsLanguageTab : MonoBehaviour
         Debug.Log(" <<<<<<<<<<<<< Flag Count: " + enabledLanguages.Length);
         foreach (var info in enabledLanguages)
         {
-            GameObject gameObject = (GameObject)ResourceLoader.Instantiate(flagPrefab.gameObject);
-            SettingsLanguageFlag component = gameObject.GetComponent<SettingsLanguageFlag>();
-            component.Setup(info);
-            flagGrid.AddChild(gameObject.transform);
+            GameObject flagObject = (GameObject)ResourceLoader.Instantiate(flagPrefab.gameObject);
+            SettingsLanguageFlag flag = flagObject.GetComponent<SettingsLanguageFlag>();
+            flag.Setup(info);
+            flagGrid.AddChild(flagObject.transform);
             // The scale is reset after parenting to the grid so the flag is drawn at its prefab
             // size.
-            gameObject.transform.localScale = Vector3.one;
+            flagObject.transform.localScale = Vector3.one;
         }
     }
 }
