@@ -37,18 +37,18 @@ public class ProjectileViewComponent : ViewComponent
 		if (projectile != null && (bool)this)
 		{
 			tracking = projectile.projTemplate.projectileType == ProjectileType.TRACKING;
-			Vector3 vector = projectile.SpawnPosition;
+			Vector3 spawnAt = projectile.SpawnPosition;
 			Quaternion rot = Quaternion.LookRotation(TileViewUtils.ModelToView(Entity.Position.Facing), Vector3.up);
 			// When the shooter has a matching VFX node, the spawn point and rotation come from
 			// that node instead of the model's spawn position and facing.
-			bool effectAppliedFromSkin = CalculateCustomSpawn(ref vector, ref rot);
-			cachedTransform.position = TileViewUtils.ModelToView(vector);
+			bool effectAppliedFromSkin = CalculateCustomSpawn(ref spawnAt, ref rot);
+			cachedTransform.position = TileViewUtils.ModelToView(spawnAt);
 			cachedTransform.rotation = rot;
 			// The target is set before the spawn position because UpdateSpawnPosition measures the
 			// distance to targetPosition when scaling the focus height.
 			UpdateTravelTarget(projectile.targetPosition);
-			UpdateSpawnPosition(vector);
-			TrySpawnEffect(vector, rot, GetSpawnVFXUnityAsset());
+			UpdateSpawnPosition(spawnAt);
+			TrySpawnEffect(spawnAt, rot, GetSpawnVFXUnityAsset());
 			// Later spawn position updates are followed only when the spawn point came from a
 			// shooter's VFX node.
 			if (effectAppliedFromSkin)
@@ -110,29 +110,29 @@ public class ProjectileViewComponent : ViewComponent
 
 	private void UpdateSpawnPosition(Vector3 pos)
 	{
-		Vector3 vector = new Vector3(pos.x, pos.y, pos.z);
-		if (!(spawnPosition == vector))
+		Vector3 newSpawnPosition = new Vector3(pos.x, pos.y, pos.z);
+		if (!(spawnPosition == newSpawnPosition))
 		{
-			spawnPosition = vector;
+			spawnPosition = newSpawnPosition;
 			focusHeight = projectile.projTemplate.focusHeight;
-			float num = -1f;
+			float distance = -1f;
 			float focusHeightDistance = projectile.projTemplate.focusHeightDistance;
 			float targetOffsetDegrees = projectile.projTemplate.targetOffsetDegrees;
 			if (targetOffsetDegrees > 0f)
 			{
-				num = Vector3.Distance(spawnPosition, targetPosition);
+				distance = Vector3.Distance(spawnPosition, targetPosition);
 			}
 			if (focusHeight > 0f)
 			{
-				if (num < 0f)
+				if (distance < 0f)
 				{
-					num = Vector3.Distance(spawnPosition, targetPosition);
+					distance = Vector3.Distance(spawnPosition, targetPosition);
 				}
 				// Short shots get a lower arc: with focusHeight 4, focusHeightDistance 10 and a
 				// distance of 5, the height becomes 2.
-				if (num < focusHeightDistance && focusHeightDistance > 0f)
+				if (distance < focusHeightDistance && focusHeightDistance > 0f)
 				{
-					focusHeight *= num / focusHeightDistance;
+					focusHeight *= distance / focusHeightDistance;
 				}
 			}
 		}
@@ -142,21 +142,21 @@ public class ProjectileViewComponent : ViewComponent
 	{
 		if (!(projectile == null) && !(projectile.TargetEntity == null))
 		{
-			Vector3 vector = new Vector3(pos.x, pos.y, pos.z);
+			Vector3 target = new Vector3(pos.x, pos.y, pos.z);
 			// Non-tracking shots aim at ground level, while tracking shots aim at the target's
 			// projectile height.
 			if (!tracking)
 			{
-				vector.z = 0f;
+				target.z = 0f;
 			}
 			else
 			{
-				vector.z += EntityTemplateCommonUtils.GetProjectileTargetHeight(projectile.TargetEntity.Template);
+				target.z += EntityTemplateCommonUtils.GetProjectileTargetHeight(projectile.TargetEntity.Template);
 			}
-			targetPosition = vector;
+			targetPosition = target;
 			if (projectilePath != null)
 			{
-				projectilePath.UpdateTargetPosition(vector);
+				projectilePath.UpdateTargetPosition(target);
 			}
 		}
 	}
@@ -172,10 +172,10 @@ public class ProjectileViewComponent : ViewComponent
 				// Effect assets are tilted 90 degrees about the world left axis after taking the
 				// flight rotation.
 				modelForAsset.transform.Rotate(Vector3.left, 90f, Space.World);
-				VFXAutoReleaser vFXAutoReleaser = modelForAsset.gameObject.GetComponent<VFXAutoReleaser>();
+				VFXAutoReleaser autoReleaser = modelForAsset.gameObject.GetComponent<VFXAutoReleaser>();
 				// Effects without an auto releaser get one, so that spawned effects are not left
 				// in the scene.
-				if (!vFXAutoReleaser)
+				if (!autoReleaser)
 				{
 					modelForAsset.gameObject.AddComponent<VFXAutoReleaser>();
 				}
@@ -188,39 +188,39 @@ public class ProjectileViewComponent : ViewComponent
 		EntityView entityView = WorldView.Current.FindView(projectile.Entity.ParentEntity);
 		if (entityView != null)
 		{
-			VFXNodeHolder vFXNodeHolder = null;
+			VFXNodeHolder nodeHolder = null;
 			TroopViewComponent troopViewComponent = entityView.FindViewComponent<TroopViewComponent>();
 			if (troopViewComponent != null && troopViewComponent.activeSubView.VFXNodeHolder != null)
 			{
-				vFXNodeHolder = troopViewComponent.activeSubView.VFXNodeHolder;
+				nodeHolder = troopViewComponent.activeSubView.VFXNodeHolder;
 			}
 			else
 			{
 				BuildingViewComponent buildingViewComponent = entityView.FindViewComponent<BuildingViewComponent>();
 				if (buildingViewComponent != null && buildingViewComponent.ActiveSubView != null && buildingViewComponent.ActiveSubView.VFXNodeHolder != null)
 				{
-					vFXNodeHolder = buildingViewComponent.ActiveSubView.VFXNodeHolder;
+					nodeHolder = buildingViewComponent.ActiveSubView.VFXNodeHolder;
 				}
 			}
-			ICollection<GameObject> list = null;
-			if (vFXNodeHolder != null)
+			ICollection<GameObject> fxNodes = null;
+			if (nodeHolder != null)
 			{
-				list = vFXNodeHolder.FxNodes;
+				fxNodes = nodeHolder.FxNodes;
 			}
-			VFXNodeType vFXNodeType = VFXNodeType.SHOOT;
+			VFXNodeType nodeType = VFXNodeType.SHOOT;
 			// A VfxNode of 0 means none is set, so the SHOOT node is used.
 			if (projectile != null && projectile.VfxNode != 0)
 			{
-				vFXNodeType = projectile.VfxNode;
+				nodeType = projectile.VfxNode;
 			}
 			// ShotCount is passed so that successive shots can pick different nodes of the same
 			// type.
-			GameObject nodeOfType = VFXUtils.GetNodeOfType(list, vFXNodeType, projectile.ShotCount);
+			GameObject nodeOfType = VFXUtils.GetNodeOfType(fxNodes, nodeType, projectile.ShotCount);
 			if (nodeOfType != null)
 			{
-				Transform transform = nodeOfType.transform;
-				spawnAt = TileViewUtils.ViewToModel(transform.position);
-				initialRotation = transform.rotation;
+				Transform nodeTransform = nodeOfType.transform;
+				spawnAt = TileViewUtils.ViewToModel(nodeTransform.position);
+				initialRotation = nodeTransform.rotation;
 				return true;
 			}
 		}
