@@ -116,14 +116,14 @@ public class RandomMotion : MonoBehaviour
 		}
 		else
 		{
-			Vector3 vector = (targetOffsetPosition - position) * positionVelocityScale;
-			Vector3 vector2 = vector - velocity;
+			Vector3 desiredVelocity = (targetOffsetPosition - position) * positionVelocityScale;
+			Vector3 desiredAcceleration = desiredVelocity - velocity;
 			acceleration.x += Random.Range(0f - accelerationJitterRange.x, accelerationJitterRange.x);
 			acceleration.y += Random.Range(0f - accelerationJitterRange.y, accelerationJitterRange.y);
 			acceleration.z += Random.Range(0f - accelerationJitterRange.z, accelerationJitterRange.z);
 			// The step fraction is clamped to 1 so that long frames cannot overshoot the desired
 			// acceleration.
-			acceleration = Vector3.Lerp(acceleration, vector2, Mathf.Clamp01(Time.deltaTime / accelerationTime));
+			acceleration = Vector3.Lerp(acceleration, desiredAcceleration, Mathf.Clamp01(Time.deltaTime / accelerationTime));
 			float sqrMagnitude = acceleration.sqrMagnitude;
 			if (sqrMagnitude > maxAcceleration * maxAcceleration)
 			{

@@ -168,19 +168,19 @@ public class ReplayWorldSetup : WorldSetup
 		BattleReplayTO replay = resultTo.replay;
 		if (replay != null)
 		{
-			BattleTroopTO[] array = replay.troops;
-			if (array != null)
+			BattleTroopTO[] replayTroops = replay.troops;
+			if (replayTroops != null)
 			{
-				List<ShuttleTemplate> list = new List<ShuttleTemplate>();
+				List<ShuttleTemplate> shuttleTemplates = new List<ShuttleTemplate>();
 				Shuttle = null;
 				// Each distinct shuttle template is collected once, and the first one found
 				// becomes the world's shuttle at level 0.
-				foreach (BattleTroopTO battleTroopTO in array)
+				foreach (BattleTroopTO battleTroopTO in replayTroops)
 				{
 					ShuttleTemplate shuttleTemplateById = Config.Shared.GetShuttleTemplateById(battleTroopTO.shuttleId);
-					if (shuttleTemplateById != null && !list.Contains(shuttleTemplateById))
+					if (shuttleTemplateById != null && !shuttleTemplates.Contains(shuttleTemplateById))
 					{
-						list.Add(shuttleTemplateById);
+						shuttleTemplates.Add(shuttleTemplateById);
 						if (Shuttle == null)
 						{
 							Shuttle = new TroopShuttle(shuttleTemplateById, 0);
@@ -188,14 +188,13 @@ public class ReplayWorldSetup : WorldSetup
 					}
 				}
 			}
-			BattleReplayTO replay2 = resultTo.replay;
 			// Only deploy inputs whose troop id resolves are kept; the list feeds the asset bundle
 			// request.
-			foreach (PlayerInputTO current in replay2.inputs)
+			foreach (PlayerInputTO input in replay.inputs)
 			{
-				if (current.type == PlayerInputTO.Type.DEPLOY_TROOP && current.deployTroop != null)
+				if (input.type == PlayerInputTO.Type.DEPLOY_TROOP && input.deployTroop != null)
 				{
-					TroopTemplate troopById = Config.Shared.GetTroopById(current.deployTroop.troopId);
+					TroopTemplate troopById = Config.Shared.GetTroopById(input.deployTroop.troopId);
 					if (troopById != null)
 					{
 						TroopsDeployed.Add(troopById);

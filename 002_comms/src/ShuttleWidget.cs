@@ -31,16 +31,16 @@ public class ShuttleWidget : MonoBehaviour
 		List<TroopTemplate> troops = shuttle.GetTroops();
 		for (int i = 0; i < shuttle.GetNumberSlots(); i++)
 		{
-			ShuttleTroopSlot component = NGUITools.AddChild(slotsContainer, slotPrefab.gameObject).GetComponent<ShuttleTroopSlot>();
-			TroopSlots.Add(component);
-			component.Setup(shuttle, i);
+			ShuttleTroopSlot slot = NGUITools.AddChild(slotsContainer, slotPrefab.gameObject).GetComponent<ShuttleTroopSlot>();
+			TroopSlots.Add(slot);
+			slot.Setup(shuttle, i);
 			// Slots past the shuttle's current troop count stay empty.
 			if (i < troops.Count)
 			{
 				TroopTemplate troop = troops[i];
-				component.TroopDropped(troop, true);
+				slot.TroopDropped(troop, true);
 			}
-			component.SetupFX();
+			slot.SetupFX();
 		}
 		// Slot colliders are turned off, so the slots take no direct input after setup.
 		DisableSlotColliders();
@@ -52,29 +52,28 @@ public class ShuttleWidget : MonoBehaviour
 		{
 			if (troopSlot != null)
 			{
-				BoxCollider component = troopSlot.GetComponent<BoxCollider>();
+				BoxCollider slotCollider = troopSlot.GetComponent<BoxCollider>();
 				// Assumes every slot prefab carries a BoxCollider; without one this throws.
-				component.enabled = false;
+				slotCollider.enabled = false;
 			}
 		}
 	}
 
 	public List<BattleTroopTO> GetBattleTroops()
 	{
-		List<BattleTroopTO> list = new List<BattleTroopTO>();
+		List<BattleTroopTO> battleTroops = new List<BattleTroopTO>();
 		foreach (ShuttleTroopSlot troopSlot in TroopSlots)
 		{
 			TroopTemplate troopTemplate = troopSlot.TroopTemplate;
 			if (troopTemplate != null)
 			{
-				List<BattleTroopTO> list2 = list;
 				BattleTroopTO battleTroopTO = new BattleTroopTO();
 				battleTroopTO.shuttleId = shuttle.template.id;
 				battleTroopTO.troopConfigId = troopTemplate.id;
-				list2.Add(battleTroopTO);
+				battleTroops.Add(battleTroopTO);
 			}
 		}
-		return list;
+		return battleTroops;
 	}
 
 	/// <summary>
