@@ -69,29 +69,29 @@ public sealed class StorageViewComponent : ViewComponent
 		ActivateBasedOnFullness(resources, amount, cap);
 	}
 
-	private static void ActivateBasedOnFullness(GameObject list, int amount, int cap)
+	private static void ActivateBasedOnFullness(GameObject group, int amount, int cap)
 	{
-		if (!(list == null))
+		if (!(group == null))
 		{
-			int childCount = list.transform.childCount;
+			int childCount = group.transform.childCount;
 			if (childCount > 0)
 			{
 				// The fill level is clamped so that overfull storage shows every child. Example:
 				// amount 50, cap 100 and 4 children gives index 1, so children 0 and 1 are shown.
-				float num = Mathf.Clamp01((float)amount / (float)cap);
-				int num2 = Mathf.RoundToInt(num * (float)childCount) - 1;
+				float fullness = Mathf.Clamp01((float)amount / (float)cap);
+				int lastShownIndex = Mathf.RoundToInt(fullness * (float)childCount) - 1;
 				// Below half of one child's share the whole group is hidden.
-				if (num2 >= 0)
+				if (lastShownIndex >= 0)
 				{
-					list.SetActive(true);
+					group.SetActive(true);
 					for (int i = 0; i < childCount; i++)
 					{
-						list.transform.GetChild(i).gameObject.SetActive(num2 >= i);
+						group.transform.GetChild(i).gameObject.SetActive(lastShownIndex >= i);
 					}
 				}
 				else
 				{
-					list.SetActive(false);
+					group.SetActive(false);
 				}
 			}
 		}

@@ -150,12 +150,12 @@ public class StoredResources
 
 	public int Add(ResourceType resourceType, int value)
 	{
-		int num = Get(resourceType);
-		int num2 = num + value;
-		Set(resourceType, num2);
+		int before = Get(resourceType);
+		int total = before + value;
+		Set(resourceType, total);
 		// Returns the applied change, not the requested one: with 90 stored, a cap of 100 and
 		// value 30, it stores 100 and returns 10.
-		return Get(resourceType) - num;
+		return Get(resourceType) - before;
 	}
 
 	public void Set(Resource resource)
@@ -165,7 +165,7 @@ public class StoredResources
 
 	public void Set(ResourceType resourceType, int value)
 	{
-		int num = Get(resourceType);
+		int current = Get(resourceType);
 		int cap = GetCap(resourceType);
 		// A negative cap means uncapped, so the value is only clamped from above when a cap is
 		// known.
@@ -179,12 +179,12 @@ public class StoredResources
 		}
 		// Writes equal to the current value neither store nor notify, so listeners never see a
 		// zero delta.
-		if (value != num)
+		if (value != current)
 		{
 			ResourcesByType[resourceType] = value;
 			if (_changed != null)
 			{
-				_changed(resourceType, value, value - num);
+				_changed(resourceType, value, value - current);
 			}
 		}
 	}
@@ -231,12 +231,12 @@ public class StoredResources
 
 	public List<Resource> GetList()
 	{
-		List<Resource> list = new List<Resource>();
+		List<Resource> resources = new List<Resource>();
 		foreach (KeyValuePair<ResourceType, int> resourcesByType in ResourcesByType)
 		{
-			list.Add(ConfigUtils.CreateResource(resourcesByType.Key, resourcesByType.Value));
+			resources.Add(ConfigUtils.CreateResource(resourcesByType.Key, resourcesByType.Value));
 		}
-		return list;
+		return resources;
 	}
 
 	public IEnumerable<Resource> CreateTos()
