@@ -19,13 +19,13 @@ public class TrapViewComponent : ViewComponent
 		}
 		// A battle director, or a world of type GAME or LEVEL, counts as a world where traps stay
 		// hidden. Elsewhere they are shown normally.
-		bool flag = Entity.World.BattleDirector != null;
-		if (!flag)
+		bool hidesTraps = Entity.World.BattleDirector != null;
+		if (!hidesTraps)
 		{
 			WorldType worldType = Entity.World.Setup.GetWorldType();
-			flag = (worldType == WorldType.GAME || worldType == WorldType.LEVEL);
+			hidesTraps = (worldType == WorldType.GAME || worldType == WorldType.LEVEL);
 		}
-		if (Entity != null && Entity.Abilities != null && flag)
+		if (Entity != null && Entity.Abilities != null && hidesTraps)
 		{
 			selectableView = GetComponent<EntitySelectableView>();
 			view = GetComponent<BuildingViewComponent>();

@@ -8,8 +8,7 @@ public class TroopBattleAnimationTester : MonoBehaviour
 	public static TroopBattleAnimationTester Create()
 	{
 		// Attaches to the App object, so repeated Create calls reuse one tester.
-		GameObject gameObject = App.Instance.gameObject;
-		return NGUITools.AddMissingComponent<TroopBattleAnimationTester>(gameObject);
+		return NGUITools.AddMissingComponent<TroopBattleAnimationTester>(App.Instance.gameObject);
 	}
 
 	public void OnGUI()
@@ -22,25 +21,25 @@ public class TroopBattleAnimationTester : MonoBehaviour
 		}
 		GUILayout.BeginArea(new Rect(300f, 200f, Screen.width - 300, 300f));
 		GUILayout.BeginHorizontal();
-		bool flag = GUILayout.Button("< Prev", GUILayout.Width(120f), GUILayout.Height(80f));
-		bool flag2 = GUILayout.Button("Next >", GUILayout.Width(120f), GUILayout.Height(80f));
+		bool prevPressed = GUILayout.Button("< Prev", GUILayout.Width(120f), GUILayout.Height(80f));
+		bool nextPressed = GUILayout.Button("Next >", GUILayout.Width(120f), GUILayout.Height(80f));
 		GUILayout.FlexibleSpace();
-		bool flag4 = GUILayout.Button("Close", GUILayout.Width(120f), GUILayout.Height(80f));
+		bool closePressed = GUILayout.Button("Close", GUILayout.Width(120f), GUILayout.Height(80f));
 		// Either button cycles every troop in the same frame; invert is true only for Next.
-		bool flag3 = flag2 || flag;
+		bool cyclePressed = nextPressed || prevPressed;
 		TroopSubViewComponent[] componentsInChildren = current.GetComponentsInChildren<TroopSubViewComponent>();
 		foreach (TroopSubViewComponent troopSubViewComponent in componentsInChildren)
 		{
-			if (flag3)
+			if (cyclePressed)
 			{
-				bool invert = flag2;
+				bool invert = nextPressed;
 				troopSubViewComponent.DebugCycleAnimationEvents(invert);
 			}
 			troopSubViewComponent.DebugDrawAnimationName();
 		}
 		GUILayout.EndVertical();
 		GUILayout.EndArea();
-		if (flag4)
+		if (closePressed)
 		{
 			// Removes only this component; the App object stays.
 			Object.Destroy(this);

@@ -106,9 +106,8 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 		{
 			if (!string.IsNullOrEmpty(postLoadAnimationTrigger))
 			{
-				Animator[] componentsInChildren = GetComponentsInChildren<Animator>(includeInactive: true);
-				Animator[] array = componentsInChildren;
-				foreach (Animator target in array)
+				Animator[] animators = GetComponentsInChildren<Animator>(includeInactive: true);
+				foreach (Animator target in animators)
 				{
 					if (target.isActiveAndEnabled)
 					{
@@ -133,7 +132,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 		{
 			return;
 		}
-		List<TroopTemplate> list = new List<TroopTemplate>();
+		List<TroopTemplate> minionTroops = new List<TroopTemplate>();
 		TroopTemplate[] spawnedTroops = troop.GetSpawnedTroops();
 		if (spawnedTroops != null)
 		{
@@ -150,29 +149,29 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 				}
 				if (t != null)
 				{
-					list.Add(t);
+					minionTroops.Add(t);
 				}
 			}
 		}
-		for (int num = 0; num < minionContainers.Count; num++)
+		for (int i = 0; i < minionContainers.Count; i++)
 		{
-			Troop3DContainer troop3DContainer = minionContainers[num];
+			Troop3DContainer troop3DContainer = minionContainers[i];
 			if (!(troop3DContainer == null))
 			{
-				if (num < list.Count && !isStasisLocked)
+				if (i < minionTroops.Count && !isStasisLocked)
 				{
-					TroopTemplate data = list[num];
+					TroopTemplate data = minionTroops[i];
 					troop3DContainer.SetupTroop(data, false);
 					TroopViewComponent troopViewComponent = troop3DContainer.GetTroop();
 					if (troopViewComponent != null)
 					{
-						RandomMotion componentInChildren = troopViewComponent.gameObject.GetComponentInChildren<RandomMotion>();
-						if (componentInChildren != null)
+						RandomMotion randomMotion = troopViewComponent.gameObject.GetComponentInChildren<RandomMotion>();
+						if (randomMotion != null)
 						{
-							componentInChildren.OnEnable();
+							randomMotion.OnEnable();
 							for (int j = 0; j < 100; j++)
 							{
-								componentInChildren.Update();
+								randomMotion.Update();
 							}
 						}
 					}
