@@ -101,29 +101,28 @@ public class WolfLogging
 	/// </summary>
 	private static string GetDeviceHeaderInfo()
 	{
-		string text = string.Empty;
+		string info = string.Empty;
 		try
 		{
-			string text2 = text;
-			text = text2 + "Device Type: " + SystemInfo.deviceType + "\n";
-			text = text + "Device Model: " + WolfDevice.Model + "\n";
-			text = text + "Device Name: " + SystemInfo.deviceName + "\n";
-			text = text + "Device OS: " + SystemInfo.operatingSystem + "\n";
+			info = info + "Device Type: " + SystemInfo.deviceType + "\n";
+			info = info + "Device Model: " + WolfDevice.Model + "\n";
+			info = info + "Device Name: " + SystemInfo.deviceName + "\n";
+			info = info + "Device OS: " + SystemInfo.operatingSystem + "\n";
 			if (Session.Instance.Profile != null)
 			{
-				text = text + "Clide: " + Session.Instance.Profile.Clide + "\n";
+				info = info + "Clide: " + Session.Instance.Profile.Clide + "\n";
 			}
-			text = text + "Environment: " + EnvironmentPrefs.environment + "\n";
-			text += "App Version: 1.0.0.20\n";
-			text = text + "CMS Version: " + Config.Shared.version + "\n";
-			text = text + "Lang Version: " + Config.LangConfig.version + "\n";
-			text += "*****";
+			info = info + "Environment: " + EnvironmentPrefs.environment + "\n";
+			info += "App Version: 1.0.0.20\n";
+			info = info + "CMS Version: " + Config.Shared.version + "\n";
+			info = info + "Lang Version: " + Config.LangConfig.version + "\n";
+			info += "*****";
 		}
 		catch (Exception)
 		{
-			text += "FAILED TO GET DEVICE INFO.\n";
+			info += "FAILED TO GET DEVICE INFO.\n";
 		}
-		return text;
+		return info;
 	}
 
 	/// <summary>
@@ -142,10 +141,10 @@ public class WolfLogging
 		{
 			return;
 		}
-		string text = Logger.CreateUnityLogString(logString, stackTrace, type);
+		string logLine = Logger.CreateUnityLogString(logString, stackTrace, type);
 		// The hash covers the formatted string, stack trace included, so the same message from
 		// another call site hashes differently.
-		int num = Logger.CreateErrorHash(text);
+		int errorHash = Logger.CreateErrorHash(logLine);
 		if (IsEglError(logString))
 		{
 			Logger.Error(76, "Egl Error: " + logString);
@@ -154,9 +153,9 @@ public class WolfLogging
 		{
 			Logger.Error(78, logString);
 		}
-		else if (Config.Shared == null || Config.Globals == null || !ArrayUtils.Contains(Config.Globals.passableUnityErrorCodes, num))
+		else if (Config.Shared == null || Config.Globals == null || !ArrayUtils.Contains(Config.Globals.passableUnityErrorCodes, errorHash))
 		{
-			ErrorIncident errorIncident = new ErrorIncident(num, null, text);
+			ErrorIncident errorIncident = new ErrorIncident(errorHash, null, logLine);
 			errorIncident.LogAsError = false;
 			errorIncident.ReleatedToAppIntegrity = IsAppIntegrityError(logString);
 			errorIncident.ReleatedToWriteProblem = IsWriteError(logString);
