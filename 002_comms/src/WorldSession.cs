@@ -107,18 +107,18 @@ public class WorldSession : TileWorldComponent {
 	/// a different trace arrives or the stack is flushed.
 	/// </summary>
 	public void RecordStack(int ignoreFrames) {
-		int num = this.GetStackTraceNumber(ignoreFrames + 1);
+		int traceIndex = this.GetStackTraceNumber(ignoreFrames + 1);
 		if (this.lastTraceIndex == -1) {
-			this.lastTraceIndex = num;
+			this.lastTraceIndex = traceIndex;
 			this.numberOfLastTraceIndex = 1;
 			return;
 		}
-		if (num == this.lastTraceIndex) {
+		if (traceIndex == this.lastTraceIndex) {
 			this.numberOfLastTraceIndex++;
 			return;
 		}
 		this.FlushLastTraceCount();
-		this.lastTraceIndex = num;
+		this.lastTraceIndex = traceIndex;
 		this.numberOfLastTraceIndex = 1;
 	}
 
@@ -180,13 +180,13 @@ public class WorldSession : TileWorldComponent {
 	/// For example, 0 gives "#" and 93 gives "$$".
 	/// </summary>
 	private string GetShortNumberCode(int i) {
-		string text = string.Empty;
+		string code = string.Empty;
 		while (i >= 92) {
-			text = (char)(35 + i % 92) + text;
+			code = (char)(35 + i % 92) + code;
 			i /= 92;
 		}
-		text = (char)(35 + i) + text;
-		return text;
+		code = (char)(35 + i) + code;
+		return code;
 	}
 
 	private int GetStackTraceNumber (int ignoreFrames) {
@@ -200,22 +200,22 @@ public class WorldSession : TileWorldComponent {
 			if (method == this.stopAt) {
 				break;
 			}
-			int num;
-			if (!this.stackTraceMethodIndices.TryGetValue(method, out num)) {
-				num = this.stackTraceMethodIndices.Count;
-				this.stackTraceMethodIndices[method] = num;
+			int methodIndex;
+			if (!this.stackTraceMethodIndices.TryGetValue(method, out methodIndex)) {
+				methodIndex = this.stackTraceMethodIndices.Count;
+				this.stackTraceMethodIndices[method] = methodIndex;
 			}
-			this.workingStackTrace.Add(num);
+			this.workingStackTrace.Add(methodIndex);
 		}
-		int num2;
-		if (!this.stackTraces.TryGetValue(this.workingStackTrace, out num2)) {
-			num2 = this.stackTraces.Count;
+		int traceIndex;
+		if (!this.stackTraces.TryGetValue(this.workingStackTrace, out traceIndex)) {
+			traceIndex = this.stackTraces.Count;
 			// The working list becomes the dictionary key, so a fresh list must replace it.
 			// Clearing it later would corrupt that key.
-			this.stackTraces[this.workingStackTrace] = num2;
+			this.stackTraces[this.workingStackTrace] = traceIndex;
 			this.workingStackTrace = new List<int>();
 		}
-		return num2;
+		return traceIndex;
 	}
 
 	/// <summary>
@@ -237,21 +237,21 @@ public class WorldSession : TileWorldComponent {
 	}
 
 	private void DoRecordLog (string format, params object[] objs) {
-		string text = string.Format(format, objs);
+		string line = string.Format(format, objs);
 		if (World != null) {
 			if (World.BattleDirector != null) {
-				text += string.Format(" @{0} s{1} i{2} d{3}", World.TickNumber, World.Random.Count, World.Factory.GetLastUniqueIndex(), World.BattleDirector.GetDestructionDonePercent());
+				line += string.Format(" @{0} s{1} i{2} d{3}", World.TickNumber, World.Random.Count, World.Factory.GetLastUniqueIndex(), World.BattleDirector.GetDestructionDonePercent());
 			} else {
-				text += string.Format(" @{0} s{1} i{2}", World.TickNumber, World.Random.Count, World.Factory.GetLastUniqueIndex());
+				line += string.Format(" @{0} s{1} i{2}", World.TickNumber, World.Random.Count, World.Factory.GetLastUniqueIndex());
 			}
 		}
 		// The pending stack run is flushed first, so traces and log lines stay in the order they
 		// happened.
 		if (this.RecordDeterminismLogs) {
 			this.FlushStack();
-			this.debugLog.AppendLine(text);
+			this.debugLog.AppendLine(line);
 		}
-		Logger.InfoCh("batval", text);
+		Logger.InfoCh("batval", line);
 	}
 
 	public string GetDebugLog () {
