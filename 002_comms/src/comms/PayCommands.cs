@@ -149,7 +149,7 @@ namespace comms
 			// 90500.
 			reqPayToSkipBuilding.timeRemaining = Convert.ToInt64(timeRemainingToFinish.TotalSeconds * 1000);
 			wolfServiceReq.payToSkipBuilding = reqPayToSkipBuilding;
-			int num = 0;
+			int earnedXp = 0;
 			// Each upgrade reward is sent to the server and applied locally. XP rewards are also
 			// summed so the earned XP can be shown, e.g. two XP rewards of 50 and 25 give 75.
 			if (upgradeTarget != null && upgradeTarget.upgradeRewards.Length > 0)
@@ -165,12 +165,12 @@ namespace comms
 					{
 						continue;
 					}
-					num += ((PlayerXPReward)baseReward).xp;
+					earnedXp += ((PlayerXPReward)baseReward).xp;
 				}
 			}
 			if (profile != null && profile.Resources != null)
 			{
-				profile.Resources.RecordEarnedXpForDisplay(num, this.building);
+				profile.Resources.RecordEarnedXpForDisplay(earnedXp, this.building);
 			}
 			BuildingTemplate templateAsBuilding = this.building.TemplateAsBuilding;
 			Dictionary<string, string> strs = new Dictionary<string, string>()

@@ -93,14 +93,14 @@ namespace comms
 					for (int i = 0; i < resources.Length; i++)
 					{
 						RaidedResourceTO raidedResourceTO = resources[i];
-						int num = profile.Resources.Get(raidedResourceTO.type);
-						int num1 = raidedResourceTO.storageAmount;
+						int held = profile.Resources.Get(raidedResourceTO.type);
+						int raided = raidedResourceTO.storageAmount;
 						// Only storage losses are taken, and never more than the player holds. For
 						// example, 300 held with 500 raided takes 300.
-						if (num > 0 && num1 > 0)
+						if (held > 0 && raided > 0)
 						{
-							int num2 = Math.Min(num, num1);
-							profile.Resources.Spend(raidedResourceTO.type, num2);
+							int taken = Math.Min(held, raided);
+							profile.Resources.Spend(raidedResourceTO.type, taken);
 						}
 					}
 				}

@@ -117,10 +117,10 @@ namespace comms
                 List<BattleTroopTO> troopsTO = new List<BattleTroopTO>();
                 // A null troop list is treated as empty. Paths with no matching template are
                 // skipped.
-                TroopUpgradePath[] array = campaignNode.NodeTemplate.campaignLevel.troopList ?? new TroopUpgradePath[0];
-                for (int i = 0; i < array.Length; i++)
+                TroopUpgradePath[] troopList = campaignNode.NodeTemplate.campaignLevel.troopList ?? new TroopUpgradePath[0];
+                for (int i = 0; i < troopList.Length; i++)
                 {
-                    TroopUpgradePath path = array[i];
+                    TroopUpgradePath path = troopList[i];
                     if (path != null)
                     {
                         TroopTemplate template = troops.GetTemplateByUpgradePath(path);
