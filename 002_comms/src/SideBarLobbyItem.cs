@@ -141,9 +141,9 @@ public class SideBarLobbyItem : MonoBehaviour , SATablePopulatable<ChatChannel>
     {
       // The last element is taken as the latest message.
       IChatItem lastMessage = Channel.Chats [count-1];
-      string text = lastMessage.GetBasicText ();
+      string lastText = lastMessage.GetBasicText ();
       lastChatLbl.supportEncoding = lastMessage.CanUseBbCode();
-      lastChatLbl.text = text;
+      lastChatLbl.text = lastText;
     }
     else 
     {

@@ -73,7 +73,7 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 	{
 		int numChestsToShow = SpaceBridgeDialog.GetNumChestsToShow();
 		int roosterCount = ConfigUtils.GetRoosterCountForChestShopCategory();
-		string text = string.Empty;
+		string overlayText = string.Empty;
 
 		if (numChestsToShow > 0)
 		{
@@ -85,11 +85,11 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 			// The singular and plural keys are separate; each carries its own English fallback.
 			if (numChestsToShow == 1)
 			{
-				text = Lang.Tran("space-bridge-overlay-chest", dictionary, "[amount] x CRYSTAL AVAILABLE");
+				overlayText = Lang.Tran("space-bridge-overlay-chest", dictionary, "[amount] x CRYSTAL AVAILABLE");
 			}
 			else
 			{
-				text = Lang.Tran("space-bridge-overlay-chests", dictionary, "[amount] x CRYSTALS AVAILABLE");
+				overlayText = Lang.Tran("space-bridge-overlay-chests", dictionary, "[amount] x CRYSTALS AVAILABLE");
 			}
 		}
 		else if (roosterCount > 0)
@@ -101,15 +101,15 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 
 			if (roosterCount == 1)
 			{
-				text = Lang.Tran("space-bridge-overlay-shop-crystal", dictionary, "[amount] CLAIM CRYSTAL");
+				overlayText = Lang.Tran("space-bridge-overlay-shop-crystal", dictionary, "[amount] CLAIM CRYSTAL");
 			}
 			else
 			{
-				text = Lang.Tran("space-bridge-overlay-shop-crystals", dictionary, "[amount] CLAIM CRYSTALS");
+				overlayText = Lang.Tran("space-bridge-overlay-shop-crystals", dictionary, "[amount] CLAIM CRYSTALS");
 			}
 		}
 		
-		return text;
+		return overlayText;
 	}
 
 }

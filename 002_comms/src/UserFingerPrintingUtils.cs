@@ -147,22 +147,21 @@ public static class UserFingerPrintingUtils
 	{
 		if (!string.IsNullOrEmpty(value))
 		{
-			bool flag = false;
+			bool replacedSurrogate = false;
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = value;
-			foreach (char c in text)
+			foreach (char c in value)
 			{
 				if (char.IsSurrogate(c))
 				{
 					stringBuilder.Append('?');
-					flag = true;
+					replacedSurrogate = true;
 				}
 				else
 				{
 					stringBuilder.Append(c);
 				}
 			}
-			if (flag)
+			if (replacedSurrogate)
 			{
 				Logger.WarnCh("analytics", "User Fingerprint would have contained surrogate characters, so they were replaced to make it safe.");
 			}
