@@ -51,9 +51,9 @@ public class MemberLeaderboardLoader : LeaderboardLoader<AllianceMember>
 
 	private List<AllianceMember> Candidates(List<AllianceMember> members)
 	{
-		List<AllianceMember> list = members.FindAll(m => m != null && (Role == null || m.Role == null || m.Role.id != Role.id));
-		list.Sort((a, b) => b.Honor.CompareTo(a.Honor));
-		return list;
+		List<AllianceMember> candidates = members.FindAll(m => m != null && (Role == null || m.Role == null || m.Role.id != Role.id));
+		candidates.Sort((a, b) => b.Honor.CompareTo(a.Honor));
+		return candidates;
 	}
 
 	protected override int GetNextOffsetFor(List<AllianceMember> list)

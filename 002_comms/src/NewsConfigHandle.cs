@@ -20,11 +20,10 @@ public class NewsConfigHandle: ConfigHandle<NewsConfig>
     public List<com.torvinex.wolf.newsconfig.NewsFeedStory> GetStories()
     {
         long now = ServerTime.Instance.GetCurrentTimeLong();
-        var list = Data.stories.Where(story => story.status == NewsFeedStoryStatus.ready || story.status == NewsFeedStoryStatus.live)
+        return Data.stories.Where(story => story.status == NewsFeedStoryStatus.ready || story.status == NewsFeedStoryStatus.live)
             .Where(story => (story.startTime == 0 || now >= story.startTime) && (story.endTime == 0 || now < story.endTime))
             .Where(story => NewsFeedConfigHelper.GetItem(story) != null)
             .ToList();
-        return list;
     }
 
     /// <summary>
@@ -54,17 +53,17 @@ public class NewsConfigHandle: ConfigHandle<NewsConfig>
             stories = GetStories();
         }
 
-        var list = stories.Where(s => NewsFeedConfigHelper.GetItem(s) != null && s.pinned).ToList();
+        var pinned = stories.Where(s => NewsFeedConfigHelper.GetItem(s) != null && s.pinned).ToList();
         // With nothing pinned, the list falls back to a single thumbnailed story, so the caller
         // gets at most one story in that case.
-        if(list.Count == 0)
+        if(pinned.Count == 0)
         {
             var story = stories.FirstOrDefault(s => NewsFeedConfigHelper.GetItem(s) != null && !string.IsNullOrEmpty(NewsFeedConfigHelper.GetItem(s).thumbnailImageUrl));
             if(story != null)
             {
-                list.Add(story);
+                pinned.Add(story);
             }
         }
-        return list;
+        return pinned;
     }
 }

@@ -13,15 +13,15 @@ public class ReplayInputProvider : InputProvider
 	public void PopulateFromTO(IEnumerable<PlayerInputTO> inputs)
 	{
 		this.inputsByTick.Clear();
-		foreach (PlayerInputTO current in inputs)
+		foreach (PlayerInputTO input in inputs)
 		{
-			List<PlayerInputTO> list;
-			if (!this.inputsByTick.TryGetValue(current.tickNumber, out list))
+			List<PlayerInputTO> tickInputs;
+			if (!this.inputsByTick.TryGetValue(input.tickNumber, out tickInputs))
 			{
-				list = new List<PlayerInputTO>();
-				this.inputsByTick.Add(current.tickNumber, list);
+				tickInputs = new List<PlayerInputTO>();
+				this.inputsByTick.Add(input.tickNumber, tickInputs);
 			}
-			list.Add(current);
+			tickInputs.Add(input);
 		}
 	}
 

@@ -165,22 +165,22 @@ public static class Requirements
 
     public static BasePredicate GetTroopPredicate(this TroopTemplate troopTemplate, PlayerProfile profile, bool includeResourceCosts = true, bool includeWorkshop = true)
     {
-        List<BasePredicate> list = new List<BasePredicate>();
+        List<BasePredicate> predicates = new List<BasePredicate>();
         if (includeWorkshop)
         {
             BuildingPredicate troopWorkshopPredicate = GetTroopWorkshopPredicate(troopTemplate);
             if (troopWorkshopPredicate != null)
             {
-                list.Add(troopWorkshopPredicate);
+                predicates.Add(troopWorkshopPredicate);
             }
         }
         if (includeResourceCosts)
         {
-            list.AddRange(from r in troopTemplate.costs
+            predicates.AddRange(from r in troopTemplate.costs
                 where r.amount > 0
                 select (BasePredicate)ResourcePredicate.Create(r));
         }
-        return PredicateCombinator.CreateAnd(list);
+        return PredicateCombinator.CreateAnd(predicates);
     }
 
     // Combines the resource costs that can be paid within the same profile into one predicate; the others get their own.

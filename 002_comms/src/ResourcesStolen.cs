@@ -13,16 +13,16 @@ public class ResourcesStolen : BaseBattleLogInfo
 
 	public override void Populate(BattleResultTO resultTo, bool isAttack)
 	{
-		List<Resource> list = new List<Resource>(ConfigUtils.GetRaidedResources(resultTo));
+		List<Resource> stolen = new List<Resource>(ConfigUtils.GetRaidedResources(resultTo));
 		if (!isAttack && resultTo.defenderHonourChange != 0)
 		{
-			list.Add(ConfigUtils.CreateResource(ResourceType.HONOUR, resultTo.defenderHonourChange));
+			stolen.Add(ConfigUtils.CreateResource(ResourceType.HONOUR, resultTo.defenderHonourChange));
 		}
 		else if (isAttack && resultTo.attackerHonourChange != 0)
 		{
-			list.Add(ConfigUtils.CreateResource(ResourceType.HONOUR, resultTo.attackerHonourChange));
+			stolen.Add(ConfigUtils.CreateResource(ResourceType.HONOUR, resultTo.attackerHonourChange));
 		}
-		ContentFiller.ContentActivate(Symbols, list, delegate(ResourceAmountSymbol ui, Resource resource)
+		ContentFiller.ContentActivate(Symbols, stolen, delegate(ResourceAmountSymbol ui, Resource resource)
 		{
 			ui.SetCost(resource, false);
 		});
