@@ -156,14 +156,12 @@ public class NamePlayerDialog : BaseDialog
     /// </summary>
     private void TrackRanges(string eventName)
     {
-        KeyValuePair<string, int> item;
         var runesTable = CountCharacterRangeNames(input.value);
-        foreach (var key in runesTable)
+        foreach (var range in runesTable)
         {
-            item = key;
             TrackEvent(eventName, new Dictionary<string, string> {
-                    { "ig_item", item.Key },
-                    { "ig_item_quantity", item.Value.ToString() }
+                    { "ig_item", range.Key },
+                    { "ig_item_quantity", range.Value.ToString() }
                 });
         }
     }

@@ -21,8 +21,8 @@ public class UnderconstructionOverlay : WorldCanvasOverlayUI
 	{
 		if (TrackingEntity != null)
 		{
-            var b = TrackingEntity.Building;
-            var remTime = b.GetTimeRemainingToFinish();
+            var building = TrackingEntity.Building;
+            var remTime = building.GetTimeRemainingToFinish();
             // Zero or negative remaining time counts as finished work.
             if (remTime.TotalSeconds > 0.0f) // Display time if greater than zero.
             {
@@ -37,14 +37,14 @@ public class UnderconstructionOverlay : WorldCanvasOverlayUI
             {
                 // Called every frame while the remaining time is zero, until the work is finished
                 // or the overlay goes away.
-                b.TryAutoFinishWork();
+                building.TryAutoFinishWork();
                 GameObjectUtils.SetActiveIfExists(inProgress, false);
                 GameObjectUtils.SetActiveIfExists(ready, true);
-                if (b.TemplateAsBuilding != null)
+                if (building.TemplateAsBuilding != null)
                 {
                     // The highlight key is based on the building's name, so a highlight can target
                     // this building's finish button.
-                    HighlightsManager.SetHighlightKeyForObject(ready, "finish:" + b.TemplateAsBuilding.GetName());
+                    HighlightsManager.SetHighlightKeyForObject(ready, "finish:" + building.TemplateAsBuilding.GetName());
                 }
             }
 		}
