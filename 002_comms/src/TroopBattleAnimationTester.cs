@@ -27,8 +27,8 @@ public class TroopBattleAnimationTester : MonoBehaviour
 		bool closePressed = GUILayout.Button("Close", GUILayout.Width(120f), GUILayout.Height(80f));
 		// Either button cycles every troop in the same frame; invert is true only for Next.
 		bool cyclePressed = nextPressed || prevPressed;
-		TroopSubViewComponent[] componentsInChildren = current.GetComponentsInChildren<TroopSubViewComponent>();
-		foreach (TroopSubViewComponent troopSubViewComponent in componentsInChildren)
+		TroopSubViewComponent[] subViews = current.GetComponentsInChildren<TroopSubViewComponent>();
+		foreach (TroopSubViewComponent troopSubViewComponent in subViews)
 		{
 			if (cyclePressed)
 			{
