@@ -117,7 +117,7 @@ public class PlayerInfo : PlayerComponent {
 		if(name != null) {
 			name = name.Trim();
 			if(name.Length > Config.Shared.globals.maxPlayerName) {
-				name = name.Substring(0, (int)Config.Shared.globals.maxPlayerName);
+				name = name.Substring(0, Config.Shared.globals.maxPlayerName);
 			}
 		}
 		return name;

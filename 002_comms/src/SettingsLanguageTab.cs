@@ -26,7 +26,7 @@ public class SettingsLanguageTab : MonoBehaviour
         Debug.Log(" <<<<<<<<<<<<< Flag Count: " + enabledLanguages.Length);
         foreach (var info in enabledLanguages)
         {
-            GameObject flagObject = (GameObject)ResourceLoader.Instantiate(flagPrefab.gameObject);
+            GameObject flagObject = ResourceLoader.Instantiate(flagPrefab.gameObject);
             SettingsLanguageFlag flag = flagObject.GetComponent<SettingsLanguageFlag>();
             flag.Setup(info);
             flagGrid.AddChild(flagObject.transform);
