@@ -19,8 +19,7 @@ public class RoleMemberSelectDialog : BaseDialog
 
             if (result != null)
             {
-                var d = result.GetComponent<RoleMemberSelectDialog>();
-                return d;
+                return result.GetComponent<RoleMemberSelectDialog>();
             }
         }
 

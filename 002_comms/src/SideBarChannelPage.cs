@@ -197,8 +197,7 @@ public class SideBarChannelPage : SideBarPage
       return ui.gameObject;
     }
 
-    GameObject ui2 = item.PopulateChatUi(table, cellIndex);
-    return ui2;
+    return item.PopulateChatUi(table, cellIndex);
   }
 
   public void OnChatSubmit( )
