@@ -179,7 +179,7 @@ public class MultiCostButton : MonoBehaviour, Symbolic
 		if(ClaimButton) { ClaimButton.SetText(translatedText, 0, removeTranslations); }
 	}
 
-	private void HandleClick(ButtonSymbol obj) { if (Clicked != null) Clicked(obj); }
+	private void HandleClick(ButtonSymbol button) { if (Clicked != null) Clicked(button); }
 	/// <summary>
 	/// Replaces every existing listener instead of adding to them; passing null leaves none.
 	/// </summary>

@@ -504,9 +504,9 @@ public class WorldAttackerState : TileWorldComponent, ManaAwareWorldComponent, M
 		_combinerTroop.Status.Killed += OnDeployedCombinerTroopKilled;
 	}
 	
-	private void OnDeployedCombinerTroopKilled(EntityStatus obj)
+	private void OnDeployedCombinerTroopKilled(EntityStatus status)
 	{
-		World.OffensiveOwner.StartTask(ReturnTroopsTask(obj.Entity));
+		World.OffensiveOwner.StartTask(ReturnTroopsTask(status.Entity));
 	}
 	
 	public CombinerLevelTemplate Combiner { 
