@@ -716,13 +716,13 @@ public class TileEntity
 	/// </summary>
 	public string DeterministicString()
 	{
-		string str = "[{0}:{1} @ {2} targeting {3}]";
+		string format = "[{0}:{1} @ {2} targeting {3}]";
 		object[] objects = new object[4];
 		objects[0] = ConfigUtils.GetId(Template);
 		objects[1] = Id;
 		objects[2] = Position != null ? string.Format("{0},{1}", Position.Center.x.ToString("0.0"), Position.Center.y.ToString("0.0")) : "positionless";
 		objects[3] = TargetEntity == null ? "none" : ConfigUtils.GetId(TargetEntity.Template);
-		return string.Format(str, objects);
+		return string.Format(format, objects);
 	}
 	
 	public bool CanDodge()
