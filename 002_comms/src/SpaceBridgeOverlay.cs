@@ -77,7 +77,7 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 
 		if (numChestsToShow > 0)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>
+			Dictionary<string, string> replacements = new Dictionary<string, string>
 			{
 				{ "amount", numChestsToShow.ToString() }
 			};
@@ -85,27 +85,27 @@ public class SpaceBridgeOverlay : WorldCanvasOverlayUI
 			// The singular and plural keys are separate; each carries its own English fallback.
 			if (numChestsToShow == 1)
 			{
-				overlayText = Lang.Tran("space-bridge-overlay-chest", dictionary, "[amount] x CRYSTAL AVAILABLE");
+				overlayText = Lang.Tran("space-bridge-overlay-chest", replacements, "[amount] x CRYSTAL AVAILABLE");
 			}
 			else
 			{
-				overlayText = Lang.Tran("space-bridge-overlay-chests", dictionary, "[amount] x CRYSTALS AVAILABLE");
+				overlayText = Lang.Tran("space-bridge-overlay-chests", replacements, "[amount] x CRYSTALS AVAILABLE");
 			}
 		}
 		else if (roosterCount > 0)
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>
+			Dictionary<string, string> replacements = new Dictionary<string, string>
 			{
 				{ "amount", roosterCount.ToString() }
 			};
 
 			if (roosterCount == 1)
 			{
-				overlayText = Lang.Tran("space-bridge-overlay-shop-crystal", dictionary, "[amount] CLAIM CRYSTAL");
+				overlayText = Lang.Tran("space-bridge-overlay-shop-crystal", replacements, "[amount] CLAIM CRYSTAL");
 			}
 			else
 			{
-				overlayText = Lang.Tran("space-bridge-overlay-shop-crystals", dictionary, "[amount] CLAIM CRYSTALS");
+				overlayText = Lang.Tran("space-bridge-overlay-shop-crystals", replacements, "[amount] CLAIM CRYSTALS");
 			}
 		}
 		

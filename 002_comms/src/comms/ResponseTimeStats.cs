@@ -20,11 +20,11 @@ namespace comms
 		
 		public long GetAndResetResponseTime()
 		{
-			long temp = responseTime;
+			long lastTime = responseTime;
 			// A read resets the value to zero, so two reads with no new record return the time and
 			// then 0.
 			responseTime = 0;
-			return temp;
+			return lastTime;
 		}
 	}
 }
