@@ -23,7 +23,7 @@ public class PerformanceMonitor : MonoBehaviour
 	/// </summary>
 	public static bool Toggle()
 	{
-		if ((bool)instance)
+		if (instance)
 		{
 			Object.Destroy(instance);
 		}

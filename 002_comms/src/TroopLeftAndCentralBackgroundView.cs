@@ -42,25 +42,25 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void CaptureCameraPositions()
 	{
-		if ((bool)centralCamera && centralCameraKeyframe == null)
+		if (centralCamera && centralCameraKeyframe == null)
 		{
 			centralCameraKeyframe = new CameraKeyframe();
 			centralCameraKeyframe.Capture(centralCamera);
 		}
-		if ((bool)troopLeftCamera && troopLeftCameraKeyframe == null)
+		if (troopLeftCamera && troopLeftCameraKeyframe == null)
 		{
 			troopLeftCameraKeyframe = new CameraKeyframe();
 			troopLeftCameraKeyframe.Capture(troopLeftCamera);
 		}
-		if ((bool)mainCamera)
+		if (mainCamera)
 		{
 			mainCamera.gameObject.SetActive(value: true);
 		}
-		if ((bool)troopLeftCamera && (UnityEngine.Object)troopLeftCamera != (UnityEngine.Object)mainCamera)
+		if (troopLeftCamera && (UnityEngine.Object)troopLeftCamera != (UnityEngine.Object)mainCamera)
 		{
 			troopLeftCamera.gameObject.SetActive(value: false);
 		}
-		if ((bool)centralCamera && (UnityEngine.Object)centralCamera != (UnityEngine.Object)mainCamera)
+		if (centralCamera && (UnityEngine.Object)centralCamera != (UnityEngine.Object)mainCamera)
 		{
 			centralCamera.gameObject.SetActive(value: false);
 		}
@@ -78,7 +78,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void AnimateToCentralPosition(float duration = 0.5f)
 	{
-		if ((bool)cameraAnimator)
+		if (cameraAnimator)
 		{
 			cameraAnimator.SetBoolIfExists("central", value: true);
 		}
@@ -90,7 +90,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void AnimateToTroopLeftPosition(float duration = 0.5f)
 	{
-		if ((bool)cameraAnimator)
+		if (cameraAnimator)
 		{
 			cameraAnimator.SetBoolIfExists("central", value: false);
 		}
@@ -119,7 +119,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 		}
 		lastLoadedPrefab = troop.GetUiPrefabAsset(false);
 		CaptureCameraPositions();
-		if ((bool)troopContainer)
+		if (troopContainer)
 		{
 			troopContainer.Setup(troop, isStasisLocked, setAnimationTriggerAfterLoad: postLoadAnimationTrigger);
 		}
@@ -197,7 +197,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void HandleTap()
 	{
-		if ((bool)troopContainer)
+		if (troopContainer)
 		{
 			troopContainer.HandleTap();
 		}
@@ -205,7 +205,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void SetChangeFormState(bool vehicle)
 	{
-		if ((bool)troopContainer)
+		if (troopContainer)
 		{
 			troopContainer.SetChangeFormState(vehicle);
 		}
@@ -213,7 +213,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void DisableCameraAnimation()
 	{
-		if ((bool)cameraAnimator)
+		if (cameraAnimator)
 		{
 			cameraAnimator.enabled = false;
 		}
@@ -221,7 +221,7 @@ public class TroopLeftAndCentralBackgroundView : DialogBackgroundSceneView<Troop
 
 	public void EnableCameraAnimation()
 	{
-		if ((bool)cameraAnimator)
+		if (cameraAnimator)
 		{
 		}
 	}
