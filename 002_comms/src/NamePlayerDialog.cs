@@ -130,11 +130,8 @@ public class NamePlayerDialog : BaseDialog
     {
         var characterRanges = new Dictionary<string, int>();
 
-        char c;
-        foreach (var key in input)
+        foreach (var c in input)
         {
-            c = key;
-
             if (char.IsWhiteSpace(c))
             {
                 continue;
