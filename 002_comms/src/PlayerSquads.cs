@@ -108,8 +108,8 @@ public class PlayerSquads : PlayerComponent
 			}
 			if (to.profileExtra.squadSelections.Length > 0)
 			{
-				BattleSetupTO battleSetupTO2 = to.profileExtra.squadSelections[0];
-				_lastBoostUsed = battleSetupTO2.selectedBattleBoostId;
+				BattleSetupTO firstSelection = to.profileExtra.squadSelections[0];
+				_lastBoostUsed = firstSelection.selectedBattleBoostId;
 			}
 		}
 	}
