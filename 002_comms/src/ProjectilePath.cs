@@ -41,12 +41,12 @@ public abstract class ProjectilePath
 		{
 			return;
 		}
-		Transform transform = view.transform;
-		transform.position = TileViewUtils.ModelToView(position);
+		Transform viewTransform = view.transform;
+		viewTransform.position = TileViewUtils.ModelToView(position);
 		if (hasLastPosition && position != lastPosition)
 		{
 			Vector3 direction = TileViewUtils.ModelToView(position) - TileViewUtils.ModelToView(lastPosition);
-			transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
+			viewTransform.rotation = Quaternion.LookRotation(direction, Vector3.up);
 		}
 		lastPosition = position;
 		hasLastPosition = true;
