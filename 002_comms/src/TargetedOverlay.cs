@@ -86,7 +86,7 @@ public class TargetedOverlay : MonoBehaviour
     private static TargetedOverlay Create(Transform target, Vector3 offset, int tileSize, bool isTroop, EOverlayMode overlayMode)
     {
         UnityAsset[] assets = null;
-        UnityAsset[] fallausAssets = null;
+        UnityAsset[] fallbackAssets = null;
 
         switch (overlayMode)
         {
@@ -94,22 +94,22 @@ public class TargetedOverlay : MonoBehaviour
                 // Only the troop main list reads Config.Shared; building overlays use the baked
                 // list for both main and fallback.
                 assets = isTroop ? Config.Shared.battleConfig.troopTargetedOverlays : Config.SharedBaked.battleConfig.targetedOverlays;
-                fallausAssets = isTroop ? Config.SharedBaked.battleConfig.troopTargetedOverlays : Config.SharedBaked.battleConfig.targetedOverlays;
+                fallbackAssets = isTroop ? Config.SharedBaked.battleConfig.troopTargetedOverlays : Config.SharedBaked.battleConfig.targetedOverlays;
                 break;
 
             case EOverlayMode.Targetable:
                 assets = isTroop ? Config.Shared.battleConfig.troopTargetableOverlays : Config.SharedBaked.battleConfig.targetableOverlays;
-                fallausAssets = isTroop ? Config.SharedBaked.battleConfig.troopTargetableOverlays : Config.SharedBaked.battleConfig.targetableOverlays;
+                fallbackAssets = isTroop ? Config.SharedBaked.battleConfig.troopTargetableOverlays : Config.SharedBaked.battleConfig.targetableOverlays;
                 break;
         }
 
         TargetedOverlay tog = null;
 
-        if (assets != null && fallausAssets != null)
+        if (assets != null && fallbackAssets != null)
         {
             // tileSize is 1-based, so tileSize - 1 picks the entry for that footprint, e.g. a
             // size-3 tile uses index 2.
-            UnityAsset ua = AppUtils.GetFromMainOrFallback(assets, fallausAssets, tileSize - 1);
+            UnityAsset ua = AppUtils.GetFromMainOrFallback(assets, fallbackAssets, tileSize - 1);
             if (ua != null)
             {
                 tog = ResourceLoader.Instance.LoadInto<TargetedOverlay>(null, ua, Vector3.zero);

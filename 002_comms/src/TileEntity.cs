@@ -819,28 +819,28 @@ public class TileEntity
         int id = Id;
         if (Owner != null && Owner.PlayerInfo != null)
         {
-            string haxandex = Owner.PlayerInfo.Clide;
-            if (haxandex == null)
-                haxandex = "OFFLINE";
+            string clide = Owner.PlayerInfo.Clide;
+            if (clide == null)
+                clide = "OFFLINE";
             StringBuilder sb = new StringBuilder();
-            int piip = 0;
-            foreach (char c in haxandex)
+            int hexDigits = 0;
+            foreach (char c in clide)
             {
                 // Keeps hex digits only and stops after seven, so the parsed value fits in an int.
                 // For example "a1-b2" gives "a1b2", which adds 0xA1B2 = 41394 to Id. If no digit
-                // is found, TryParse fails and id2 stays 0.
+                // is found, TryParse fails and hexValue stays 0.
                 if (c >= '0' && c <= '9' || (c >= 'A' && c <= 'F' || (c >= 'a' && c <= 'f')))
                 {
                     sb.Append(c);
-                    piip++;
-                    if (piip > 6)
+                    hexDigits++;
+                    if (hexDigits > 6)
                         break;
                 }
 
             }
-            int id2 = 0;
-            int.TryParse(sb.ToString(), System.Globalization.NumberStyles.HexNumber, null, out id2);
-            id += id2;
+            int hexValue = 0;
+            int.TryParse(sb.ToString(), System.Globalization.NumberStyles.HexNumber, null, out hexValue);
+            id += hexValue;
         }
 
         // Seeds its own System.Random rather than drawing from World.Random, so view code never

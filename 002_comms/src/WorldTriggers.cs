@@ -207,10 +207,10 @@ public class WorldTriggers : TileWorldComponent
 		Logger.LogCh ("actions", "TriggerManaChangeEvent: ");
 		this.RunMatching ((e) =>
 		{
-			var meh = e as WorldManaChangeEvent;
+			var manaEvent = e as WorldManaChangeEvent;
 			// A mana event with no range never matches. A range such as 10..20 matches newMana
 			// values 10 through 20, ends included.
-			return meh != null && meh.newMana != null && meh.newMana.InRangeInclusive (newMana);
+			return manaEvent != null && manaEvent.newMana != null && manaEvent.newMana.InRangeInclusive (newMana);
 		});
 	}
 
