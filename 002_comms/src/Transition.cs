@@ -64,7 +64,7 @@ public class Transition : MonoBehaviour
     public ButtonSymbol PrivacyButton;
 
     public GameObject PrivacyHolder;
-    float lasetime = 0;
+    float lastLoginTime = 0;
     private HashSet<Lock> locks = new HashSet<Lock>();
 
     //called on release, one off calls for things we want to have called when UI releases
@@ -433,11 +433,11 @@ public class Transition : MonoBehaviour
     }
     public void OtherLogin()
     {
-        // Allows at most one login every 3 seconds. Because lasetime starts at 0, calls are
+        // Allows at most one login every 3 seconds. Because lastLoginTime starts at 0, calls are
         // ignored until Time.time passes 3; at Time.time 2, 0 < -1 is false.
-        if (lasetime < Time.time - 3)
+        if (lastLoginTime < Time.time - 3)
         {
-            lasetime = Time.time;
+            lastLoginTime = Time.time;
         }
         else
             return;
