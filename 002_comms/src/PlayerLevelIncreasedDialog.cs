@@ -105,13 +105,13 @@ public class PlayerLevelIncreasedDialog : BasicDialog
 		// level exactly, to show it as newly unlocked.
 		for (int i = 0; i < buildings.Length; i++)
 		{
-			BuildingTemplate buildingTemplate2 = buildings[i];
-			if (buildingTemplate2.type == BuildingType.BlueprintFactory && buildingTemplate2.requirement != null && buildingTemplate2.requirement is PlayerLevelRequirement)
+			BuildingTemplate candidate = buildings[i];
+			if (candidate.type == BuildingType.BlueprintFactory && candidate.requirement != null && candidate.requirement is PlayerLevelRequirement)
 			{
-				PlayerLevelRequirement playerLevelRequirement = buildingTemplate2.requirement as PlayerLevelRequirement;
+				PlayerLevelRequirement playerLevelRequirement = candidate.requirement as PlayerLevelRequirement;
 				if (playerLevelRequirement.minPlayerLevel == newLevel.level)
 				{
-					buildingTemplate = buildingTemplate2;
+					buildingTemplate = candidate;
 					break;
 				}
 			}

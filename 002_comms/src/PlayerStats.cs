@@ -71,8 +71,8 @@ public class PlayerStats : PlayerComponent
     public void AddStat(string statId, long value = 1L)
     {
         // Adds to the running total; value may be negative.
-        long value2 = this.GetStat(statId) + value;
-        this.SetStat(statId, value2);
+        long total = this.GetStat(statId) + value;
+        this.SetStat(statId, total);
         // Stats whose id starts with "best" are not added to the per-day totals.
         if (!statId.StartsWith("best"))
         {

@@ -241,10 +241,10 @@ public class ProjectileViewComponent : ViewComponent
 		}
 		UnityAsset spawnVfx = projectile.projTemplate.spawnVfx;
 		// A faction-specific prefab, when it resolves, overrides the template's default effect.
-		UnityAsset unityAsset = FactionUtils.Resolve(projectile.projTemplate.spawnVFXFactionPrefab, Entity.Owner.Faction);
-		if (unityAsset != null)
+		UnityAsset factionVfx = FactionUtils.Resolve(projectile.projTemplate.spawnVFXFactionPrefab, Entity.Owner.Faction);
+		if (factionVfx != null)
 		{
-			spawnVfx = unityAsset;
+			spawnVfx = factionVfx;
 		}
 		return spawnVfx;
 	}
@@ -255,12 +255,12 @@ public class ProjectileViewComponent : ViewComponent
 		{
 			return null;
 		}
-		UnityAsset unityAsset = projectile.projTemplate.hitVfx;
-		UnityAsset unityAsset2 = FactionUtils.Resolve(projectile.projTemplate.hitVFXFactionPrefab, Entity.Owner.Faction);
-		if (unityAsset2 != null)
+		UnityAsset hitVfx = projectile.projTemplate.hitVfx;
+		UnityAsset factionVfx = FactionUtils.Resolve(projectile.projTemplate.hitVFXFactionPrefab, Entity.Owner.Faction);
+		if (factionVfx != null)
 		{
-			unityAsset = unityAsset2;
+			hitVfx = factionVfx;
 		}
-		return unityAsset;
+		return hitVfx;
 	}
 }

@@ -244,10 +244,10 @@ public class StoredResources
 		// Lazy: each enumeration builds new Resource objects from the current totals.
 		return ResourcesByType.Select(delegate(KeyValuePair<ResourceType, int> resource)
 		{
-			Resource resource2 = new Resource();
-			resource2.type = resource.Key;
-			resource2.amount = resource.Value;
-			return resource2;
+			Resource to = new Resource();
+			to.type = resource.Key;
+			to.amount = resource.Value;
+			return to;
 		});
 	}
 
