@@ -34,9 +34,8 @@ namespace comms
 			payToSkipAllianceProjectCooldownCommand.paid = paid;
 			payToSkipAllianceProjectCooldownCommand.projectId = template.id;
 			payToSkipAllianceProjectCooldownCommand.secsToFinish = secsToFinish;
-			PayToSkipAllianceProjectCooldownCommand payToSkipAllianceProjectCooldownCommand1 = payToSkipAllianceProjectCooldownCommand;
-			Session.Instance.Network.Enqueue(payToSkipAllianceProjectCooldownCommand1);
-			return payToSkipAllianceProjectCooldownCommand1;
+			Session.Instance.Network.Enqueue(payToSkipAllianceProjectCooldownCommand);
+			return payToSkipAllianceProjectCooldownCommand;
 		}
 
 		/// <summary>
@@ -244,8 +243,7 @@ namespace comms
 				{
 					PayToSkipContestCommand payToSkipContestCommand = new PayToSkipContestCommand();
 					payToSkipContestCommand.contest = contestStageBase;
-					PayToSkipContestCommand payToSkipContestCommand1 = payToSkipContestCommand;
-					Session.Instance.Network.Enqueue(payToSkipContestCommand1);
+					Session.Instance.Network.Enqueue(payToSkipContestCommand);
 					return;
 				}
 				Logger.InfoCh("UI", new object[] { "Failed requirements for PayToSkipContest" });
@@ -275,9 +273,8 @@ namespace comms
 			payToSkipTroopReturnTimeCommand.paid = cost;
 			payToSkipTroopReturnTimeCommand.troopId = troop;
 			payToSkipTroopReturnTimeCommand.timeToSkip = timeSkipped;
-			PayToSkipTroopReturnTimeCommand payToSkipTroopReturnTimeCommand1 = payToSkipTroopReturnTimeCommand;
-			Session.Instance.Network.Enqueue(payToSkipTroopReturnTimeCommand1);
-			return payToSkipTroopReturnTimeCommand1;
+			Session.Instance.Network.Enqueue(payToSkipTroopReturnTimeCommand);
+			return payToSkipTroopReturnTimeCommand;
 		}
 
 		protected override void Execute(WolfServiceReq req)

@@ -29,9 +29,8 @@ namespace comms
 			rankUpCombinerCommand.combiner = combiner;
 			rankUpCombinerCommand.costs = starLevelTemplate.costs;
 			rankUpCombinerCommand.upgradeToRank = starRating;
-			RankUpCombinerCommand rankUpCombinerCommand1 = rankUpCombinerCommand;
-			Session.Instance.Network.Enqueue(rankUpCombinerCommand1);
-			return rankUpCombinerCommand1;
+			Session.Instance.Network.Enqueue(rankUpCombinerCommand);
+			return rankUpCombinerCommand;
 		}
 
 		/// <summary>
