@@ -66,10 +66,10 @@ namespace comms
 		{
 			UserProfile profile = Session.Instance.Profile;
 			profile.Resources.Spend(this.paid);
-			AllianceProjectStatus allianceProjectStatu = profile.Alliance.Projects.States.Find((AllianceProjectStatus s) => s.Template.id == this.projectId);
-			if (allianceProjectStatu != null)
+			AllianceProjectStatus projectStatus = profile.Alliance.Projects.States.Find((AllianceProjectStatus s) => s.Template.id == this.projectId);
+			if (projectStatus != null)
 			{
-				AllianceProjectDonationTO allianceProjectDonationTO = allianceProjectStatu.Donations.Find((AllianceProjectDonationTO d) => d.clide == profile.Clide);
+				AllianceProjectDonationTO allianceProjectDonationTO = projectStatus.Donations.Find((AllianceProjectDonationTO d) => d.clide == profile.Clide);
 				if (allianceProjectDonationTO != null)
 				{
 					// A zero timestamp marks the cooldown as already over.

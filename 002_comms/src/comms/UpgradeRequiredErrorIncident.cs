@@ -18,25 +18,25 @@ namespace comms
 			string message = this.FriendlyMessage;
 			// Continue opens the upgrade URL but never closes the dialog, so the player cannot
 			// dismiss it.
-			BasicDialog basicDailog = BasicDialog.Show(message, new Dictionary<string, Action>() {
+			BasicDialog dialog = BasicDialog.Show(message, new Dictionary<string, Action>() {
 					{ Lang.Tran("error-dialog-Continue", "Continue"), delegate() {
 							Debug.Log(">>>> GOTOURL: " + this.upgradeUrl);
 							Application.OpenURL(this.upgradeUrl);
 						}
 					}});
-			basicDailog.CloseOnClick = false;
+			dialog.CloseOnClick = false;
 			GameObject backdrop = Resources.Load<GameObject>("BackgroundWidget");
 			
 			if (backdrop != null)
 			{
 				GameObject go = GameObject.Instantiate(backdrop) as GameObject;
 				go.name = "backgroud";
-				go.transform.parent = basicDailog.transform;
+				go.transform.parent = dialog.transform;
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = Vector3.one;
 			}
 			
-			UIPanel panel = basicDailog.GetComponent<UIPanel>();
+			UIPanel panel = dialog.GetComponent<UIPanel>();
 			if (panel != null){
 				// High depth and sorting order put the dialog and its backdrop above other UI
 				// panels.
