@@ -9,11 +9,11 @@ public static class NewsFeedConfigHelper
     /// </summary>
     public static NewsFeedStoryItem GetItem(this com.torvinex.wolf.newsconfig.NewsFeedStory story)
     {
-        var sitem = story.items.FirstOrDefault(i => i.enabled);
-        if (sitem == null)
+        var item = story.items.FirstOrDefault(i => i.enabled);
+        if (item == null)
         {
             Logger.WarnCh("newsfeed", "Missing story item for " + story.id);
         }
-        return sitem;
+        return item;
     }
 }

@@ -263,20 +263,20 @@ public class PointsEventTierLeaderboardLoader : LeaderboardLoader<AllianceOrHead
 
     protected override GameObject PopulateTableCell(SAPooledUITable table, AllianceOrHeader allianceOrHeader, int cellIndex)
     {
-        GameObject ltc;
+        GameObject cell;
 
         if (allianceOrHeader.alliance != null)
         {
-            ltc = GenerateLeaderBoardItem(table, allianceOrHeader);
+            cell = GenerateLeaderBoardItem(table, allianceOrHeader);
         }
         else
         {
-            ltc = GenerateTierLeadboardHeader(table, allianceOrHeader);
+            cell = GenerateTierLeadboardHeader(table, allianceOrHeader);
         }
 
         OnPopulatedCellIndex(cellIndex);
 
-        return ltc;
+        return cell;
     }
 
     private GameObject GenerateLeaderBoardItem(SAPooledUITable table, AllianceOrHeader allianceOrHeader)

@@ -20,11 +20,11 @@ public class UserRecords : PlayerComponent
 
         public RewardClaimDataTO PopulateToTO()
         {
-            var rappData = new RewardClaimDataTO();
-            rappData.buildingPosition = buildingPosition;
-            rappData.buildingId = buildingId;
-            rappData.startTime = startTime;
-            return rappData;
+            var claimData = new RewardClaimDataTO();
+            claimData.buildingPosition = buildingPosition;
+            claimData.buildingId = buildingId;
+            claimData.startTime = startTime;
+            return claimData;
         }
     }
 

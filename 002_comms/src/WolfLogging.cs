@@ -50,8 +50,8 @@ public class WolfLogging
 			// The handler is attached once, inside the same guard that starts the console.
 			JBConsole.instance.OnVisiblityChanged += HandleOnVisiblityChanged;
 			JBCVisibleOnPress.RegisterToConsole();
-			JBCEmail jBCEmail = JBCEmail.RegisterToConsole("bug-reports@studio.example", "Insert Bug Name Here");
-			jBCEmail.Inverted = true;
+			JBCEmail bugReportEmail = JBCEmail.RegisterToConsole("bug-reports@studio.example", "Insert Bug Name Here");
+			bugReportEmail.Inverted = true;
 			new DebugConsoleMenus();
 			new DebugKeyBindings();
 		}

@@ -209,7 +209,7 @@ public class WorldEntities : TileWorldComponent
 				EntityPosition position = entity.Position;
 				MoveBuildingTO moveTo;
 				Vector2? newPos;
-				TilePosition newPos2;
+				TilePosition freePosition;
 				moveTo = new MoveBuildingTO();
 				moveTo.id = entity.Uid;
 				moveTo.previousX = position.TopLeft.x;
@@ -221,14 +221,14 @@ public class WorldEntities : TileWorldComponent
 					// way into the map. For example, a 40x40 setup starts at (10, 10). A negative
 					// coordinate means no space was found: the building stays where it is and no
 					// move is recorded.
-					newPos2 = TileWorldUtils.FindFreeSpaceToFit(World, new TilePosition(Setup.Width / 4, Setup.Height / 4), new Vector2((float)position.TileWidth, (float)position.TileHeight));
-					Logger.WarnCh("tileworld", new object[]{ string.Concat(new object[]{ "Found invalid building : ", entity, "... Moved to: ", newPos2 }) });
-					if(newPos2.x >= 0 && newPos2.y >= 0)
+					freePosition = TileWorldUtils.FindFreeSpaceToFit(World, new TilePosition(Setup.Width / 4, Setup.Height / 4), new Vector2((float)position.TileWidth, (float)position.TileHeight));
+					Logger.WarnCh("tileworld", new object[]{ string.Concat(new object[]{ "Found invalid building : ", entity, "... Moved to: ", freePosition }) });
+					if(freePosition.x >= 0 && freePosition.y >= 0)
 					{
-						moveTo.newX = newPos2.x;
-						moveTo.newY = newPos2.y;
+						moveTo.newX = freePosition.x;
+						moveTo.newY = freePosition.y;
 						validatedBuildings.Add(moveTo);
-						position.SetTopLeftPosition(newPos2.x, newPos2.y, 0f);
+						position.SetTopLeftPosition(freePosition.x, freePosition.y, 0f);
 					}
 				}
 				else
