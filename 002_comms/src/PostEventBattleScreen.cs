@@ -5,7 +5,6 @@ using System.Collections;
 using com.torvinex.wolf.model;
 using System;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.push;
 
 /// <summary>
 /// Two-page event result screen: points earned, then the event total, switched by drag, buttons or

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 using com.torvinex.rpc.userservice;
 using JsonFx.Json;
-using com.torvinex.rpc.userservice;
 
 // Runs all the social nonsense we have to do at startup
 public class WolfSocial {
