@@ -146,15 +146,15 @@ public class MessageEntryDialog : BaseDialog
             // flag is reset after being shown.
             if (inputLabel.value.Length >= MaxLength)
             {
-                var pMaxLenthCountDict = new Dictionary<string, string> { { "character-limit", MaxLength.ToString() } };
+                var replacements = new Dictionary<string, string> { { "character-limit", MaxLength.ToString() } };
                 descLabel.color = Color.red;
-                descLabel.text = Lang.Tran("message-entry-max-text", pMaxLenthCountDict, "Max character limit of [character-limit]");
+                descLabel.text = Lang.Tran("message-entry-max-text", replacements, "Max character limit of [character-limit]");
             }
             else if (inputLabel.value.Length < MinLength)
             {
-                var pMinLengthCountDict = new Dictionary<string, string> { { "character-limit", MinLength.ToString() } };
+                var replacements = new Dictionary<string, string> { { "character-limit", MinLength.ToString() } };
                 descLabel.color = Color.red;
-                descLabel.text = Lang.Tran("message-entry-min-text", pMinLengthCountDict, "Min character limit of [character-limit]");
+                descLabel.text = Lang.Tran("message-entry-min-text", replacements, "Min character limit of [character-limit]");
             }
             else if (!isPassYodo1ValidName)
             {

@@ -230,19 +230,19 @@ public class ProgressOverlay : WorldCanvasOverlayUI
         UnityEngine.Object prefab = ResourceLoader.Instance.Load(Config.UIConfig.blacksmithOverlay);
 		if (prefab && WorldView.Current)
 		{
-			var ar = WorldView.Current.AddOverlayUiPrefab<ProgressOverlay>(prefab);
-            if (ar != null)
+			var overlay = WorldView.Current.AddOverlayUiPrefab<ProgressOverlay>(prefab);
+            if (overlay != null)
             {
                 // SetProgress comes before Track so the hooks exist before the tracked entity is
                 // bound and Start runs.
-                ar.SetProgress(progress);
-                ar.Track(entity);
+                overlay.SetProgress(progress);
+                overlay.Track(entity);
             }
             else
             {
                 Logger.Error(LogDomain.WorldRender, "Not ProgressOverlay.");
             }
-			return ar;
+			return overlay;
 		}
 
 		return null;

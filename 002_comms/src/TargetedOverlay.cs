@@ -103,23 +103,23 @@ public class TargetedOverlay : MonoBehaviour
                 break;
         }
 
-        TargetedOverlay tog = null;
+        TargetedOverlay overlay = null;
 
         if (assets != null && fallbackAssets != null)
         {
             // tileSize is 1-based, so tileSize - 1 picks the entry for that footprint, e.g. a
             // size-3 tile uses index 2.
-            UnityAsset ua = AppUtils.GetFromMainOrFallback(assets, fallbackAssets, tileSize - 1);
-            if (ua != null)
+            UnityAsset asset = AppUtils.GetFromMainOrFallback(assets, fallbackAssets, tileSize - 1);
+            if (asset != null)
             {
-                tog = ResourceLoader.Instance.LoadInto<TargetedOverlay>(null, ua, Vector3.zero);
-                if (tog != null)
+                overlay = ResourceLoader.Instance.LoadInto<TargetedOverlay>(null, asset, Vector3.zero);
+                if (overlay != null)
                 {
-                    tog.Target(target, offset);
+                    overlay.Target(target, offset);
                 }
             }
         }
 
-        return tog;
+        return overlay;
     }
 }

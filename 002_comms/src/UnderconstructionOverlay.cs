@@ -62,8 +62,8 @@ public class UnderconstructionOverlay : WorldCanvasOverlayUI
             // shown.
             if (TrackingEntity.Building.CanFinishWork())
             {
-				var com = new comms.FinishBuildingWorkCommand(TrackingEntity.Building);
-				com.StartSequence();
+				var command = new comms.FinishBuildingWorkCommand(TrackingEntity.Building);
+				command.StartSequence();
             }
         }
     }
