@@ -51,8 +51,8 @@ public class WolfSocial {
 		Logger.InfoCh("social", "WolfSocial.StartupTask start");
 		
 		// The time given depends on whether a non-empty "cinta" preference is stored.
-		var gpPref = !HaveCinta() ? Config.Shared.globals.gameCenterLoginTimeoutWithoutCintaSeconds : Config.Shared.globals.gameCenterLoginTimeoutWithCintaSeconds;
-		var timeGiven = TimeSpan.FromSeconds(gpPref);
+		var loginTimeoutSeconds = !HaveCinta() ? Config.Shared.globals.gameCenterLoginTimeoutWithoutCintaSeconds : Config.Shared.globals.gameCenterLoginTimeoutWithCintaSeconds;
+		var timeGiven = TimeSpan.FromSeconds(loginTimeoutSeconds);
 		Logger.InfoCh("social", "StartupTask GooglePlayStatus=" + DeviceSettings.GooglePlayStatus);
 		
 		// Count how many methods we're going to use to login with
