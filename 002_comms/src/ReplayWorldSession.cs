@@ -82,7 +82,7 @@ public class ReplayWorldSession : WorldSessionTyped<ReplayWorldSetup> {
 				if (sourceResult.attackerPerkIds != null && sourceResult.attackerPerkIds.Length > 0) {
 					errorText += "\nattackerPerkIds " + string.Join(", ", sourceResult.attackerPerkIds.ToArray());
 				}
-				Logger.Error(52, errorText);
+				Logger.Error(ErrorCodes.ReplayOutOfSync, errorText);
 			} else if (string.IsNullOrEmpty(sourceResult.debugInfo)) {
 				Logger.InfoCh("tileworld", "There was no debug info in source, so we are not too sure if replay exactly matched.");
 			} else {

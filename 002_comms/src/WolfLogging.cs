@@ -147,11 +147,11 @@ public class WolfLogging
 		int errorHash = Logger.CreateErrorHash(logLine);
 		if (IsEglError(logString))
 		{
-			Logger.Error(76, "Egl Error: " + logString);
+			Logger.Error(ErrorCodes.EGL_Error, "Egl Error: " + logString);
 		}
 		else if (IsFabricError(logString))
 		{
-			Logger.Error(78, logString);
+			Logger.Error(ErrorCodes.Audio, logString);
 		}
 		else if (Config.Shared == null || Config.Globals == null || !ArrayUtils.Contains(Config.Globals.passableUnityErrorCodes, errorHash))
 		{

@@ -98,7 +98,7 @@ public class WorldSession : TileWorldComponent {
 		if (World != null && World.WithinEngine) {
 			DoRecordLog(format, objs);
 		} else if (RecordDeterminismLogs) {
-			Logger.Error(51, "Trying to record log from outside TileWorld engine.");
+			Logger.Error(ErrorCodes.TileWorldDeterminism, "Trying to record log from outside TileWorld engine.");
 		}
 	}
 
