@@ -583,7 +583,7 @@ public class TileEntity
 			}
 			else
 			{
-				Logger.ErrorCh("tileworld", 20, "You can not use entity.RemoveImmediately from within Tick().");
+				Logger.ErrorCh("tileworld", ErrorCodes.TileWorld, "You can not use entity.RemoveImmediately from within Tick().");
 			}
 		}
 	}

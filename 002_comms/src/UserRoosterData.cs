@@ -48,7 +48,7 @@ public class UserRoosterData : PlayerComponent
                 }
                 catch (Exception e)
                 {
-                    Logger.ErrorCh("UI", 35, "Error trying to parse rooster " + v.roosterId + ": " + e);
+                    Logger.ErrorCh("UI", ErrorCodes.RoosterError, "Error trying to parse rooster " + v.roosterId + ": " + e);
                 }
             }
         }

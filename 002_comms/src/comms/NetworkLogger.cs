@@ -13,7 +13,7 @@ namespace comms
 
 		public void LogNetworkError(string message)
 		{
-			Logger.ErrorCh("net", 9, message);
+			Logger.ErrorCh("net", ErrorCodes.Net, message);
 		}
 	}
 }
