@@ -738,9 +738,9 @@ public class ProtoInput {
 				if (len > this.available) {
 					throw EoF(len);
 				}
-				int num = this.blockEnd;
+				int outerBlockEnd = this.blockEnd;
 				this.blockEnd = this.position + len;
-				return new SubItemToken(num);
+				return new SubItemToken(outerBlockEnd);
 			default:
 				if (this.position == 0) {
 					return new SubItemToken(this.blockEnd);
@@ -830,26 +830,26 @@ public class ProtoInput {
 				index += r;
 			}
 		} else {
-			byte[] array = new byte[4096];
+			byte[] buffer = new byte[4096];
 			int max = 0;
-			while ((r = stream.Read(array, max, array.Length-max)) > 0) {
+			while ((r = stream.Read(buffer, max, buffer.Length-max)) > 0) {
 				max += r;
-				if (max == array.Length) {
+				if (max == buffer.Length) {
 					int nextByte = stream.ReadByte();
 					if (nextByte != -1) {
-						byte[] dest = new byte[array.Length * 2];
-						Buffer.BlockCopy(array, 0, dest, 0, array.Length);
+						byte[] dest = new byte[buffer.Length * 2];
+						Buffer.BlockCopy(buffer, 0, dest, 0, buffer.Length);
 						Buffer.SetByte(dest, max, (byte)nextByte);
-						array = dest;
+						buffer = dest;
 						max++;
 					}
 				}
 			}
-			if (array.Length != max) {
+			if (buffer.Length != max) {
 				bytes = new byte[max];
-				Buffer.BlockCopy(array, 0, bytes, 0, max);
+				Buffer.BlockCopy(buffer, 0, bytes, 0, max);
 			} else {
-				bytes = array;
+				bytes = buffer;
 			}
 		}
 		return bytes;
