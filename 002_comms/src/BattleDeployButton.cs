@@ -22,7 +22,7 @@ public abstract class BattleDeployButton : MonoBehaviour, Symbolic {
 	protected ActionHighlightUi Highlight;
 
 	/// Deploy or select a character at a certain place.
-	public abstract bool TryDeploy(Vector2 vector2, bool withVisualisation);
+	public abstract bool TryDeploy(Vector2 tile, bool withVisualisation);
 	
 	public float InternalSelectedScale        = 1.1f;
 	public float InternalSelectedScaleDuration = 0.2f;
@@ -57,7 +57,7 @@ public abstract class BattleDeployButton : MonoBehaviour, Symbolic {
 	protected virtual void WasPressed(bool pressed) {
 	}
 
-	public void HandleOnClick(ButtonSymbol obj) {
+	public void HandleOnClick(ButtonSymbol button) {
 		if (OnClick != null) {
 			OnClick(this);
 		}

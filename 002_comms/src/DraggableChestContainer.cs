@@ -97,7 +97,7 @@ public class DraggableChestContainer : MonoBehaviour
         }
     }
 
-    void ItemDragStarted(DraggableChestItem obj)
+    void ItemDragStarted(DraggableChestItem item)
     {
         // The count drops as soon as a drag begins; a release outside the collector adds it back
         // in Reclaim.

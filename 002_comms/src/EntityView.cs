@@ -95,10 +95,10 @@ public class EntityView : MonoBehaviour {
 		{
 			for (int i = 0; i < viewComponents.Length; ++i)
 			{
-				ViewComponent component = viewComponents[i];
-				if (component != null && component.gameObject != null && component.enabled && component.gameObject.activeInHierarchy)
+				ViewComponent viewComponent = viewComponents[i];
+				if (viewComponent != null && viewComponent.gameObject != null && viewComponent.enabled && viewComponent.gameObject.activeInHierarchy)
 				{
-					component.OnUpdate();
+					viewComponent.OnUpdate();
 				}
 			}
 		}
@@ -133,7 +133,7 @@ public class EntityView : MonoBehaviour {
 		viewComponents = model.GetComponents<ViewComponent>();
 	}
 	
-	void HandleRemoved(TileEntity obj)
+	void HandleRemoved(TileEntity entity)
 	{
 		// HACK: For particle systems and other non-destroyable components, we need to keep the component alive until it is ready for cleanup
 		// EffectFadeOut's seem to work fine with this method(Removable in EffectFadeOut)
@@ -171,7 +171,7 @@ public class EntityView : MonoBehaviour {
 		Cleanup();
 	}
 
-	void PooledObject_OnReleased(PooledObject obj) {
+	void PooledObject_OnReleased(PooledObject releasedObject) {
 		Cleanup();
 	}
 	
