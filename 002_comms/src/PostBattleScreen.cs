@@ -162,8 +162,8 @@ public class PostBattleScreen : BaseDialog
     /// </summary>
     private void SetupReturnTime()
     {
-        var list = DialogBackgroundSceneView<TroopSelectView>.Instance.GetActiveTroopContainers();
-        foreach (var troopContainer in list)
+        var troopContainers = DialogBackgroundSceneView<TroopSelectView>.Instance.GetActiveTroopContainers();
+        foreach (var troopContainer in troopContainers)
         {
             if (!troopContainer.HasTroop)
             {

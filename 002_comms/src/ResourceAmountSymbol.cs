@@ -395,8 +395,8 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	private void UpdateStorageVisuals()
 	{
-		bool flag = IsCapReached() && Auto;
-		ShowFull(flag);
+		bool showFull = IsCapReached() && Auto;
+		ShowFull(showFull);
 	}
 
 	public void ShowFull(bool isFull)

@@ -104,10 +104,10 @@ public class ShuttleTroopSlot : BaseTroopSlot
 		}
 		// Dereferenced outside the null check above, so a null container throws here.
 		troop3DContainer.TapIntercept = OnShuttleTroopChanged;
-		TroopSelectorVfxSwitcher component = troop3DContainer.GetComponent<TroopSelectorVfxSwitcher>();
-		if (component)
+		TroopSelectorVfxSwitcher switcher = troop3DContainer.GetComponent<TroopSelectorVfxSwitcher>();
+		if (switcher)
 		{
-			vfxSwitcher = component;
+			vfxSwitcher = switcher;
 			SetupVfxSwitcher();
 		}
 		if (infoOverlay != null)
@@ -202,14 +202,14 @@ public class ShuttleTroopSlot : BaseTroopSlot
 	/// </summary>
 	private void UpdateTroopStatus()
 	{
-		bool flag = HasTroop();
+		bool hasTroop = HasTroop();
 		DisableStates();
 		if ((bool)clampsController)
 		{
-			clampsController.SetClamps(flag, true);
+			clampsController.SetClamps(hasTroop, true);
 		}
 		SetupVfxSwitcher();
-		if (flag)
+		if (hasTroop)
 		{
 			isAvailable = IsTroopAvailable();
 			GameObjectUtils.SetActiveIfExists(troopPresent, active: true);

@@ -21,7 +21,7 @@ public class UpgradedProductionDialog : UpgradedBuildingDialog
 			if (this.BottomLabel != null)
 			{
 				PlayerFaction faction = Session.Instance.Profile.Faction;
-				FactionConfig obj = null;
+				FactionConfig playerFactionConfig = null;
 				FactionConfig[] factionConfigs = Config.Shared.factionConfigs;
 				// Keeps the faction config that is the player's own, so the text names the
 				// player's faction.
@@ -30,14 +30,14 @@ public class UpgradedProductionDialog : UpgradedBuildingDialog
 					FactionConfig factionConfig = factionConfigs[i];
 					if ((object)factionConfig == (object)faction.Faction)
 					{
-						obj = factionConfig;
+						playerFactionConfig = factionConfig;
 					}
 				}
 				this.BottomLabel.text = Lang.Tran("workshop-building-upgrade-bottom", new Dictionary<string, string>
 				{
 					{
 						"faction",
-						(obj == null) ? string.Empty : Lang.Tran(obj.name, (string)null)
+						(playerFactionConfig == null) ? string.Empty : Lang.Tran(playerFactionConfig.name, (string)null)
 					}
 				}, "Maximum Weapon level increased! Increase a [faction]'s weapon to increase their maximum level cap and make them more effective in battle!");
 			}
