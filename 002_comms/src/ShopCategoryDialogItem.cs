@@ -239,7 +239,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
         ButtonClicked(null);
     }
 
-    private void ButtonClicked(ButtonSymbol obj)
+    private void ButtonClicked(ButtonSymbol button)
     {
         DoClick(containedItem);
     }
@@ -403,10 +403,10 @@ public class ShopCategoryDialogItem : MonoBehaviour
         {
             if (item.showDescCN && Config.Shared.GetYodo1ConfigById("shopLimit").AllEnable)
             {
-                string text = Lang.Tran(item.descCN);
-                if (!Yodo1.Utils.IsEmptyStringOrNull(text))
+                string description = Lang.Tran(item.descCN);
+                if (!Yodo1.Utils.IsEmptyStringOrNull(description))
                 {
-                    labelSymbol.SetText3(text);
+                    labelSymbol.SetText3(description);
                 }
                 else
                 {
@@ -585,10 +585,10 @@ public class ShopCategoryDialogItem : MonoBehaviour
                 var timeLimitedshopChest = timeLimitedChest.shopChest;
                 if (timeLimitedshopChest != null && timeLimitedshopChest.showDescCN)
                 {
-                    string text = Lang.Tran(timeLimitedshopChest.descCN);
-                    if (!Yodo1.Utils.IsEmptyStringOrNull(text))
+                    string description = Lang.Tran(timeLimitedshopChest.descCN);
+                    if (!Yodo1.Utils.IsEmptyStringOrNull(description))
                     {
-                        labelSymbol.SetText3(text);
+                        labelSymbol.SetText3(description);
                     }
                     else
                     {
@@ -781,8 +781,7 @@ public class ShopCategoryDialogItem : MonoBehaviour
                 Rooster.gameObject.SetActive(true);
                 Rooster.SetRoosterFormula(() =>
                 {
-                    bool val = rooster;
-                    return !val ? 0 : 1;
+                    return !rooster ? 0 : 1;
                 });
             }
 
