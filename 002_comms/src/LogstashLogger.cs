@@ -579,7 +579,7 @@ public class LogstashLogger : Loggable
         {
             return;
         }
-        errorCode = errorCode == -1 ? Logger.CreateErrorHash(message) : errorCode;
+        errorCode = errorCode == ErrorCodes.UnityError ? Logger.CreateErrorHash(message) : errorCode;
         if (WolfLogging.IsIgnoredErrorCode(errorCode))
         {
             return;

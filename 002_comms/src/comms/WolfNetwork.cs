@@ -262,7 +262,7 @@ namespace comms
 
 				if (response == null)
 				{
-					App.Instance.Errors.Throw(new ErrorIncident(11, null, "BLANK RPC RESPONSE"));
+					App.Instance.Errors.Throw(new ErrorIncident(ErrorCodes.RpcError, null, "BLANK RPC RESPONSE"));
 					HandleError();
 					return;
 				}
@@ -290,7 +290,7 @@ namespace comms
 					{
 						// Both a 503 status and error code 1033 are shown as a login from another
 						// device.
-						if (((int)response.status) == 503 || response.errorCode == 1033)
+						if (((int)response.status) == 503 || response.errorCode == ErrorCodes.PLAYING_ON_ANOTHER_DEVICE)
 						{
 							App.Instance.Errors.ThrowNonCritical(
 								Lang.Tran("logged-in-another","You have logged in on another device. Please reload."),
@@ -306,7 +306,7 @@ namespace comms
 						{
 							// A zero error code is reported as 11, the same code used for a blank
 							// response.
-							int theErrorCode = response.errorCode == 0 ? 11 : response.errorCode;
+							int theErrorCode = response.errorCode == 0 ? ErrorCodes.RpcError : response.errorCode;
 							App.Instance.Errors.Throw(new ErrorIncident(theErrorCode, null, "RPC ERROR: " + response.errorMessage));
 						}
 
@@ -394,7 +394,7 @@ namespace comms
 			if (networkResponse.header.tokenid == "ERROR")
 			{
 				//Need to display an error to the player
-				ErrorIncident incident = new ErrorIncident(10, Lang.Tran("gateway-response-error","Gateway response error."), networkResponse.header.status.ToString());
+				ErrorIncident incident = new ErrorIncident(ErrorCodes.GatewayError, Lang.Tran("gateway-response-error","Gateway response error."), networkResponse.header.status.ToString());
 				App.Instance.Errors.Throw(incident);
 			}
 			else
