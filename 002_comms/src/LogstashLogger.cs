@@ -678,7 +678,7 @@ public class LogstashLoggerTask
 
                     // 4. throttle
                     Thread.Sleep(intervalMilliseconds);
-                    intervalMilliseconds = (int) Mathf.CeilToInt(intervalMultiple * intervalMilliseconds);
+                    intervalMilliseconds = Mathf.CeilToInt(intervalMultiple * intervalMilliseconds);
                 }
                 writer.Close();
             }

@@ -143,7 +143,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 
 	private void DoSetup()
 	{
-		if ((bool)clampsController)
+		if (clampsController)
 		{
 			clampsController.SetClamps(false, false);
 		}
@@ -157,7 +157,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 
 	private void DisableStates()
 	{
-		if ((bool)clampsController)
+		if (clampsController)
 		{
 			clampsController.SetClamps(true, false);
 		}
@@ -186,7 +186,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 
 	private void SetupVfxSwitcher()
 	{
-		if ((bool)vfxSwitcher)
+		if (vfxSwitcher)
 		{
 			vfxSwitcher.Setup(base.TroopTemplate, hideIconOnEmpty);
 		}
@@ -204,7 +204,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 	{
 		bool hasTroop = HasTroop();
 		DisableStates();
-		if ((bool)clampsController)
+		if (clampsController)
 		{
 			clampsController.SetClamps(hasTroop, true);
 		}
@@ -218,7 +218,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 		{
 			GameObjectUtils.SetActiveIfExists(empty, active: true);
 		}
-		if ((bool)troop3DContainer)
+		if (troop3DContainer)
 		{
 			troop3DContainer.SetupTroop(base.TroopTemplate, !isAvailable, true, false, false, "battleselect");
 		}
@@ -246,7 +246,7 @@ public class ShuttleTroopSlot : BaseTroopSlot
 		{
 			troopTemplate = null;
 		}
-		if ((bool)hover)
+		if (hover)
 		{
 			TweenAlpha.Begin(hover, 0.5f, (troopTemplate != null) ? 1f : 0f);
 		}

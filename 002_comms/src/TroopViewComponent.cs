@@ -374,7 +374,7 @@ public sealed class TroopViewComponent : ViewComponent {
 	/// </summary>
 	void ShowSpeechBubble (WorldEvent worldEvent, object context) {
 		// Not ideal, the trigger may fire after the troop is gone, so check the gameobject and the entity are still there.
-		if ((bool)this && Entity != null && !Entity.IsRemoved && Entity.Status.Alive && activeSpeechBubble == null) {
+		if (this && Entity != null && !Entity.IsRemoved && Entity.Status.Alive && activeSpeechBubble == null) {
 			if(worldEvent is WorldBackFromBattleEvent) {
 				var nav = Entity.FindComponent<CanvasTroopNav>();
 				if(nav == null || ! nav.IsBackFromBattle) {
@@ -876,7 +876,7 @@ public sealed class TroopViewComponent : ViewComponent {
 	/// it plays with no source object.
 	/// </summary>
 	private void PostSoundEvent(string sfx) {
-		if ((bool)this) {
+		if (this) {
 			GameObject soundSource = null;
 			// attach the sound to the troop only outside battle, unless the feature asks for it
 			if((Entity != null && Entity.World != null && Entity.World.BattleSetup == null) || GameFeatures.Instance.Battle_Change_SFX_On_Troop) {

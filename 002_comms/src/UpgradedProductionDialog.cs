@@ -28,7 +28,7 @@ public class UpgradedProductionDialog : UpgradedBuildingDialog
 				for (int i = 0; i < factionConfigs.Length; i++)
 				{
 					FactionConfig factionConfig = factionConfigs[i];
-					if ((object)factionConfig == (object)faction.Faction)
+					if (factionConfig == faction.Faction)
 					{
 						playerFactionConfig = factionConfig;
 					}
