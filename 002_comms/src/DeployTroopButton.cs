@@ -36,7 +36,7 @@ public class DeployTroopButton : BattleDeployButton, Symbolic
     public FactionOverlay[] InternalFactionOverlays;
     public GameObject SelectedOverlay;
     
-    // New elements for MTR-308103
+    // New elements
     [SerializeField] private UILabel NameLabel;
     [SerializeField] private UILabel LevelLabel;
 

@@ -648,7 +648,7 @@ public static class TroopUtils
 	//--------------------
 	// TroopLevelTO Class
 	//--------------------
-	public static bool HasBeenViewed(this TroopLevelTO ownedTroop) // IsNew (BF-2003: Rooster nav "NEW" badge)
+	public static bool HasBeenViewed(this TroopLevelTO ownedTroop) // IsNew (Rooster nav "NEW" badge)
 	{
 		if (ownedTroop != null)
 		{

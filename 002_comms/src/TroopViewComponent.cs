@@ -205,7 +205,7 @@ public sealed class TroopViewComponent : ViewComponent {
 		if(AltSubView && AltSubView.modelAnimator)
 			AltSubView.modelAnimator.SetBoolIfExists("invertChangeforms", true);
 		
-		// BD-3523 SubviewChanged callback as TurretSubViewComponent.Start() would not happen on this frame
+		// SubviewChanged callback as TurretSubViewComponent.Start() would not happen on this frame
 		if (SubviewChanged != null) {
 			SubviewChanged();
 		}
@@ -228,7 +228,7 @@ public sealed class TroopViewComponent : ViewComponent {
 		}
 
 		if (Entity != null) {			
-			// BUG-41607, BD-3495 can't move rigidbody kinematically while in a collider or it no longer collides
+			// can't move rigidbody kinematically while in a collider or it no longer collides
 			// set position not using projected position before animationHandler.OnInit() - which will call Navigation.OnInit()
 			Transform.position = Entity.ProjectedViewPosition;
 
