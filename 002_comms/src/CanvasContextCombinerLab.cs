@@ -280,9 +280,8 @@ public class CanvasContextCombinerLab : CanvasContextBase
 
 
   private void SetActiveUIElements(bool displayCombinerStateTimeRemaining) {
-    bool active = activated;
-    GameObjectUtils.SetActiveIfExists(LabActiveHolder, active);
-    GameObjectUtils.SetActiveIfExists(NotInUseHolder, !active);
+    GameObjectUtils.SetActiveIfExists(LabActiveHolder, activated);
+    GameObjectUtils.SetActiveIfExists(NotInUseHolder, !activated);
 
     var isCombinerUnlocked = IsCombinerUnlocked();
     var displayCombinerCountdown = displayCombinerStateTimeRemaining && isCombinerUnlocked;

@@ -99,9 +99,7 @@ public class PlayerCombiners : PlayerComponent, IPlayerCombiners
 
 	public bool CombinersEnabled()
 	{
-		bool combinersEnabled = Profile.EntitiesOwner.CombinerLab != null;
-
-		return combinersEnabled;
+		return Profile.EntitiesOwner.CombinerLab != null;
 	}
 
 	void TroopUnlocked(TroopLevelTO newUnlock)

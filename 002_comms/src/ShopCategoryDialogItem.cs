@@ -522,14 +522,13 @@ public class ShopCategoryDialogItem : MonoBehaviour
                 var calloutText = Lang.Tran(string.IsNullOrEmpty(timeLimitedBundle.hudTextOverride)
                     ? first.calloutText
                     : timeLimitedBundle.hudTextOverride);
-                var callout = calloutText;
                 if (CalloutContainer)
                 {
-                    CalloutContainer.SetActive(!string.IsNullOrEmpty(callout));
+                    CalloutContainer.SetActive(!string.IsNullOrEmpty(calloutText));
                 }
                 if (CalloutLabel)
                 {
-                    PopulateUtil.Populate(CalloutLabel, callout);
+                    PopulateUtil.Populate(CalloutLabel, calloutText);
                 }
 
                 setupBundleButtonText(first);

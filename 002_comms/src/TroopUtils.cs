@@ -387,8 +387,7 @@ public static class TroopUtils
 	//------------------------------
 	public static TroopTemplate GetUpgradingTroopTemplate(this WorkshopSlotTO slot)
 	{
-		TroopTemplate template = Config.Shared.GetTroopById(slot.troopId);
-		return template;
+		return Config.Shared.GetTroopById(slot.troopId);
 	}
 	
 	//------------------------------

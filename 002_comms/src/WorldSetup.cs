@@ -372,9 +372,7 @@ public abstract class WorldSetup
 
         // Rewards.GetList() results are returned directly. A non-null Rewards always has both
         // stores, because the BattleSetupRewards constructor creates them.
-        var rewardResources = won ? Rewards.WinningResources.GetList() : Rewards.LosingResources.GetList();
-
-        return rewardResources;
+        return won ? Rewards.WinningResources.GetList() : Rewards.LosingResources.GetList();
     }
 
     /// <summary>

@@ -192,12 +192,11 @@ namespace comms
             BattleBoost boostUsed = world.AttackerState.GetBoostUsed();
             if (boostUsed != null)
             {
-                var loopBoostUsed = boostUsed;
                 Dictionary<string, string> boostsParams = new Dictionary<string, string>();
                 boostsParams.Add("transaction_id", battleLog.battleId);
-                boostsParams.Add("ig_item", loopBoostUsed.id);
+                boostsParams.Add("ig_item", boostUsed.id);
                 boostsParams.Add("ig_item_quantity", "1");
-                boostsParams.Add("ig_item_group", loopBoostUsed.GetType().Name);
+                boostsParams.Add("ig_item_group", boostUsed.GetType().Name);
                 Analytics.TrackEvent("boost.use", boostsParams);
             }
             float battleTimeInSeconds = director.TimeSinceStart;
