@@ -782,19 +782,19 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 
 	public static UnityAsset GetIconAsset(ResourceType type)
 	{
-		UnityAsset a = null;
+		UnityAsset iconAsset = null;
 		if (type == ResourceType.EVENT_POINTS)
 		{
 			Logger.WarnCh("UI", "Cannot get EventPoints icon through this method. Do something else.");
 			PointsEvent evt = Config.LiveHandle.GetCurrentVisiblePointsEvent();
 			if (evt != null && evt.pointsVisual != null && evt.pointsVisual.iconImage != null)
 			{
-				a = Config.Shared.GetUnityAssetById(evt.pointsVisual.iconImage.sprite)
+				iconAsset = Config.Shared.GetUnityAssetById(evt.pointsVisual.iconImage.sprite)
 				    ?? Config.SharedBaked.GetUnityAssetById(evt.pointsVisual.iconImage.sprite);
 			}
 		}
 
-		if (a == null)
+		if (iconAsset == null)
 		{
 			ResourceTemplate t = ConfigUtils.GetResourceTemplateByType(type);
 			if (t != null)
@@ -803,51 +803,51 @@ public class ResourceAmountSymbol : MonoBehaviour, Symbolic
 				// non-empty one goes through faction resolution, which needs a profile.
 				if (t.factionResourceIcon != null && t.factionResourceIcon.Length <= 0)
 				{
-					a = t.icon;
+					iconAsset = t.icon;
 				}
 				else if (Session.HasProfile)
 				{
 					FactionConfig fc = Session.Instance.Profile.GetFactionConfig();
-					a = FactionUtils.Resolve(t.factionResourceIcon, fc);
+					iconAsset = FactionUtils.Resolve(t.factionResourceIcon, fc);
 				}
 			}
 		}
 
-		return a;
+		return iconAsset;
 	}
 
 	public static ScalingSprite GetPortrait(ResourceType type)
 	{
-		ScalingSprite po = null;
+		ScalingSprite portraitSprite = null;
 		if (type == ResourceType.EVENT_POINTS)
 		{
 			Logger.WarnCh("UI", "Cannot get EventPoints portrait through this method. Do something else.");
 			PointsEvent evt = Config.LiveHandle.GetCurrentVisiblePointsEvent();
 			if (evt != null && evt.pointsVisual != null && evt.pointsVisual.portraitImage != null)
 			{
-				po = Config.Shared.GetScalingSpriteById(evt.pointsVisual.portraitImage.sprite)
+				portraitSprite = Config.Shared.GetScalingSpriteById(evt.pointsVisual.portraitImage.sprite)
 				     ?? Config.SharedBaked.GetScalingSpriteById(evt.pointsVisual.portraitImage.sprite);
 			}
 		}
 
-		if (po == null)
+		if (portraitSprite == null)
 		{
 			ResourceTemplate t = ConfigUtils.GetResourceTemplateByType(type);
 			if (t != null)
 			{
 				if (t.factionPortrait != null && t.factionPortrait.Length <= 0)
 				{
-					po = t.portrait;
+					portraitSprite = t.portrait;
 				}
 				else if (Session.HasProfile)
 				{
 					FactionConfig fc = Session.Instance.Profile.GetFactionConfig();
-					po = FactionUtils.Resolve(t.factionPortrait, fc);
+					portraitSprite = FactionUtils.Resolve(t.factionPortrait, fc);
 				}
 			}
 		}
 
-		return po;
+		return portraitSprite;
 	}
 
 	public static void SetSprite(UISprite sprite, ResourceType type)

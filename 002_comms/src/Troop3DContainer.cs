@@ -584,9 +584,9 @@ public class Troop3DContainer : MonoBehaviour, PrefabSymbolic
             {
                 if (animator)
                 {
-                    bool ret = animator.IsAnimationPlaying(param);
+                    bool playing = animator.IsAnimationPlaying(param);
 
-                    if (ret)
+                    if (playing)
                         return true;
                 }
             }

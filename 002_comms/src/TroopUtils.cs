@@ -931,30 +931,30 @@ public static class TroopUtils
 	
 	public static CharacterTemplate GetCharacterTemplate(string characterId)
 	{
-		CharacterTemplate rm = null;
+		CharacterTemplate characterTemplate = null;
 		foreach(CharacterTemplate ct in Config.Shared.characterTemplates)
 		{
 			// The character id match ignores case.
 			if(string.Compare(ct.id, characterId, true) == 0)
 			{
-				rm = ct;
+				characterTemplate = ct;
 				break;
 			}
 		}
 		// A template without a 3D portrait is replaced by the baked config's matching entry when
 		// there is one. That entry may also lack the portrait.
-		if (rm != null && rm.portrait3DPrefab == null)
+		if (characterTemplate != null && characterTemplate.portrait3DPrefab == null)
 		{
 			foreach(CharacterTemplate ct in Config.SharedBaked.characterTemplates)
 			{
 				if(string.Compare(ct.id, characterId, true) == 0)
 				{
-					rm = ct;
+					characterTemplate = ct;
 					break;
 				}
 			}		
 		}
-		return rm;
+		return characterTemplate;
 	}	
 	
 	public static string GetPrefabId(this CharacterTemplate characterTemplate)

@@ -289,18 +289,18 @@ public abstract class WorldSetup
     /// </summary>
     public float GetOffenceBonusResourceMultiplier(ResourceType res)
     {
-        float res1 = 0f;
+        float multiplier = 0f;
         PerksCollection perks = Attacker == null ? null : Attacker.Perks;
         if (perks != null)
         {
             switch (res)
             {
                 case ResourceType.Gold:
-                    res1 = perks.GetAddedValue(PerkModifierType.GoldPlundered, res1);
+                    multiplier = perks.GetAddedValue(PerkModifierType.GoldPlundered, multiplier);
                     break;
             }
         }
-        return res1;
+        return multiplier;
     }
 
     public virtual void GetRequiredAssetBundles(GetBundlesVisitor visitor)
