@@ -41,7 +41,7 @@ namespace comms {
 					user.Stats.AddStat(resTempl.harvestedStatId.id, harvestAmount);
 				}
 			} else {
-				Logger.ErrorCh("comms", 17, "Harvest resource command... entity owner's profile is null: " + harvestable);
+				Logger.ErrorCh("comms", ErrorCodes.HarvestResource, "Harvest resource command... entity owner's profile is null: " + harvestable);
 			}
 
 			var harvestedResources = new Resource{type = resourceType, amount = harvestAmount};

@@ -328,7 +328,7 @@ namespace comms
 						}
 						else
 						{
-							Logger.ErrorCh("comms", 9, "Could not find command mapped to " + resp.id);
+							Logger.ErrorCh("comms", ErrorCodes.Net, "Could not find command mapped to " + resp.id);
 						}
 					}
 
