@@ -18,10 +18,10 @@ public class YodoLoadUI : MonoBehaviour
         InvokeRepeating("UpdateLoadSprite", 0, 0.03f);
     }
 
-    public void setLoadText(float a)
+    public void setLoadText(float ratio)
     {
         // Truncates: 0.999 shows "99%", and -0.5 shows "-50%".
-        loadText.text = ((int)(a * 100)).ToString() + "%";
+        loadText.text = ((int)(ratio * 100)).ToString() + "%";
     }
 
     public void UpdateLoadSprite()
