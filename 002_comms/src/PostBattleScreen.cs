@@ -1,6 +1,5 @@
 using com.torvinex.wolf.push;
 using com.torvinex.wolf.config;
-using com.torvinex.wolf.push;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
