@@ -160,12 +160,7 @@ namespace Comms.Tests
 			// A second troop in the squad, since the selected troop's button takes no press.
 			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
 			BattleHud hud = StartPvPBattle();
-			DeployTroopButton dragged = hud.GetComponentsInChildren<DeployTroopButton>().Single(b => !b.Selected);
-
-			UICamera.hoveredObject = dragged.gameObject;
-			Input.SetMouse(Vector3.zero, true);
-			RunFrames(1);
-			UICamera.Notify(dragged.gameObject, "OnPress", true);
+			DeployTroopButton dragged = PressTheUnselectedTroop(hud);
 			UICamera.hoveredObject = null;
 			DeployTroopRadiusView ring = WorldView.Current.GetComponentInChildren<DeployTroopRadiusView>();
 			foreach (Vector2 point in new[] { new Vector2(24f, 11f), new Vector2(20f, 11f) })
@@ -191,12 +186,7 @@ namespace Comms.Tests
 		{
 			Profile.Troops.SetNewTroops(new[] { Config.Shared.GetTroopById("sniper-1") }, false, TroopsIncrementReason.faction_reinstate);
 			BattleHud hud = StartPvPBattle();
-			DeployTroopButton dragged = hud.GetComponentsInChildren<DeployTroopButton>().Single(b => !b.Selected);
-
-			UICamera.hoveredObject = dragged.gameObject;
-			Input.SetMouse(Vector3.zero, true);
-			RunFrames(1);
-			UICamera.Notify(dragged.gameObject, "OnPress", true);
+			DeployTroopButton dragged = PressTheUnselectedTroop(hud);
 			UICamera.hoveredObject = Find(hud, "Exit");
 			Input.SetMouse(UnderFinger(20f, 11f), false);
 			UICamera.Notify(dragged.gameObject, "OnPress", false);
@@ -388,6 +378,19 @@ namespace Comms.Tests
 			RunUntil(() => Session.Instance.Scenes.AtBattle() && Transition.State == TranstionState.FadedOut && WorldView.Current.HudUi is BattleHud);
 			RunFrames(2);
 			return (BattleHud)WorldView.Current.HudUi;
+		}
+
+		/// <summary>
+		/// Presses the troop button that is not selected, as a finger starting a drag from the HUD.
+		/// </summary>
+		private DeployTroopButton PressTheUnselectedTroop(BattleHud hud)
+		{
+			DeployTroopButton dragged = hud.GetComponentsInChildren<DeployTroopButton>().Single(b => !b.Selected);
+			UICamera.hoveredObject = dragged.gameObject;
+			Input.SetMouse(Vector3.zero, true);
+			RunFrames(1);
+			UICamera.Notify(dragged.gameObject, "OnPress", true);
+			return dragged;
 		}
 
 		/// <summary>

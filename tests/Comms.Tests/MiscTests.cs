@@ -134,27 +134,7 @@ namespace Comms.Tests
 				Assert.Equal("127.0.0.1", LogstashLogger.Instance.ServerHostname);
 				Logger.Error(97, "purchase check failed");
 				RunUntil(() => { lock (logService.Reports) { return logService.Reports.Exists(r => r.Contains("purchase check failed") && r.Contains("\"errorCode\":\"97\"")); } });
-			}
-			finally
-			{
-				AppConfig.Selected().logPort = port;
-				logService.Stop();
-			}
-		}
-
-		[Fact]
-		public void AReportTheLogServiceTookIsNotKeptToBeSentAgain()
-		{
-			typeof(LogstashLogger).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			int port = AppConfig.Selected().logPort;
-			LogService logService = new LogService(0);
-			logService.Start();
-			AppConfig.Selected().logPort = logService.Port;
-			try
-			{
-				StartGame();
-				Logger.Error(98, "chest contents missing");
-				RunUntil(() => { lock (logService.Reports) { return logService.Reports.Exists(r => r.Contains("chest contents missing")); } });
+				// The report the service took is not kept to be sent again at the next launch.
 				RunUntil(() => !System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "crashlog/crashlog.bytes")));
 			}
 			finally

@@ -53,8 +53,17 @@ namespace Comms.Tests
 			network.Auth();
 			RunUntil(() => network.Status != WolfNetwork.WolfNetworkStatus.Authenticating);
 
+			PlayerLoop.Run(10);
+
 			Assert.Equal(WolfNetwork.WolfNetworkStatus.Shutdown, network.Status);
 			Assert.True(string.IsNullOrEmpty(DeviceSettings.EarlyAccessCode));
+
+			// The network stays down until the next command signs in again.
+			DeviceSettings.EarlyAccessCode = "early";
+			WolfServiceResult sync = new WolfServiceResult();
+			session.StartCoroutine(new SyncCommand().Execute(sync));
+			RunUntil(() => sync.Finished);
+			Assert.NotNull(sync.Response.respSync.player);
 		}
 
 		[Fact]
@@ -72,43 +81,12 @@ namespace Comms.Tests
 
 			Assert.Contains(log, w => w.Contains("logged in on another device"));
 			Assert.False(sync.Finished);
-		}
 
-		[Fact]
-		public void AfterARefusedLoginTheNetworkStaysDownUntilTheNextCommandSignsIn()
-		{
-			server.RequiredAccessCode = "early";
-			DeviceSettings.EarlyAccessCode = "late";
-			WolfNetwork network = session.Network;
-			network.GoOnline();
-			RunUntil(() => network.Status == WolfNetwork.WolfNetworkStatus.Queueing);
-			network.Auth();
-			RunUntil(() => network.Status != WolfNetwork.WolfNetworkStatus.Authenticating);
-			PlayerLoop.Run(10);
-			Assert.Equal(WolfNetwork.WolfNetworkStatus.Shutdown, network.Status);
-
-			DeviceSettings.EarlyAccessCode = "early";
-			WolfServiceResult sync = new WolfServiceResult();
-			session.StartCoroutine(new SyncCommand().Execute(sync));
-			RunUntil(() => sync.Finished);
-
-			Assert.NotNull(sync.Response.respSync.player);
-		}
-
-		[Fact]
-		public void AfterARefusedBatchTheNextCommandSignsInAgain()
-		{
-			SignIn();
-			Player player = server.Players.FindByCinta(session.Network.AuthSettings.Cinta);
-			server.Players.IssueTicket(player);
-			session.StartCoroutine(new SyncCommand().Execute(new WolfServiceResult()));
-			RunUntil(() => session.Network.Status == WolfNetwork.WolfNetworkStatus.Shutdown);
-
-			WolfServiceResult sync = new WolfServiceResult();
-			session.StartCoroutine(new SyncCommand().Execute(sync));
-			RunUntil(() => sync.Finished);
-
-			Assert.NotNull(sync.Response.respSync.player);
+			// The next command signs in again.
+			WolfServiceResult next = new WolfServiceResult();
+			session.StartCoroutine(new SyncCommand().Execute(next));
+			RunUntil(() => next.Finished);
+			Assert.NotNull(next.Response.respSync.player);
 		}
 
 		private void SignIn()

@@ -273,12 +273,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheCombinerLabsPanelActivatesTheCombinerPickedInTheSelector()
 		{
-			ICombiner combiner = Profile.Combiners.FirstCombiner;
-			StartUnlockCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate);
-			Sent(r => r.unlockCombiner);
-			PayToSkipUnlockCombinerCommand.CreateAndEnqueue(combiner.LevelTO);
-			Sent(r => r.payToSkipUnlockCombiner);
-			RunUntil(() => combiner.ReadyToUse());
+			ICombiner combiner = UnlockFirstCombiner();
 			RootUI.Instance.CloseAllDialogs();
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
 
@@ -304,12 +299,7 @@ namespace Comms.Tests
 		[Fact]
 		public void TheCombinerSelectorShowsAnUpgradingCombinerAsUpgradingOnly()
 		{
-			ICombiner combiner = Profile.Combiners.FirstCombiner;
-			StartUnlockCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate);
-			Sent(r => r.unlockCombiner);
-			PayToSkipUnlockCombinerCommand.CreateAndEnqueue(combiner.LevelTO);
-			Sent(r => r.payToSkipUnlockCombiner);
-			RunUntil(() => combiner.ReadyToUse());
+			ICombiner combiner = UnlockFirstCombiner();
 			LevelUpCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate, combiner.GetNextLevelTemplate());
 			Sent(r => r.levelUpCombiner);
 			RootUI.Instance.CloseAllDialogs();
@@ -489,6 +479,20 @@ namespace Comms.Tests
 			RunUntil(() => castle.ReplacedBy != null && RootUI.Instance.GetCurrentDialog() != null);
 			RootUI.Instance.CloseAllDialogs();
 			Profile.Resources.Add(ResourceType.GOLD, 1000);
+		}
+
+		/// <summary>
+		/// Unlocks the first combiner and pays to skip its unlock, so that it is ready to use.
+		/// </summary>
+		private ICombiner UnlockFirstCombiner()
+		{
+			ICombiner combiner = Profile.Combiners.FirstCombiner;
+			StartUnlockCombinerCommand.CreateAndEnqueue(combiner.IdentityTemplate);
+			Sent(r => r.unlockCombiner);
+			PayToSkipUnlockCombinerCommand.CreateAndEnqueue(combiner.LevelTO);
+			Sent(r => r.payToSkipUnlockCombiner);
+			RunUntil(() => combiner.ReadyToUse());
+			return combiner;
 		}
 
 		/// <summary>
