@@ -254,11 +254,13 @@ public class CombinerLabLevelPresentation : BasePresentation
             {
                 if (result.Success)
                 {
-                    // The finish command is queued only for a level-up, not for an unlock in
-                    // progress, even though both use the skip button.
                     if (CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.LevelingUp)
                     {
                         FinishLevelUpCombinerCommand.CreateAndEnqueue(CurrentCombiner);
+                    }
+                    else if (CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocking)
+                    {
+                        PayToSkipUnlockCombinerCommand.CreateAndEnqueue(CurrentCombiner.LevelTO);
                     }
                 }
                 else
@@ -270,8 +272,8 @@ public class CombinerLabLevelPresentation : BasePresentation
     }
 
     /// <summary>
-    /// Unlocking counts as a timer operation, but TimerOperationFinishAt only yields a time for
-    /// levelling up, so skipping an unlock finds no time left and does nothing.
+    /// Unlocking counts as a timer operation as well as levelling up, and the skip button skips
+    /// either one.
     /// </summary>
     public bool HaveTimerOperation
     {
@@ -290,6 +292,10 @@ public class CombinerLabLevelPresentation : BasePresentation
             if (CurrentCombiner.LevelUpStatus == Combiner.LevelUpState.LevelingUp)
             {
                 return DateUtils.UnixTimeStampToDateTime(CurrentCombiner.LevelTO.willFinishUpgradeAtTime);
+            }
+            if (CurrentCombiner.UnlockStatus == Combiner.UnlockState.Unlocking)
+            {
+                return CurrentCombiner.UnlockTime;
             }
             return null;
         }

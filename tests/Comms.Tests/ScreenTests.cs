@@ -321,6 +321,13 @@ namespace Comms.Tests
 			Assert.Equal(gold - 300, Profile.Resources.Get(ResourceType.GOLD));
 			Assert.Equal(Combiner.UnlockState.Unlocking, Profile.Combiners.FirstCombiner.UnlockStatus);
 			Assert.True(Find(lab, "Frame/Rank/Countdown").activeSelf);
+
+			// The level panel's button skips the unlock too.
+			int diamonds = Profile.Resources.Get(ResourceType.DIAMONDS);
+			Click(lab, "Frame/Level/LevelUp/Button");
+			Click(Current<DiamondConfirmDialog>(), "Frame/Confirm");
+			Assert.Equal("vanguard-bot", Sent(r => r.payToSkipUnlockCombiner).combinerId);
+			Assert.True(Profile.Resources.Get(ResourceType.DIAMONDS) < diamonds);
 		}
 
 		private ShopCategoryDialog OpenShopCategory(string id)
