@@ -27,8 +27,11 @@ namespace Comms.Tests
 			TroopLevelTO level = Profile.Troops.GetTroopLevelByTroopId("trooper-1");
 			int gold = Profile.Resources.Get(ResourceType.GOLD);
 
+			// The second workshop slot is still locked.
+			StartUpgradeTroopStageCommand.CreateAndEnqueue(trooper, 1);
 			StartUpgradeTroopStageCommand.CreateAndEnqueue(trooper, 0);
 			ReqUpgradeTroopStage started = Sent(r => r.upgradeTroopStage);
+			Assert.Null(Profile.Troops.GetUpgradeSlots()[1]);
 			Assert.Equal("trooper-1", started.troopId);
 			Assert.Equal("trooper-1", Profile.Troops.GetUpgradeSlots()[0].troopId);
 			Assert.Equal(started.startTime, level.upgradeStageStartTime);

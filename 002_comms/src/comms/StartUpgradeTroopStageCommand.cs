@@ -19,8 +19,8 @@ namespace comms
 
 		/// <summary>
 		/// Targets the next level on the source's upgrade path; if there is none, nothing is sent.
-		/// slotIndex must be within the slot list. A null slot passes the check; a slot holding a
-		/// troopId does not.
+		/// slotIndex must be within the slot list. A null (still locked) slot or a slot holding a
+		/// troopId fails the check.
 		/// </summary>
 		public static void CreateAndEnqueue(TroopTemplate sourceTroopTemplate, int slotIndex)
 		{
@@ -33,7 +33,7 @@ namespace comms
 			UserProfile profile = Session.Instance.Profile;
 			var workshopSlots = profile.Troops.GetUpgradeSlots();
 			WorkshopSlotTO slot = workshopSlots[slotIndex];
-			if (slot != null && !string.IsNullOrEmpty(slot.troopId))
+			if (slot == null || !string.IsNullOrEmpty(slot.troopId))
 			{
 				Logger.Warn("Slot " + slotIndex + "(" + slot + ") cannot upgrade: " + sourceTroopTemplate);
 				return;
