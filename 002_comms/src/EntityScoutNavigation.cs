@@ -88,6 +88,10 @@ public class EntityScoutNavigation : TechniqueNavigation
                             blockedByWall = true;
                         }
                     }
+                    else
+                    {
+                        blockedByWall = true;
+                    }
                 }
             }
 
