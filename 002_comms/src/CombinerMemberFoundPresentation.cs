@@ -35,7 +35,7 @@ public class CombinerMemberFoundPresentation : BasePresentation {
     // A locked combiner is judged by its own star template, an unlocked one by its next star
     // level. Every member must then reach that level's star count.
     var starLevelTemplate = !combiner.Unlocked() ? combiner.StarTemplate : combiner.GetNextStarLevelTemplate();
-    var botMinStars = starLevelTemplate.stars;
+    var botMinStars = starLevelTemplate != null ? starLevelTemplate.stars : 0;
 
     // There is one entry per required troop identity, in template order.
     Members = Array.ConvertAll(combiner.IdentityTemplate.requiredTroopIdentities, ti => {

@@ -109,7 +109,7 @@ public class CombinerSelectorItem : MonoBehaviour
 
             CombinerIdentity combinerIdentity = combiner.IdentityTemplate as CombinerIdentity;
             CombinerStarLevelTemplate combinerStarLevelTemplate = combiner.StarTemplate;
-            int numberOfStarsAchieved = combinerStarLevelTemplate.stars; //The number of stars the player has eared for this combiner 
+            int numberOfStarsAchieved = combinerStarLevelTemplate != null ? combinerStarLevelTemplate.stars : 0; //The number of stars the player has eared for this combiner 
             if(BotCount != null)
             {
                 // The English fallback reads like "2/5": troops unlocked at the earned star count
