@@ -690,9 +690,8 @@ public class PortraitPanelSymbol : MonoBehaviour, Symbolic
 		if ( levelTemplate == null )
 			levelTemplate = CombinerUtils.GetLowestLevelTemplate( identityTemplate );
 
-		// A combiner that is not unlocked is greyed; the not-ready flag is passed straight through
-		// as "ready".
-		SetCombinerTemplateData(levelTemplate, identityTemplate, playerCombiner.UnlockStatus != Combiner.UnlockState.Unlocked, !playerCombiner.ReadyToUse() );
+		// A combiner that is not unlocked is greyed.
+		SetCombinerTemplateData(levelTemplate, identityTemplate, playerCombiner.UnlockStatus != Combiner.UnlockState.Unlocked, playerCombiner.ReadyToUse() );
 	}
 
 	public void SetTemplate( CombinerLevelTemplate playerCombiner, bool greyedOut = false, bool ready = true )
