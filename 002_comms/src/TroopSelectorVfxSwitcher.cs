@@ -50,11 +50,11 @@ public class TroopSelectorVfxSwitcher : MonoBehaviour, PrefabSymbolic
 	}
 
 	/// <summary>
-	/// Restarts the troop-added effect; the level-up object itself is left untouched.
+	/// Restarts the level-up effect.
 	/// </summary>
 	public void TriggerLevelUpEffect()
 	{
-		GameObjectUtils.SetActiveIfExists(troopAddedEffect, active: false);
-		GameObjectUtils.SetActiveIfExists(troopAddedEffect, active: true);
+		GameObjectUtils.SetActiveIfExists(troopLevelUpEffect, active: false);
+		GameObjectUtils.SetActiveIfExists(troopLevelUpEffect, active: true);
 	}
 }
