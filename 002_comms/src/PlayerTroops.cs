@@ -346,7 +346,6 @@ public class PlayerTroops : PlayerComponent
 
 	public void ApplyStartUpgradeTroopStage(int slotIndex, TroopTemplate source, TroopTemplate target, DateTime startTime)
 	{
-		ApplyUnlockSlot(slotIndex);
 		slots[slotIndex].troopId = source.id;
 		TroopLevelTO level = GetTroopLevelByUpgradePathId(source.troopUpgradePath_id);
 		if (level != null)
